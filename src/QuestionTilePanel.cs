@@ -1,0 +1,8 @@
+using LanbeTia.Unity.Bundles;
+
+namespace LanbeTia.Unity.Mmaf
+{
+	public class QuestionTilePanel : TilePanel<QuestionTile>
+	{
+	}
+}

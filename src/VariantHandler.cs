@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LanbeTia.Unity.Mmaf
+{
+	/// <summary>
+	/// Variant handler.
+	/// </summary>
+	public delegate void VariantHandler( EquippableVariant v );
+}
