@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace LanbeTia.Unity
+{
+    /// <summary>
+    /// A <see cref="PrefabSingleton{T}"/> that draws on a canvas of its own, in front of the
+    /// canvases of lower <see cref="Order"/>. Its content goes under <see cref="m_Transform"/>,
+    /// the canvas child named "Canvas" (made when the prefab has none).
+    /// </summary>
+    public abstract class CanvasSingleton<T> : PrefabSingleton<T> where T : CanvasSingleton<T>
+    {
+        #region Fields
+        protected RectTransform m_Transform;
+        #endregion
+
+        #region Properties
+        /// <summary>The sorting order of the canvas.</summary>
+        protected virtual int Order { get { return 0; } }
+        #endregion
+
+        #region Methods
+        protected override void OnCreated()
+        {
+            Transform canvas = this.transform.Find("Canvas");
+            if (canvas == null)
+            {
+                var go = new GameObject("Canvas");
+                canvas = go.AddComponent<RectTransform>();
+                canvas.SetParent(this.transform, false);
+            }
+            this.m_Transform = (RectTransform)canvas;
+            Canvas component = canvas.GetComponent<Canvas>() ?? canvas.gameObject.AddComponent<Canvas>();
+            component.renderMode = RenderMode.ScreenSpaceOverlay;
+            component.sortingOrder = this.Order;
+            if (canvas.GetComponent<CanvasScaler>() == null)
+            {
+                canvas.gameObject.AddComponent<CanvasScaler>();
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace LanbeTia.Unity
+{
+    /// <summary>
+    /// A component whose set-up, <see cref="Awaken"/>, runs once: on Awake, or earlier when a
+    /// caller needs it through <see cref="ForceAwake"/>.
+    /// </summary>
+    public abstract class ForceAwakeMono : MonoBehaviour
+    {
+        #region Fields
+        private bool m_IsAwake;
+        #endregion
+
+        #region Methods
+        protected void Awake()
+        {
+            this.ForceAwake();
+        }
+
+        /// <summary>Runs <see cref="Awaken"/> unless it has run.</summary>
+        public void ForceAwake()
+        {
+            if (!this.m_IsAwake)
+            {
+                this.m_IsAwake = true;
+                this.Awaken();
+            }
+        }
+
+        protected virtual void Awaken()
+        {
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using LanbeTia.Unity.Mmaf;
+
+namespace LanbeTia.Unity
+{
+    /// <summary>
+    /// Calls back once it has been incremented a given number of times.
+    /// </summary>
+    public class Task
+    {
+        #region Fields
+        private readonly int m_Count;
+        private readonly Action m_Callback;
+        private int m_Current;
+        #endregion
+
+        #region Constructors
+        public Task(int count, Action callback)
+        {
+            this.m_Count = count;
+            this.m_Callback = callback;
+        }
+        #endregion
+
+        #region Properties
+        public bool IsComplete { get { return this.m_Current >= this.m_Count; } }
+        #endregion
+
+        #region Methods
+        /// <summary>Counts one step; the callback runs on the last.</summary>
+        public void Increment()
+        {
+            this.m_Current++;
+            if (this.m_Current == this.m_Count)
+            {
+                this.m_Callback.AttemptInvoke();
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using LanbeTia.Unity.Mmaf;
+using UnityEngine;
+
+namespace LanbeTia.Unity
+{
+    /// <summary>
+    /// The curves a <see cref="Tween"/> eases its progress by.
+    /// </summary>
+    public enum EaseType
+    {
+        Linear,
+        QuadIn,
+        QuadOut,
+        QuadInOut,
+        SineInOut
+    }
+
+    /// <summary>
+    /// A component that runs for a duration, steps its subclass with the eased progress from 0 to 1
+    /// each frame, then calls back and removes itself.
+    /// </summary>
+    public abstract class Tween : MonoBehaviour
+    {
+        #region Fields
+        private float m_Duration;
+        private float m_Elapsed;
+        private EaseType m_Ease;
+        private Action m_Callback;
+        #endregion
+
+        #region Methods
+        /// <summary>Adds a tween of type T to the object.</summary>
+        public static T Create<T>(GameObject go, float duration, EaseType ease, Action callback) where T : Tween
+        {
+            T tween = go.AddComponent<T>();
+            tween.m_Duration = duration;
+            tween.m_Ease = ease;
+            tween.m_Callback = callback;
+            return tween;
+        }
+
+        /// <summary>Moves the subject to the eased progress t, from 0 to 1.</summary>
+        protected abstract void Step(float t);
+
+        protected virtual void Update()
+        {
+            this.m_Elapsed += Time.deltaTime;
+            float progress = this.m_Duration <= 0 ? 1 : Mathf.Clamp01(this.m_Elapsed / this.m_Duration);
+            this.Step(Ease(this.m_Ease, progress));
+            if (progress >= 1)
+            {
+                Destroy(this);
+                this.m_Callback.AttemptInvoke();
+            }
+        }
+
+        /// <summary>The eased value of the progress t.</summary>
+        public static float Ease(EaseType ease, float t)
+        {
+            switch (ease)
+            {
+                case EaseType.QuadIn: return t * t;
+                case EaseType.QuadOut: return t * (2 - t);
+                case EaseType.QuadInOut: return t < 0.5f ? 2 * t * t : -1 + ((4 - (2 * t)) * t);
+                case EaseType.SineInOut: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1);
+                default: return t;
+            }
+        }
+        #endregion
+    }
+
+    /// <summary>
+    /// Eases a number from a start to an end, handing each value to a setter.
+    /// </summary>
+    public class ValueTween : Tween
+    {
+        #region Fields
+        private float m_Start;
+        private float m_End;
+        private Action<float> m_Setter;
+        #endregion
+
+        #region Methods
+        public void Initialise(float start, float end, Action<float> setter)
+        {
+            this.m_Start = start;
+            this.m_End = end;
+            this.m_Setter = setter;
+        }
+
+        protected override void Step(float t)
+        {
+            this.m_Setter.AttemptInvoke(Mathf.LerpUnclamped(this.m_Start, this.m_End, t));
+        }
+        #endregion
+    }
+}
