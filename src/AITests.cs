@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LanbeTia.Unity.Mmaf;
+using LanbeTia.Unity;
 
 /// <summary>
 /// Test bench: the left side stands in for the player, the right side is the computer opponent
@@ -313,7 +314,7 @@ public class AITests : MonoBehaviour {
         value += ("V".Recolour(catCol) + " - " + skill.Value + ", S - " + skill.Stamina + "\n");
 
         var secondary = skill.Secondary;
-        if (secondary.Attribute != Attribute.None) {
+        if (secondary.Attribute != SecondaryType.None) {
             value += secondary.Attribute + "\n" + secondary.Value1;
             // Value2 is shown only when above zero.
             if (secondary.Value2 > 0) {

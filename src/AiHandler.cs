@@ -3,6 +3,7 @@ using UnityEngine;
 using System.IO;
 using System.Text;
 using LanbeTia.Unity.Mmaf;
+using LanbeTia.Unity;
 
 /// <summary>
 /// Keeps one generation of BatchSize opponent settings, ranks them by fitness, keeps the best and

@@ -57,7 +57,7 @@ namespace LanbeTia.Unity.Mmaf
 
       public void PlayCustom(string name, Action callback = null)
       {
-         SetActive(true);
+         this.SetActive(true);
 
          m_Animation.Play(name, callback);
       }
@@ -125,9 +125,9 @@ namespace LanbeTia.Unity.Mmaf
          if (IsPlaying)
          {
             // Briefly activated so stopping works on an inactive object, then hidden again.
-            SetActive(true);
+            this.SetActive(true);
             m_Animation.StopAnimations();
-            SetActive(false);
+            this.SetActive(false);
          }
       }
 

@@ -1,4 +1,3 @@
-using LanbeTia.Unity.Bundles;
 using LanbeTia.Unity.Json;
 using UnityEngine.SocialPlatforms;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LanbeTia.Unity.Bundles;
 using LanbeTia.Unity.Json;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using LanbeTia.Unity.Bundles;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;

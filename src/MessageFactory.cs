@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
+using LanbeTia.Unity.Json;
 using UnityEngine;
 
 namespace LanbeTia.Unity.Mmaf

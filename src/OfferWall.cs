@@ -3,8 +3,6 @@ using UnityEngine;
 
 namespace LanbeTia.Unity.Mmaf
 {
-    public delegate void OfferWallCallback(Reward reward);
-
     /// <summary>
     /// Runs one offer wall session at a time. Subclasses report SDK events through the On*
     /// handlers, and these end in a single reward callback.

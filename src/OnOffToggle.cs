@@ -1,4 +1,3 @@
-using LanbeTia.Unity.Bundles;
 using UnityEngine;
 
 namespace LanbeTia.Unity.Mmaf

@@ -1,4 +1,3 @@
-using LanbeTia.Unity.Bundles;
 
 namespace LanbeTia.Unity.Mmaf
 {

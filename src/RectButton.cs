@@ -222,7 +222,7 @@ namespace LanbeTia.Unity.Mmaf
 				else {
 					// Still a candidate tap: the effect shows whether the finger is currently over
 					// the button.
-					TriggerEffect(hit ? ButtonTrigger.Hovered : ButtonTrigger.HoveredError);
+					TriggerEffect(hit ? ButtonTrigger.Normal : ButtonTrigger.InvalidTap);
 					m_OnTap.Hold.Invoke(m_EventData);
 				}
 			}

@@ -65,7 +65,7 @@ namespace LanbeTia.Unity.Mmaf
             reward.Award();
             m_CurrentReward = reward;
 
-            GameState.SaveToCache(shouldCacheAchievements: false);
+            GameState.SaveToCache(false);
             GameState.SaveToServer(null);
         }
 

@@ -1,6 +1,5 @@
 using System;
 using LanbeTia.Unity.Json;
-using LanbeTia.Unity.Bundles;
 
 namespace LanbeTia.Unity.Mmaf
 {

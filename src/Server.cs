@@ -6,9 +6,6 @@ using UnityEngine.UI;
 
 using BestHTTP;
 
-using LanbeTia.Bundle;
-using LanbeTia.Rest.Connection;
-using LanbeTia.Unity.Bundles;
 using LanbeTia.Unity.Components;
 using LanbeTia.Unity.Json;
 using LanbeTia.Unity.Mmaf;

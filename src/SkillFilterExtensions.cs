@@ -14,7 +14,7 @@ namespace LanbeTia.Unity.Mmaf
 
 		public static CagePosition FlipPosition(this CagePosition position)
 		{
-			// Relies on Top/Bottom name pairs: TopFullGuard becomes BottomFullGuard. Names with
+			// Relies on Top/Bottom name pairs: FullGuardTop becomes FullGuardBottom. Names with
 			// neither, such as Standing, come back unchanged. A flipped name with no member throws
 			// ArgumentException.
 			string posString = position.ToString();
@@ -33,11 +33,11 @@ namespace LanbeTia.Unity.Mmaf
 			// Only these five count as top; Standing, None and every Bottom position return false.
 			switch(pos)
 			{
-				case CagePosition.TopFullGuard:
-				case CagePosition.TopHalfGuard:
-				case CagePosition.TopSideMount:
-				case CagePosition.TopFullMount:
-				case CagePosition.TopBackMount:
+				case CagePosition.FullGuardTop:
+				case CagePosition.HalfGuardTop:
+				case CagePosition.SideMountTop:
+				case CagePosition.FullMountTop:
+				case CagePosition.BackMountTop:
 					return true;
 			}
 

@@ -74,7 +74,7 @@ namespace LanbeTia.Unity.Mmaf
             base.Initialise(hud, session);
             m_MultiButton.Initialise(hud.GameTimer);
             // Converts screen positions to the same scaled space as the zones' Centre values.
-            m_Scale = 1f / Game.Instance.Scale;
+            m_Scale = 1f / (float)Game.Instance.Scale;
             Setup();
         }
 

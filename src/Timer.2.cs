@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Logic;
 using LanbeTia.Unity;
 using LanbeTia.Unity.Json;
 using UnityEngine;

@@ -183,7 +183,7 @@ namespace LanbeTia.Unity.Mmaf
 			string key = string.Empty;
 			int var;
 
-			if (GameState.Fighter.TournamentImpediment == TournamentRequirement.Level) {
+			if (GameState.Fighter.TournamentImpediment == TournamentRequirement.MinLevel) {
 
 				var = currentTournament.minLevelRequired;
 

@@ -656,7 +656,7 @@ namespace LanbeTia.Unity.Mmaf
 		{
 			// Analytics
 			Singleton<MMAFAnalytics>.Instance.TutorialComplete();
-			MMAFAnalytics.OsTutorial(startTutorial: true);
+			MMAFAnalytics.OsTutorial(state: true);
 
 			// Resets the play-session counter so first-time tracking starts again after the
 			// tutorial.

@@ -3,8 +3,6 @@ using UnityEngine;
 
 namespace LanbeTia.Unity.Mmaf
 {
-    public delegate void VideoCallback(Reward reward);
-
     /// <summary>
     /// Base for rewarded videos. It keeps one pending callback per placement, and each result goes
     /// to the most recently shown placement.

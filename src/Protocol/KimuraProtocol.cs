@@ -25,6 +25,10 @@ namespace Protocol {
 
         public const string Connection = "https://www.google.com/";
 
+        /// <summary>Seconds before a read gives up; LongTimeout is for writes.</summary>
+        public const float Timeout = 30f;
+        public const float LongTimeout = 60f;
+
 		// login and account
 		public const string Login = Secure + "login";
 		public const string CheckUsername = Normal + "account/check";

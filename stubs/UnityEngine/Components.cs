@@ -670,9 +670,16 @@ namespace UnityEngine
         public int tapCount { get; set; }
     }
 
-    /// <summary>Input: nothing is pressed and no touch arrives.</summary>
+    /// <summary>
+    /// Input: no key is pressed and no touch arrives; the mouse (button 0 and its position) is
+    /// what the caller last gave Engine.SetMouse, a press or release showing for one frame.
+    /// </summary>
     public static class Input
     {
+        internal static Vector3 s_MousePosition;
+        internal static bool s_MouseHeld;
+        internal static bool s_MouseWasHeld;
+
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static bool touchSupported => false;
@@ -681,14 +688,14 @@ namespace UnityEngine
         public static bool anyKey => false;
         public static bool anyKeyDown => false;
         public static string inputString => string.Empty;
-        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector3 mousePosition => s_MousePosition;
         public static Vector2 mouseScrollDelta => Vector2.zero;
         public static Vector3 acceleration => Vector3.zero;
 
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButton(int button) => button == 0 && s_MouseHeld;
+        public static bool GetMouseButtonDown(int button) => button == 0 && s_MouseHeld && !s_MouseWasHeld;
+        public static bool GetMouseButtonUp(int button) => button == 0 && !s_MouseHeld && s_MouseWasHeld;
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKey(string name) => false;
         public static bool GetKeyDown(KeyCode key) => false;

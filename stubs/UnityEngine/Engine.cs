@@ -79,6 +79,7 @@ namespace UnityEngine
                 CoroutineRunner.RunDue(true);
                 s_Phase = FramePhase.Destroy;
                 ProcessDestroys();
+                Input.s_MouseWasHeld = Input.s_MouseHeld;
             }
             finally
             {
@@ -102,6 +103,13 @@ namespace UnityEngine
         public static void RunFrames(int frames, float seconds = DefaultFrameSeconds)
         {
             for (int i = 0; i < frames; i++) Step(seconds);
+        }
+
+        /// <summary>Moves the mouse to the screen point and holds or releases its button 0 (as the player would), for the next frames.</summary>
+        public static void SetMouse(Vector2 position, bool held)
+        {
+            Input.s_MousePosition = position;
+            Input.s_MouseHeld = held;
         }
 
         /// <summary>Queues an action to run at the start of the next frame, on the thread that calls Step. Thread-safe.</summary>
@@ -153,6 +161,8 @@ namespace UnityEngine
             s_Behaviours.Clear();
             s_PendingStart.Clear();
             s_PendingDestroy.Clear();
+            Input.s_MousePosition = Vector3.zero;
+            Input.s_MouseHeld = Input.s_MouseWasHeld = false;
             while (s_MainThread.TryDequeue(out _)) { }
             CoroutineRunner.Clear();
             Time.ResetTime();

@@ -16,11 +16,11 @@ namespace LanbeTia.Unity
             return child == null ? null : child.GetComponent<T>();
         }
 
-        /// <summary>The components of type T on the children of the object at the path.</summary>
-        public static List<T> FindComponents<T>(this Transform transform, string path) where T : Component
+        /// <summary>The components of type T on the children of the object at the path (of this transform when no path is given).</summary>
+        public static List<T> FindComponents<T>(this Transform transform, string path = null) where T : Component
         {
             var components = new List<T>();
-            Transform parent = transform.Find(path);
+            Transform parent = path == null ? transform : transform.Find(path);
             if (parent != null)
             {
                 for (int i = 0; i < parent.childCount; i++)
@@ -61,10 +61,16 @@ namespace LanbeTia.Unity
             return component != null ? component : go.AddComponent<T>();
         }
 
-        /// <summary>A copy of the object, named like the original.</summary>
-        public static T Clone<T>(this T original) where T : Object
+        /// <summary>A copy of the object, named like the original, under the parent when one is given.</summary>
+        public static T Clone<T>(this T original, Transform parent = null) where T : Object
         {
-            return Utilities.Clone(original);
+            return Utilities.Clone(original, parent);
+        }
+
+        /// <summary>A copy of the prefab, named like it, under the parent, and its component of type T.</summary>
+        public static T Clone<T>(this GameObject prefab, Transform parent) where T : Component
+        {
+            return Utilities.Clone<T>(prefab, parent);
         }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using LanbeTia.Unity.Mmaf;
+using UnityEngine;
 
 namespace LanbeTia.Unity
 {
@@ -27,6 +29,18 @@ namespace LanbeTia.Unity
         #region Properties
         public virtual string Id { get { return this.m_Id; } }
         public virtual string Name { get { return this.m_Name; } }
+
+        /// <summary>The name of the item's icon.</summary>
+        public virtual string SpriteId { get { return this.Id; } }
+        #endregion
+
+        #region Methods
+        /// <summary>Loads the item's icon, "Icons/" + SpriteId + suffix, on the host; a <see cref="SpriteLoader"/>.</summary>
+        public void LoadImage(MonoBehaviour host, Action<Sprite> callback, string suffix)
+        {
+            string path = "Icons/" + this.SpriteId + (suffix ?? string.Empty);
+            Assets.LoadAsset(host, "icons", path, callback);
+        }
         #endregion
     }
 }

@@ -27,6 +27,7 @@ namespace LanbeTia.Unity
         private float m_Elapsed;
         private EaseType m_Ease;
         private Action m_Callback;
+        private bool m_Stopped;
         #endregion
 
         #region Methods
@@ -43,13 +44,25 @@ namespace LanbeTia.Unity
         /// <summary>Moves the subject to the eased progress t, from 0 to 1.</summary>
         protected abstract void Step(float t);
 
+        /// <summary>Stops the tween where it is, without calling back.</summary>
+        public void Stop()
+        {
+            this.m_Stopped = true;
+            Destroy(this);
+        }
+
         protected virtual void Update()
         {
+            if (this.m_Stopped)
+            {
+                return;
+            }
             this.m_Elapsed += Time.deltaTime;
             float progress = this.m_Duration <= 0 ? 1 : Mathf.Clamp01(this.m_Elapsed / this.m_Duration);
             this.Step(Ease(this.m_Ease, progress));
             if (progress >= 1)
             {
+                this.m_Stopped = true;
                 Destroy(this);
                 this.m_Callback.AttemptInvoke();
             }

@@ -1,0 +1,39 @@
+using System;
+using System.Threading;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Example
+{
+    /// <summary>
+    /// Plays the engine's part and no more: builds the first scene's root from its plain prefab
+    /// (StartHud, or the root named by the first argument, e.g. AITests), then runs the frame loop
+    /// at 30 frames a second until the frame limit (second argument, 600 by default) or until the
+    /// game quits. The game's log is printed as it comes.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string root = args.Length > 0 ? args[0] : "StartHud";
+            int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
+
+            GameObject prefab = Resources.Load<GameObject>(root);
+            if (prefab == null)
+            {
+                Console.Error.WriteLine("No plain prefab for the root " + root);
+                return 1;
+            }
+            Object.Instantiate(prefab).name = prefab.name;
+
+            for (int i = 0; i < frames && !Engine.HasQuit; i++)
+            {
+                Engine.Step(1f / 30f);
+                Thread.Sleep(5);
+            }
+            Console.WriteLine("Ran " + Time.frameCount + " frames (" + Time.time.ToString("0.0") + " s); scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Engine.Quit();
+            return 0;
+        }
+    }
+}

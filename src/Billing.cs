@@ -1,0 +1,88 @@
+using System;
+using Prime31;
+using UnityEngine;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// In-app purchases through Google Play billing: one purchase at a time, each answered once,
+    /// with the purchase when it was paid and null when it was not.
+    /// </summary>
+    public class Billing
+    {
+        #region Constants
+        private const string PublicKey = "YOUR_GOOGLE_PLAY_LICENSE_KEY";
+        #endregion
+
+        #region Fields
+        private Action m_InitCallback;
+        private CurrencyProduct m_Product;
+        private Action<InAppPurchase> m_PurchaseCallback;
+        #endregion
+
+        #region Constructors
+        public Billing()
+        {
+            GoogleIABManager.billingSupportedEvent += () => this.OnInitialised(true);
+            GoogleIABManager.billingNotSupportedEvent += error => this.OnInitialised(false);
+            GoogleIABManager.purchaseSucceededEvent += this.OnPurchaseSucceeded;
+            GoogleIABManager.purchaseFailedEvent += this.OnPurchaseFailed;
+        }
+        #endregion
+
+        #region Properties
+        /// <summary>Whether the store supports billing; set once Initialise has answered.</summary>
+        public bool Enabled { get; private set; }
+        #endregion
+
+        #region Methods
+        public void Initialise(Action callback)
+        {
+            this.m_InitCallback = callback;
+            GoogleIAB.init(PublicKey);
+        }
+
+        /// <summary>Buys the product; a call made while another purchase is open is dropped.</summary>
+        public void Purchase(CurrencyProduct product, Action<InAppPurchase> callback)
+        {
+            if (!this.Enabled)
+            {
+                callback(null);
+            }
+            else if (this.m_PurchaseCallback == null)
+            {
+                this.m_Product = product;
+                this.m_PurchaseCallback = callback;
+                GoogleIAB.purchaseProduct(product.Iap.ProductId, product.Id);
+            }
+        }
+
+        private void OnInitialised(bool supported)
+        {
+            this.Enabled = supported;
+            var callback = this.m_InitCallback;
+            this.m_InitCallback = null;
+            callback.AttemptInvoke();
+        }
+
+        private void OnPurchaseSucceeded(GooglePurchase purchase)
+        {
+            this.InvokePurchaseCallback(new InAppPurchase(this.m_Product, purchase));
+        }
+
+        private void OnPurchaseFailed(string error, int response)
+        {
+            Debug.Log("Purchase failed (" + response + "): " + error);
+            this.InvokePurchaseCallback(null);
+        }
+
+        private void InvokePurchaseCallback(InAppPurchase purchase)
+        {
+            // Cleared before invoking so the callback can start another purchase.
+            var callback = this.m_PurchaseCallback;
+            this.m_PurchaseCallback = null;
+            callback.AttemptInvoke(purchase);
+        }
+        #endregion
+    }
+}

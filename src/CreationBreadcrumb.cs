@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 One step of fighter creation in the top bar: raises <see cref="Selected"/> when
+    /// tapped and shows its child "Selected" while it is the current step.
+    /// </summary>
+    public class CreationBreadcrumb : MonoBehaviour
+    {
+        #region Fields
+        private GameObject m_Selected;
+        #endregion
+
+        #region Events
+        public event Action<CreationBreadcrumb> Selected = arg => { };
+        #endregion
+
+        #region Methods
+        private void Awake()
+        {
+            this.m_Selected = this.transform.FindGameObject("Selected");
+        }
+
+        public void ToggleSelected(bool state)
+        {
+            if (this.m_Selected != null)
+                this.m_Selected.SetActive(state);
+        }
+
+        public void OnBtnCrumb(Interaction eventData)
+        {
+            this.Selected(this);
+        }
+        #endregion
+    }
+}

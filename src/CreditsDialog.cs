@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Dialog: the credits of the game.
+    /// </summary>
+    public class CreditsDialog : Dialog
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using LanbeTia.Unity;
+
+namespace LanbeTia.Unity.Mmaf.Debugging
+{
+    /// <summary>
+    /// The developers' in-game menu; the game only hides it when it boots.
+    /// </summary>
+    public class DebugMenu : MonoSingleton<DebugMenu>
+    {
+        #region Methods
+        public void Hide()
+        {
+            this.gameObject.SetActive(false);
+        }
+        #endregion
+    }
+}

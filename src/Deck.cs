@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// The moves a fighter takes into a fight.
+    /// </summary>
+    public class Deck
+    {
+        #region Constructors
+        public Deck(List<Skill> skills)
+        {
+            this.Skills = skills;
+        }
+        #endregion
+
+        #region Properties
+        public List<Skill> Skills { get; private set; }
+        #endregion
+    }
+}

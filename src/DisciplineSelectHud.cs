@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Screen of choosing a discipline to train.
+    /// </summary>
+    public class DisciplineSelectHud : HudController
+    {
+    }
+}

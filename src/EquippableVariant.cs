@@ -1,0 +1,25 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// One variation (colour, style) of a piece of equipment, as the shop sells it.
+    /// </summary>
+    public class EquippableVariant : IGameData
+    {
+        #region Constructors
+        public EquippableVariant(EquipmentProduct product, EquippableVariation variation)
+        {
+            this.Product = product;
+            this.Variation = variation;
+        }
+        #endregion
+
+        #region Properties
+        public string Id { get { return this.Variation.Id; } }
+        public EquipmentProduct Product { get; private set; }
+        public EquippableVariation Variation { get; private set; }
+
+        /// <summary>The piece of equipment this is a variation of.</summary>
+        public EquipmentProduct Equipment { get { return this.Product; } }
+        #endregion
+    }
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using LanbeTia.Unity.Json;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 A fighter level of the game data: the experience it takes to reach it from the level
+    /// before, and the rewards given on reaching it.
+    /// </summary>
+    public class FighterLevel : IDeserialisable
+    {
+        #region Properties
+        public int Exp { get; private set; }
+
+        public List<Reward> Rewards { get; private set; }
+        #endregion
+
+        #region Methods
+        public FighterLevel()
+        {
+            this.Rewards = new List<Reward>();
+        }
+
+        public void Deserialise(JsonObject json)
+        {
+            json.Try("exp", obj => this.Exp = obj.Int);
+            json.Try("rewards", obj => this.Rewards = obj.ToList<Reward>());
+        }
+        #endregion
+    }
+}

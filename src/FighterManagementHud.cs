@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Screen of choosing and switching fighters.
+    /// </summary>
+    public class FighterManagementHud : HudController
+    {
+    }
+}

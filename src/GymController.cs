@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 The gym environment.
+    /// </summary>
+    public class GymController : EnvironmentController
+    {
+    }
+}

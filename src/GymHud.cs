@@ -1,0 +1,17 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// The hub screen: the gym, where the player lands once the game has booted, and whose
+    /// messages, quests, sale pack and daily popups come from <see cref="HubHud"/>.
+    /// </summary>
+    public class GymHud : HubHud
+    {
+        #region Methods
+        public override void BeginHud()
+        {
+            base.BeginHud();
+            this.BeginScreen(true, this.DoFirstTimeChecks);
+        }
+        #endregion
+    }
+}

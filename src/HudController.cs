@@ -1,0 +1,227 @@
+using System;
+using UnityEngine;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Base of a screen. The <see cref="SceneController"/> spawns it and calls
+    /// <see cref="BeginHud"/>; <see cref="BeginScreen"/> plays it in, and <see cref="ToScreen"/>
+    /// plays it out and hands over to the next screen. Its top bar's back button goes to the
+    /// previous screen and its side menu opens the matching dialog.
+    /// </summary>
+    public abstract class HudController : MonoBehaviour, ITransitionable
+    {
+        #region Fields
+        [SerializeField] protected HudPanel m_FriendPanel;
+
+        protected RectTransform m_Transform;
+        protected TopBar m_TopBar;
+
+        private AnimationPlayer m_Animation;
+        private TransitionDirection m_EntranceDirection = TransitionDirection.Forward;
+        private bool m_IsLeaving;
+        #endregion
+
+        #region Properties
+        /// <summary>Whether pending toasts pop up on this screen.</summary>
+        protected virtual bool AllowToast { get { return true; } }
+
+        /// <summary>Whether entering this screen is recorded as a crash-report breadcrumb.</summary>
+        protected virtual bool LeaveBreadcrumb { get { return true; } }
+
+        /// <summary>Whether this screen acts on the campaigns and redirects pushed by the server.</summary>
+        protected virtual bool HandleServerMessages { get { return true; } }
+
+        /// <summary>Whether the network activity icon may show on this screen.</summary>
+        protected virtual bool AllowNetworkIcon { get { return false; } }
+        #endregion
+
+        #region Unity
+        protected virtual void Awake()
+        {
+            this.m_Transform = this.transform.ToRect();
+            this.m_Animation = this.GetComponent<AnimationPlayer>();
+            this.m_TopBar = this.GetComponentInChildren<TopBar>(true);
+
+            if (this.m_TopBar != null)
+            {
+                this.m_TopBar.GoBack += this.GoToPrevious;
+                this.m_TopBar.SideMenu += this.OnSideMenu;
+            }
+        }
+
+        /// <summary>The device's back key closes the open dialog, or else goes back a screen.</summary>
+        protected virtual void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                var dialogger = CanvasSingleton<Dialogger>.Instance;
+                if (dialogger.HasCloseableDialog())
+                    dialogger.CloseDialog();
+                else if (!dialogger.HasDialog && !this.m_IsLeaving)
+                    this.GoToPrevious();
+            }
+        }
+        #endregion
+
+        #region Methods/Public
+        /// <summary>Sets the screen up once it is spawned.</summary>
+        public virtual void BeginHud()
+        {
+            if (this.LeaveBreadcrumb)
+                Debugger.LeaveBreadcrumb(this.GetType().Name);
+
+            CanvasSingleton<Server>.Instance.ToggleIconAllowed(this.AllowNetworkIcon);
+
+            if (this.HandleServerMessages)
+                this.HandlePushedMessages();
+
+            this.UpdateTopBar();
+        }
+
+        /// <summary>Plays the top bar and the screen's own animation, calling back when both are done.</summary>
+        public virtual void Transition(TransitionType type, TransitionDirection direction, Action callback)
+        {
+            var task = new Task(2, callback);
+
+            if (this.m_TopBar != null)
+                this.m_TopBar.Transition(type, direction, task.Increment);
+            else
+                task.Increment();
+
+            if (this.m_Animation != null)
+                this.m_Animation.Play(type, direction, task.Increment);
+            else
+                task.Increment();
+        }
+
+        public void PopupToast()
+        {
+            if (this.AllowToast)
+                CanvasSingleton<Toaster>.Instance.PopupToast();
+        }
+        #endregion
+
+        #region Methods/Protected
+        /// <summary>Plays the screen in from the side it was entered, then lets input through and pops any toast.</summary>
+        protected virtual void BeginScreen(bool enableInput = true, Action callback = null)
+        {
+            PrefabSingleton<ButtonManager>.Instance.ToggleInput(false);
+            this.Transition(TransitionType.Enter, this.m_EntranceDirection, () =>
+            {
+                if (enableInput)
+                    PrefabSingleton<ButtonManager>.Instance.ToggleInput(true);
+                this.PopupToast();
+                callback.AttemptInvoke();
+            });
+        }
+
+        protected TransitionDirection GetEntranceDirection()
+        {
+            return this.m_EntranceDirection;
+        }
+
+        /// <summary>Plays the screen out and replaces it with the screen of that name, moving the scene camera to the camera point of that name.</summary>
+        protected virtual void ToScreen(string screen, string camera = null, TransitionDirection direction = TransitionDirection.Forward)
+        {
+            if (this.m_IsLeaving)
+                return;
+
+            this.m_IsLeaving = true;
+            PrefabSingleton<ButtonManager>.Instance.ToggleInput(false);
+            this.Transition(TransitionType.Exit, direction, () => MonoSingleton<SceneController>.Instance.ToScreen(screen, camera, direction));
+        }
+
+        /// <summary>Goes to the screen of type T, moving the scene camera to its camera point unless told not to.</summary>
+        protected void ToScreen<T>(bool moveCamera = true, TransitionDirection direction = TransitionDirection.Forward) where T : HudController
+        {
+            this.ToScreen(typeof(T).Name, moveCamera ? typeof(T).Name : null, direction);
+        }
+
+        /// <summary>Plays the screen out, then loads the environment scene behind the loading dialog and calls back.</summary>
+        protected void ToEnvironment(string scene, TransitionDirection direction, Action callback, bool fadeLoading)
+        {
+            PrefabSingleton<ButtonManager>.Instance.ToggleInput(false);
+            this.Transition(TransitionType.Exit, direction, () =>
+                CanvasSingleton<Dialogger>.Instance.Loading(fadeLoading, () =>
+                    MonoSingleton<SceneController>.Instance.LoadEnvironment(scene, callback)));
+        }
+
+        /// <summary>Goes back to the previous screen.</summary>
+        protected virtual void LeaveScreen()
+        {
+            string previous = MonoSingleton<SceneController>.Instance.PreviousHud;
+            if (previous != null)
+                this.ToScreen(previous, previous, TransitionDirection.Backward);
+        }
+
+        /// <summary>What the back button does.</summary>
+        protected virtual void GoToPrevious()
+        {
+            this.LeaveScreen();
+        }
+
+        protected void UpdateTopBar()
+        {
+            if (this.m_TopBar != null)
+                this.m_TopBar.UpdateFields();
+        }
+
+        /// <summary>Opens what the side menu entry stands for.</summary>
+        protected virtual void OnSideMenu(SideMenuBtn btn)
+        {
+            var dialogger = CanvasSingleton<Dialogger>.Instance;
+            switch (btn)
+            {
+                case SideMenuBtn.Switch:
+                    this.ToScreen<FighterManagementHud>();
+                    break;
+                case SideMenuBtn.Sponsors:
+                    dialogger.Sponsors().Closed += this.UpdateTopBar;
+                    break;
+                case SideMenuBtn.History:
+                    dialogger.MatchHistory();
+                    break;
+                case SideMenuBtn.Login:
+                    dialogger.Login(this.UpdateTopBar);
+                    break;
+                case SideMenuBtn.Logout:
+                    GameState.User.Network.Logout();
+                    this.UpdateTopBar();
+                    break;
+                case SideMenuBtn.Settings:
+                    dialogger.Settings();
+                    break;
+                case SideMenuBtn.Help:
+                    dialogger.Help();
+                    break;
+                case SideMenuBtn.Credits:
+                    dialogger.Credits();
+                    break;
+            }
+        }
+        #endregion
+
+        #region Methods/Private
+        internal void SetEntranceDirection(TransitionDirection direction)
+        {
+            this.m_EntranceDirection = direction;
+        }
+
+        /// <summary>Fetches the campaigns pushed meanwhile and follows a pushed redirect to its screen.</summary>
+        private void HandlePushedMessages()
+        {
+            if (PushHandler.CampaignPending)
+                PushHandler.GetCampaigns(this.UpdateTopBar, null);
+
+            if (PushHandler.Redirect)
+            {
+                string location = PushHandler.RedirectLocation;
+                PushHandler.ResetRedirect();
+                if (location != this.GetType().Name && Resources.Load<GameObject>(location) != null)
+                    this.ToScreen(location);
+            }
+        }
+        #endregion
+    }
+}

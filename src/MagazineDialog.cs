@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Dialog: a magazine page about the fighter.
+    /// </summary>
+    public class MagazineDialog : Dialog
+    {
+    }
+}

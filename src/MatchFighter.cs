@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// One side of a <see cref="Match"/>: the fighter's profile, its stamina and the skills of
+    /// its deck.
+    /// </summary>
+    public class MatchFighter
+    {
+        #region Constructors
+        public MatchFighter(FighterProfile profile)
+        {
+            this.Profile = profile;
+            this.Skills = new List<Skill>();
+        }
+        #endregion
+
+        #region Properties
+        public FighterProfile Profile { get; private set; }
+        public int Stamina { get; private set; }
+        public List<Skill> Skills { get; private set; }
+        #endregion
+
+        #region Methods
+        public void Initialise(List<Skill> skills)
+        {
+            this.Skills = skills;
+        }
+
+        public void RegainStamina(int amount)
+        {
+            this.Stamina += amount;
+        }
+
+        public void SetStamina(int amount)
+        {
+            this.Stamina = amount;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Dialog: the fighter's past matches.
+    /// </summary>
+    public class MatchHistoryDialog : Dialog
+    {
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using LanbeTia.Unity.Json;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// An inbox of messages, the user's or a fighter's.
+    /// </summary>
+    public class MessageStateCollection : HybridSaveState
+    {
+        #region Fields
+        private List<MessageState> m_Messages = new List<MessageState>();
+        #endregion
+
+        #region Events
+        /// <summary>Raised when a message is added or changes.</summary>
+        public event Action MessagesUpdated = delegate { };
+        #endregion
+
+        #region Properties
+        public List<MessageState> Messages { get { return this.m_Messages.Clone(); } }
+        #endregion
+
+        #region Methods
+        public void AddMessage(MessageState message, bool save)
+        {
+            this.m_Messages.Add(message);
+            if (save)
+            {
+                this.Save();
+            }
+            this.MessagesUpdated();
+        }
+
+        public void ClaimMessage(string id)
+        {
+            var message = this.m_Messages.FindById(id);
+            if (message != null)
+            {
+                message.SetStatus(MessageStatus.Claimed);
+                this.Save();
+                this.MessagesUpdated();
+            }
+        }
+
+        /// <summary>The messages not yet read or claimed.</summary>
+        public int UnreadCount()
+        {
+            return this.m_Messages.FindAll(m => m.Status == MessageStatus.Unread || m.Status == MessageStatus.Unclaimed).Count;
+        }
+
+        public override JsonObject SerialiseState()
+        {
+            return new Dictionary<string, JsonObject> { { "m", this.m_Messages.ToJson() } }.ToJson();
+        }
+
+        public override void DeserialiseState(JsonObject json)
+        {
+            json.Try("m", obj => this.m_Messages = obj.ToList<MessageState>());
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 A bar filling its child image "ImgFill" to a value out of a maximum, moving there
+    /// over a time; each value it passes is reported through <see cref="UpdatedValue"/>.
+    /// </summary>
+    public class ProgressBar : MonoBehaviour
+    {
+        #region Fields
+        private Image m_ImgFill;
+        private float m_Max = 1f;
+        private float m_Target;
+        #endregion
+
+        #region Properties
+        public float Value { get; private set; }
+
+        public float Max
+        {
+            get { return this.m_Max; }
+        }
+        #endregion
+
+        #region Events
+        public event Action<float> UpdatedValue = arg => { };
+        #endregion
+
+        #region Methods
+        protected virtual void Awake()
+        {
+            this.m_ImgFill = this.transform.FindComponent<Image>("ImgFill");
+        }
+
+        public void SetMax(float max)
+        {
+            this.m_Max = max;
+            this.SetValue(this.Value);
+        }
+
+        /// <summary>Moves the bar to the value over the duration (at once for none or while hidden), after the delay.</summary>
+        public void IncreaseTo(float value, float duration = 1f, float delay = 0f, Action callback = null)
+        {
+            this.StopAllTweens();
+            this.m_Target = value;
+
+            if ((duration <= 0f && delay <= 0f) || !this.isActiveAndEnabled)
+            {
+                this.SetValue(value);
+                callback.AttemptInvoke();
+                return;
+            }
+
+            this.WaitFor(delay, () =>
+            {
+                var tween = this.Create<ValueTween>(duration, callback);
+                tween.Initialise(this.Value, value, this.SetValue);
+            });
+        }
+
+        /// <summary>Moves the bar on by the amount from where it is heading.</summary>
+        public void IncreaseBy(float amount, float duration, float delay, Action callback)
+        {
+            this.IncreaseTo(this.m_Target + amount, duration, delay, callback);
+        }
+
+        private void SetValue(float value)
+        {
+            this.Value = value;
+            if (this.m_ImgFill != null)
+                this.m_ImgFill.fillAmount = this.m_Max > 0f ? Mathf.Clamp01(value / this.m_Max) : 0f;
+            this.UpdatedValue(value);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Dialog: progress through the proving grounds.
+    /// </summary>
+    public class RankingProvingDialog : Dialog
+    {
+    }
+}

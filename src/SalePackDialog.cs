@@ -1,0 +1,21 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Dialog offering a sale pack, titled with its name.
+    /// </summary>
+    public class SalePackDialog : Dialog
+    {
+        #region Properties
+        public SalePack Pack { get; private set; }
+        #endregion
+
+        #region Methods
+        public void Initialise(SalePack pack)
+        {
+            this.Pack = pack;
+            if (this.m_TxtTitle != null)
+                this.ForceTitle(pack.Name);
+        }
+        #endregion
+    }
+}

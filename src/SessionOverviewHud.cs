@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Screen of the result of a training session.
+    /// </summary>
+    public class SessionOverviewHud : HudController
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Dialog: the game's settings.
+    /// </summary>
+    public class SettingsDialog : Dialog
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Screen of the shop.
+    /// </summary>
+    public class ShopHud : HudController
+    {
+    }
+}

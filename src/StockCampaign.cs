@@ -1,0 +1,49 @@
+using System;
+using LanbeTia.Unity.Json;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// A change to the shop's stock for a while, aimed at a scope (all, a brand, a product...)
+    /// and the id of its target.
+    /// </summary>
+    public abstract class StockCampaign : ISerialisable, IDeserialisable
+    {
+        #region Properties
+        public StockCampaignType Type { get; private set; }
+        public string Target { get; private set; }
+        public DateTime End { get; private set; }
+        public bool IsActive { get { return Game.Time < this.End; } }
+        #endregion
+
+        #region Methods
+        public JsonObject Serialise()
+        {
+            var json = new System.Collections.Generic.Dictionary<string, JsonObject>
+            {
+                { "type", this.Type.ToString().ToJson() },
+                { "target", this.Target.ToJson() },
+                { "end", this.End.ToJson() }
+            };
+            this.SerialiseExtra(json);
+            return json.ToJson();
+        }
+
+        public void Deserialise(JsonObject json)
+        {
+            json.Try("type", obj => this.Type = obj.ToEnum<StockCampaignType>());
+            json.Try("target", obj => this.Target = obj.String);
+            json.Try("end", obj => this.End = obj.ToDateTime());
+            this.DeserialiseExtra(json);
+        }
+
+        protected virtual void SerialiseExtra(System.Collections.Generic.Dictionary<string, JsonObject> json)
+        {
+        }
+
+        protected virtual void DeserialiseExtra(JsonObject json)
+        {
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using LanbeTia.Unity.Json;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// The shop's table: the sale packs, how each piece of equipment is shown off, and the
+    /// campaigns the server has sent (kept in the PlayerPrefs).
+    /// </summary>
+    public class StockData : IDeserialisable
+    {
+        #region Fields
+        private List<SalePack> m_SalePacks = new List<SalePack>();
+        private List<EquipmentAnimation> m_Animations = new List<EquipmentAnimation>();
+        private List<StockCampaign> m_Campaigns = new List<StockCampaign>();
+        #endregion
+
+        #region Methods
+        /// <summary>Every sale pack, or when available only those the user has not bought.</summary>
+        public List<SalePack> GetSalePacks(bool available)
+        {
+            return available ? this.m_SalePacks.FindAll(p => !GameState.User.FirstTime.HasBoughtSalePack(p.Id)) : this.m_SalePacks.Clone();
+        }
+
+        /// <summary>Keeps the campaigns, each in place of an earlier one of the same type and target.</summary>
+        public void AddCampaigns(List<StockCampaign> campaigns)
+        {
+            campaigns.ForEach(c => this.m_Campaigns.RemoveAll(o => o.GetType() == c.GetType() && o.Target == c.Target));
+            this.m_Campaigns.AddRange(campaigns);
+            Prefs.SetCampaigns(this.m_Campaigns);
+        }
+
+        public EquipmentAnimation FindEquipmentAnimation(EquipmentProduct equipment)
+        {
+            return this.m_Animations.FindById(equipment.Id);
+        }
+
+        public void Deserialise(JsonObject json)
+        {
+            json.Try("salepacks", obj => this.m_SalePacks = obj.ToList<SalePack>());
+            json.Try("animations", obj => this.m_Animations = obj.ToList<EquipmentAnimation>());
+            this.m_Campaigns = Prefs.GetDiscounts().FindAll(c => c.IsActive);
+        }
+        #endregion
+    }
+}

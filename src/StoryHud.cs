@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Screen of the story map.
+    /// </summary>
+    public class StoryHud : HudController
+    {
+    }
+}

@@ -1,0 +1,31 @@
+using LanbeTia.Unity.Json;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// A gym team: its brand and its head coach.
+    /// </summary>
+    public class Team : GameData, IDeserialisable
+    {
+        #region Fields
+        private string m_HeadCoach;
+        #endregion
+
+        #region Properties
+        public Brand Brand { get; private set; }
+
+        /// <summary>The coach's fighter, from the fighter table.</summary>
+        public FighterInfo HeadCoach { get { return Data.Instance.Fighter.GetInfo(this.m_HeadCoach); } }
+        #endregion
+
+        #region Methods
+        public void Deserialise(JsonObject json)
+        {
+            json.Try("id", obj => this.m_Id = obj.String);
+            json.Try("name", obj => this.m_Name = obj.String);
+            json.Try("brand", obj => this.Brand = obj.ToEnum<Brand>());
+            json.Try("coach", obj => this.m_HeadCoach = obj.String);
+        }
+        #endregion
+    }
+}

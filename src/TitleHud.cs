@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Screen of the title screen.
+    /// </summary>
+    public class TitleHud : HudController
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using System.Linq;
+
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// The training session being played and the result of its attempt (a minigame's score),
+    /// which earns a star for each objective it reaches.
+    /// </summary>
+    public class TrainingInfo : Singleton<TrainingInfo>
+    {
+        #region Properties
+        public TrainingSession Session { get; set; }
+        public int Score { get; set; }
+
+        /// <summary>Whether the session is a sparring fight rather than a minigame.</summary>
+        public bool IsSparring { get { return this.Session != null && !(this.Session is MinigameSession); } }
+        #endregion
+
+        #region Methods
+        /// <summary>The stars of the attempt; reset clears the attempt for the next one.</summary>
+        public int GetStarsAwarded(bool reset)
+        {
+            int stars = this.Session == null ? 0 : this.Session.Objectives.Count(o => this.Score >= o.Value);
+            if (reset)
+                this.Score = 0;
+            return stars;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Dialog: a tutorial step shown over a fight.
+    /// </summary>
+    public class TutorialCollideDialog : Dialog
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Dialog: a coach speaking during the tutorial.
+    /// </summary>
+    public class TutorialDialog : Dialog
+    {
+    }
+}

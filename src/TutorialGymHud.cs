@@ -1,0 +1,9 @@
+namespace LanbeTia.Unity.Mmaf
+{
+    /// <summary>
+    /// 『Mmaf』 Screen of the gym during the tutorial.
+    /// </summary>
+    public class TutorialGymHud : HudController
+    {
+    }
+}
