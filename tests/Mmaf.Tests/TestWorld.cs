@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using GameServer;
+using UnityEngine;
+
+namespace Mmaf.Tests
+{
+    /// <summary>
+    /// Starts each test from a clean engine (no objects, time zero, empty player prefs in a new
+    /// folder) and, when asked, with the game server stand-in on a free loopback port that the
+    /// game's fixed hosts are mapped to.
+    /// </summary>
+    public abstract class TestWorld : IDisposable
+    {
+        private RunningServer m_Server;
+
+        protected TestWorld()
+        {
+            Engine.Reset();
+            string folder = Path.Combine(Path.GetTempPath(), "mmaf-tests", Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+            PlayerPrefs.DeleteAll();
+        }
+
+        /// <summary>The game server stand-in, started on first use.</summary>
+        protected RunningServer Server
+        {
+            get
+            {
+                if (m_Server == null)
+                {
+                    m_Server = ServerHost.Start(0);
+                    Environment.SetEnvironmentVariable("MMAF_HOST_MAP", m_Server.HostMap);
+                }
+                return m_Server;
+            }
+        }
+
+        /// <summary>Runs frames until the condition holds (false after the frame limit); frames pace real time a little so replies from the server can arrive.</summary>
+        protected static bool RunUntil(Func<bool> condition, int maxFrames = 600)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                Engine.Step();
+                System.Threading.Thread.Sleep(2);
+            }
+            return condition();
+        }
+
+        public virtual void Dispose()
+        {
+            Engine.Reset();
+            if (m_Server != null)
+            {
+                m_Server.Dispose();
+                Environment.SetEnvironmentVariable("MMAF_HOST_MAP", null);
+            }
+        }
+    }
+}
