@@ -5,8 +5,8 @@ using UnityEngine;
 namespace LanbeTia.Unity.Mmaf
 {
     /// <summary>
-    /// In-app purchases through Google Play billing: one purchase at a time, each answered once,
-    /// with the purchase when it was paid and null when it was not.
+    /// In-app purchases through Google Play billing: each purchase is answered once, with the
+    /// purchase when it was paid and null when it was not.
     /// </summary>
     public class Billing
     {
@@ -23,16 +23,10 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public Billing()
         {
-            GoogleIABManager.billingSupportedEvent += () => this.OnInitialised(true);
-            GoogleIABManager.billingNotSupportedEvent += error => this.OnInitialised(false);
+            GoogleIABManager.billingSupportedEvent += this.OnInitialised;
             GoogleIABManager.purchaseSucceededEvent += this.OnPurchaseSucceeded;
             GoogleIABManager.purchaseFailedEvent += this.OnPurchaseFailed;
         }
-        #endregion
-
-        #region Properties
-        /// <summary>Whether the store supports billing; set once Initialise has answered.</summary>
-        public bool Enabled { get; private set; }
         #endregion
 
         #region Methods
@@ -42,24 +36,15 @@ namespace LanbeTia.Unity.Mmaf
             GoogleIAB.init(PublicKey);
         }
 
-        /// <summary>Buys the product; a call made while another purchase is open is dropped.</summary>
         public void Purchase(CurrencyProduct product, Action<InAppPurchase> callback)
         {
-            if (!this.Enabled)
-            {
-                callback(null);
-            }
-            else if (this.m_PurchaseCallback == null)
-            {
-                this.m_Product = product;
-                this.m_PurchaseCallback = callback;
-                GoogleIAB.purchaseProduct(product.Iap.ProductId, product.Id);
-            }
+            this.m_Product = product;
+            this.m_PurchaseCallback = callback;
+            GoogleIAB.purchaseProduct(product.Iap.ProductId, product.Id);
         }
 
-        private void OnInitialised(bool supported)
+        private void OnInitialised()
         {
-            this.Enabled = supported;
             var callback = this.m_InitCallback;
             this.m_InitCallback = null;
             callback.AttemptInvoke();
@@ -78,7 +63,6 @@ namespace LanbeTia.Unity.Mmaf
 
         private void InvokePurchaseCallback(InAppPurchase purchase)
         {
-            // Cleared before invoking so the callback can start another purchase.
             var callback = this.m_PurchaseCallback;
             this.m_PurchaseCallback = null;
             callback.AttemptInvoke(purchase);

@@ -4,23 +4,39 @@ using LanbeTia.Unity.Json;
 namespace LanbeTia.Unity.Mmaf
 {
     /// <summary>
-    /// The equipment a fighter owns, kept as read.
+    /// The equipment a fighter owns, by the ids of its variations.
     /// </summary>
     public class EquipmentState : FighterSaveState
     {
-        #region Fields
-        private JsonObject m_Items;
+        #region Constructors
+        public EquipmentState()
+        {
+            this.Owned = new List<string>();
+        }
+        #endregion
+
+        #region Properties
+        public List<string> Owned { get; private set; }
         #endregion
 
         #region Methods
+        public void Add(string id)
+        {
+            if (!this.Owned.Contains(id))
+            {
+                this.Owned.Add(id);
+                this.Save();
+            }
+        }
+
         public override JsonObject SerialiseState()
         {
-            return this.m_Items ?? new Dictionary<string, JsonObject>().ToJson();
+            return new Dictionary<string, JsonObject> { { "o", this.Owned.ToJson() } }.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            this.m_Items = json;
+            json.Try("o", obj => this.Owned = obj.ToListString());
         }
         #endregion
     }

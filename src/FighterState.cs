@@ -18,6 +18,7 @@ namespace LanbeTia.Unity.Mmaf
             this.Index = -1;
             this.Level = 1;
             this.PrimaryDisciplines = new List<Discipline>();
+            this.m_Max = new Dictionary<RewardType, int>();
         }
 
         public FighterState(FighterInfo info) : this()
@@ -26,6 +27,10 @@ namespace LanbeTia.Unity.Mmaf
             this.Level = info.Level;
             this.PrimaryDisciplines = new List<Discipline>(info.Disciplines);
         }
+        #endregion
+
+        #region Fields
+        private Dictionary<RewardType, int> m_Max;
         #endregion
 
         #region Properties
@@ -41,6 +46,9 @@ namespace LanbeTia.Unity.Mmaf
         public int Wins { get; private set; }
         public int Losses { get; private set; }
         public List<Discipline> PrimaryDisciplines { get; private set; }
+
+        /// <summary>The energy that refills on its own: the game's, with the rises that rewards gave.</summary>
+        public int MaxEnergy { get { return Data.Instance.Fighter.MaxEnergy + this.GetMax(RewardType.MaxEnergy); } }
 
         /// <summary>The cooldown until the next point of energy, or null while energy is full.</summary>
         public Cooldown EnergyCooldown { get; private set; }
@@ -76,6 +84,20 @@ namespace LanbeTia.Unity.Mmaf
             this.Save();
         }
 
+        /// <summary>The rise in a maximum (energy, health, stamina) that rewards have given.</summary>
+        public int GetMax(RewardType type)
+        {
+            int amount;
+            this.m_Max.TryGetValue(type, out amount);
+            return amount;
+        }
+
+        public void AddMax(RewardType type, int amount)
+        {
+            this.m_Max[type] = this.GetMax(type) + amount;
+            this.Save();
+        }
+
         /// <summary>
         /// Runs the energy refill of the game's fighter in the timer manager while its energy is
         /// below the maximum.
@@ -85,7 +107,7 @@ namespace LanbeTia.Unity.Mmaf
             var energy = GameState.Fighter.Energy;
             energy.SpentCurrency -= this.OnEnergySpent;
             energy.SpentCurrency += this.OnEnergySpent;
-            if (this.EnergyCooldown == null && energy.Current < Data.Instance.Fighter.MaxEnergy)
+            if (this.EnergyCooldown == null && energy.Current < this.MaxEnergy)
             {
                 this.EnergyCooldown = new Cooldown(CooldownType.Energy.ToString(), Data.Instance.Fighter.EnergyHours, CooldownType.Energy);
             }
@@ -108,7 +130,7 @@ namespace LanbeTia.Unity.Mmaf
             var points = 1 + (int)((Game.Time - cooldown.Expire).TotalHours / data.EnergyHours);
             MonoSingleton<TimerManager>.Instance.Remove(cooldown.Id);
             this.EnergyCooldown = null;
-            energy.Add(Math.Max(0, Math.Min(points, data.MaxEnergy - energy.Current)));
+            energy.Add(Math.Max(0, Math.Min(points, this.MaxEnergy - energy.Current)));
             this.AddEnergyCooldown();
             this.Save();
         }
@@ -125,6 +147,7 @@ namespace LanbeTia.Unity.Mmaf
                 { "w", this.Wins.ToJson() },
                 { "lo", this.Losses.ToJson() },
                 { "pd", this.PrimaryDisciplines.Extract(d => (int)d).ToJson() },
+                { "mx", this.m_Max.ToJson() },
             };
             if (this.EnergyCooldown != null)
             {
@@ -143,6 +166,7 @@ namespace LanbeTia.Unity.Mmaf
             json.Try("w", obj => this.Wins = obj.Int);
             json.Try("lo", obj => this.Losses = obj.Int);
             json.Try("pd", obj => this.PrimaryDisciplines = obj.ToListEnum<Discipline>());
+            json.Try("mx", obj => this.m_Max = obj.ToEnumIntDict<RewardType>());
             json.Try("ecd", obj => this.EnergyCooldown = obj.To<Cooldown>());
         }
         #endregion

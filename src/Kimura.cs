@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using BestHTTP;
 using LanbeTia.Unity.Json;
 using UnityEngine;
@@ -184,7 +185,7 @@ namespace LanbeTia.Unity.Mmaf
         }
 
         /// <summary>The callback gets the accounts linked to those ids of the platform.</summary>
-        public void SearchUsersPlatform(string platform, System.Collections.Generic.List<string> ids, Action<JsonObject> callback, Action fail)
+        public void SearchUsersPlatform(string platform, List<string> ids, Action<JsonObject> callback, Action fail)
         {
             Server.SearchUsersPlatform(platform, ids, On(callback, fail), this.Lost(fail));
         }

@@ -73,13 +73,30 @@ namespace LanbeTia.Unity.Mmaf
             this.Award(GameState.User, GameState.Fighter);
         }
 
-        /// <summary>Gives the reward to the user and the fighter.</summary>
+        /// <summary>
+        /// Gives the reward to the user and the fighter: a discipline rank names the discipline,
+        /// a bundle the ids of its rewards, separated by commas.
+        /// </summary>
         public void Award(UserProfile user, FighterProfile fighter)
         {
             switch (this.Type)
             {
                 case RewardType.Soft: user.Soft.Add(this.GetInt()); break;
                 case RewardType.Hard: user.Hard.Add(this.GetInt()); break;
+                case RewardType.Energy: fighter.Energy.Add(this.GetInt()); break;
+                case RewardType.MaxEnergy:
+                case RewardType.MaxHealth:
+                case RewardType.MaxStamina: fighter.State.AddMax(this.Type, this.GetInt()); break;
+                case RewardType.Move: fighter.Skills.Add(this.Value); break;
+                case RewardType.Nickname: fighter.Nickname.Add(this.Value); break;
+                case RewardType.Equipment: fighter.Equipment.Add(this.Value); break;
+                case RewardType.DisciplineRank: fighter.Training.RankUp(this.Value.ParseEnum<Discipline>(true)); break;
+                case RewardType.Bundle:
+                    foreach (string id in this.Value.Split(','))
+                    {
+                        Data.Instance.Rewards.GetReward(id.Trim()).Award(user, fighter);
+                    }
+                    break;
             }
         }
 

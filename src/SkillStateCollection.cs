@@ -29,6 +29,16 @@ namespace LanbeTia.Unity.Mmaf
         #endregion
 
         #region Methods
+        /// <summary>Collects the move, once.</summary>
+        public void Add(string id)
+        {
+            if (!this.States.Contains(id))
+            {
+                this.States.Add(id);
+                this.Save();
+            }
+        }
+
         public override JsonObject SerialiseState()
         {
             return new Dictionary<string, JsonObject> { { "s", this.States.ToJson() } }.ToJson();

@@ -67,12 +67,7 @@ namespace LanbeTia.Unity.Mmaf
             var discipline = data.GetSessionDiscipline(sessionId);
             if (discipline != Discipline.None)
             {
-                var state = this.GetDisciplineState(discipline);
-                if (state == null)
-                {
-                    state = new DisciplineState(discipline) { Order = this.m_Disciplines.Count };
-                    this.m_Disciplines.Add(state);
-                }
+                var state = this.TakeUp(discipline);
                 var belt = data.GetBelt(this.m_Stars.Where(s => data.GetSessionDiscipline(s.Key) == discipline).Sum(s => s.Value));
                 if (belt > state.Belt)
                 {
@@ -81,6 +76,29 @@ namespace LanbeTia.Unity.Mmaf
                 }
             }
             this.Save();
+        }
+
+        /// <summary>Raises the discipline a belt, taking it up first when it is not trained yet.</summary>
+        public void RankUp(Discipline discipline)
+        {
+            var state = this.TakeUp(discipline);
+            if (state.Belt < DisciplineBelt.Black)
+            {
+                state.Belt++;
+                this.BeltUnlocked(discipline, state.Belt);
+            }
+            this.Save();
+        }
+
+        private DisciplineState TakeUp(Discipline discipline)
+        {
+            var state = this.GetDisciplineState(discipline);
+            if (state == null)
+            {
+                state = new DisciplineState(discipline) { Order = this.m_Disciplines.Count };
+                this.m_Disciplines.Add(state);
+            }
+            return state;
         }
 
         public override JsonObject SerialiseState()

@@ -679,6 +679,8 @@ namespace UnityEngine
         internal static Vector3 s_MousePosition;
         internal static bool s_MouseHeld;
         internal static bool s_MouseWasHeld;
+        internal static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> s_KeysWere = new HashSet<KeyCode>();
 
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
@@ -696,11 +698,11 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && s_MouseHeld;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_MouseHeld && !s_MouseWasHeld;
         public static bool GetMouseButtonUp(int button) => button == 0 && !s_MouseHeld && s_MouseWasHeld;
-        public static bool GetKey(KeyCode key) => false;
+        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
         public static bool GetKey(string name) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key) && !s_KeysWere.Contains(key);
         public static bool GetKeyDown(string name) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetKeyUp(KeyCode key) => !s_Keys.Contains(key) && s_KeysWere.Contains(key);
         public static bool GetKeyUp(string name) => false;
         public static bool GetButton(string buttonName) => false;
         public static bool GetButtonDown(string buttonName) => false;

@@ -80,6 +80,8 @@ namespace UnityEngine
                 s_Phase = FramePhase.Destroy;
                 ProcessDestroys();
                 Input.s_MouseWasHeld = Input.s_MouseHeld;
+                Input.s_KeysWere.Clear();
+                Input.s_KeysWere.UnionWith(Input.s_Keys);
             }
             finally
             {
@@ -110,6 +112,13 @@ namespace UnityEngine
         {
             Input.s_MousePosition = position;
             Input.s_MouseHeld = held;
+        }
+
+        /// <summary>Holds or releases the key (as the player would), for the next frames.</summary>
+        public static void SetKey(KeyCode key, bool held)
+        {
+            if (held) Input.s_Keys.Add(key);
+            else Input.s_Keys.Remove(key);
         }
 
         /// <summary>Queues an action to run at the start of the next frame, on the thread that calls Step. Thread-safe.</summary>
@@ -163,6 +172,8 @@ namespace UnityEngine
             s_PendingDestroy.Clear();
             Input.s_MousePosition = Vector3.zero;
             Input.s_MouseHeld = Input.s_MouseWasHeld = false;
+            Input.s_Keys.Clear();
+            Input.s_KeysWere.Clear();
             while (s_MainThread.TryDequeue(out _)) { }
             CoroutineRunner.Clear();
             Time.ResetTime();

@@ -57,7 +57,6 @@ namespace Prime31
     public static class GoogleIABManager
     {
         public static event Action billingSupportedEvent;
-        public static event Action<string> billingNotSupportedEvent;
         public static event Action<GooglePurchase> purchaseSucceededEvent;
         public static event Action<string, int> purchaseFailedEvent;
 
