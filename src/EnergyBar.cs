@@ -115,7 +115,7 @@ namespace LanbeTia.Unity.Mmaf {
                 if (cooldown != null) {
                     // The remaining time is formatted as minutes and seconds, so 3 minutes 5
                     // seconds reads "03:05".
-                    var timeLeft = cooldown.Expire.TimeRemaining().ToString("mm:ss");
+                    var timeLeft = cooldown.Expire.TimeRemaining().ToString(@"mm\:ss");
                     m_TxtEnergyTimer.LocaliseText("energy-countdown", timeLeft);
                     m_TxtEnergyTimer.ToUpper();
                 } else {

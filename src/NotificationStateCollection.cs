@@ -27,6 +27,7 @@ namespace LanbeTia.Unity.Mmaf
 
         public void AddNotification(NotificationType type, DateTime expireTime, int androidId)
         {
+            this.m_Notifications.RemoveAll(n => n.Type == type);
             this.m_Notifications.Add(new NotificationState(type, expireTime, androidId));
         }
 

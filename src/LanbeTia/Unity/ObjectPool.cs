@@ -34,7 +34,10 @@ namespace LanbeTia.Unity
             }
         }
 
-        /// <summary>An available object with a component of the type, taken out of the pool; null when none is left.</summary>
+        /// <summary>
+        /// An available object with a component of the type, taken out of the pool and set up
+        /// (its <see cref="ForceAwakeMono"/>s awoken) while still inactive; null when none is left.
+        /// </summary>
         public RectTransform GetNext(Type type)
         {
             if (this.m_Available == null)
@@ -45,6 +48,10 @@ namespace LanbeTia.Unity
             if (next != null)
             {
                 this.m_Available.Remove(next);
+                foreach (var mono in next.GetComponents<ForceAwakeMono>())
+                {
+                    mono.ForceAwake();
+                }
             }
             return next;
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace LanbeTia.Unity.Json
@@ -27,6 +28,7 @@ namespace LanbeTia.Unity.Json
     public class JsonObject
     {
         #region Fields
+        private static readonly JsonSerializerOptions TextOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         private readonly Dictionary<string, JsonObject> m_Object;
         private readonly List<JsonObject> m_Array;
         private readonly string m_String;
@@ -350,7 +352,7 @@ namespace LanbeTia.Unity.Json
                     {
                         if (!first) { builder.Append(','); }
                         first = false;
-                        builder.Append(JsonSerializer.Serialize(pair.Key)).Append(':');
+                        builder.Append(JsonSerializer.Serialize(pair.Key, TextOptions)).Append(':');
                         (pair.Value ?? new JsonObject()).Write(builder);
                     }
                     builder.Append('}');
@@ -365,7 +367,7 @@ namespace LanbeTia.Unity.Json
                     builder.Append(']');
                     break;
                 case JObjectKind.String:
-                    builder.Append(JsonSerializer.Serialize(this.m_String));
+                    builder.Append(JsonSerializer.Serialize(this.m_String, TextOptions));
                     break;
                 case JObjectKind.Number:
                     builder.Append(this.m_Number.ToString("R", CultureInfo.InvariantCulture));

@@ -1,0 +1,436 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using com.adjust.sdk;
+using com.adjust.sdk.purchase;
+using GameAnalyticsSDK;
+using Helpshift;
+using LanbeTia.Unity;
+using LanbeTia.Unity.Mmaf;
+using Prime31;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Mmaf.Tests
+{
+    /// <summary>A fresh app for the SDK stand-ins (no listeners, nothing recorded, no identity, ads filled) and a new user.</summary>
+    public abstract class PlatformWorld : TestWorld
+    {
+        protected readonly List<string> m_Log = new List<string>();
+
+        protected PlatformWorld()
+        {
+            Application.logMessageReceived += this.OnLog;
+            Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", null);
+            Environment.SetEnvironmentVariable("MMAF_AD_FILL", null);
+            foreach (var type in new[] { typeof(IronSourceEvents), typeof(Prime31.FacebookManager), typeof(GoogleIABManager), typeof(EtceteraAndroidManager) })
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                    field.SetValue(null, null);
+            foreach (var sent in new[] { GameAnalytics.Sent, Adjust.Sent, AdjustPurchase.Sent, OneSignal.Sent, IronSource.Sent, EtceteraAndroid.Sent, GoogleIAB.Sent, HelpshiftSdk.Sent })
+                sent.Clear();
+            EtceteraAndroid.Scheduled.Clear();
+            MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
+        }
+
+        public override void Dispose()
+        {
+            Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", null);
+            Environment.SetEnvironmentVariable("MMAF_AD_FILL", null);
+            if (GameState.User == null) MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
+            Application.logMessageReceived -= this.OnLog;
+            base.Dispose();
+        }
+
+        private void OnLog(string text, string stack, LogType type)
+        {
+            this.m_Log.Add(text);
+        }
+
+        /// <summary>An account on the game server, made the game's user.</summary>
+        protected GameServer.Account Account(string name)
+        {
+            var account = this.NewAccount(name);
+            GameState.User.Initialise(account.Id, name);
+            return account;
+        }
+
+        protected GameServer.Account NewAccount(string name)
+        {
+            var state = this.Server.State;
+            lock (state.Sync)
+            {
+                var account = new GameServer.Account { Id = state.NewId(), Username = name };
+                state.Accounts[account.Id] = account;
+                return account;
+            }
+        }
+
+        /// <summary>Starts the services as the boot does, before the game state is loaded (no user yet).</summary>
+        protected static void Boot()
+        {
+            typeof(GameState).GetProperty("User").SetValue(null, null);
+            Device.Initialise();
+        }
+
+        protected static void Wait(int frames = 3)
+        {
+            Engine.RunFrames(frames);
+        }
+    }
+
+    public class PlatformDeviceTests : PlatformWorld
+    {
+        [Fact]
+        public void InitialiseStartsTheServicesAndLinksTheOneSignalIdToTheAccount()
+        {
+            var account = this.Account("Kim");
+
+            Device.Initialise();
+
+            Assert.Single(HelpshiftSdk.Sent, s => s.StartsWith("install("));
+            Assert.Equal(new[] { "init(" + Device.IronSourceId + ")" }, IronSource.Sent);
+            Assert.Single(OneSignal.Sent, s => s.StartsWith("Init("));
+            Assert.IsType<DeviceVideoAds>(DependantSingleton<VideoAds>.Instance);
+            Assert.IsType<DeviceOfferWall>(DependantSingleton<OfferWall>.Instance);
+            Assert.IsType<DeviceFacebook>(DependantSingleton<LanbeTia.Unity.Mmaf.Facebook>.Instance);
+            Assert.IsType<Billing>(DependantSingleton<Billing>.Instance);
+
+            Assert.True(RunUntil(() => GameState.User.OneSignalId != null));
+            Assert.Equal(GameState.User.OneSignalId, account.Socials["onesignal"]);
+            Assert.Contains(GameState.User.OneSignalId, PlayerPrefs.GetString("user-cache"));
+        }
+
+        [Fact]
+        public void OneSignalIdIsSentOnceAUserIsCreated()
+        {
+            Boot();
+            Wait();
+            MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
+            var account = this.Account("Kim");
+            Device.OnUserCreated();
+
+            Assert.True(RunUntil(() => GameState.User.OneSignalId != null));
+            Assert.Equal(GameState.User.OneSignalId, account.Socials["onesignal"]);
+        }
+
+        [Fact]
+        public void OneSignalIdRefusedByTheServerIsNotKept()
+        {
+            GameState.User.Initialise("5f0000000000000000000bad", "Kim");
+            Assert.NotNull(this.Server);
+            Device.Initialise();
+
+            Assert.True(RunUntil(() => this.m_Log.Exists(l => l.StartsWith("Failed to send onesignal id"))));
+            Assert.Null(GameState.User.OneSignalId);
+        }
+    }
+
+    public class PlatformVideoTests : PlatformWorld
+    {
+        [Fact]
+        public void ShownVideoHandsThePlacementsRewardToTheCallback()
+        {
+            Boot();
+            var ads = DependantSingleton<VideoAds>.Instance;
+            bool ready = false;
+            ads.Initialise(() => ready = true);
+            Wait();
+            var rewards = new List<Reward>();
+
+            ads.Show(VideoAds.Placement.CurrencyEnergy, rewards.Add);
+            ads.Show(VideoAds.Placement.CurrencyEnergy, rewards.Add);
+            Assert.True(RunUntil(() => rewards.Count > 0));
+            Wait();
+
+            Assert.True(ready);
+            var reward = Assert.Single(rewards);
+            Assert.Equal(RewardType.Energy, reward.Type);
+            Assert.Equal(IronSource.RewardAmount, reward.GetInt());
+            Assert.Equal(new[] { "init(" + Device.IronSourceId + ")", "showRewardedVideo(currency_energy)" }, IronSource.Sent);
+            Assert.Equal(new[] { "Design(incentvideo:open, 0)", "Design(incentvideo:complete, 10)" }, GameAnalytics.Sent);
+            Assert.Contains("SendTag(adViewed, true)", OneSignal.Sent);
+        }
+
+        [Fact]
+        public void WithNoVideoToShowTheCallbackGetsNoReward()
+        {
+            Environment.SetEnvironmentVariable("MMAF_AD_FILL", "0");
+            Boot();
+            var ads = DependantSingleton<VideoAds>.Instance;
+            ads.Initialise(null);
+            Wait();
+            var rewards = new List<Reward>();
+
+            ads.Show(VideoAds.Placement.CurrencySoft, rewards.Add);
+
+            Assert.False(ads.Enabled);
+            Assert.Null(Assert.Single(rewards));
+            Assert.DoesNotContain(IronSource.Sent, s => s.StartsWith("showRewardedVideo"));
+        }
+    }
+
+    public class PlatformOfferWallTests : PlatformWorld
+    {
+        private List<Reward> Show()
+        {
+            Boot();
+            var wall = DependantSingleton<OfferWall>.Instance;
+            wall.Initialise(null);
+            var rewards = new List<Reward>();
+            wall.Show(rewards.Add);
+            Assert.True(RunUntil(() => rewards.Count > 0));
+            Wait();
+            return rewards;
+        }
+
+        [Fact]
+        public void OfferWallPaysItsCreditsAsHardCurrency()
+        {
+            var reward = Assert.Single(this.Show());
+
+            Assert.Equal(RewardType.Hard, reward.Type);
+            Assert.Equal(IronSource.RewardAmount, reward.GetInt());
+            Assert.Equal(new[] { "Design(offerwall:open, 0)", "Design(offerwall:complete, 10)" }, GameAnalytics.Sent);
+            Assert.Equal(new[] { "trackEvent(ADJUST_OFFER_COMPLETE_TOKEN)" }, Adjust.Sent);
+        }
+
+        [Fact]
+        public void OfferWallThatFailsToShowPaysNothing()
+        {
+            Environment.SetEnvironmentVariable("MMAF_AD_FILL", "0");
+
+            Assert.Null(Assert.Single(this.Show()));
+            Assert.Equal(new[] { "Design(offerwall:fail, 0)" }, GameAnalytics.Sent);
+        }
+    }
+
+    public class PlatformFacebookTests : PlatformWorld
+    {
+        private static LanbeTia.Unity.Mmaf.Facebook Facebook
+        {
+            get { return DependantSingleton<LanbeTia.Unity.Mmaf.Facebook>.Instance; }
+        }
+
+        /// <summary>Boots the services and waits for the server to be reached (a second request while the probe runs is refused), then logs in.</summary>
+        private static FacebookLoginStatus Login(out string id)
+        {
+            Device.Initialise();
+            Assert.True(RunUntil(() => CanvasSingleton<Server>.Instance.HasConnection));
+            Facebook.Initialise();
+            FacebookLoginStatus? status = null;
+            string linked = null;
+            Facebook.Login((s, i) => { status = s; linked = i; });
+            Assert.True(RunUntil(() => status != null));
+            id = linked;
+            return status.Value;
+        }
+
+        private static List<Friend> LoadFriends()
+        {
+            List<Friend> friends = null;
+            Facebook.LoadFriends(f => friends = f);
+            Assert.True(RunUntil(() => friends != null));
+            return friends;
+        }
+
+        [Fact]
+        public void LoginLinksTheAccountAndFriendsAreMatchedToGameUsers()
+        {
+            var account = this.Account("Kim");
+            var ann = this.NewAccount("Ann");
+            ann.Socials["facebook"] = "fb2".EncodeStringToBase64();
+            Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", "fb1,Kim;fb2,Ann;fb3,Bob");
+
+            Assert.Equal(FacebookLoginStatus.Success, Login(out string id));
+            Assert.Equal("fb1".EncodeStringToBase64(), id);
+            Assert.Equal(id, account.Socials["facebook"]);
+            Assert.True(Facebook.IsSessionValid());
+
+            var friends = LoadFriends();
+            Assert.Equal(new[] { "fb2", "fb3" }, friends.Select(f => f.Id));
+            Assert.Equal(ann.Id, friends[0].UserId);
+            Assert.Null(friends[1].UserId);
+            Assert.All(friends, f => Assert.NotNull(f.Texture));
+        }
+
+        [Fact]
+        public void LoginWithNoIdentityFailsAndFriendsComeBackEmpty()
+        {
+            this.Account("Kim");
+
+            Assert.Equal(FacebookLoginStatus.LoginFail, Login(out string id));
+            Assert.Null(id);
+            Assert.False(Facebook.IsSessionValid());
+            Assert.Empty(LoadFriends());
+        }
+
+        [Fact]
+        public void LoginThatTheServerCannotLinkIsAMergeFailure()
+        {
+            GameState.User.Initialise("5f0000000000000000000bad", "Kim");
+            Assert.NotNull(this.Server);
+            Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", "fb1,Kim");
+
+            Assert.Equal(FacebookLoginStatus.MergeFail, Login(out string id));
+            Assert.Null(id);
+        }
+    }
+
+    public class PlatformNotificationTests : PlatformWorld
+    {
+        private static NotificationManager Notifications
+        {
+            get { return Singleton<NotificationManager>.Instance; }
+        }
+
+        [Fact]
+        public void LocalNotificationIsScheduledStoredAndCancelled()
+        {
+            Notifications.ScheduleLocal(NotificationType.Energy, 3600);
+
+            var scheduled = Assert.Single(EtceteraAndroid.Scheduled);
+            Assert.Equal("local-energy", scheduled.extraData);
+            Assert.Equal("local-energy-title", scheduled.title);
+            Assert.Equal(3600, scheduled.secondsFromNow);
+            var stored = Assert.Single(GameState.User.Notifications.GetNotifications());
+            Assert.Equal(scheduled.requestCode, stored.AndroidId);
+            Assert.InRange((stored.ExpireTime - Game.Time).TotalSeconds, 3590, 3600);
+            Assert.True(PlayerPrefs.HasKey("user-cache"));
+
+            Notifications.CancelLocalNotification(NotificationType.Energy, true);
+
+            Assert.Empty(EtceteraAndroid.Scheduled);
+            Assert.Empty(GameState.User.Notifications.GetNotifications());
+        }
+
+        [Fact]
+        public void ScheduleKeepsOnePerTypeAndCancelReschedulesTheRest()
+        {
+            Notifications.ScheduleLocal(NotificationType.Energy, 60);
+            Notifications.ScheduleLocal(NotificationType.Sponsor, 7200);
+            Notifications.ScheduleLocal(NotificationType.Energy, 120);
+            Assert.Equal(new[] { "local-sponsor", "local-energy" }, EtceteraAndroid.Scheduled.Select(n => n.extraData));
+
+            Notifications.CancelLocalNotification(NotificationType.Energy, false);
+
+            var rest = Assert.Single(EtceteraAndroid.Scheduled);
+            Assert.Equal("local-sponsor", rest.extraData);
+            Assert.InRange(rest.secondsFromNow, 7190, 7200);
+            Assert.Equal(NotificationType.Sponsor, Assert.Single(GameState.User.Notifications.GetNotifications()).Type);
+        }
+
+        [Fact]
+        public void NothingIsScheduledWhileNotificationsAreOff()
+        {
+            Prefs.AllowNotify = false;
+            try
+            {
+                Notifications.ScheduleLocal(NotificationType.Energy, 60);
+            }
+            finally
+            {
+                Prefs.AllowNotify = true;
+            }
+
+            Assert.Empty(EtceteraAndroid.Scheduled);
+            Assert.Empty(GameState.User.Notifications.GetNotifications());
+        }
+
+        [Fact]
+        public void TheNotificationTheAppWasOpenedFromIsReported()
+        {
+            Notifications.ScheduleLocal(NotificationType.Sponsor, 60);
+            Notifications.ScheduleLocal(NotificationType.Energy, 60);
+            EtceteraAndroid.launchFromNotification(EtceteraAndroid.Scheduled[0].requestCode);
+
+            Notifications.CheckForNotificationData();
+            Notifications.CheckForNotificationData();
+
+            Assert.Equal(new[] { "Design(notification:local-sponsor)" }, GameAnalytics.Sent);
+            Assert.Empty(EtceteraAndroid.Scheduled);
+            Assert.Empty(GameState.User.Notifications.GetNotifications());
+        }
+    }
+
+    public class PlatformBillingTests : PlatformWorld
+    {
+        internal static readonly CurrencyProduct Cash = new CurrencyProduct("cur1", "Cash", new IapInfo("com.example.cash1", 4990000, "USD"), false);
+
+        /// <summary>Starts billing as the boot does, then buys the product.</summary>
+        internal static InAppPurchase Buy(CurrencyProduct product)
+        {
+            Boot();
+            var billing = DependantSingleton<Billing>.Instance;
+            bool ready = false;
+            billing.Initialise(() => ready = true);
+            Assert.True(RunUntil(() => ready));
+            bool answered = false;
+            InAppPurchase purchase = null;
+            billing.Purchase(product, p => { answered = true; purchase = p; });
+            Assert.True(RunUntil(() => answered));
+            return purchase;
+        }
+
+        [Fact]
+        public void PurchaseThatIsNotPaidIsAnsweredWithNoPurchase()
+        {
+            Assert.Null(Buy(Cash));
+            Assert.Equal(new[] { "init()", "purchaseProduct(com.example.cash1)" }, GoogleIAB.Sent);
+        }
+    }
+
+    public class PlatformAnalyticsTests : PlatformWorld
+    {
+        [Fact]
+        public void PaidPurchaseSendsABusinessEventAndAsksAdjustToVerifyIt()
+        {
+            var hud = new GameObject("ShopHud", typeof(RectTransform), typeof(Canvas)).AddComponent<ShopHud>();
+            MonoSingleton<SceneController>.Instance.Initialise(hud);
+            GoogleIAB.SetTestPurchase("com.example.cash1");
+            var purchase = PlatformBillingTests.Buy(PlatformBillingTests.Cash);
+
+            Singleton<MMAFAnalytics>.Instance.IapComplete(purchase);
+
+            Assert.Equal(new[] { "Business(USD, 499, cash, com.example.cash1, ShopHud, " + purchase.Receipt + ", )" }, GameAnalytics.Sent);
+            Assert.Equal(new[] { "VerifyPurchaseAndroid(" + purchase.OrderId + ", " + purchase.PurchaseToken + ", cur1)" }, AdjustPurchase.Sent);
+            Assert.Empty(Adjust.Sent);
+        }
+
+        [Fact]
+        public void ResourceFlowProgressionAndErrorEventsReachGameAnalytics()
+        {
+            var analytics = Singleton<MMAFAnalytics>.Instance;
+
+            analytics.PurchaseEnergy(20, 5);
+            analytics.StoryProgress((int)GAProgressionStatus.Complete, "node3", 250);
+            analytics.StoryProgress((int)GAProgressionStatus.Start, "node4");
+            analytics.ServerTimeout("login timed out");
+
+            Assert.Equal(new[]
+            {
+                "Resource(Sink, cash, 20, energyPurchase, energy)",
+                "Resource(Source, energy, 5, purchaseScreen, energy)",
+                "Progression(Complete, fightStory, node3, 250)",
+                "Progression(Start, fightStory, node4)",
+                "Error(Critical, login timed out\n)"
+            }, GameAnalytics.Sent);
+        }
+    }
+
+    public class PlatformObbTests : PlatformWorld
+    {
+        [Fact]
+        public void OffAndroidLoadingGoesOnToTheStartScene()
+        {
+            var hud = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("LoadingHud"));
+            Assert.False(hud.GetComponent<ObbLoader>().RunningAndroid());
+
+            Engine.Step();
+
+            Assert.Equal("StartHud", SceneManager.GetActiveScene().name);
+            Assert.True(hud == null);
+        }
+    }
+}

@@ -1,0 +1,525 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using GameServer;
+using LanbeTia.Unity;
+using LanbeTia.Unity.Json;
+using LanbeTia.Unity.Mmaf;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Mmaf.Tests
+{
+    /// <summary>
+    /// The game server stand-in, data loaded, an environment behind the screens, texts for the rankings keys, and a
+    /// user with an account on the stand-in who goes to the rankings screen from another screen.
+    /// </summary>
+    public abstract class RankingsWorld : TestWorld
+    {
+        private const string Texts = "\nrankings-tournament-timer-summary-running=Ends in {0}\ndays=days\nhours=hours\nminutes=minutes\nseconds=seconds"
+            + "\nrankings-tournament-level-min=Level {0} needed\nrankings-tournament-currency=Not enough\nrankings-leaguetile-points-league={0}/{1}"
+            + "\ntimer-highest-days={0} days\ndialog-rankings-add-friend=Add {0}?\ndialog-friend-sent=Sent to {0}";
+
+        protected RankingsHud m_Hud;
+        protected EnvironmentController m_Environment;
+
+        protected readonly List<string> m_Errors = new List<string>();
+
+        protected RankingsWorld()
+        {
+            Application.logMessageReceived += this.OnLog;
+            Kimura.Allow = true;
+            Assert.NotNull(this.Server);
+            if (Data.Instance.Fighter == null)
+            {
+                var steps = Data.Instance.Initialise(null);
+                while (steps.MoveNext()) { }
+            }
+            var table = new LocalisationData();
+            typeof(LocalisationData).GetField("m_English", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(table, new TextAsset(Resources.Load<TextAsset>("Localisation/English").text + Texts));
+            Localiser.Instance.Initialise(LanguageType.English, table);
+            this.m_Environment = new GameObject("Environment").AddComponent<EnvironmentController>();
+            MonoSingleton<SceneController>.Instance.Initialise();
+            // Prizes for the first, the second and every other place.
+            this.Weekly.Rewards = System.Text.Json.Nodes.JsonNode.Parse("{\"1\":{\"min\":1,\"max\":1,\"list\":[{\"type\":\"Hard\",\"amount\":50}]},"
+                + "\"2\":{\"min\":2,\"max\":2,\"list\":[{\"type\":\"Soft\",\"amount\":2000}]},\"3\":{\"min\":3,\"max\":100,\"list\":[{\"type\":\"Soft\",\"amount\":500}]}}").AsObject();
+            // The connection is known by the time the screen opens, as after the boot.
+            bool connected = false;
+            CanvasSingleton<Server>.Instance.CheckNetwork(() => connected = true, null);
+            Assert.True(RunUntil(() => connected));
+        }
+
+        private void OnLog(string text, string stack, LogType type)
+        {
+            if (type == LogType.Exception || type == LogType.Error)
+                this.m_Errors.Add(text + " " + stack);
+        }
+
+        public override void Dispose()
+        {
+            Application.logMessageReceived -= this.OnLog;
+            base.Dispose();
+        }
+
+        protected static string L(string key, params object[] args)
+        {
+            return Localiser.Instance.Localise(key, args);
+        }
+
+        /// <summary>An account on the stand-in; with a league the game's user, logged in with a fighter of that level.</summary>
+        protected UserProfile User(string name, string league = null, string state = "", int level = 1)
+        {
+            var fields = new Dictionary<string, string>
+            {
+                { "username", name }, { "email", name + "@mail.example" }, { "password", "pw" },
+                { "question", "q?" }, { "answer", "a" }, { "platform", "google" },
+            };
+            JsonObject data;
+            using (var http = new HttpClient())
+            {
+                data = http.PostAsync(this.Server.BaseAddress + "/v3/account/create", new FormUrlEncodedContent(fields)).Result
+                    .Content.ReadAsStringAsync().Result.ParseJson()["data"];
+            }
+            var user = new UserProfile();
+            user.Initialise(data["id"].String, name);
+            if (league != null)
+            {
+                user.AddFighter(new FighterProfile());
+                user.Network.SetToken(data["token"].String);
+                user.Leaderboard.DeserialiseState(("{\"l\":\"" + league + "\"" + state + "}").ParseJson());
+                MonoSingleton<GameState>.Instance.SetUser(user);
+                GameState.Fighter.State.ForceLevel(level);
+            }
+            return user;
+        }
+
+        protected void Score(string league, string id, string name, int points)
+        {
+            this.Server.State.Board(league)[id] = new ScoreEntry { UserId = id, Username = name, Points = points, Time = DateTime.UtcNow };
+        }
+
+        protected GameServer.Tournament Weekly { get { return this.Server.State.Tournaments[0]; } }
+
+        protected T Panel<T>() where T : Component
+        {
+            return this.m_Hud.GetComponentInChildren<T>(true);
+        }
+
+        protected static string Txt(Component root, string path)
+        {
+            return root.transform.FindComponent<Text>(path).text;
+        }
+
+        protected static bool Shown(Component root, string path)
+        {
+            return root.transform.Find(path).gameObject.activeInHierarchy;
+        }
+
+        /// <summary>Ends a tap on the button at the path, as the button does.</summary>
+        protected static void Press(Component root, string path)
+        {
+            var button = root.transform.FindComponent<RectButton>(path);
+            button.OnTap.End.Invoke(new Interaction(button.transform.ToRect(), button));
+        }
+
+        /// <summary>Goes to the rankings screen and waits until its first panel is filled.</summary>
+        protected void Open()
+        {
+            var from = new GameObject("GymHud", typeof(RectTransform)).AddComponent<RankingsFromScreen>();
+            MonoSingleton<SceneController>.Instance.Initialise(from);
+            from.ToRankings();
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is RankingsHud));
+            this.m_Hud = (RankingsHud)MonoSingleton<SceneController>.Instance.Hud;
+            Assert.True(RunUntil(() => !this.m_Environment.gameObject.activeSelf));
+        }
+
+        protected void WaitForLeagues()
+        {
+            Assert.True(RunUntil(() => Panel<LeagueTilePanel>().Tiles.Count > 0 && Panel<TournamentTilePanel>().Tiles.Any(t => t.Item != null)));
+        }
+
+        protected List<LeaderboardTile> WaitForBoard(int count)
+        {
+            Assert.True(RunUntil(() => Panel<LeaderboardPanel>().gameObject.activeSelf && Panel<LeaderboardTilePanel>().Tiles.Count(t => t.Item != null) == count));
+            Engine.RunFrames(3);
+            return Panel<LeaderboardTilePanel>().Tiles.Where(t => t.Item != null).ToList();
+        }
+
+        /// <summary>Opens the leagues board from the user's league tile.</summary>
+        protected List<LeaderboardTile> OpenLeagueBoard(int count)
+        {
+            this.Open();
+            this.WaitForLeagues();
+            var tile = Panel<LeagueTilePanel>().Tiles.First(t => t.Item.Id == GameState.User.Leaderboard.LeagueId);
+            Press(tile, "Button");
+            return this.WaitForBoard(count);
+        }
+
+        /// <summary>Opens the first tournament's overview from its tile.</summary>
+        protected TournamentOverviewPanel OpenTournament()
+        {
+            this.Open();
+            this.WaitForLeagues();
+            Press(Panel<TournamentTilePanel>().Tiles[0], "Button");
+            var overview = Panel<TournamentOverviewPanel>();
+            Assert.True(RunUntil(() => overview.gameObject.activeSelf && !Panel<LeaguesPanel>().gameObject.activeSelf));
+            Engine.RunFrames(2);
+            return overview;
+        }
+
+        /// <summary>A screen that the rankings screen is reached from.</summary>
+        public class RankingsFromScreen : HudController
+        {
+            public void ToRankings()
+            {
+                this.ToScreen(typeof(RankingsHud).Name);
+            }
+        }
+    }
+
+    public class RankingsHudTests : RankingsWorld
+    {
+        [Fact]
+        public void TheHudOpensOnTheLeaguesWithTheLeagueTilesAndTournaments()
+        {
+            this.User("Kim", "c", ",\"p\":\"250\"");
+            this.Open();
+            this.WaitForLeagues();
+
+            Assert.True(Panel<LeaguesPanel>().gameObject.activeSelf);
+            Assert.False(Panel<LeaderboardPanel>().gameObject.activeSelf || Panel<ProvingGroundsPanel>().gameObject.activeSelf || Panel<TournamentOverviewPanel>().gameObject.activeSelf);
+            // League "a" is left out and a last "e" league is added; leagues above the user's are locked.
+            var leagues = Panel<LeagueTilePanel>().Tiles;
+            Assert.Equal(new[] { "b", "c", "d", "e", "e" }, leagues.Select(t => t.Item.Id));
+            Assert.Equal(new[] { false, false, true, true, true }, leagues.Select(t => Shown(t, "Locked")));
+            Assert.Equal(L("rankings-leaguetile-complete"), Txt(leagues[0], "Button/Summary/Txt"));
+            Assert.Equal("250/1,000", Txt(leagues[1], "Button/Summary/Txt"));
+            Assert.True(Shown(leagues[1], "Fx"));
+            Assert.Equal(new[] { "Weekly Open", "Champions Cup" }, Panel<TournamentTilePanel>().Tiles.Select(t => t.Item.Name));
+            Engine.RunFrames(2);
+            Assert.Equal("7 days", Txt(Panel<TournamentTilePanel>().Tiles[0], "Button/Timer/TxtTime"));
+            Assert.Empty(this.m_Errors);
+        }
+
+        [Fact]
+        public void AUserStillProvingOpensOnTheProvingGroundsWithItsStepsLit()
+        {
+            this.User("Kim", "", ",\"pp\":3");
+            this.Open();
+
+            var proving = Panel<ProvingGroundsPanel>();
+            Assert.True(proving.gameObject.activeSelf);
+            Assert.False(Panel<LeaguesPanel>().gameObject.activeSelf);
+            Assert.Equal(new[] { true, true, true, false, false }, Dividers(proving));
+            Assert.Equal(0.6f, proving.transform.FindComponent<Image>("ProvingBar/Bar/ImgFill").fillAmount, 3);
+            Assert.Empty(this.m_Errors);
+        }
+
+        private static IEnumerable<bool> Dividers(Component panel)
+        {
+            return panel.transform.Find("ProvingBar/Dividers").Cast<Transform>().Select(d => d.Find("On").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AnimatedProvingStepsLightOnlyOnceHalfwayIn()
+        {
+            this.User("Kim", "", ",\"pp\":1");
+            this.Open();
+            var proving = Panel<ProvingGroundsPanel>();
+            var bar = proving.GetComponentInChildren<ProvingGroundsBar>();
+            bool done = false;
+            bar.IncreaseTo(2, 1f, () => done = true);
+            Engine.Step(0.3f);
+            Assert.Equal(new[] { true, false, false, false, false }, Dividers(proving));
+            Assert.True(RunUntil(() => done));
+            Assert.Equal(new[] { true, true, false, false, false }, Dividers(proving));
+        }
+    }
+
+    public class RankingsLeaderboardTests : RankingsWorld
+    {
+        [Fact]
+        public void TheLeagueBoardListsTheServersStandingsWithThePlayersTilePinned()
+        {
+            var kim = this.User("Kim", "c");
+            this.Score("c", "5f0000000000000000000b01", "Bo", 300);
+            this.Score("c", "5f0000000000000000000b02", "Cy", 200);
+            this.Score("c", kim.Id, "Kim", 250);
+            this.Score("b", "5f0000000000000000000b03", "Di", 900);
+
+            var tiles = this.OpenLeagueBoard(3);
+            Assert.Equal(new[] { "Bo", "Kim", "Cy" }, tiles.Select(t => Txt(t, "Button/TxtUsername")));
+            Assert.Equal(new[] { "300", "250", "200" }, tiles.Select(t => Txt(t, "Button/Points/Txt")));
+            Assert.True(Shown(tiles[0], "Button/Rank/Top") && !Shown(tiles[0], "Button/Rank/Number"));
+
+            var board = Panel<LeaderboardPanel>();
+            var pinned = board.transform.FindComponent<LeaderboardTile>("Board/Player");
+            Assert.Equal(kim.Id, pinned.Id);
+            Assert.Equal(2, pinned.Item.Rank);
+            Assert.Equal("Kim", Txt(pinned, "Button/TxtUsername"));
+            Assert.Equal(L("rankings-leagues-title"), Txt(board, "Board/BoardTitle/TxtTitle"));
+            Assert.False(Shown(board, "Board/BoardTitle/Timer") || Shown(board, "Cost/1") || Shown(board, "Reward"));
+            Assert.Equal(string.Empty, Txt(board, "Board/TxtInfo"));
+            Assert.Empty(this.m_Errors);
+        }
+
+        [Fact]
+        public void TheFriendsBoardListsOnlyFriendsAndThePlayer()
+        {
+            var bo = this.User("Bo");
+            var kim = this.User("Kim", "c");
+            kim.Friends.Add(FriendList.Friend, bo.Id);
+            this.Score("c", bo.Id, "Bo", 300);
+            this.Score("c", "5f0000000000000000000b02", "Cy", 200);
+            this.Score("c", kim.Id, "Kim", 250);
+
+            this.Open();
+            this.WaitForLeagues();
+            Press(Panel<LeaguesPanel>(), "BtnFriends");
+            var tiles = this.WaitForBoard(2);
+            Assert.Equal(new[] { "Bo", "Kim" }, tiles.Select(t => t.Item.Username));
+            Assert.Equal(LeaderboardType.Friends, LeaderboardPanel.CurrentType);
+            Assert.Equal(L("rankings-scores-title-friends"), Txt(Panel<LeaderboardPanel>(), "Board/ScoreTitle/TxtTitle"));
+            Assert.Equal(kim.Id, Panel<LeaderboardPanel>().transform.FindComponent<LeaderboardTile>("Board/Player").Id);
+            Assert.Empty(this.m_Errors);
+        }
+
+        [Fact]
+        public void BoardsSwitchInPlaceAndAPlayerWithoutFriendsIsTold()
+        {
+            var kim = this.User("Kim", "c");
+            this.Score("c", "5f0000000000000000000b01", "Bo", 300);
+            this.Score("c", kim.Id, "Kim", 250);
+            this.OpenLeagueBoard(2);
+            var board = Panel<LeaderboardPanel>();
+
+            Press(board, "BtnFriends");
+            Assert.Equal("Kim", this.WaitForBoard(1).Single().Item.Username);
+            Assert.Equal(L("friend-no-friends"), Txt(board, "Board/TxtInfo"));
+            Assert.Equal(LeaderboardType.Friends, board.Type);
+
+            Press(board, "BtnLeagues");
+            Assert.Equal(2, this.WaitForBoard(2).Count);
+            Assert.Equal(string.Empty, Txt(board, "Board/TxtInfo"));
+
+            // The score title of the leagues board goes back to the leagues.
+            Press(board, "Board/ScoreTitle");
+            Assert.True(RunUntil(() => Panel<LeaguesPanel>().gameObject.activeSelf && !board.gameObject.activeSelf));
+        }
+    }
+
+    public class RankingsFriendTests : RankingsWorld
+    {
+        private LeaderboardTile Tile(string name)
+        {
+            return Panel<LeaderboardTilePanel>().Tiles.First(t => t.Item != null && t.Item.Username == name);
+        }
+
+        [Fact]
+        public void AFriendRequestIsSentFromALeaderboardTile()
+        {
+            var bo = this.User("Bo");
+            var kim = this.User("Kim", "c");
+            this.Score("c", bo.Id, "Bo", 300);
+            this.Score("c", kim.Id, "Kim", 250);
+            this.OpenLeagueBoard(2);
+
+            Press(this.Tile("Bo"), "Button");
+            var dialogs = CanvasSingleton<Dialogger>.Instance;
+            Assert.True(RunUntil(() => dialogs.ActiveDialog is DialogConfirm));
+            var confirm = dialogs.ActiveDialog;
+            Assert.Equal("Add Bo?", Txt(confirm, "Dialog/Content/TxtBody"));
+            Press(confirm, "Dialog/BtnPrimary");
+
+            Assert.True(kim.Friends.Contains(FriendList.Pending, bo.Id));
+            Assert.True(RunUntil(() => this.Server.State.Accounts[kim.Id].Outgoing.Contains(bo.Id)));
+            Assert.True(RunUntil(() => dialogs.ActiveDialog != null && !(dialogs.ActiveDialog is DialogConfirm)));
+            Assert.Equal("Sent to Bo", Txt(dialogs.ActiveDialog, "Dialog/Content/TxtBody"));
+            Assert.Contains(kim.Id, this.Server.State.Accounts[bo.Id].Incoming);
+            Assert.Empty(this.m_Errors);
+        }
+
+        [Fact]
+        public void TheOwnTileIsIgnoredAKnownUserIsToldAndARefusedRequestIsUndone()
+        {
+            var bo = this.User("Bo");
+            var cy = this.User("Cy");
+            var kim = this.User("Kim", "c");
+            kim.Friends.Add(FriendList.Friend, bo.Id);
+            foreach (var u in new[] { bo, cy, kim })
+            {
+                this.Score("c", u.Id, u.Name, 100);
+            }
+            this.OpenLeagueBoard(3);
+            var dialogs = CanvasSingleton<Dialogger>.Instance;
+
+            Press(this.Tile("Kim"), "Button");
+            Engine.RunFrames(5);
+            Assert.False(dialogs.HasDialog);
+
+            Press(this.Tile("Bo"), "Button");
+            Assert.True(RunUntil(() => dialogs.ActiveDialog != null));
+            Assert.Equal(L("dialog-rankings-add-exists", "Bo"), Txt(dialogs.ActiveDialog, "Dialog/Content/TxtBody"));
+            Press(dialogs.ActiveDialog, "Dialog/BtnPrimary");
+            Assert.True(RunUntil(() => !dialogs.HasDialog));
+
+            // The server already holds them as friends: it refuses, and the pending mark goes again.
+            this.Server.State.Accounts[kim.Id].Friends.Add(cy.Id);
+            Press(this.Tile("Cy"), "Button");
+            Assert.True(RunUntil(() => dialogs.ActiveDialog is DialogConfirm));
+            Press(dialogs.ActiveDialog, "Dialog/BtnPrimary");
+            Assert.True(kim.Friends.Contains(FriendList.Pending, cy.Id));
+            Assert.True(RunUntil(() => !kim.Friends.Contains(FriendList.Pending, cy.Id)));
+        }
+    }
+
+    public class RankingsTournamentTests : RankingsWorld
+    {
+        [Fact]
+        public void TheOverviewShowsTheCountdownRewardsCostAndWhatStopsTheUserEntering()
+        {
+            this.Weekly.MinLevel = 10;
+            this.User("Kim", "c");
+            GameState.User.Soft.Add(500);
+            var overview = this.OpenTournament();
+
+            Assert.Equal("Weekly Open", Txt(overview, "TxtTitle"));
+            Assert.Matches("^Ends in " + (this.Weekly.End - DateTime.UtcNow).Days + " days [0-9]+ hours [0-9]+ minutes", Txt(overview, "TxtSummary"));
+            Assert.Equal(new[] { "50", "2000", "500" }, new[] { "1", "2", "3" }.Select(i => Txt(overview, "Rewards/" + i + "/Value/Txt")));
+            Assert.Equal(L("rankings-tournament-prize-1"), Txt(overview, "Rewards/1/TxtTitle"));
+            Assert.Equal("100", Txt(overview, "Cost/1/Item/Txt"));
+            Assert.True(Shown(overview, "Enter_Buttons/1") && !Shown(overview, "Enter_Buttons/0"));
+            Assert.True(Shown(overview, "TxtWarning"));
+            Assert.Equal("Level 10 needed", Txt(overview, "TxtWarning"));
+            Assert.False(overview.transform.FindComponent<RectButton>("Enter_Buttons/1").Interactable);
+
+            // Once levelled up, only the currency is missing.
+            GameState.Fighter.State.ForceLevel(10);
+            GameState.User.Soft.Spend(450);
+            Engine.RunFrames(2);
+            Assert.Equal("Not enough", Txt(overview, "TxtWarning"));
+            GameState.User.Soft.Add(100);
+            Engine.RunFrames(2);
+            Assert.False(Shown(overview, "TxtWarning"));
+            Assert.True(overview.transform.FindComponent<RectButton>("Enter_Buttons/1").Interactable);
+            Assert.Empty(this.m_Errors);
+        }
+
+        [Fact]
+        public void EnteringPaysJoinsAndShowsTheTournamentsBoard()
+        {
+            var kim = this.User("Kim", "c");
+            kim.Soft.Add(150);
+            var overview = this.OpenTournament();
+            Press(overview, "Enter_Buttons/1");
+
+            Assert.Equal(50, kim.Soft.Current);
+            var tiles = this.WaitForBoard(1);
+            Assert.Equal(kim.Id, tiles[0].Id);
+            Assert.True(this.Weekly.Entrants.ContainsKey(kim.Id));
+            Assert.True(kim.Tournaments.HasEntered(this.Weekly.Id));
+            var board = Panel<LeaderboardPanel>();
+            Assert.Equal(LeaderboardType.Tournament, board.Type);
+            Assert.True(Shown(board, "Board/BoardTitle/Timer") && Shown(board, "Cost/1"));
+            Assert.Equal("1", Txt(board, "Cost/1/Item/Txt"));
+            // The player's percentile (100) earns the third prize.
+            Assert.True(Shown(board, "Reward"));
+            Assert.Equal("500", Txt(board, "Reward/Value/Txt"));
+            Assert.Empty(this.m_Errors);
+        }
+
+        [Fact]
+        public void ARefusedEntryStaysOnTheOverview()
+        {
+            var kim = this.User("Kim", "c");
+            kim.Soft.Add(150);
+            var overview = this.OpenTournament();
+            this.Weekly.Start = DateTime.UtcNow.AddDays(1);
+            Press(overview, "Enter_Buttons/1");
+            Assert.True(RunUntil(() => CanvasSingleton<Server>.Instance.Nuggets.Count == 0));
+            Engine.RunFrames(10);
+            Assert.True(overview.gameObject.activeSelf);
+            Assert.False(Panel<LeaderboardPanel>().gameObject.activeSelf);
+            Assert.False(kim.Tournaments.HasEntered(this.Weekly.Id));
+            Assert.Empty(this.Weekly.Entrants);
+            Assert.Empty(this.m_Errors);
+        }
+
+        [Fact]
+        public void AnEnteredTournamentsTileOpensItsBoard()
+        {
+            var kim = this.User("Kim", "c");
+            List<LanbeTia.Unity.Mmaf.Tournament> list = null;
+            MonoSingleton<Kimura>.Instance.GetTournaments(t => list = t, null);
+            Assert.True(RunUntil(() => list != null));
+            kim.Tournaments.AddTournament(list[0], "j");
+            this.Open();
+            this.WaitForLeagues();
+            Press(Panel<TournamentTilePanel>().Tiles[0], "Button");
+            this.WaitForBoard(0);
+            Assert.Equal(LeaderboardType.Tournament, Panel<LeaderboardPanel>().Type);
+            Assert.False(Panel<TournamentOverviewPanel>().gameObject.activeSelf);
+            Assert.Empty(this.m_Errors);
+        }
+    }
+
+    public class RankingsFightTests : RankingsWorld
+    {
+        [Fact]
+        public void FightFromTheLeagueBoardGoesToTheLeaguesLobby()
+        {
+            var kim = this.User("Kim", "c");
+            this.Score("c", kim.Id, "Kim", 250);
+            this.OpenLeagueBoard(1);
+            Press(Panel<LeaderboardPanel>(), "BtnFight");
+
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is LobbyVersusHud));
+            Assert.Equal("c", LobbyVersusHud.Lobby);
+            Assert.True(this.m_Environment.gameObject.activeSelf);
+            Assert.Empty(this.m_Errors);
+        }
+
+        [Fact]
+        public void ATournamentFightIsPaidForAndGoesToTheTournamentsLobby()
+        {
+            var kim = this.User("Kim", "c");
+            kim.Soft.Add(100);
+            GameState.Fighter.Energy.Spend(GameState.Fighter.Energy.Current);
+            var overview = this.OpenTournament();
+            Press(overview, "Enter_Buttons/1");
+            this.WaitForBoard(1);
+            Singleton<CombatInfo>.Instance.ArenaType = ArenaType.None;
+
+            // Without the energy a fight costs, the button is off and does nothing.
+            var board = Panel<LeaderboardPanel>();
+            Assert.False(board.transform.FindComponent<RectButton>("BtnFight").Interactable);
+            Press(board, "BtnFight");
+            Engine.RunFrames(10);
+            Assert.Equal(ArenaType.None, Singleton<CombatInfo>.Instance.ArenaType);
+
+            GameState.Fighter.Energy.Add(1);
+            Press(board, "BtnFight");
+            Assert.Equal(0, GameState.Fighter.Energy.Current);
+            Assert.Equal(ArenaType.ImmafLarge, Singleton<CombatInfo>.Instance.ArenaType);
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is LobbyVersusHud));
+            Assert.Equal(this.Weekly.Id, LobbyVersusHud.Lobby);
+            Assert.Empty(this.m_Errors);
+        }
+
+        [Fact]
+        public void AUserWhoseSessionTheServerDoesNotKnowIsLoggedOutAndSentToLogIn()
+        {
+            var kim = this.User("Kim", "", ",\"pp\":2");
+            this.Server.State.Accounts.Remove(kim.Id);
+            this.Open();
+            Press(Panel<ProvingGroundsPanel>(), "BtnFight");
+            Assert.True(RunUntil(() => CanvasSingleton<Dialogger>.Instance.ActiveDialog is LoginDialog));
+            Assert.False(kim.Network.LoggedIn);
+            Assert.IsType<RankingsHud>(MonoSingleton<SceneController>.Instance.Hud);
+        }
+    }
+}

@@ -1,0 +1,551 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using LanbeTia.Unity;
+using LanbeTia.Unity.Json;
+using LanbeTia.Unity.Mmaf;
+using UnityEngine;
+using Xunit;
+
+namespace Mmaf.Tests
+{
+    /// <summary>A fresh user, the errors the game logs, taps through the button manager.</summary>
+    public abstract class UiWorld : TestWorld
+    {
+        protected readonly List<string> m_Errors = new List<string>();
+
+        protected UiWorld()
+        {
+            Application.logMessageReceived += this.OnLog;
+            MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
+        }
+
+        /// <summary>Loads the game's data tables once.</summary>
+        protected static void LoadData()
+        {
+            if (Data.Instance.Fighter == null)
+            {
+                var steps = Data.Instance.Initialise(null);
+                while (steps.MoveNext()) { }
+            }
+        }
+
+        protected static Dialogger Dialogs { get { return CanvasSingleton<Dialogger>.Instance; } }
+
+        protected static ButtonManager Buttons { get { return PrefabSingleton<ButtonManager>.Instance; } }
+
+        /// <summary>Presses and releases the pointer at the screen point, a frame each.</summary>
+        protected static void Tap(float x, float y)
+        {
+            var point = new Vector2(x, y);
+            Engine.SetMouse(point, true);
+            Engine.Step();
+            Engine.SetMouse(point, false);
+            Engine.Step();
+        }
+
+        protected static void Wait(float seconds)
+        {
+            Engine.RunFrames((int)(seconds * 30f) + 1);
+        }
+
+        /// <summary>Makes a bare screen of that type the current one.</summary>
+        protected static T OnScreen<T>() where T : HudController
+        {
+            var hud = new GameObject(typeof(T).Name, typeof(RectTransform), typeof(Canvas)).AddComponent<T>();
+            MonoSingleton<SceneController>.Instance.Initialise(hud);
+            return hud;
+        }
+
+        /// <summary>A screen-wide canvas below the canvas singletons.</summary>
+        protected static Transform NewCanvas()
+        {
+            return new GameObject("Hud", typeof(RectTransform), typeof(Canvas)).transform;
+        }
+
+        /// <summary>A copy of the prefab on a new canvas.</summary>
+        protected static T Spawn<T>(string prefab) where T : Component
+        {
+            return Utilities.Clone<T>(Resources.Load<GameObject>(prefab), NewCanvas());
+        }
+
+        /// <summary>Gives the user a new fighter (data loaded), who becomes the game's.</summary>
+        protected static FighterProfile AddFighter()
+        {
+            LoadData();
+            var fighter = new FighterProfile();
+            GameState.User.AddFighter(fighter);
+            return fighter;
+        }
+
+        protected static string TextAt(Component root, string path)
+        {
+            return root.transform.FindComponent<UnityEngine.UI.Text>(path).text;
+        }
+
+        /// <summary>A button of the screen below the canvas singletons, centred, that counts its taps.</summary>
+        protected static Func<int> ScreenButton()
+        {
+            var go = new GameObject("Btn", typeof(RectTransform));
+            go.transform.SetParent(NewCanvas(), false);
+            go.GetComponent<RectTransform>().sizeDelta = new Vector2(300f, 300f);
+            int taps = 0;
+            go.AddComponent<RectButton>().OnTap.End.AddListener(e => taps++);
+            return () => taps;
+        }
+
+        protected void AssertNoErrors()
+        {
+            Assert.True(this.m_Errors.Count == 0, string.Join("\n", this.m_Errors));
+        }
+
+        private void OnLog(string text, string stack, LogType type)
+        {
+            if (type == LogType.Exception || type == LogType.Error)
+                this.m_Errors.Add(text + " " + stack);
+        }
+
+        public override void Dispose()
+        {
+            Application.logMessageReceived -= this.OnLog;
+            base.Dispose();
+        }
+    }
+
+    public class UiDialogTests : UiWorld
+    {
+        [Fact]
+        public void InfoDialogOpensClosesAndQueuedDialogsShowLastInFirstOut()
+        {
+            var dialogs = new[] { Dialogs.Info(), Dialogs.Info(), Dialogs.Info() };
+            var closed = new List<int>();
+            int opened = 0;
+            for (int i = 0; i < dialogs.Length; i++)
+            {
+                int index = i;
+                dialogs[i].Closed += () => closed.Add(index);
+                dialogs[i].Opened += () => opened++;
+            }
+            dialogs[2].SetText("body");
+            Wait(0.5f);
+            Assert.Equal(3, opened);
+            Assert.Same(dialogs[2], Dialogs.ActiveDialog);
+            Assert.Equal(Localiser.Instance.Localise("dialog-body"), TextAt(dialogs[2], "Dialog/Content/TxtBody"));
+
+            // The primary button with no handler closes the shown dialog; the last queued one shows next.
+            for (int expected = 2; expected >= 0; expected--)
+            {
+                Tap(640, 360);
+                Wait(0.5f);
+                Assert.Equal(expected, closed[closed.Count - 1]);
+                Assert.True(dialogs[expected] == null);
+                Assert.Same(expected > 0 ? dialogs[expected - 1] : null, Dialogs.ActiveDialog);
+            }
+            Assert.False(Dialogs.HasDialog);
+            Assert.False(Dialogs.transform.Find("Canvas").gameObject.activeSelf);
+            Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void ConfirmDialogCallsBackTheChosenButton()
+        {
+            var dialog = Dialogs.Confirm();
+            var chosen = new List<string>();
+            dialog.BtnPrimary += () => chosen.Add("primary");
+            dialog.BtnSecondary += () => chosen.Add("secondary");
+            Wait(0.5f);
+
+            Tap(840, 360);
+            Tap(440, 360);
+            Tap(440, 360);
+            Tap(100, 100);
+
+            // The primary button turns itself off once pressed; a handled button leaves the dialog up.
+            Assert.Equal(new[] { "secondary", "primary" }, chosen);
+            Assert.Same(dialog, Dialogs.ActiveDialog);
+        }
+
+        [Fact]
+        public void ConfirmDialogWithoutHandlerClosesOnTheSecondButton()
+        {
+            Dialogs.Confirm();
+            Wait(0.5f);
+            Tap(840, 360);
+            Wait(0.5f);
+            Assert.False(Dialogs.HasDialog);
+        }
+
+        [Fact]
+        public void RewardDialogGrantsAndSavesItsReward()
+        {
+            LoadData();
+            var hud = OnScreen<ShopHud>();
+            GameState.User.Soft.Add(20);
+            var dialog = Dialogs.Reward();
+            dialog.Initialise(new Reward(RewardType.Soft, 50));
+
+            Assert.Equal(70, GameState.User.Soft.Current);
+            var saved = GameState.Load(PlayerPrefs.GetString("user-cache").ParseJson());
+            Assert.Equal(70, saved.Soft.Current);
+            Assert.Equal("50", TextAt(dialog, "Dialog/Content/TxtAmount"));
+
+            Wait(0.5f);
+            Assert.False(Dialogs.HasCloseableDialog());
+            Assert.False(hud.GetComponent<Canvas>().enabled);
+            Tap(640, 360);
+            Wait(1f);
+            this.AssertNoErrors();
+            Assert.False(Dialogs.HasDialog);
+            Assert.True(hud.GetComponent<Canvas>().enabled);
+            Assert.Equal(70, GameState.User.Soft.Current);
+        }
+
+        [Fact]
+        public void ClosingOrDestroyingAQueuedDialogLeavesTheShownOne()
+        {
+            var first = Dialogs.Info();
+            var second = Dialogs.Info();
+            Assert.True(Dialogs.HasCloseableDialog());
+
+            Dialogs.DestroyDialog(first);
+            Engine.Step();
+            Assert.True(first == null);
+            Assert.Same(second, Dialogs.ActiveDialog);
+
+            bool called = false;
+            Dialogs.CloseDialog(() => called = true);
+            Wait(0.5f);
+            Assert.True(called);
+            Assert.False(Dialogs.HasDialog);
+
+            // With nothing open the callback runs at once.
+            called = false;
+            Dialogs.CloseDialog(() => called = true);
+            Assert.True(called);
+        }
+
+        [Fact]
+        public void PurgeDestroysEveryDialogAndGivesTheInputBack()
+        {
+            var dialogs = new[] { Dialogs.Info(), Dialogs.Confirm(), Dialogs.Info() };
+            Dialogs.PurgeDialogs();
+            Engine.Step();
+            Assert.All(dialogs, d => Assert.True(d == null));
+            Assert.False(Dialogs.HasDialog);
+            Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
+        }
+    }
+
+    public class UiButtonTests : UiWorld
+    {
+        [Fact]
+        public void OnlyTheShownDialogTakesTheTapFromTheScreenBelow()
+        {
+            var screenTaps = ScreenButton();
+            var below = Dialogs.Info();
+            var shown = Dialogs.Info();
+            Wait(0.5f);
+            Assert.Equal("Untagged", below.tag);
+            Assert.Equal(Dialog.Tag, shown.tag);
+
+            Tap(640, 360);
+            Wait(0.5f);
+            Assert.True(shown == null);
+            Assert.True(below != null);
+            Assert.Equal(0, screenTaps());
+
+            Tap(640, 360);
+            Wait(0.5f);
+            Tap(640, 360);
+            Assert.False(Dialogs.HasDialog);
+            Assert.Equal(1, screenTaps());
+        }
+
+        [Fact]
+        public void InputOffOrReleasingOffTheButtonIsNoTap()
+        {
+            var taps = ScreenButton();
+            Engine.Step();
+
+            Buttons.ToggleInput(false);
+            Tap(640, 360);
+            Buttons.ToggleInput(true);
+            Assert.Equal(0, taps());
+
+            Engine.SetMouse(new Vector2(640, 360), true);
+            Engine.Step();
+            Engine.SetMouse(new Vector2(100, 100), true);
+            Engine.Step();
+            Engine.SetMouse(new Vector2(100, 100), false);
+            Engine.Step();
+            Assert.Equal(0, taps());
+
+            Tap(700, 400);
+            Assert.Equal(1, taps());
+        }
+
+        [Fact]
+        public void TagsGoBackToThePreviousOne()
+        {
+            Buttons.SetCurrentTag(SideMenu.Tag);
+            Buttons.SetCurrentTag(Dialog.Tag);
+            Buttons.SetCurrentTag(Dialog.Tag);
+            Buttons.ClearCurrentTag();
+            Assert.Equal(SideMenu.Tag, Buttons.CurrentTag);
+            Buttons.ClearCurrentTag();
+            Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
+        }
+    }
+
+    public class UiToastTests : UiWorld
+    {
+        private static Transform ToastCanvas { get { return CanvasSingleton<Toaster>.Instance.transform.Find("Canvas"); } }
+
+        [Fact]
+        public void ToastPopsAndIsDismissedByTapAndByTime()
+        {
+            var toaster = CanvasSingleton<Toaster>.Instance;
+            toaster.AddSlice(ToastFactory.Reward());
+            toaster.PopupToast();
+            var toast = UnityEngine.Object.FindObjectOfType<InfoToast>();
+            Assert.NotNull(toast);
+            Assert.Equal(Localiser.Instance.Localise("toast-reward"), TextAt(toast, "Button/Body/Txt"));
+
+            Wait(0.2f);
+            Tap(640, 360);
+            Wait(0.6f);
+            Assert.True(toast == null);
+
+            toaster.AddSlice(ToastFactory.FriendAccepted("Ann"));
+            toaster.PopupToast();
+            toast = UnityEngine.Object.FindObjectOfType<InfoToast>();
+            Wait(Toast.CookTime - 0.5f);
+            Assert.True(toast != null);
+            Wait(1.2f);
+            Assert.True(toast == null);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void APopShowsAtMostThreeSlicesOneAtATimeTheNewestOfEachType()
+        {
+            var toaster = CanvasSingleton<Toaster>.Instance;
+            toaster.AddSlice(ToastFactory.FriendReceived("Old"));
+            toaster.AddSlice(ToastFactory.Reward());
+            toaster.AddSlice(ToastFactory.FriendReceived("New"));
+            toaster.AddSlice(ToastFactory.Discipline());
+            toaster.AddSlice(ToastFactory.CannotUnequip());
+            toaster.PopupToast();
+            Assert.Equal(3, ToastCanvas.childCount);
+
+            var shown = new List<string>();
+            for (int i = 0; i < 4; i++)
+            {
+                var toast = UnityEngine.Object.FindObjectOfType<InfoToast>();
+                if (toast == null)
+                    break;
+                shown.Add(TextAt(toast, "Button/Body/Txt"));
+                toaster.DismissToast();
+                Wait(0.6f);
+            }
+            Assert.Equal(new[] { "toast-reward", "toast-friend-received", "toast-discipline" }.Select(k => Localiser.Instance.Localise(k, "New")), shown);
+
+            // The slices left out were dropped; a new pop takes new slices only.
+            toaster.PopupToast();
+            Assert.Equal(0, ToastCanvas.childCount);
+            toaster.AddSlice(ToastFactory.GameStateSave());
+            toaster.PopupToast();
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<SaveToast>());
+        }
+    }
+
+    public class UiTileTests : UiWorld
+    {
+        [Fact]
+        public void TilePanelListsDataSelectsATileAndScrolls()
+        {
+            var panel = Spawn<QuestionTilePanel>("Panels/QuestionTilePanel");
+            var data = Enumerable.Range(0, 10).Select(i => new GameData("q" + i, "Question " + i)).ToList();
+            bool shown = false;
+            panel.Populate(data, TransitionDirection.Forward, () => shown = true);
+            Assert.True(RunUntil(() => shown, 100));
+
+            // Five pooled tiles of 100 points in a 300-point window, the first at the top (y 510).
+            Assert.Equal(new[] { "q0", "q1", "q2", "q3", "q4" }, panel.Tiles.Select(t => t.Id));
+            Assert.Equal("Question 0", TextAt(panel.Tiles[0], "Button/Txt"));
+            QuestionTile selected = null;
+            panel.Selected += t => selected = t;
+            Tap(640, 360);
+            Assert.Equal("q1", selected.Id);
+            panel.SetSelected(selected.Data);
+
+            panel.SnapTo("q7");
+            Engine.Step();
+            Assert.Equal(new[] { "q5", "q6", "q7", "q8", "q9" }, panel.Tiles.Select(t => t.Id));
+            Assert.Equal("Question 7", TextAt(panel.Find("q7"), "Button/Txt"));
+
+            // A drag down the list brings the first tiles back; the selection follows its data.
+            for (int y = 500; y >= 0; y -= 50)
+            {
+                Engine.SetMouse(new Vector2(640, y), true);
+                Engine.Step();
+            }
+            Engine.SetMouse(new Vector2(640, 0), false);
+            Wait(2f);
+            Assert.Equal("q0", panel.Tiles[0].Id);
+            Assert.Equal("q1", panel.SelectedId);
+            Assert.Same(selected, panel.Find("q1"));
+            Assert.Equal("q1", selected.Id);
+            this.AssertNoErrors();
+        }
+    }
+
+    public class UiSideMenuTests : UiWorld
+    {
+        [Fact]
+        public void SideMenuRaisesThePressedEntry()
+        {
+            var screenTaps = ScreenButton();
+            var menu = Spawn<SideMenu>("Panels/SideMenu");
+            var pressed = new List<SideMenuBtn>();
+            menu.BtnPressed += b => pressed.Add(b);
+
+            menu.OnBtnOpen(null);
+            Tap(640, 360);
+            Wait(0.3f);
+            Assert.Equal(SideMenu.Tag, Buttons.CurrentTag);
+            var entries = menu.GetComponentsInChildren<SideMenuTile>().Select(t => t.Item.Btn).ToList();
+            Assert.Equal(8, entries.Count);
+            Assert.Contains(SideMenuBtn.Login, entries);
+            Assert.DoesNotContain(SideMenuBtn.Logout, entries);
+
+            // Entries are 80 points high from the top of the screen: the fifth is Login.
+            Tap(640, 360);
+            Assert.Empty(pressed);
+            Wait(0.3f);
+            Assert.Equal(new[] { SideMenuBtn.Login }, pressed);
+            Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
+            Assert.Empty(menu.GetComponentsInChildren<SideMenuTile>());
+            Assert.Equal(0, screenTaps());
+            this.AssertNoErrors();
+        }
+    }
+
+    public class UiBarTests : UiWorld
+    {
+        [Fact]
+        public void CurrencyAndEnergyBarsShowTheUsersValuesAndOpenTheirDialogs()
+        {
+            var fighter = AddFighter();
+            GameState.User.Hard.Add(12345678);
+            GameState.User.Soft.Add(2500);
+            fighter.Energy.Add(2);
+            var bar = Spawn<StandardTopBar>("Bars/StandardTopBar");
+            bar.UpdateFields();
+            Assert.Equal(9999999.ToString("N0"), TextAt(bar, "CurrencyBar/Button/Hard/Txt"));
+            Assert.Equal(2500.ToString("N0"), TextAt(bar, "CurrencyBar/Button/Soft/Txt"));
+            Assert.Equal("2/10", TextAt(bar, "EnergyBar/Button/Bar/Txt"));
+            Assert.True(bar.transform.Find("EnergyBar/Button/FxEmpty").gameObject.activeSelf);
+
+            Tap(440, 360);
+            var dialog = Assert.IsType<CurrencyDialog>(Dialogs.ActiveDialog);
+            Assert.Equal(Localiser.Instance.Localise("dialog-currency-hard-title"), TextAt(dialog, "Dialog/TxtTitle"));
+            GameState.User.Soft.Add(500);
+            Wait(0.5f);
+            Tap(640, 360);
+            Wait(0.5f);
+            Assert.False(Dialogs.HasDialog);
+            Assert.Equal(3000.ToString("N0"), TextAt(bar, "CurrencyBar/Button/Soft/Txt"));
+
+            Tap(840, 360);
+            dialog = Assert.IsType<CurrencyDialog>(Dialogs.ActiveDialog);
+            Assert.Equal(Localiser.Instance.Localise("dialog-currency-energy-title"), TextAt(dialog, "Dialog/TxtTitle"));
+
+            // Off Android the top bar's signature read at its start fails, as it does in Unity there.
+            Assert.All(this.m_Errors, e => Assert.Contains("only supported on Android", e));
+        }
+
+        [Fact]
+        public void ExpBarLevelsUp()
+        {
+            AddFighter().State.AddExp(80);
+            var bar = Spawn<PlayerExpBar>("Bars/PlayerExpBar");
+            bar.Refresh();
+            Wait(1.1f);
+            Assert.Equal("01", TextAt(bar, "Main/Level/TxtPrev"));
+            Assert.Equal("80 / 100", TextAt(bar, "Main/Exp/Txt"));
+
+            int levelUps = 0;
+            bool done = false;
+            bar.LevelUp += next => { levelUps++; next(); };
+            bar.AnimateExp(50, () => done = true);
+            Assert.True(RunUntil(() => done, 200));
+            Assert.Equal(1, levelUps);
+            Assert.Equal("02", TextAt(bar, "Main/Level/TxtPrev"));
+            Assert.Equal("03", TextAt(bar, "Main/Level/TxtNext"));
+            Assert.Equal("30 / 250", TextAt(bar, "Main/Exp/Txt"));
+            Assert.Equal(Localiser.Instance.Localise("reward-maxstamina", 5), TextAt(bar, "Main/Reward/Txt"));
+            Assert.Equal(1, GameState.Fighter.State.Level);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void ExpBarStopsAtTheLastLevelAndCanAwardTheFighter()
+        {
+            AddFighter();
+            var bar = Spawn<PlayerExpBar>("Bars/PlayerExpBar");
+            bar.Refresh();
+            bar.AwardExpToFighter(300);
+            Assert.Equal(2, GameState.Fighter.State.Level);
+
+            bool done = false;
+            bar.LevelUp += next => next();
+            bar.AnimateExp(1000, () => done = true);
+            Assert.True(RunUntil(() => done, 200));
+            Assert.Equal(3, GameState.Fighter.State.Level);
+            Assert.False(bar.transform.Find("Main").gameObject.activeSelf);
+            Assert.True(bar.transform.Find("MaxLevel").gameObject.activeSelf);
+            this.AssertNoErrors();
+        }
+    }
+
+    public class UiToggleTests : UiWorld
+    {
+        [Fact]
+        public void TogglesAndTheFilterPanelCycle()
+        {
+            var set = Spawn<ToggleSet>("Panels/ToggleSet");
+            Engine.Step();
+            var tabs = set.GetComponentsInChildren<ToggleButton>();
+            foreach (int i in new[] { 1, 2, 0, 1 })
+            {
+                Tap(440 + 200 * i, 360);
+                Assert.Same(tabs[i], set.ActiveToggle);
+                for (int j = 0; j < tabs.Length; j++)
+                {
+                    Assert.Equal(i == j, tabs[j].Active);
+                    Assert.Equal(i == j, tabs[j].transform.Find("On").gameObject.activeSelf);
+                    Assert.Equal(i == j, set.transform.Find("Pages").GetChild(j).gameObject.activeSelf);
+                }
+            }
+
+            set.DeactivateAllToggles();
+            Assert.All(tabs, t => Assert.False(t.Active));
+
+            var filter = Spawn<FilterPanel>("Panels/FilterPanel");
+            var selected = new List<string>();
+            filter.Selected += d => selected.Add(d.Id);
+            filter.Initialise(new List<GameData> { new GameData("a", "A"), new GameData("b", "B"), new GameData("c", "C") }, "b");
+            Assert.Equal("B", TextAt(filter, "TxtTitle"));
+            Tap(840, 360);
+            Tap(840, 360);
+            Tap(440, 360);
+            Tap(440, 360);
+            Assert.Equal(new[] { "c", "a", "c", "b" }, selected);
+            Assert.Equal("B", TextAt(filter, "TxtTitle"));
+            Assert.Throws<ArgumentException>(() => filter.Initialise(new List<GameData>()));
+            this.AssertNoErrors();
+        }
+    }
+}
