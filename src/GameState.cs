@@ -42,7 +42,6 @@ namespace LanbeTia.Unity.Mmaf
             {
                 user.SetActiveFighter();
             }
-            Device.OnUserCreated();
         }
 
         /// <summary>Builds a user from a user document, with its fighters.</summary>

@@ -40,7 +40,7 @@ namespace LanbeTia.Unity.Mmaf
 				if (ts.TotalDays > 1) {
 					m_TxtTimer.LocaliseText("timer-highest-days", ts.Days + 1);
 				} else {
-					string time = ts.ToString("hh:mm:ss");
+					string time = ts.ToString(@"hh\:mm\:ss");
 					if (m_Tournament.GetActiveTime().Value <= Game.Time) {
 						time = "00:00:00";
 					}

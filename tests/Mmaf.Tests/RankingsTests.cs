@@ -410,6 +410,19 @@ namespace Mmaf.Tests
         }
 
         [Fact]
+        public void UnderADayTheTimerCountsDownInHoursMinutesAndSeconds()
+        {
+            this.Weekly.Start = DateTime.UtcNow.AddMinutes(-10);
+            this.Weekly.DurationMinutes = 130;
+            this.User("Kim", "c");
+            this.Open();
+            this.WaitForLeagues();
+            Engine.RunFrames(2);
+            Assert.Matches("^01:59:[0-9]{2}$", Txt(Panel<TournamentTilePanel>().Tiles[0], "Button/Timer/TxtTime"));
+            Assert.Empty(this.m_Errors);
+        }
+
+        [Fact]
         public void EnteringPaysJoinsAndShowsTheTournamentsBoard()
         {
             var kim = this.User("Kim", "c");
