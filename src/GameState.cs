@@ -42,6 +42,7 @@ namespace LanbeTia.Unity.Mmaf
             {
                 user.SetActiveFighter();
             }
+            Device.OnUserCreated();
         }
 
         /// <summary>Builds a user from a user document, with its fighters.</summary>

@@ -155,7 +155,6 @@ namespace LanbeTia.Unity.Mmaf
         {
             GameState.User.Initialise(account.Id, account.Name);
             GameState.User.Network.SetState(AccountState.Active);
-            Device.OnUserCreated();
         }
 
         /// <summary>The callback gets the question and id of the account when the name is taken; fail runs when it is free.</summary>
