@@ -9,7 +9,8 @@ namespace Example
     /// Plays the engine's part and no more: builds the first scene's root from its plain prefab
     /// (StartHud, or the root named by the first argument, e.g. AITests), then runs the frame loop
     /// at 30 frames a second until the frame limit (second argument, 600 by default) or until the
-    /// game quits. The game's log is printed as it comes.
+    /// game quits. A third argument names a key the player presses once a second (e.g. Space, which
+    /// runs the AI bench). The game's log is printed as it comes.
     /// </summary>
     public static class Program
     {
@@ -17,6 +18,7 @@ namespace Example
         {
             string root = args.Length > 0 ? args[0] : "StartHud";
             int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
+            KeyCode? key = args.Length > 2 ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
 
             GameObject prefab = Resources.Load<GameObject>(root);
             if (prefab == null)
@@ -28,6 +30,10 @@ namespace Example
 
             for (int i = 0; i < frames && !Engine.HasQuit; i++)
             {
+                if (key.HasValue)
+                {
+                    Engine.SetKey(key.Value, i % 30 == 15);
+                }
                 Engine.Step(1f / 30f);
                 Thread.Sleep(5);
             }

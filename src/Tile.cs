@@ -62,6 +62,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods/Public
         public void Initialise(IGameData data, int index)
         {
+            this.gameObject.SetActive(true);
             this.ForceAwake();
             this.ToggleEmpty(false);
             this.Item = data as T;

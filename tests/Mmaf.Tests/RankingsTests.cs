@@ -258,6 +258,7 @@ namespace Mmaf.Tests
 
             var board = Panel<LeaderboardPanel>();
             var pinned = board.transform.FindComponent<LeaderboardTile>("Board/Player");
+            Assert.True(pinned.gameObject.activeSelf);
             Assert.Equal(kim.Id, pinned.Id);
             Assert.Equal(2, pinned.Item.Rank);
             Assert.Equal("Kim", Txt(pinned, "Button/TxtUsername"));
