@@ -34,6 +34,7 @@ namespace LanbeTia.Unity.Mmaf
             OneSignal.SetLogLevel(OneSignal.LOG_LEVEL.VERBOSE, OneSignal.LOG_LEVEL.NONE);
 
             IronSource.Agent.init(IronSourceId);
+            GooglePlayGames.PlayGamesPlatform.Activate();
 
             // The id callback can fire before a user exists; OnUserCreated asks for the ids again
             // so they get sent once a user is there.

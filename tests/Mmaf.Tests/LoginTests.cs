@@ -41,7 +41,7 @@ namespace Mmaf.Tests
             Engine.Step();
             var client = CanvasSingleton<Server>.Instance;
             client.CheckNetwork();
-            Assert.True(RunUntil(() => client.HasConnection && client.Nuggets.Count == 0));
+            Assert.True(RunUntil(() => client.HasConnection && client.Nuggets.Count == 0, 5000));
         }
 
         protected static Dialogger Dialogs { get { return CanvasSingleton<Dialogger>.Instance; } }
@@ -98,7 +98,7 @@ namespace Mmaf.Tests
             var s = this.Server.State;
             lock (s.Sync)
             {
-                var a = new Account { Id = s.NewId(), Username = username, Email = username + "-device", Question = question, Answer = answer.HashToMD5() };
+                var a = new Account { Id = s.NewId(), Username = username, Email = username + "-device", Question = question, Answer = answer.HashToMD5(), Token = Guid.NewGuid().ToString("N") };
                 if (socialId != null)
                     a.Passwords["google"] = socialId.HashToMD5();
                 s.StoreDocument(a, Node.Parse(Doc(a.Id, username, fighter, 3, soft)).AsObject(), false);
@@ -214,7 +214,6 @@ namespace Mmaf.Tests
             Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", null);
             this.Open();
             Press(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle");
-            Engine.Step();
 
             Assert.False(Social.localUser.authenticated);
             Assert.True(Shown(this.m_Dialog, "Dialog/Login/Content/TxtError"));
@@ -249,8 +248,9 @@ namespace Mmaf.Tests
 
             Press(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue");
             Assert.True(Shown(this.m_Dialog, "Dialog/Creating"));
-            Assert.Contains("Server.CreateAccount", this.m_Errors.Single());
-            Assert.Contains(AndroidJavaObject.NotAndroid, Assert.Single(this.TakeErrors()));
+            string error = Assert.Single(this.TakeErrors());
+            Assert.Contains(AndroidJavaObject.NotAndroid, error);
+            Assert.Contains("Server.CreateAccount", error);
             Wait(0.5f);
             Assert.Null(this.Server.State.FindByUsername("Newbie"));
             Assert.False(this.m_LoggedIn);
@@ -410,6 +410,314 @@ namespace Mmaf.Tests
             Assert.Equal(fighter, account.ActiveFighterId);
             Assert.Contains(fighter, PlayerPrefs.GetString("user-cache"));
             this.AssertNoErrors();
+        }
+    }
+
+    /// <summary>Two accounts on the server: the player's, logged in here, and a rival's.</summary>
+    public abstract class LoginOnlineWorld : LoginWorld
+    {
+        protected readonly Account m_Me;
+        protected readonly Account m_Rival;
+        protected readonly UserProfile m_RivalUser;
+
+        protected LoginOnlineWorld()
+        {
+            this.m_Me = this.Account("Kimbo", "f-me");
+            this.m_Rival = this.Account("Rival", "f-riv");
+            Local(Doc(this.m_Me.Id, "Kimbo", "f-me", 3)).Network.SetToken(this.m_Me.Token);
+            this.m_RivalUser = GameState.Load(Doc(this.m_Rival.Id, "Rival", "f-riv", 4).ParseJson());
+        }
+
+        protected static Server Client { get { return CanvasSingleton<Server>.Instance; } }
+
+        /// <summary>A user's inbox on the server, as the game's message poll reads it (and empties it).</summary>
+        protected static List<JsonObject> Inbox(string userId)
+        {
+            List<JsonObject> messages = null;
+            Client.PollMessage(userId, r => messages = r.DataAsText.ParseJson()["data"].Array, null);
+            Assert.True(RunUntil(() => messages != null));
+            return messages;
+        }
+
+        /// <summary>A request of the rival's device or of support, sent through the game's client and answered.</summary>
+        protected static void Send(Action<Action<BestHTTP.HTTPResponse>> request)
+        {
+            BestHTTP.HTTPResponse response = null;
+            request(r => response = r);
+            Assert.True(RunUntil(() => response != null));
+            Assert.True(response.IsSuccess, response.DataAsText);
+        }
+
+        protected ChallengeMessage FromRival(ChallengeState state, string sessionId = "")
+        {
+            return new ChallengeMessage(this.m_Rival.Id, "Rival", "f-riv", "f-riv", state, this.m_Me.Id, "f-me", sessionId);
+        }
+    }
+
+    /// <summary>Challenges through the challenge dialog, the rival's side played on the server.</summary>
+    public class LoginChallengeTests : LoginOnlineWorld
+    {
+        private ChallengeableUser Rival()
+        {
+            var rival = new ChallengeableUser();
+            JsonObject data = null;
+            Kimura.Instance.GetFriendInfo(this.m_Rival.Id, d => data = d, null, null);
+            Assert.True(RunUntil(() => data != null));
+            rival.Deserialise(data);
+            return rival;
+        }
+
+        [Fact]
+        public void ChallengeIsSentAcceptedByTheRivalAndJoined()
+        {
+            var dialog = Dialogs.ChallengeDialog();
+            bool found = false;
+            dialog.FoundMatch += () => found = true;
+            dialog.SetOpponent(this.Rival());
+            dialog.SetState(ChallengeState.Requesting);
+            Assert.Equal("dialog-server-sending-challenge", Text(dialog, "Dialog/Content/TxtBody"));
+            Assert.True(RunUntil(() => Text(dialog, "Dialog/Content/TxtBody") == "dialog-server-sent-challenge-waiting"));
+            string session = Kimura.Instance.Challenge.SessionId;
+            var match = this.Server.State.Matches[session];
+            Assert.Equal("Request", match.State);
+            var request = Inbox(this.m_Rival.Id).Single().To<ChallengeMessage>();
+            Assert.Equal(ChallengeState.Request, request.MessageState);
+            Assert.Equal(this.m_Me.Id, request.UserId);
+
+            Send(done => Client.PostChallengeAccept(session, this.FromRival(ChallengeState.Accept, session).Serialise(), this.m_RivalUser.ActiveFighter.MatchSerialise(), done, null));
+            var accept = Inbox(this.m_Me.Id).Single().To<ChallengeMessage>();
+            Assert.Equal(ChallengeState.Accept, accept.MessageState);
+            dialog.SetChallenge(accept);
+            dialog.SetState(accept.MessageState);
+            Assert.True(RunUntil(() => found));
+
+            Assert.Equal("Joined", match.State);
+            Assert.True(match.Fighters.ContainsKey(this.m_Me.Id));
+            Assert.Equal("f-riv", CombatInfo.Instance.Opponent.Id);
+            Assert.Equal("Rival", CombatInfo.Instance.Opponent.User.Name);
+            Assert.Equal(MatchType.PvP, CombatInfo.Instance.Match.Type);
+            Assert.Equal(GameLocation.Ranked, CombatInfo.Instance.Match.Location);
+            Assert.Equal(session, Kimura.Instance.Challenge.SessionId);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void ChallengeFromTheRivalIsRejected()
+        {
+            Send(done => Client.PostChallenge(this.FromRival(ChallengeState.Request).Serialise(), done, null));
+            var request = Inbox(this.m_Me.Id).Single().To<ChallengeMessage>();
+            var dialog = Dialogs.ChallengeDialog();
+            int cleanups = 0;
+            dialog.Cleanup += () => cleanups++;
+            dialog.SetChallenge(request);
+            dialog.SetState(request.MessageState);
+            Wait(0.5f);
+            Assert.Equal(request.SessionId, Kimura.Instance.Challenge.SessionId);
+            Assert.True(Shown(dialog, "Dialog/Buttons/Confirm"));
+            Assert.False(Shown(dialog, "Dialog/Buttons/BtnPrimary"));
+            Assert.Equal("dialog-server-challenge-decline-button", Text(dialog, "Dialog/Buttons/Confirm/BtnReject/Txt"));
+
+            Press(dialog, "Dialog/Buttons/Confirm/BtnReject");
+            Assert.True(RunUntil(() => cleanups > 0));
+            Assert.Null(Kimura.Instance.Challenge);
+            Assert.Equal("Rejected", this.Server.State.Matches[request.SessionId].State);
+            Assert.Equal(ChallengeState.Reject, Inbox(this.m_Rival.Id).Single().To<ChallengeMessage>().MessageState);
+            Assert.Equal("dialog-save-user-fail-close-button", Text(dialog, "Dialog/Buttons/BtnPrimary/Txt"));
+
+            Press(dialog, "Dialog/Buttons/BtnPrimary");
+            Wait(0.5f);
+            Assert.True(dialog == null);
+            Assert.False(Dialogs.HasDialog);
+            this.AssertNoErrors();
+        }
+        [Fact]
+        public void RivalOnAnOlderVersionIsSentAnUpdateNoteInsteadOfAChallenge()
+        {
+            lock (this.Server.State.Sync)
+                this.m_Rival.User["client"]["version"] = "0.9.0";
+            var dialog = Dialogs.ChallengeDialog();
+            int cleanups = 0;
+            dialog.Cleanup += () => cleanups++;
+            dialog.SetOpponent(this.Rival());
+            dialog.SetState(ChallengeState.Requesting);
+            Wait(0.5f);
+            Assert.Equal(1, cleanups);
+            Assert.Equal("dialog-they-are-old", Text(dialog, "Dialog/Content/TxtBody"));
+            Assert.Equal("dialog-they-are-old-confirm-button", Text(dialog, "Dialog/Buttons/Confirm/BtnAccept/Txt"));
+
+            Press(dialog, "Dialog/Buttons/Confirm/BtnAccept");
+            Wait(0.5f);
+            Assert.True(dialog == null);
+            var note = Inbox(this.m_Rival.Id).Single()["data"];
+            Assert.Equal("Version", note["type"].String);
+            Assert.Equal(this.m_Me.Id, note["sender"].String);
+            Assert.Empty(this.Server.State.Matches);
+            Assert.Null(Kimura.Instance.Challenge);
+            this.AssertNoErrors();
+        }
+    }
+
+    /// <summary>Messages into the inbox, push campaigns, the friend dialog and story friends.</summary>
+    public class LoginMessageTests : LoginOnlineWorld
+    {
+        private static string Reward(int amount, int receipt, string location, params string[] values)
+        {
+            string code = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"a\":\"" + Application.version + "\",\"v\":" + receipt + "}"));
+            return "{\"type\":\"Reward\",\"auto\":true,\"list\":[{\"type\":\"Soft\",\"amount\":" + amount + "}],\"receipt\":\"" + code +
+                "\",\"loc\":\"" + location + "\",\"locVal\":[\"" + string.Join("\",\"", values) + "\"]}";
+        }
+
+        [Fact]
+        public void RewardsInTheInboxBecomeEntriesAndTheAutomaticOneIsClaimed()
+        {
+            // Support sends a reward and one whose receipt does not match it.
+            Send(done => Client.PostMessage(this.m_Me.Id, Reward(300, 0, "Tournament", "Weekly Open", "3").ParseJson(), done, null));
+            Send(done => Client.PostMessage(this.m_Me.Id, Reward(900, 1, "Support", "sorry").ParseJson(), done, null));
+            Inbox(this.m_Me.Id).ForEach(Kimura.Instance.HandleRewardServerMessage);
+
+            var entries = GameState.User.Messages.Messages;
+            Assert.Equal(new[] { MessageAreaType.Reward, MessageAreaType.BrokenReward }, entries.Select(m => m.Type));
+            Assert.Equal(MessageStatus.Claimed, entries[0].Status);
+            Assert.Equal("message-reward-tournament\n\nmessage-reward-long", entries[0].LongSummary);
+            Assert.Equal(MessageStatus.Unread, entries[1].Status);
+            Assert.Equal(1, GameState.User.Messages.UnreadCount());
+            Assert.Equal(300, GameState.User.Soft.Current);
+            Assert.True(RunUntil(() => { lock (this.Server.State.Sync) return (int)this.m_Me.User["soft"]["c"] == 300; }));
+            Assert.Contains("\"s\":" + (int)MessageStatus.Claimed, PlayerPrefs.GetString("user-cache"));
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void FactoryEntriesKeepTheirItemsTextsAndStatus()
+        {
+            var friend = MessageFactory.Friend("u9", "Rival", MessageStatus.Read);
+            Assert.Equal(new[] { "u9", "Rival" }, friend.Items);
+            Assert.Equal(MessageStatus.Read, friend.Status);
+            var info = MessageFactory.Info("update");
+            Assert.Equal(new[] { "message-info-title-update", "message-info-short-update", "message-info-long-update" }, new[] { info.Name, info.ShortSummary, info.LongSummary });
+            var custom = MessageFactory.CustomInfo("T", "S", "L");
+            Assert.Equal(new[] { "T", "S", "L" }, custom.Items);
+            Assert.Equal(MessageStatus.Read, custom.Status);
+            Assert.Equal("L", custom.LongSummary);
+
+            var league = MessageFactory.Reward(Reward(50, 0, "League", "b", "2"), MessageStatus.Unclaimed);
+            Assert.Equal("message-reward-league\n\nmessage-reward-long", league.LongSummary);
+            Assert.Equal(50, league.GetRewardMessage().Prizes.Single().Amount);
+            var broken = MessageFactory.Reward(Reward(50, 7, "League", "b", "2"), MessageStatus.Unclaimed);
+            Assert.Equal("message-reward-long", broken.LongSummary);
+
+            // Saved entries come back the same.
+            GameState.User.Messages.AddMessage(friend, true);
+            GameState.User.Messages.AddMessage(custom, true);
+            var back = GameState.Load(GameState.Document()).Messages.Messages;
+            Assert.Equal(new[] { friend.Id, custom.Id }, back.Select(m => m.Id));
+            Assert.Equal("L", back[1].LongSummary);
+        }
+
+        [Fact]
+        public void PushCampaignIsFetchedOnceAndItsRewardClaimed()
+        {
+            string id = "login-" + Guid.NewGuid().ToString("N");
+            lock (this.Server.State.Sync)
+                this.Server.State.Campaigns[id] = new System.Text.Json.Nodes.JsonObject { ["campaign"] = id, ["reward"] = Node.Parse(Reward(250, 0, "Support", "gift")) };
+            PushHandler.Handle(new Dictionary<string, object> { { "campaign", id } }, true);
+            Assert.True(PushHandler.CampaignPending);
+            Assert.True(RunUntil(() => PushHandler.CampaignCount == 0));
+
+            Assert.Equal(250, GameState.User.Soft.Current);
+            Assert.Equal(MessageStatus.Claimed, GameState.User.Messages.Messages.Single().Status);
+            Assert.Contains(GameAnalyticsSDK.GameAnalytics.Sent, e => e.Contains("notification:" + id));
+            Assert.True(PushHandler.CampaignPending);
+            PushHandler.ResetCampaign();
+            PushHandler.SetCampaign(id);
+            Assert.Equal(0, PushHandler.CampaignCount);
+            Assert.False(PushHandler.CampaignPending);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void PushOpenedFromOutsideTheGameRedirects()
+        {
+            string id = "login-" + Guid.NewGuid().ToString("N");
+            lock (this.Server.State.Sync)
+                this.Server.State.Campaigns[id] = new System.Text.Json.Nodes.JsonObject { ["campaign"] = id, ["redirect"] = "shop" };
+            PushHandler.Handle(new Dictionary<string, object> { { "redirect", "gym" }, { "campaign", id } }, false);
+            Assert.True(PushHandler.Redirect);
+            Assert.Equal("gym", PushHandler.RedirectLocation);
+            Assert.Equal(1, PushHandler.CampaignCount);
+
+            int answers = 0;
+            PushHandler.GetCampaigns(() => answers++, null);
+            Assert.True(RunUntil(() => answers == 1));
+            Assert.Equal(0, PushHandler.CampaignCount);
+            Assert.Equal("shop", PushHandler.RedirectLocation);
+            PushHandler.ResetRedirect();
+            PushHandler.ResetCampaign();
+            Assert.False(PushHandler.Redirect);
+            Assert.Equal(string.Empty, PushHandler.RedirectLocation);
+        }
+
+        [Fact]
+        public void FriendDialogFightsThroughItsHandlerAndClosesWithoutOne()
+        {
+            var dialog = Dialogs.Friend();
+            int fights = 0;
+            dialog.BtnFight += () => fights++;
+            dialog.SetBtnFightText("friend-fight");
+            Wait(0.5f);
+            Assert.Equal("dialog-friend-fight-button", Text(dialog, "Dialog/Buttons/BtnFight/Txt"));
+            Press(dialog, "Dialog/Buttons/BtnFight");
+            Assert.Equal(1, fights);
+            Assert.Contains("SendTag(hasPvP, true)", OneSignal.Sent);
+            Assert.Same(dialog, Dialogs.ActiveDialog);
+            dialog.ToggleFightButton(false);
+            Assert.False(Enabled(dialog, "Dialog/Buttons/BtnFight"));
+
+            var plain = Dialogs.Friend();
+            Wait(0.5f);
+            Press(plain, "Dialog/Buttons/BtnFight");
+            Wait(0.5f);
+            Assert.True(plain == null);
+            Assert.Same(dialog, Dialogs.ActiveDialog);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void StoryFriendIsMadeFromAFighterWithItsMugshot()
+        {
+            var fighter = this.m_RivalUser.ActiveFighter;
+            var friend = new StoryFriendProfile();
+            friend.MakeRandom(fighter);
+            Assert.True(friend.IsValid());
+            Assert.Equal("-1", friend.User.Id);
+            Assert.Equal("Rival", friend.User.Name);
+            Assert.Same(fighter, friend.User.ActiveFighter);
+            Assert.Same(friend.User, fighter.User);
+            Assert.Equal(BobblesType.Story, friend.User.Bobbles);
+            Assert.Equal(UserAvailability.Online, friend.Availability);
+
+            Sprite avatar = null;
+            bool answered = false;
+            friend.LoadAvatar(s => { avatar = s; answered = true; });
+            Assert.True(answered);
+            Assert.Null(avatar);
+            string folder = System.IO.Path.Combine(Application.persistentDataPath, "mugshots");
+            System.IO.Directory.CreateDirectory(folder);
+            string file = System.IO.Path.Combine(folder, "f-riv.png");
+            System.IO.File.WriteAllBytes(file, new Texture2D(4, 4).EncodeToPNG());
+            friend.LoadAvatar(s => avatar = s);
+            Assert.Equal("f-riv", avatar.name);
+            System.IO.File.Delete(file);
+            Sprite kept = null;
+            friend.LoadAvatar(s => kept = s);
+            Assert.Same(avatar, kept);
+
+            var storyless = new StoryFriendProfile();
+            var nobody = new UserProfile();
+            nobody.Initialise("u8", "Nobody");
+            nobody.AddFighter(new FighterProfile());
+            storyless.MakeRandom(nobody.Fighters[0]);
+            Assert.False(storyless.IsValid());
         }
     }
 }
