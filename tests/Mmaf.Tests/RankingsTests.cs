@@ -62,6 +62,8 @@ namespace Mmaf.Tests
         public override void Dispose()
         {
             Application.logMessageReceived -= this.OnLog;
+            // Fight requests stack their handlers on the combat singleton (as RankingsHud says): drop them after the test.
+            typeof(CombatInfo).GetField("onStartTournamentGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Singleton<CombatInfo>.Instance, null);
             base.Dispose();
         }
 
