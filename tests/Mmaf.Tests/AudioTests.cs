@@ -12,25 +12,16 @@ namespace Mmaf.Tests
     /// <summary>The audio singletons from their prefabs, a fresh user, the errors the game logs.</summary>
     public abstract class AudioWorld : TestWorld
     {
-        protected readonly List<string> m_Errors = new List<string>();
 
         protected AudioWorld()
         {
-            Application.logMessageReceived += this.OnLog;
             MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
             Singleton<TrainingInfo>.Instance.Session = null;
             Time.timeScale = 1f;
         }
 
-        private void OnLog(string message, string stack, LogType type)
-        {
-            if (type == LogType.Error || type == LogType.Exception)
-                this.m_Errors.Add(message);
-        }
-
         public override void Dispose()
         {
-            Application.logMessageReceived -= this.OnLog;
             Time.timeScale = 1f;
             base.Dispose();
         }

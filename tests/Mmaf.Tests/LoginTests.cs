@@ -20,11 +20,9 @@ namespace Mmaf.Tests
     public abstract class LoginWorld : TestWorld
     {
         protected const string DeviceId = "device-1";
-        protected readonly List<string> m_Errors = new List<string>();
 
         protected LoginWorld()
         {
-            Application.logMessageReceived += this.OnLog;
             Kimura.Allow = true;
             _ = this.Server;
             if (Data.Instance.Fighter == null)
@@ -158,20 +156,8 @@ namespace Mmaf.Tests
             return errors;
         }
 
-        protected void AssertNoErrors()
-        {
-            Assert.True(this.m_Errors.Count == 0, string.Join("\n", this.m_Errors));
-        }
-
-        private void OnLog(string text, string stack, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error)
-                this.m_Errors.Add(text + " " + stack);
-        }
-
         public override void Dispose()
         {
-            Application.logMessageReceived -= this.OnLog;
             Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", null);
             base.Dispose();
         }

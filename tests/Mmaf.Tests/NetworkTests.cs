@@ -21,11 +21,9 @@ namespace Mmaf.Tests
     public abstract class NetworkWorld : TestWorld
     {
         private static string s_PushId;
-        private readonly List<string> m_Errors = new List<string>();
 
         protected NetworkWorld()
         {
-            Application.logMessageReceived += this.OnLog;
             Kimura.Allow = true;
             if (LanbeTia.Unity.Mmaf.Data.Instance.Fighter == null)
             {
@@ -139,15 +137,9 @@ namespace Mmaf.Tests
                 "api.fight-server.example=127.0.0.1:" + port + ",www.google.com=127.0.0.1:" + this.Server.Port);
         }
 
-        private void OnLog(string text, string stack, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) this.m_Errors.Add(text);
-        }
-
         /// <summary>No error was logged (a callback that threw inside a frame is logged, not raised).</summary>
         public override void Dispose()
         {
-            Application.logMessageReceived -= this.OnLog;
             base.Dispose();
             Assert.True(this.m_Errors.Count == 0, string.Join("\n", this.m_Errors));
         }

@@ -26,11 +26,9 @@ namespace Mmaf.Tests
         protected RankingsHud m_Hud;
         protected EnvironmentController m_Environment;
 
-        protected readonly List<string> m_Errors = new List<string>();
 
         protected RankingsWorld()
         {
-            Application.logMessageReceived += this.OnLog;
             Kimura.Allow = true;
             Assert.NotNull(this.Server);
             if (Data.Instance.Fighter == null)
@@ -53,15 +51,8 @@ namespace Mmaf.Tests
             Assert.True(RunUntil(() => connected));
         }
 
-        private void OnLog(string text, string stack, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error)
-                this.m_Errors.Add(text + " " + stack);
-        }
-
         public override void Dispose()
         {
-            Application.logMessageReceived -= this.OnLog;
             // Fight requests stack their handlers on the combat singleton (as RankingsHud says): drop them after the test.
             typeof(CombatInfo).GetField("onStartTournamentGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Singleton<CombatInfo>.Instance, null);
             base.Dispose();

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using GameServer;
 using UnityEngine;
+using Xunit;
 
 namespace Mmaf.Tests
 {
@@ -14,12 +16,16 @@ namespace Mmaf.Tests
     {
         private RunningServer m_Server;
 
+        /// <summary>The errors and exceptions the game logged during the test.</summary>
+        protected readonly List<string> m_Errors = new List<string>();
+
         protected TestWorld()
         {
             Engine.Reset();
             string folder = Path.Combine(Path.GetTempPath(), "mmaf-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
             PlayerPrefs.DeleteAll();
+            Application.logMessageReceived += this.OnLog;
         }
 
         /// <summary>The game server stand-in, started on first use.</summary>
@@ -51,8 +57,22 @@ namespace Mmaf.Tests
             return condition();
         }
 
+        protected void AssertNoErrors()
+        {
+            Assert.True(this.m_Errors.Count == 0, string.Join("\n", this.m_Errors));
+        }
+
+        private void OnLog(string text, string stack, LogType type)
+        {
+            if (type == LogType.Exception || type == LogType.Error)
+            {
+                this.m_Errors.Add(text + " " + stack);
+            }
+        }
+
         public virtual void Dispose()
         {
+            Application.logMessageReceived -= this.OnLog;
             Engine.Reset();
             if (m_Server != null)
             {

@@ -12,11 +12,9 @@ namespace Mmaf.Tests
     /// <summary>A fresh user, the errors the game logs, taps through the button manager.</summary>
     public abstract class UiWorld : TestWorld
     {
-        protected readonly List<string> m_Errors = new List<string>();
 
         protected UiWorld()
         {
-            Application.logMessageReceived += this.OnLog;
             MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
         }
 
@@ -94,20 +92,8 @@ namespace Mmaf.Tests
             return () => taps;
         }
 
-        protected void AssertNoErrors()
-        {
-            Assert.True(this.m_Errors.Count == 0, string.Join("\n", this.m_Errors));
-        }
-
-        private void OnLog(string text, string stack, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error)
-                this.m_Errors.Add(text + " " + stack);
-        }
-
         public override void Dispose()
         {
-            Application.logMessageReceived -= this.OnLog;
             base.Dispose();
         }
     }
