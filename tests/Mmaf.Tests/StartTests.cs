@@ -69,7 +69,10 @@ namespace Mmaf.Tests
     {
         private GymHud OpenHub()
         {
-            Boot();
+            if (GameState.User == null || !(MonoSingleton<SceneController>.Instance.Hud is TitleHud))
+            {
+                Boot();
+            }
             var user = GameState.User;
             user.Initialise("u1", "Kim");
             user.AddFighter(new FighterProfile());
@@ -106,6 +109,22 @@ namespace Mmaf.Tests
             tile.OnBtnTile(null);
             var dialog = Assert.IsType<SalePackDialog>(CanvasSingleton<Dialogger>.Instance.ActiveDialog);
             Assert.Same(tile.Item, dialog.Pack);
+        }
+
+        [Fact]
+        public void LoggedInPlayerIsOfferedTheRivalsChallengeOnceAndAcceptingSetsUpTheBotFight()
+        {
+            Boot();
+            GameState.User.Network.SetToken("token");
+            var hub = OpenHub();
+            var dialog = Assert.IsType<DialogConfirm>(CanvasSingleton<Dialogger>.Instance.ActiveDialog);
+            Assert.True(GameState.User.FirstTime.Has(FirstTime.MemphisShown));
+
+            var button = dialog.GetComponentsInChildren<RectButton>(true).First(b => b.name == "BtnPrimary");
+            dialog.OnBtnPrimary(new Interaction(button.transform.ToRect(), button));
+            Assert.Equal("fig933", Singleton<CombatInfo>.Instance.Opponent.Id);
+            Assert.Equal("Memphis", Singleton<CombatInfo>.Instance.Opponent.User.Name);
+            Assert.Equal(GameLocation.Quick, Singleton<CombatInfo>.Instance.Match.Location);
         }
 
         [Fact]
