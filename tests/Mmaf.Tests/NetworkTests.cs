@@ -365,7 +365,7 @@ namespace Mmaf.Tests
             HTTPResponse first = null;
             Client.PollMessage(to.Id, r => first = r, () => firstFail++);
             Assert.Empty(Inbox<ServerMessage>(to));
-            Assert.Equal(1, firstFail);
+            Assert.True(Until(() => firstFail == 1));
             Assert.Null(first);
 
             Game.PostMessage(to.Id, new ServerMessage(ServerMessageType.Message) { DefaultValue = "hi" });
