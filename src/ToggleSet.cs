@@ -83,7 +83,7 @@ namespace LanbeTia.Unity.Mmaf
 				// call then sees it is no longer active, so it can go off.
 				ActiveToggle = btn;
 
-				if (current != null) {
+				if (current != null && current != btn) {
 					current.SetToggle(false);
 				}
 			}

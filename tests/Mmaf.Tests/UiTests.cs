@@ -516,6 +516,11 @@ namespace Mmaf.Tests
                 }
             }
 
+            // Tapping the active toggle keeps it on.
+            Tap(640, 360);
+            Assert.Same(tabs[1], set.ActiveToggle);
+            Assert.True(tabs[1].Active);
+
             set.DeactivateAllToggles();
             Assert.All(tabs, t => Assert.False(t.Active));
 
