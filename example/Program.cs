@@ -6,8 +6,8 @@ using Object = UnityEngine.Object;
 namespace Example
 {
     /// <summary>
-    /// Plays the engine's part and no more: builds the first scene's root from its plain prefab
-    /// (StartHud, or the root named by the first argument, e.g. AITests), then runs the frame loop
+    /// Plays the engine's part and no more: loads the first scene, which builds its root from its
+    /// plain prefab (LoadingHud, or the root named by the first argument, e.g. AITests), then runs the frame loop
     /// at 30 frames a second until the frame limit (second argument, 600 by default) or until the
     /// game quits. A third argument names a key the player presses once a second (e.g. Space, which
     /// runs the AI bench). The game's log is printed as it comes.
@@ -16,17 +16,16 @@ namespace Example
     {
         public static int Main(string[] args)
         {
-            string root = args.Length > 0 ? args[0] : "StartHud";
+            string root = args.Length > 0 ? args[0] : "LoadingHud";
             int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
             KeyCode? key = args.Length > 2 ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
 
-            GameObject prefab = Resources.Load<GameObject>(root);
-            if (prefab == null)
+            if (Resources.Load<GameObject>(root) == null)
             {
                 Console.Error.WriteLine("No plain prefab for the root " + root);
                 return 1;
             }
-            Object.Instantiate(prefab).name = prefab.name;
+            UnityEngine.SceneManagement.SceneManager.LoadScene(root);
 
             for (int i = 0; i < frames && !Engine.HasQuit; i++)
             {

@@ -176,6 +176,14 @@ namespace GameServer
             // Reachability probe (www.google.com): HEAD or GET /.
             app.MapMethods("/", new[] { "GET", "HEAD" }, () => Ok(null, "reachable"));
 
+            // Expansion files (obb.gamestudio.example): /main.<version>.<package>.obb from ObbFolder.
+            app.MapGet("/{file}", (string file) =>
+            {
+                string path = s.ObbFolder == null ? null : System.IO.Path.Combine(s.ObbFolder, file);
+                bool obb = file.StartsWith("main.", StringComparison.Ordinal) && file.EndsWith(".obb", StringComparison.Ordinal);
+                return obb && System.IO.File.Exists(path) ? Results.Bytes(System.IO.File.ReadAllBytes(path), "application/octet-stream") : NotFound("no such file");
+            });
+
             var v3 = app.MapGroup("/v3");
 
             // CheckServer.

@@ -2,7 +2,7 @@
 // 127.0.0.1 that keeps everything in memory. Not the real server: it answers the endpoints of
 // src/Protocol/KimuraProtocol.cs that src/Server.cs calls, from what it was sent and stored.
 //
-//   dotnet run --project stubs/GameServer -- --port 5080 [--maintenance]
+//   dotnet run --project stubs/GameServer -- --port 5080 [--maintenance] [--obb <folder>]
 //   (--urls http://127.0.0.1:5080 works too; the default port is 5080)
 //   From tests: using var server = GameServer.ServerHost.Start(0); server.Port, server.HostMap,
 //   server.Maintenance = true, server.State (the in-memory ServerState).
@@ -25,6 +25,8 @@
 // A PRIZE = { type: <RewardType name e.g. "Soft">, amount: n [, value: "<item id>"] }.
 //
 // HEAD|GET /                           probe (www.google.com)              -> 200, data null
+// GET  /main.<version>.<package>.obb  expansion file (obb.gamestudio.example) from the folder
+//                         given by --obb <folder>  -> 200 its bytes | 404 (JSON) when absent
 // GET  /v3/                            CheckServer                          -> 200 {name,time,maintenance}
 // POST /v3/login          email,password,platform: finds account by email (else by the platform's
 //                         password, adding the email: a merged account on a new device); marks
@@ -161,7 +163,7 @@ namespace GameServer
         /// <summary>The value for MMAF_HOST_MAP that sends the game's hosts here.</summary>
         public string HostMap
         {
-            get { return "api.fight-server.example=127.0.0.1:" + Port + ",www.google.com=127.0.0.1:" + Port; }
+            get { return "api.fight-server.example=127.0.0.1:" + Port + ",www.google.com=127.0.0.1:" + Port + ",obb.gamestudio.example=127.0.0.1:" + Port; }
         }
 
         /// <summary>When on, every endpoint answers 403 (maintenance).</summary>
@@ -237,6 +239,7 @@ namespace GameServer
         {
             int port = 5080;
             bool maintenance = false;
+            string obb = null;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--port" && i + 1 < args.Length && int.TryParse(args[i + 1], out var p)) port = p;
@@ -244,13 +247,14 @@ namespace GameServer
                 else if (args[i] == "--urls" && i + 1 < args.Length) port = new Uri(args[i + 1].Split(';')[0].Replace("://+", "://localhost").Replace("://*", "://localhost")).Port;
                 else if (args[i].StartsWith("--urls=", StringComparison.Ordinal)) port = new Uri(args[i].Substring(7).Split(';')[0].Replace("://+", "://localhost").Replace("://*", "://localhost")).Port;
                 else if (args[i] == "--maintenance") maintenance = true;
+                else if (args[i] == "--obb" && i + 1 < args.Length) obb = System.IO.Path.GetFullPath(args[i + 1]);
             }
-            var state = new ServerState { Maintenance = maintenance };
+            var state = new ServerState { Maintenance = maintenance, ObbFolder = obb };
             var app = ServerHost.Build(port, state);
             await app.StartAsync();
             int bound = ServerHost.BoundPort(app);
             Console.WriteLine("GameServer stand-in listening on http://127.0.0.1:" + bound + (maintenance ? " (maintenance)" : string.Empty));
-            Console.WriteLine("MMAF_HOST_MAP=api.fight-server.example=127.0.0.1:" + bound + ",www.google.com=127.0.0.1:" + bound);
+            Console.WriteLine("MMAF_HOST_MAP=api.fight-server.example=127.0.0.1:" + bound + ",www.google.com=127.0.0.1:" + bound + ",obb.gamestudio.example=127.0.0.1:" + bound);
             await app.WaitForShutdownAsync();
             return 0;
         }

@@ -180,6 +180,9 @@ namespace GameServer
         /// <summary>When true every endpoint answers 403 (the game reads 403 as maintenance, and only that).</summary>
         public volatile bool Maintenance;
 
+        /// <summary>The folder the expansion files are served from (--obb at the start); none when null.</summary>
+        public string ObbFolder;
+
         /// <summary>The server's clock (UTC). Tests may replace it to move days and tournaments.</summary>
         public Func<DateTime> Clock = () => DateTime.UtcNow;
 

@@ -28,6 +28,7 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> s_PendingStart = new List<MonoBehaviour>();
         private static readonly List<PendingDestroy> s_PendingDestroy = new List<PendingDestroy>();
         private static readonly ConcurrentQueue<Action> s_MainThread = new ConcurrentQueue<Action>();
+        private static readonly List<KeyValuePair<int, Action>> s_Later = new List<KeyValuePair<int, Action>>();
         private static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static FramePhase s_Phase = FramePhase.Idle;
@@ -59,6 +60,12 @@ namespace UnityEngine
             try
             {
                 s_Phase = FramePhase.Start;
+                foreach (KeyValuePair<int, Action> later in s_Later.FindAll(l => l.Key <= Time.frameCount))
+                {
+                    s_Later.Remove(later);
+                    try { later.Value(); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
                 while (s_MainThread.TryDequeue(out Action action))
                 {
                     try { action(); }
@@ -127,6 +134,9 @@ namespace UnityEngine
             if (action != null) s_MainThread.Enqueue(action);
         }
 
+        /// <summary>Runs the action at the start of the frame that many frames after this one (1 = the next).</summary>
+        internal static void RunLater(int frames, Action action) => s_Later.Add(new KeyValuePair<int, Action>(Time.frameCount + frames, action));
+
         /// <summary>Raises OnApplicationPause(paused) on every live MonoBehaviour of an active object.</summary>
         public static void Pause(bool paused)
         {
@@ -175,6 +185,7 @@ namespace UnityEngine
             Input.s_Keys.Clear();
             Input.s_KeysWere.Clear();
             while (s_MainThread.TryDequeue(out _)) { }
+            s_Later.Clear();
             CoroutineRunner.Clear();
             Time.ResetTime();
             SceneManagement.SceneManager.ResetState();

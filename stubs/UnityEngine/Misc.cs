@@ -1,9 +1,12 @@
-// Part of a plain stand-in for the Unity engine: attributes, scenes, WWW/WWWForm, legacy Network, Social and the Android bridge.
+// Part of a plain stand-in for the Unity engine: attributes, scenes, WWW/WWWForm, legacy Network and Social (the Android bridge is in Android.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
@@ -195,15 +198,17 @@ namespace UnityEngine.SceneManagement
 
     /// <summary>
     /// Scene loading: records the active scene, destroys the old scene's root objects that are not
-    /// DontDestroyOnLoad (single mode) and raises the events. A scene name gets its index from
-    /// SceneNames (settable), else the next free index.
+    /// DontDestroyOnLoad and builds the root prefab of the scene's name when there is one (single
+    /// mode), and raises the events. A scene name gets its index from SceneNames (the build list:
+    /// LoadingHud 0, StartHud 1), else the next free index.
     /// </summary>
     public static class SceneManager
     {
+        private static readonly string[] BuildList = { "LoadingHud", "StartHud" };
         private static Scene s_Active;
 
         /// <summary>The build list: a scene's index is its place here (names not listed are added).</summary>
-        public static List<string> SceneNames { get; } = new List<string>();
+        public static List<string> SceneNames { get; } = new List<string>(BuildList);
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
@@ -223,7 +228,12 @@ namespace UnityEngine.SceneManagement
 
         public static bool SetActiveScene(Scene scene) => scene.m_Valid;
 
-        internal static void ResetState() => s_Active = default(Scene);
+        internal static void ResetState()
+        {
+            s_Active = default(Scene);
+            SceneNames.Clear();
+            SceneNames.AddRange(BuildList);
+        }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
@@ -273,6 +283,8 @@ namespace UnityEngine.SceneManagement
                 if (old.m_Valid) Raise(() => sceneUnloaded?.Invoke(old));
                 s_Active = scene;
                 Time.MarkLevelLoad();
+                GameObject root = Resources.Load<GameObject>(name);
+                if (root != null) Object.Instantiate(root).name = root.name;
                 Raise(() => activeSceneChanged?.Invoke(old, scene));
             }
             else if (!s_Active.m_Valid)
@@ -381,51 +393,107 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The legacy web request. There is no network through it here: it is done at once with an
-    /// error (the game's HTTP goes through the BestHTTP replacement).
+    /// The legacy web request, as the expansion-file loader uses it: a GET over HTTP (a host that
+    /// MMAF_HOST_MAP lists goes to its address on this machine over plain http, as in the BestHTTP
+    /// replacement) or, for a file:/// URL, a read from disk. The work runs in the background;
+    /// progress, isDone, error and bytes change only at the start of a frame.
     /// </summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        /// <summary>The error every WWW request ends with here.</summary>
-        public const string StandInError = "Cannot connect to destination host (WWW is not available in the engine stand-in)";
+        private static readonly HttpClient s_Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+        private readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 
-        public WWW(string url) { this.url = url; }
+        public WWW(string url)
+        {
+            this.url = url;
+            Task.Run(Fetch);
+        }
 
-        public WWW(string url, WWWForm form) { this.url = url; }
-
-        public WWW(string url, byte[] postData) { this.url = url; }
-
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) { this.url = url; }
-
+        /// <summary>There is no cache here: the URL is fetched or read.</summary>
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
-
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url);
 
         public string url { get; }
 
-        public bool isDone => true;
+        public bool isDone { get; private set; }
 
-        public float progress => 1f;
+        public float progress { get; private set; }
 
-        public float uploadProgress => 1f;
+        /// <summary>Null on success; else the status line ("404 Not Found") or the failure's message.</summary>
+        public string error { get; private set; }
 
-        public string error => StandInError;
+        public byte[] bytes { get; private set; } = new byte[0];
 
-        public string text => string.Empty;
-
-        public byte[] bytes => new byte[0];
-
-        public int bytesDownloaded => 0;
-
-        public Dictionary<string, string> responseHeaders => new Dictionary<string, string>();
-
-        public Texture2D texture => new Texture2D(2, 2);
-
-        public AudioClip GetAudioClip() => null;
+        public string text => Encoding.UTF8.GetString(bytes);
 
         public override bool keepWaiting => !isDone;
 
-        public void Dispose() { }
+        /// <summary>Stops the transfer (it then ends with an error).</summary>
+        public void Dispose() => m_Cancel.Cancel();
+
+        private async Task Fetch()
+        {
+            byte[] result = null;
+            string failure = null;
+            try
+            {
+                if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                {
+                    result = await File.ReadAllBytesAsync(Uri.UnescapeDataString(url.Substring("file://".Length)), m_Cancel.Token);
+                }
+                else
+                {
+                    using (HttpResponseMessage response = await s_Client.GetAsync(MapHost(new Uri(url)), HttpCompletionOption.ResponseHeadersRead, m_Cancel.Token))
+                    {
+                        if (response.IsSuccessStatusCode)
+                            result = await Read(response);
+                        else
+                            failure = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                failure = e.Message;
+            }
+            Engine.RunOnMainThread(() =>
+            {
+                bytes = result ?? new byte[0];
+                error = failure;
+                if (failure == null) progress = 1f;
+                isDone = true;
+            });
+        }
+
+        /// <summary>Reads the body, reporting the share received so far (when the length is known).</summary>
+        private async Task<byte[]> Read(HttpResponseMessage response)
+        {
+            long length = response.Content.Headers.ContentLength ?? 0;
+            MemoryStream into = new MemoryStream();
+            using (Stream body = await response.Content.ReadAsStreamAsync(m_Cancel.Token))
+            {
+                byte[] buffer = new byte[65536];
+                int read;
+                while ((read = await body.ReadAsync(buffer, 0, buffer.Length, m_Cancel.Token)) > 0)
+                {
+                    into.Write(buffer, 0, read);
+                    float share = length > 0 ? Math.Min(0.99f, (float)into.Length / length) : 0f;
+                    Engine.RunOnMainThread(() => progress = share);
+                }
+            }
+            return into.ToArray();
+        }
+
+        /// <summary>MMAF_HOST_MAP ("host=address:port,..."): a listed host is sent over plain http to its address.</summary>
+        private static Uri MapHost(Uri uri)
+        {
+            foreach (string entry in (Environment.GetEnvironmentVariable("MMAF_HOST_MAP") ?? string.Empty).Split(',', ';'))
+            {
+                string[] pair = entry.Split('=');
+                if (pair.Length == 2 && pair[1].Trim().Length > 0 && string.Equals(pair[0].Trim(), uri.Host, StringComparison.OrdinalIgnoreCase))
+                    return new Uri("http://" + pair[1].Trim() + uri.PathAndQuery);
+            }
+            return uri;
+        }
 
         /// <summary>URL-encodes a string (spaces as '+').</summary>
         public static string EscapeURL(string s)
@@ -532,50 +600,6 @@ namespace UnityEngine
 
             public override string ToString() => "Local user (not authenticated)";
         }
-    }
-
-    /// <summary>
-    /// The Android bridge. This is not Android: as Unity does off Android, a class's raw pointer
-    /// is IntPtr.Zero and every call (Call, CallStatic, Get, GetStatic, Set, SetStatic) throws.
-    /// </summary>
-    public class AndroidJavaObject : IDisposable
-    {
-        /// <summary>The message of the exception every call raises.</summary>
-        public const string NotAndroid = "AndroidJavaObject is only supported on Android";
-
-        public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
-
-        internal AndroidJavaObject() { }
-
-        internal string ClassName { get; set; }
-
-        public IntPtr GetRawObject() => IntPtr.Zero;
-
-        public IntPtr GetRawClass() => IntPtr.Zero;
-
-        public void Call(string methodName, params object[] args) => throw new Exception(NotAndroid);
-
-        public T Call<T>(string methodName, params object[] args) => throw new Exception(NotAndroid);
-
-        public void CallStatic(string methodName, params object[] args) => throw new Exception(NotAndroid);
-
-        public T CallStatic<T>(string methodName, params object[] args) => throw new Exception(NotAndroid);
-
-        public T Get<T>(string fieldName) => throw new Exception(NotAndroid);
-
-        public T GetStatic<T>(string fieldName) => throw new Exception(NotAndroid);
-
-        public void Set<T>(string fieldName, T val) => throw new Exception(NotAndroid);
-
-        public void SetStatic<T>(string fieldName, T val) => throw new Exception(NotAndroid);
-
-        public void Dispose() { }
-    }
-
-    /// <summary>A Java class through the Android bridge (off Android: holds nothing, calls throw).</summary>
-    public class AndroidJavaClass : AndroidJavaObject
-    {
-        public AndroidJavaClass(string className) { ClassName = className; }
     }
 }
 

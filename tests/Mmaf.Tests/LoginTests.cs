@@ -19,8 +19,6 @@ namespace Mmaf.Tests
     /// </summary>
     public abstract class LoginWorld : TestWorld
     {
-        protected const string DeviceId = "device-1";
-
         protected LoginWorld()
         {
             Kimura.Allow = true;
@@ -54,23 +52,11 @@ namespace Mmaf.Tests
             return this.m_Dialog;
         }
 
-        /// <summary>
-        /// Taps Google: the stand-in signs Kim in, then the panel reads the device id through the
-        /// Android bridge, which throws here as off Android.
-        /// </summary>
+        /// <summary>Taps Google: the stand-in signs Kim in, and the panel logs in with the phone's device id.</summary>
         protected void SignInWithGoogle()
         {
             Press(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle");
-            Assert.True(RunUntil(() => this.m_Errors.Count > 0));
-            Assert.Contains(AndroidJavaObject.NotAndroid, Assert.Single(this.TakeErrors()));
             Assert.True(Social.localUser.authenticated);
-        }
-
-        /// <summary>What the panels attempt next with the device id an Android device gives.</summary>
-        protected void AttemptLogin(Action fail = null)
-        {
-            var panel = this.m_Dialog.transform.FindComponent<LoginCreatePanel>("Dialog/Creating");
-            panel.AttemptLogin(DeviceId, Social.localUser.id, Social.localUser.userName, fail ?? (() => { }));
         }
 
         /// <summary>A user document: one fighter (named, levelled, in a story chapter) and soft currency.</summary>
@@ -176,7 +162,6 @@ namespace Mmaf.Tests
 
             this.SignInWithGoogle();
             Assert.Equal("g-kim", Social.localUser.id);
-            this.AttemptLogin();
             Assert.True(Shown(this.m_Dialog, "Dialog/Creating"));
             Assert.True(RunUntil(() => this.m_LoggedIn));
             Wait(0.5f);
@@ -190,7 +175,7 @@ namespace Mmaf.Tests
             Assert.True(GameState.User.Network.LoggedIn);
             Assert.Equal(AccountState.Active, GameState.User.Network.State);
             Assert.Equal(account.Token, GameState.User.Network.AccessToken);
-            Assert.Contains(DeviceId, account.EmailAliases);
+            Assert.Contains(SystemInfo.deviceUniqueIdentifier, account.EmailAliases);
             this.AssertNoErrors();
         }
 
@@ -209,11 +194,10 @@ namespace Mmaf.Tests
         }
 
         [Fact]
-        public void NewPlayerChoosesAFreeNameAndAQuestionAndTheAccountCreationReadsTheDeviceId()
+        public void NewPlayerChoosesAFreeNameAndAQuestionAndTheAccountIsCreatedWithTheDeviceId()
         {
             this.Open();
             this.SignInWithGoogle();
-            this.AttemptLogin();
             Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Username")));
 
             Type(this.m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie");
@@ -234,12 +218,11 @@ namespace Mmaf.Tests
 
             Press(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue");
             Assert.True(Shown(this.m_Dialog, "Dialog/Creating"));
-            string error = Assert.Single(this.TakeErrors());
-            Assert.Contains(AndroidJavaObject.NotAndroid, error);
-            Assert.Contains("Server.CreateAccount", error);
-            Wait(0.5f);
-            Assert.Null(this.Server.State.FindByUsername("Newbie"));
-            Assert.False(this.m_LoggedIn);
+            Assert.True(RunUntil(() => this.m_LoggedIn));
+            var account = this.Server.State.FindByUsername("Newbie");
+            Assert.Equal((SystemInfo.deviceUniqueIdentifier, "lcd4"), (account.Udid, account.Question));
+            Assert.Equal(account.Id, GameState.User.Id);
+            this.AssertNoErrors();
         }
 
         [Fact]
@@ -248,7 +231,6 @@ namespace Mmaf.Tests
             var taken = this.Account("Taken", "f-srv");
             this.Open();
             this.SignInWithGoogle();
-            this.AttemptLogin();
             Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Username")));
             Type(this.m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "taken");
             Press(this.m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue");
@@ -276,13 +258,10 @@ namespace Mmaf.Tests
 
             Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "blue");
             Press(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue");
-            // Merged, the panel logs in with the device id, which throws here as off Android.
-            Assert.True(RunUntil(() => this.m_Errors.Count > 0));
-            Assert.Contains("LoginCreatePanel.Login", this.TakeErrors().Single());
-            Assert.Equal("g-kim".HashToMD5(), taken.Passwords["google"]);
-
-            this.AttemptLogin();
+            // Merged, the panel logs in with the device id, which the account then knows.
             Assert.True(RunUntil(() => this.m_LoggedIn));
+            Assert.Equal("g-kim".HashToMD5(), taken.Passwords["google"]);
+            Assert.Contains(SystemInfo.deviceUniqueIdentifier, taken.EmailAliases);
             Assert.Equal(taken.Id, GameState.User.Id);
             Assert.Equal("f-srv", GameState.Fighter.Id);
             this.AssertNoErrors();
@@ -318,7 +297,6 @@ namespace Mmaf.Tests
         {
             this.Open();
             this.SignInWithGoogle();
-            this.AttemptLogin();
             Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Username")));
             const string input = "Dialog/Username/Attempting/Content/BtnUsername/Input", error = "Dialog/Username/Attempting/Content/TxtError", next = "Dialog/Username/Attempting/Buttons/BtnContinue";
             foreach (var name in new[] { "ab", "abcdefghijklmnop", "a bc" })
@@ -359,7 +337,6 @@ namespace Mmaf.Tests
             Local(Doc("u-local", "Kim", "f-loc", 2, 10, 5));
             this.Open();
             this.SignInWithGoogle();
-            this.AttemptLogin();
             Assert.True(RunUntil(() => Dialogs.ActiveDialog is AccountMergeDialog));
             Wait(0.5f);
             var merge = (AccountMergeDialog)Dialogs.ActiveDialog;

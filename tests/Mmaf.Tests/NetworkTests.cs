@@ -236,15 +236,6 @@ namespace Mmaf.Tests
     public class NetworkAccountTests : NetworkWorld
     {
         [Fact]
-        public void CreatingAnAccountFailsOffAndroidWhereTheDeviceIdIsRead()
-        {
-            var error = Assert.ThrowsAny<Exception>(() => Game.CreateAccount("Kim", "Kim@mail.example", "pw", "q?", "a", null, null));
-            Assert.Equal(AndroidJavaObject.NotAndroid, error.Message);
-            Assert.Empty(this.Server.State.Accounts);
-            Assert.Empty(Client.Nuggets);
-        }
-
-        [Fact]
         public void CheckingANameGivesTheQuestionAndIdWhenTakenAndFailsWhenFree()
         {
             var id = this.NewAccount("Kim")[0];
@@ -282,17 +273,6 @@ namespace Mmaf.Tests
             Assert.Equal(fighterId, GameState.Fighter.Id);
             Assert.Equal(75, GameState.User.Soft.Current);
             Assert.Equal(((int)AccountState.Active).ToString(), this.Server.State.Accounts[id].User["network"]["s"].ToString());
-        }
-
-        [Fact]
-        public void MergingWithTheRightAnswerLetsThisPlatformsPasswordIn()
-        {
-            var id = this.NewAccount("Kim")[0];
-            Assert.False(Done((ok, fail) => Game.MergeAccount(id, "pw2", "wrong", ok, fail)));
-            Assert.True(Done((ok, fail) => Game.MergeAccount(id, "pw2", "a", ok, fail)));
-            UserProfile account = null;
-            Assert.True(Done((ok, fail) => Game.Login("new@device.example", "pw2", u => { account = u; ok(); }, fail, fail)));
-            Assert.Equal(id, account.Id);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using com.adjust.sdk;
@@ -11,6 +12,7 @@ using LanbeTia.Unity.Mmaf;
 using Prime31;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Mmaf.Tests
@@ -419,18 +421,74 @@ namespace Mmaf.Tests
         }
     }
 
+    /// <summary>The first scene on the phone: the expansion file is made present before the start scene.</summary>
     public class PlatformObbTests : PlatformWorld
     {
-        [Fact]
-        public void OffAndroidLoadingGoesOnToTheStartScene()
+        private const string Obb = "main.1.com.example.mmaf.obb";
+
+        private static string Stored
         {
-            var hud = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("LoadingHud"));
-            Assert.False(hud.GetComponent<ObbLoader>().RunningAndroid());
+            get { return Path.Combine(Application.persistentDataPath, "sdcard", "Android", "obb", "com.example.mmaf", Obb); }
+        }
 
-            Engine.Step();
+        /// <summary>Loads the first scene as the engine does and runs until it is left or its message says the key's text.</summary>
+        private static bool Load(string key = null)
+        {
+            SceneManager.LoadScene("LoadingHud");
+            var message = UnityEngine.Object.FindObjectOfType<LoadingHud>().transform.Find("TxtMessage").GetComponent<Text>();
+            return RunUntil(() => SceneManager.GetActiveScene().name == "StartHud" ||
+                (key != null && !string.IsNullOrEmpty(message.text) && message.text == Singleton<Localiser>.Instance.Localise(key)), 900);
+        }
 
-            Assert.Equal("StartHud", SceneManager.GetActiveScene().name);
-            Assert.True(hud == null);
+        [Fact]
+        public void FirstSceneDownloadsTheExpansionFileOpensItAndGoesOnToTheStartScene()
+        {
+            var served = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "served")).FullName;
+            var file = new byte[200000];
+            new System.Random(7).NextBytes(file);
+            File.WriteAllBytes(Path.Combine(served, Obb), file);
+            this.Server.State.ObbFolder = served;
+
+            Assert.True(Load());
+
+            Assert.Equal(file, File.ReadAllBytes(Stored));
+            Assert.Equal(new[] { "Application Paused: True", "Application Paused: False" }, this.m_Log.Where(l => l.StartsWith("Application Paused")));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<LoadingHud>());
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void WithTheFileAlreadyStoredTheFirstSceneGoesStraightOn()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Stored));
+            File.WriteAllBytes(Stored, new byte[] { 1 });
+
+            Assert.True(Load());
+
+            Assert.Contains(this.m_Log, l => l.StartsWith("Obb already available"));
+            Assert.DoesNotContain(this.m_Log, l => l.StartsWith("Application Paused"));
+        }
+
+        [Theory]
+        [InlineData(null, "loading-obb-downloadfailed")]
+        [InlineData("removed", "loading-obb-storageunavailable")]
+        public void WhenTheFileCannotBeHadTheFirstSceneSaysWhyAndStays(string storage, string key)
+        {
+            Environment.SetEnvironmentVariable("MMAF_ANDROID_STORAGE_STATE", storage);
+            try
+            {
+                // The server is down.
+                this.Server.Dispose();
+
+                Assert.True(Load(key));
+
+                Assert.Equal("LoadingHud", SceneManager.GetActiveScene().name);
+                Assert.False(File.Exists(Stored));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MMAF_ANDROID_STORAGE_STATE", null);
+            }
         }
     }
 }

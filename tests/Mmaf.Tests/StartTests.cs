@@ -9,12 +9,13 @@ using Object = UnityEngine.Object;
 
 namespace Mmaf.Tests
 {
-    /// <summary>Boots the game as the engine does: the StartHud root from its plain prefab, then frames.</summary>
+    /// <summary>Boots the game as the engine does once the first scene has gone on: the StartHud scene (its root from its plain prefab), then frames.</summary>
     public abstract class StartWorld : TestWorld
     {
         protected GameObject Boot()
         {
-            var root = Object.Instantiate(Resources.Load<GameObject>("StartHud"));
+            SceneManager.LoadScene("StartHud");
+            var root = Object.FindObjectOfType<StartHud>().gameObject;
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is TitleHud, 900));
             return root;
         }
@@ -28,7 +29,7 @@ namespace Mmaf.Tests
             var server = Server;
             Boot();
 
-            Assert.Equal("BreakoutEnvironment", SceneManager.GetActiveScene().name);
+            Assert.Equal((int)SceneController.Index.LOADING + 1, SceneManager.GetActiveScene().buildIndex);
             Assert.NotNull(GameState.User);
             Assert.Equal(3, Singleton<Data>.Instance.Fighter.MaxSlots);
             // The plugin objects of the first scene now live under the singletons.
@@ -52,16 +53,24 @@ namespace Mmaf.Tests
     public class StartGameTests : StartWorld
     {
         [Fact]
-        public void PausingAndResumingRaiseGamesEvents()
+        public void PausingAndResumingRaiseGamesEventsAfterBootButNotInTheLoadingScene()
         {
-            int paused = 0, resumed = 0;
+            int paused = 0, resumed = 0, page = 0;
+            IronSource.Sent.Clear();
+            SceneManager.LoadScene("LoadingHud");
             MonoSingleton<Game>.Instance.ApplicationPaused += () => paused++;
             MonoSingleton<Game>.Instance.ApplicationResumed += () => resumed++;
-
             Engine.Pause(true);
-            Assert.Equal((1, 0), (paused, resumed));
             Engine.Pause(false);
-            Assert.Equal((1, 1), (paused, resumed));
+            Assert.Equal((0, 0), (paused, resumed));
+
+            Boot();
+            Device.ShowWebpage("https://www.example.org/", () => page++);
+            Engine.Pause(true);
+            Assert.Equal((1, 0, 0), (paused, resumed, page));
+            Engine.Pause(false);
+            Assert.Equal((1, 1, 1), (paused, resumed, page));
+            Assert.Equal(new[] { "onApplicationPause(True)", "onApplicationPause(False)" }, IronSource.Sent.Where(s => s.StartsWith("onApplicationPause")));
         }
     }
 
@@ -81,6 +90,15 @@ namespace Mmaf.Tests
             hub.BeginHud();
             Engine.RunFrames(30);
             return hub;
+        }
+
+        [Fact]
+        public void HubTopBarStartsThroughAndFillsItsFields()
+        {
+            var hub = OpenHub();
+
+            Assert.Equal("0", hub.transform.Find("TopBar/CurrencyBar/Button/Soft/Txt").GetComponent<Text>().text);
+            Assert.DoesNotContain(this.m_Errors, e => e.Contains("TopBar"));
         }
 
         [Fact]

@@ -448,8 +448,7 @@ namespace Mmaf.Tests
             dialog = Assert.IsType<CurrencyDialog>(Dialogs.ActiveDialog);
             Assert.Equal(Localiser.Instance.Localise("dialog-currency-energy-title"), TextAt(dialog, "Dialog/TxtTitle"));
 
-            // Off Android the top bar's signature read at its start fails, as it does in Unity there.
-            Assert.All(this.m_Errors, e => Assert.Contains("only supported on Android", e));
+            this.AssertNoErrors();
         }
 
         [Fact]

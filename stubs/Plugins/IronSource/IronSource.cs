@@ -30,6 +30,7 @@ public class IronSource
 
     public void onApplicationPause(bool paused)
     {
+        StandIn.Record(Sent, "IronSource", "onApplicationPause(" + paused + ")");
     }
 
     public bool isRewardedVideoAvailable()
