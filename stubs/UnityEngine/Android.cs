@@ -3,7 +3,6 @@
 // activity, its package and package info, android_id, external storage, the dummy activity's
 // launch), from settings (see the README), and throws for any other class or member.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Members = System.Collections.Generic.Dictionary<string, System.Func<object[], object>>;
@@ -75,15 +74,10 @@ namespace UnityEngine
         /// <summary>PackageManager.GET_SIGNATURES.</summary>
         private const int GetSignatures = 64;
 
-        private static readonly List<string> s_Classes = new List<string>
-        {
-            "com.unity3d.player.UnityPlayer", "android.provider.Settings$Secure", "android.os.Build",
-            "android.os.Environment", "com.lanbetia.dummy.DummyActivity",
-        };
-
         private static string Package => Setting("MMAF_ANDROID_PACKAGE") ?? DefaultPackage;
 
-        internal static int ClassHandle(string className) => s_Classes.IndexOf(className) + 1;
+        /// <summary>A non-zero handle for a class the phone has.</summary>
+        internal static int ClassHandle(string className) => (className.GetHashCode() & 0x7fffffff) | 1;
 
         internal static Members Statics(string className)
         {
