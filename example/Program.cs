@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -10,7 +11,8 @@ namespace Example
     /// (StartHud, or the root named by the first argument, e.g. AITests), then runs the frame loop
     /// at 30 frames a second until the frame limit (second argument, 600 by default) or until the
     /// game quits. A third argument names a key the player presses once a second (e.g. Space, which
-    /// runs the AI bench). The game's log is printed as it comes.
+    /// runs the AI bench); arguments tap:&lt;button&gt; are the player's taps, one after the other
+    /// (see <see cref="Taps"/>). The game's log is printed as it comes.
     /// </summary>
     public static class Program
     {
@@ -18,7 +20,8 @@ namespace Example
         {
             string root = args.Length > 0 ? args[0] : "StartHud";
             int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
-            KeyCode? key = args.Length > 2 ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
+            KeyCode? key = args.Length > 2 && !args[2].StartsWith("tap:") ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
+            var taps = new Taps(args.Skip(2).Where(a => a.StartsWith("tap:")).Select(a => a.Substring(4)));
 
             GameObject prefab = Resources.Load<GameObject>(root);
             if (prefab == null)
@@ -34,9 +37,11 @@ namespace Example
                 {
                     Engine.SetKey(key.Value, i % 30 == 15);
                 }
+                taps.Update();
                 Engine.Step(1f / 30f);
                 Thread.Sleep(5);
             }
+            taps.Finish();
             Console.WriteLine("Ran " + Time.frameCount + " frames (" + Time.time.ToString("0.0") + " s); scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Engine.Quit();
             return 0;

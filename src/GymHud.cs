@@ -12,6 +12,12 @@ namespace LanbeTia.Unity.Mmaf
             base.BeginHud();
             this.BeginScreen(true, this.DoFirstTimeChecks);
         }
+
+        /// <summary>Goes to the rankings: the leagues, the leaderboards and the tournaments.</summary>
+        public void OnBtnRankings(Interaction eventData)
+        {
+            ToScreen<RankingsHud>();
+        }
         #endregion
     }
 }

@@ -5,5 +5,19 @@ namespace LanbeTia.Unity.Mmaf
     /// </summary>
     public class TitleHud : HudController
     {
+        #region Methods
+        /// <summary>Plays the title in and gives the input back, which the boot turned off.</summary>
+        public override void BeginHud()
+        {
+            base.BeginHud();
+            BeginScreen();
+        }
+
+        /// <summary>The player's tap on the title goes to the hub.</summary>
+        public void OnBtnPlay(Interaction eventData)
+        {
+            ToScreen<GymHud>();
+        }
+        #endregion
     }
 }

@@ -114,6 +114,23 @@ namespace UnityEngine
             Input.s_MouseHeld = held;
         }
 
+        /// <summary>The screen point where the centre of the rectangle is drawn: through its root overlay canvas, which spans the screen, or else through the main camera.</summary>
+        public static Vector2 ScreenPointOf(RectTransform rect)
+        {
+            Vector3 centre = rect.TransformPoint(rect.rect.center);
+            Canvas[] canvases = rect.GetComponentsInParent<Canvas>();
+            Canvas canvas = canvases.Length > 0 ? canvases[canvases.Length - 1] : null;
+            if (canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay)
+            {
+                RectTransform root = (RectTransform)canvas.transform;
+                Vector3 local = root.InverseTransformPoint(centre);
+                float scale = canvas.scaleFactor <= 0f ? 1f : canvas.scaleFactor;
+                return new Vector2((local.x - root.rect.xMin) * scale, (local.y - root.rect.yMin) * scale);
+            }
+            Camera camera = Camera.main;
+            return camera == null ? Vector2.zero : (Vector2)camera.WorldToScreenPoint(centre);
+        }
+
         /// <summary>Holds or releases the key (as the player would), for the next frames.</summary>
         public static void SetKey(KeyCode key, bool held)
         {

@@ -67,6 +67,7 @@ namespace Mmaf.Tests
 
     public class StartHubTests : StartWorld
     {
+        /// <summary>Boots to the title with a player who has a fighter and has finished the tutorial, and taps the title.</summary>
         private GymHud OpenHub()
         {
             if (GameState.User == null || !(MonoSingleton<SceneController>.Instance.Hud is TitleHud))
@@ -77,38 +78,112 @@ namespace Mmaf.Tests
             user.Initialise("u1", "Kim");
             user.AddFighter(new FighterProfile());
             user.Tutorial.SetPersistence(user, TutorialStage.Complete);
-            var hub = Object.Instantiate(Resources.Load<GameObject>("GymHud")).GetComponent<GymHud>();
-            hub.BeginHud();
             Engine.RunFrames(30);
+            Tap(MonoSingleton<SceneController>.Instance.Hud.transform.Find("BtnPlay"));
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is GymHud));
+            Engine.RunFrames(30);
+            return (GymHud)MonoSingleton<SceneController>.Instance.Hud;
+        }
+
+        /// <summary>The hub of a player who is not logged in, with the coach's first quick-fight tip (the first-time checks show it) closed by the back key.</summary>
+        private GymHud OpenFreeHub()
+        {
+            var hub = OpenHub();
+            Assert.IsType<TutorialDialog>(CanvasSingleton<Dialogger>.Instance.ActiveDialog);
+            Back();
+            Assert.False(CanvasSingleton<Dialogger>.Instance.HasDialog);
             return hub;
+        }
+
+        /// <summary>The device's back key, once.</summary>
+        private static void Back()
+        {
+            Engine.SetKey(KeyCode.Escape, true);
+            Engine.Step();
+            Engine.SetKey(KeyCode.Escape, false);
+            Engine.RunFrames(30);
         }
 
         [Fact]
         public void HubOpensItsMessagesAndQuestsDialogs()
         {
-            var hub = OpenHub();
+            var hub = OpenFreeHub();
             var dialogger = CanvasSingleton<Dialogger>.Instance;
 
-            hub.OnBtnMessages(null);
+            Tap(hub.transform.Find("BtnMessages"));
             Assert.IsType<MessageDialog>(dialogger.ActiveDialog);
-            dialogger.CloseDialog();
-            Assert.True(RunUntil(() => !(dialogger.ActiveDialog is MessageDialog)));
+            Back();
+            Assert.False(dialogger.HasDialog);
 
-            hub.OnBtnQuests(null);
+            Tap(hub.transform.Find("BtnQuests"));
             Assert.IsType<QuestDialog>(dialogger.ActiveDialog);
         }
 
         [Fact]
         public void HubShowsTheSalePackAndOpensItsDialog()
         {
-            var hub = OpenHub();
+            var hub = OpenFreeHub();
             var tile = hub.GetComponentInChildren<SalePackTile>();
             Assert.True(tile.gameObject.activeSelf);
             Assert.Equal("sp1", tile.Item.Id);
 
-            tile.OnBtnTile(null);
+            Tap(tile.transform.Find("Button"));
             var dialog = Assert.IsType<SalePackDialog>(CanvasSingleton<Dialogger>.Instance.ActiveDialog);
             Assert.Same(tile.Item, dialog.Pack);
+        }
+
+        [Fact]
+        public void HubTopBarShowsThePlayersValuesAndOpensTheCurrencyDialogs()
+        {
+            Boot();
+            GameState.User.Hard.Add(12345678);
+            GameState.User.Soft.Add(2500);
+            var hub = OpenFreeHub();
+            GameState.Fighter.Energy.Add(2);
+            var bar = hub.GetComponentInChildren<StandardTopBar>();
+            Assert.Equal(9999999.ToString("N0"), bar.transform.FindComponent<Text>("CurrencyBar/Button/Hard/Txt").text);
+            Assert.Equal(2500.ToString("N0"), bar.transform.FindComponent<Text>("CurrencyBar/Button/Soft/Txt").text);
+            Assert.True(bar.transform.Find("EnergyBar/Button/FxEmpty").gameObject.activeSelf);
+
+            var dialogger = CanvasSingleton<Dialogger>.Instance;
+            Tap(bar.transform.Find("CurrencyBar/Button"));
+            Assert.IsType<CurrencyDialog>(dialogger.ActiveDialog);
+            GameState.User.Soft.Add(500);
+            Engine.RunFrames(30);
+            Tap(dialogger.ActiveDialog.transform.Find("Dialog/BtnClose"));
+            Assert.True(RunUntil(() => !dialogger.HasDialog));
+            Assert.Equal(3000.ToString("N0"), bar.transform.FindComponent<Text>("CurrencyBar/Button/Soft/Txt").text);
+            Assert.Equal("2/10", bar.transform.FindComponent<Text>("EnergyBar/Button/Bar/Txt").text);
+
+            Tap(bar.transform.Find("EnergyBar/Button"));
+            var dialog = Assert.IsType<CurrencyDialog>(dialogger.ActiveDialog);
+            Assert.Equal(Localiser.Instance.Localise("dialog-currency-energy-title"), dialog.transform.FindComponent<Text>("Dialog/TxtTitle").text);
+            // Off Android the top bar's signature read at its start fails, as it does in Unity there.
+            Assert.All(this.m_Errors, e => Assert.Contains("only supported on Android", e));
+        }
+
+        [Fact]
+        public void TheSideMenuOpensFromTheHubsTopBarAndItsEntryOpensItsDialog()
+        {
+            var hub = OpenFreeHub();
+            Tap(hub.transform.Find("TopBar/Bar/Left/BtnOptions"));
+            Engine.RunFrames(30);
+            var login = hub.GetComponentsInChildren<SideMenuTile>().Single(t => t.Item.Btn == SideMenuBtn.Login);
+            Tap(login.transform.Find("Button"));
+            Assert.True(RunUntil(() => CanvasSingleton<Dialogger>.Instance.ActiveDialog is LoginDialog));
+            Assert.Empty(hub.GetComponentsInChildren<SideMenuTile>());
+        }
+
+        [Fact]
+        public void HubLeadsToTheRankingsAndItsBackButtonBackToTheHub()
+        {
+            var server = Server;
+            var hub = OpenFreeHub();
+            Tap(hub.transform.Find("BtnRankings"));
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is RankingsHud));
+            Engine.RunFrames(30);
+            Tap(MonoSingleton<SceneController>.Instance.Hud.transform.Find("TopBar/Bar/Left/BtnBack"));
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is GymHud));
         }
 
         [Fact]
@@ -116,12 +191,11 @@ namespace Mmaf.Tests
         {
             Boot();
             GameState.User.Network.SetToken("token");
-            var hub = OpenHub();
+            OpenHub();
             var dialog = Assert.IsType<DialogConfirm>(CanvasSingleton<Dialogger>.Instance.ActiveDialog);
             Assert.True(GameState.User.FirstTime.Has(FirstTime.MemphisShown));
 
-            var button = dialog.GetComponentsInChildren<RectButton>(true).First(b => b.name == "BtnPrimary");
-            dialog.OnBtnPrimary(new Interaction(button.transform.ToRect(), button));
+            Tap(dialog.GetComponentsInChildren<RectButton>(true).First(b => b.name == "BtnPrimary"));
             Assert.Equal("fig933", Singleton<CombatInfo>.Instance.Opponent.Id);
             Assert.Equal("Memphis", Singleton<CombatInfo>.Instance.Opponent.User.Name);
             Assert.Equal(GameLocation.Quick, Singleton<CombatInfo>.Instance.Match.Location);

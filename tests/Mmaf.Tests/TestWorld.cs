@@ -57,6 +57,16 @@ namespace Mmaf.Tests
             return condition();
         }
 
+        /// <summary>Presses and releases the pointer at the button's place on the screen, a frame each, as the player taps it.</summary>
+        protected static void Tap(Component button)
+        {
+            Vector2 point = Engine.ScreenPointOf((RectTransform)button.transform);
+            Engine.SetMouse(point, true);
+            Engine.Step();
+            Engine.SetMouse(point, false);
+            Engine.Step();
+        }
+
         protected void AssertNoErrors()
         {
             Assert.True(this.m_Errors.Count == 0, string.Join("\n", this.m_Errors));

@@ -390,68 +390,46 @@ namespace Mmaf.Tests
     public class UiSideMenuTests : UiWorld
     {
         [Fact]
-        public void SideMenuRaisesThePressedEntry()
+        public void TheFighterTopBarOpensTheSideMenuWhichRaisesTheTappedEntryOnceHidden()
         {
-            var screenTaps = ScreenButton();
-            var menu = Spawn<SideMenu>("Panels/SideMenu");
+            AddFighter();
+            GameState.User.Tutorial.SetPersistence(GameState.User, TutorialStage.Complete);
+            var bar = Spawn<FighterTopBar>("Bars/FighterTopBar");
             var pressed = new List<SideMenuBtn>();
-            menu.BtnPressed += b => pressed.Add(b);
+            int profile = 0;
+            bar.SideMenu += b => pressed.Add(b);
+            bar.GoToProfile += () => profile++;
 
-            menu.OnBtnOpen(null);
-            Tap(640, 360);
+            Tap(bar.transform.Find("Bar/Left/BtnOptions"));
             Wait(0.3f);
             Assert.Equal(SideMenu.Tag, Buttons.CurrentTag);
-            var entries = menu.GetComponentsInChildren<SideMenuTile>().Select(t => t.Item.Btn).ToList();
+            var entries = bar.GetComponentsInChildren<SideMenuTile>().Select(t => t.Item.Btn).ToList();
             Assert.Equal(8, entries.Count);
             Assert.Contains(SideMenuBtn.Login, entries);
             Assert.DoesNotContain(SideMenuBtn.Logout, entries);
 
-            // Entries are 80 points high from the top of the screen: the fifth is Login.
-            Tap(640, 360);
+            // Beside the menu a tap closes it and reaches nothing below.
+            Tap(bar.transform.Find("Bar/Left/Profile"));
+            Wait(0.3f);
+            Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
+            Assert.Empty(bar.GetComponentsInChildren<SideMenuTile>());
+
+            Tap(bar.transform.Find("Bar/Left/BtnOptions"));
+            Wait(0.3f);
+            Tap(bar.GetComponentsInChildren<SideMenuTile>().Single(t => t.Item.Btn == SideMenuBtn.Login).transform.Find("Button"));
             Assert.Empty(pressed);
             Wait(0.3f);
             Assert.Equal(new[] { SideMenuBtn.Login }, pressed);
             Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
-            Assert.Empty(menu.GetComponentsInChildren<SideMenuTile>());
-            Assert.Equal(0, screenTaps());
-            this.AssertNoErrors();
+            Assert.Empty(bar.GetComponentsInChildren<SideMenuTile>());
+            Assert.Equal(0, profile);
+            // Off Android the top bar's signature read at its start fails, as it does in Unity there.
+            Assert.All(this.m_Errors, e => Assert.Contains("only supported on Android", e));
         }
     }
 
     public class UiBarTests : UiWorld
     {
-        [Fact]
-        public void CurrencyAndEnergyBarsShowTheUsersValuesAndOpenTheirDialogs()
-        {
-            var fighter = AddFighter();
-            GameState.User.Hard.Add(12345678);
-            GameState.User.Soft.Add(2500);
-            fighter.Energy.Add(2);
-            var bar = Spawn<StandardTopBar>("Bars/StandardTopBar");
-            bar.UpdateFields();
-            Assert.Equal(9999999.ToString("N0"), TextAt(bar, "CurrencyBar/Button/Hard/Txt"));
-            Assert.Equal(2500.ToString("N0"), TextAt(bar, "CurrencyBar/Button/Soft/Txt"));
-            Assert.Equal("2/10", TextAt(bar, "EnergyBar/Button/Bar/Txt"));
-            Assert.True(bar.transform.Find("EnergyBar/Button/FxEmpty").gameObject.activeSelf);
-
-            Tap(440, 360);
-            var dialog = Assert.IsType<CurrencyDialog>(Dialogs.ActiveDialog);
-            Assert.Equal(Localiser.Instance.Localise("dialog-currency-hard-title"), TextAt(dialog, "Dialog/TxtTitle"));
-            GameState.User.Soft.Add(500);
-            Wait(0.5f);
-            Tap(640, 360);
-            Wait(0.5f);
-            Assert.False(Dialogs.HasDialog);
-            Assert.Equal(3000.ToString("N0"), TextAt(bar, "CurrencyBar/Button/Soft/Txt"));
-
-            Tap(840, 360);
-            dialog = Assert.IsType<CurrencyDialog>(Dialogs.ActiveDialog);
-            Assert.Equal(Localiser.Instance.Localise("dialog-currency-energy-title"), TextAt(dialog, "Dialog/TxtTitle"));
-
-            // Off Android the top bar's signature read at its start fails, as it does in Unity there.
-            Assert.All(this.m_Errors, e => Assert.Contains("only supported on Android", e));
-        }
-
         [Fact]
         public void ExpBarLevelsUp()
         {
