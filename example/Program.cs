@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -11,8 +10,8 @@ namespace Example
     /// (StartHud, or the root named by the first argument, e.g. AITests), then runs the frame loop
     /// at 30 frames a second until the frame limit (second argument, 600 by default) or until the
     /// game quits. A third argument names a key the player presses once a second (e.g. Space, which
-    /// runs the AI bench); arguments tap:&lt;button&gt; are the player's taps, one after the other
-    /// (see <see cref="Taps"/>). The game's log is printed as it comes.
+    /// runs the AI bench); arguments tap:&lt;button&gt; and key:&lt;key&gt; are the player's taps and
+    /// keys, one after the other (see <see cref="Taps"/>). The game's log is printed as it comes.
     /// </summary>
     public static class Program
     {
@@ -20,8 +19,8 @@ namespace Example
         {
             string root = args.Length > 0 ? args[0] : "StartHud";
             int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
-            KeyCode? key = args.Length > 2 && !args[2].StartsWith("tap:") ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
-            var taps = new Taps(args.Skip(2).Where(a => a.StartsWith("tap:")).Select(a => a.Substring(4)));
+            KeyCode? key = args.Length > 2 && !args[2].Contains(':') ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
+            var taps = new Taps(args);
 
             GameObject prefab = Resources.Load<GameObject>(root);
             if (prefab == null)

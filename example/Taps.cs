@@ -10,52 +10,71 @@ using Object = UnityEngine.Object;
 namespace Example
 {
     /// <summary>
-    /// The player's taps, one after the other: each waits until a button of that name (or in an
-    /// object of that name, or showing that text) takes taps and has stood a second, then presses
-    /// and releases the mouse at its place on the screen, a frame each, and prints where.
+    /// The player's steps, one after the other: "tap:&lt;button&gt;" waits until a button of that
+    /// name (or in an object of that name, or showing that text) takes taps and has stood a second,
+    /// then presses and releases the mouse at its place on the screen; "key:&lt;key&gt;" (e.g.
+    /// key:Escape, the phone's back key) presses a key a second after the step before. Each is
+    /// held one frame and printed with what is shown.
     /// </summary>
     public sealed class Taps
     {
         private const int SettleFrames = 30;
 
-        private readonly Queue<string> m_Labels;
+        private readonly Queue<string> m_Steps;
         private readonly bool m_Any;
-        private Vector2? m_Pressed;
+        private Action m_Release;
         private int m_Seen;
 
-        public Taps(IEnumerable<string> labels)
+        public Taps(IEnumerable<string> args)
         {
-            m_Labels = new Queue<string>(labels);
-            m_Any = m_Labels.Count > 0;
+            m_Steps = new Queue<string>(args.Where(a => a.StartsWith("tap:") || a.StartsWith("key:")));
+            m_Any = m_Steps.Count > 0;
         }
 
-        /// <summary>Sets the mouse for the next frame.</summary>
+        /// <summary>Sets the mouse and the keys for the next frame.</summary>
         public void Update()
         {
-            if (m_Pressed.HasValue)
+            if (m_Release != null)
             {
-                Engine.SetMouse(m_Pressed.Value, false);
-                m_Pressed = null;
-                m_Labels.Dequeue();
+                m_Release();
+                m_Release = null;
+                m_Steps.Dequeue();
                 return;
             }
-            RectButton button = m_Labels.Count > 0 ? Find(m_Labels.Peek()) : null;
-            m_Seen = button == null ? 0 : m_Seen + 1;
-            if (m_Seen > SettleFrames)
+            if (m_Steps.Count == 0)
             {
-                m_Seen = 0;
-                m_Pressed = Engine.ScreenPointOf((RectTransform)button.transform);
-                Console.WriteLine("Tap " + m_Labels.Peek() + " at " + m_Pressed.Value + " on " + Shown());
-                Engine.SetMouse(m_Pressed.Value, true);
+                return;
+            }
+            string step = m_Steps.Peek();
+            RectButton button = step.StartsWith("tap:") ? Find(step.Substring(4)) : null;
+            m_Seen = button == null && step.StartsWith("tap:") ? 0 : m_Seen + 1;
+            if (m_Seen <= SettleFrames)
+            {
+                return;
+            }
+            m_Seen = 0;
+            if (button != null)
+            {
+                Vector2 point = Engine.ScreenPointOf((RectTransform)button.transform);
+                Console.WriteLine("Tap " + step.Substring(4) + " at " + point + " on " + Shown());
+                Engine.SetMouse(point, true);
+                m_Release = () => Engine.SetMouse(point, false);
+            }
+            else
+            {
+                KeyCode key = Enum.Parse<KeyCode>(step.Substring(4));
+                Console.WriteLine("Key " + key + " on " + Shown());
+                Engine.SetKey(key, true);
+                m_Release = () => Engine.SetKey(key, false);
             }
         }
 
-        /// <summary>Prints what is shown at the end and the taps that found no button.</summary>
+        /// <summary>Prints what is shown at the end and the steps not made.</summary>
         public void Finish()
         {
             if (m_Any)
             {
-                Console.WriteLine("Shown at the end: " + Shown() + (m_Labels.Count == 0 ? string.Empty : "; not tapped: " + string.Join(" ", m_Labels)));
+                Console.WriteLine("Shown at the end: " + Shown() + (m_Steps.Count == 0 ? string.Empty : "; not made: " + string.Join(" ", m_Steps)));
             }
         }
 
@@ -64,7 +83,9 @@ namespace Example
         {
             HudController hud = MonoSingleton<SceneController>.IsAlive ? MonoSingleton<SceneController>.Instance.Hud : null;
             Dialog dialog = CanvasSingleton<Dialogger>.IsAlive ? CanvasSingleton<Dialogger>.Instance.ActiveDialog : null;
-            return (hud == null ? "no screen" : hud.GetType().Name) + (dialog == null ? string.Empty : ", dialog " + dialog.GetType().Name);
+            string tag = ButtonManager.IsAlive ? ButtonManager.Instance.CurrentTag : ButtonManager.Untagged;
+            return (hud == null ? "no screen" : hud.GetType().Name) + (dialog == null ? string.Empty : ", dialog " + dialog.GetType().Name)
+                + (tag == ButtonManager.Untagged || dialog != null ? string.Empty : ", taps go to " + tag);
         }
 
         private static RectButton Find(string label)
