@@ -9,6 +9,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public override void BeginHud()
         {
+            // The hub's energy bar offers free energy for a video once the energy runs low.
+            m_TopBar.ToggleEnergyPopout(true);
             base.BeginHud();
             this.BeginScreen(true, this.DoFirstTimeChecks);
         }

@@ -144,6 +144,7 @@ namespace Mmaf.Tests
             Assert.Equal(9999999.ToString("N0"), bar.transform.FindComponent<Text>("CurrencyBar/Button/Hard/Txt").text);
             Assert.Equal(2500.ToString("N0"), bar.transform.FindComponent<Text>("CurrencyBar/Button/Soft/Txt").text);
             Assert.True(bar.transform.Find("EnergyBar/Button/FxEmpty").gameObject.activeSelf);
+            Assert.True(bar.transform.Find("EnergyBar/Button/BtnPopout").gameObject.activeSelf);
 
             var dialogger = CanvasSingleton<Dialogger>.Instance;
             Tap(bar.transform.Find("CurrencyBar/Button"));
