@@ -10,7 +10,8 @@ namespace Example
     /// plain prefab (LoadingHud, or the root named by the first argument, e.g. AITests), then runs the frame loop
     /// at 30 frames a second until the frame limit (second argument, 600 by default) or until the
     /// game quits. A third argument names a key the player presses once a second (e.g. Space, which
-    /// runs the AI bench). The game's log is printed as it comes.
+    /// runs the AI bench); arguments tap:&lt;button&gt; and key:&lt;key&gt; are the player's taps and
+    /// keys, one after the other (see <see cref="Taps"/>). The game's log is printed as it comes.
     /// </summary>
     public static class Program
     {
@@ -18,7 +19,8 @@ namespace Example
         {
             string root = args.Length > 0 ? args[0] : "LoadingHud";
             int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
-            KeyCode? key = args.Length > 2 ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
+            KeyCode? key = args.Length > 2 && !args[2].Contains(':') ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
+            var taps = new Taps(args);
 
             if (Resources.Load<GameObject>(root) == null)
             {
@@ -33,9 +35,11 @@ namespace Example
                 {
                     Engine.SetKey(key.Value, i % 30 == 15);
                 }
+                taps.Update();
                 Engine.Step(1f / 30f);
                 Thread.Sleep(5);
             }
+            taps.Finish();
             Console.WriteLine("Ran " + Time.frameCount + " frames (" + Time.time.ToString("0.0") + " s); scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Engine.Quit();
             return 0;

@@ -9,8 +9,16 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public override void BeginHud()
         {
+            // The hub's energy bar offers free energy for a video once the energy runs low.
+            m_TopBar.ToggleEnergyPopout(true);
             base.BeginHud();
             this.BeginScreen(true, this.DoFirstTimeChecks);
+        }
+
+        /// <summary>Goes to the rankings: the leagues, the leaderboards and the tournaments.</summary>
+        public void OnBtnRankings(Interaction eventData)
+        {
+            ToScreen<RankingsHud>();
         }
         #endregion
     }
