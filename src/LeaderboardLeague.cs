@@ -27,6 +27,8 @@ namespace LanbeTia.Unity.Mmaf
 			get; private set;
 		}
 
+		public override string Name => Singleton<Localiser>.Instance.Localise("leaderboardleague-name-" + Id);
+
 		public LeaderboardLeague()
 		{
 			Prizes = new List<Prize>();

@@ -837,16 +837,17 @@ namespace GameServer
             v3.MapGet("/leaderboard/info", () =>
             {
                 var list = new JsonArray();
-                int[] mins = { 2000, 1000, 500, 100, 0 };
-                int[] maxs = { 100000, 1999, 999, 499, 99 };
-                for (int i = 0; i < 5; i++)
+                // Lowest first (a league's index is its letter); the top league "e" is not listed, the game adds it itself.
+                int[] mins = { 0, 100, 500, 1000 };
+                int[] maxs = { 99, 499, 999, 1999 };
+                for (int i = 0; i < mins.Length; i++)
                 {
                     list.Add(new JsonObject
                     {
                         ["league"] = s.RegularLeagues[i],
                         ["min"] = mins[i],
                         ["max"] = maxs[i],
-                        ["prizes"] = new JsonArray(ServerState.Prize("Soft", (5 - i) * 1000), ServerState.Prize("Hard", (5 - i) * 10)),
+                        ["prizes"] = new JsonArray(ServerState.Prize("Soft", (i + 1) * 1000), ServerState.Prize("Hard", (i + 1) * 10)),
                     });
                 }
                 return Ok(list);

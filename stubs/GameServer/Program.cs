@@ -98,7 +98,7 @@
 //                         users / removed on both; the message goes to the other side's inbox
 //                         -> 200 {userId,friendId,friends:[],outgoing:[],incoming:[]}
 //                         | 404 (accept with no request) | 409 (invite when already friends)
-// GET  /v3/leaderboard/info -> 200 [ {league:"a".."e",min,max,prizes:[PRIZE]} ]
+// GET  /v3/leaderboard/info -> 200 [ {league:"a".."d" (lowest first),min,max,prizes:[PRIZE]} ]
 // POST /v3/leaderboard/{user}/{username}/{league} data {score:"n",rank:"n",bot}: sets the user's
 //                         points in that league (leaves the other a..e leagues) -> 201 LINE
 // GET  /v3/leaderboard/{user}/{username}/{league} [X-Search "id1,id2" = friends subset + caller]

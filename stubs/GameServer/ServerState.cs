@@ -480,9 +480,10 @@ namespace GameServer
             var now = Now;
             var rewards = new JsonObject
             {
-                ["1"] = new JsonObject { ["min"] = 1, ["max"] = 10, ["list"] = new JsonArray(Prize("Hard", 50), Prize("Soft", 5000)) },
-                ["2"] = new JsonObject { ["min"] = 11, ["max"] = 50, ["list"] = new JsonArray(Prize("Soft", 2000)) },
-                ["3"] = new JsonObject { ["min"] = 51, ["max"] = 100, ["list"] = new JsonArray(Prize("Soft", 500)) },
+                // The first and the second place, then every other place (the game reads a place or a percentile).
+                ["1"] = new JsonObject { ["min"] = 1, ["max"] = 1, ["list"] = new JsonArray(Prize("Hard", 50), Prize("Soft", 5000)) },
+                ["2"] = new JsonObject { ["min"] = 2, ["max"] = 2, ["list"] = new JsonArray(Prize("Soft", 2000)) },
+                ["3"] = new JsonObject { ["min"] = 3, ["max"] = 100, ["list"] = new JsonArray(Prize("Soft", 500)) },
             };
             Tournaments.Add(new Tournament
             {

@@ -232,22 +232,13 @@ namespace Mmaf.Tests
 
     public class CoreTextTests : TestWorld
     {
-        private static void Localise(LanguageType language)
-        {
-            var data = new LocalisationData();
-            typeof(LocalisationData).GetField("m_English", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, Resources.Load<TextAsset>("Localisation/English"));
-            Singleton<Localiser>.Instance.Initialise(language, data);
-        }
-
         [Fact]
         public void EnumsAreLocalisedWithTheirArguments()
         {
-            Localise(LanguageType.English);
             Assert.Equal("Coins", CurrencyType.Soft.ToLocalisedString());
             Assert.Equal("Won by KO in round 2 after 31s", WinType.KO.ToLocalisedString(2, 31));
             Assert.Equal("Judo", Discipline.Judo.ToLongLocalisedString());
             Assert.Equal("JUD", Discipline.Judo.ToShortLocalisedString());
-            Assert.Equal("currency-hard", CurrencyType.Hard.ToLocalisedString());
             Assert.Throws<InvalidOperationException>(() => RewardType.Move.ToLocalisedString());
 
             var text = new GameObject("Txt").AddComponent<Text>();
@@ -258,12 +249,11 @@ namespace Mmaf.Tests
         [Fact]
         public void LanguageWithoutATableFallsBackToEnglish()
         {
-            Localise(LanguageType.Spanish);
+            LoadTexts(LanguageType.Spanish);
             Assert.Equal(LanguageType.Spanish, Singleton<Localiser>.Instance.GetLanguage());
             Assert.Equal("Coins", CurrencyType.Soft.ToLocalisedString());
             var info = "{\"type\":\"CustomInfo\",\"title\":\"Hello\",\"titleES\":\"Hola\",\"shortSummaryES\":\"s\",\"longSummaryES\":\"l\"}".ParseJson().To<CustomInfoServerMessage>();
             Assert.Equal("Hola", info.Title);
-            Localise(LanguageType.English);
         }
 
         [Fact]

@@ -203,7 +203,7 @@ namespace Mmaf.Tests
 
             Assert.False(Social.localUser.authenticated);
             Assert.True(Shown(this.m_Dialog, "Dialog/Login/Content/TxtError"));
-            Assert.Equal("dialog-login-fail", Text(this.m_Dialog, "Dialog/Login/Content/TxtError"));
+            Assert.Equal("Logging in failed. Please try again.", Text(this.m_Dialog, "Dialog/Login/Content/TxtError"));
             Assert.True(Enabled(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle"));
             this.AssertNoErrors();
         }
@@ -254,7 +254,7 @@ namespace Mmaf.Tests
             Press(this.m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue");
             Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Username/Found")));
             Assert.False(Shown(this.m_Dialog, "Dialog/Username/Attempting"));
-            Assert.Equal("dialog-username-found", Text(this.m_Dialog, "Dialog/Username/Found/Content/TxtBody"));
+            Assert.Equal("Welcome back, taken!", Text(this.m_Dialog, "Dialog/Username/Found/Content/TxtBody"));
             Assert.Equal(taken.Id, this.m_Dialog.transform.FindComponent<UsernameStatePanel>("Dialog/Username").ConflictedUserId);
 
             // The account's own question is shown, and no other may be chosen.
@@ -307,7 +307,7 @@ namespace Mmaf.Tests
             Assert.False(events.activeSelf);
             Assert.False(Social.localUser.authenticated);
             Assert.Equal(AccountState.Guest, GameState.User.Network.State);
-            Assert.Equal("guest", GameState.User.Name);
+            Assert.Equal("Guest", GameState.User.Name);
             Assert.Equal(string.Empty, GameState.User.Email);
             Assert.False(this.m_LoggedIn);
             this.AssertNoErrors();
@@ -325,7 +325,7 @@ namespace Mmaf.Tests
             {
                 Type(this.m_Dialog, input, name);
                 Assert.True(Shown(this.m_Dialog, error));
-                Assert.Equal(name.Contains(" ") ? "dialog-username-spaces" : "dialog-username-length", Text(this.m_Dialog, error));
+                Assert.Equal(name.Contains(" ") ? "A username cannot hold spaces." : "A username needs 3 to 15 characters.", Text(this.m_Dialog, error));
                 Assert.False(Enabled(this.m_Dialog, next));
             }
             Type(this.m_Dialog, input, " abc ");
@@ -337,7 +337,7 @@ namespace Mmaf.Tests
             Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "x");
             Assert.True(Enabled(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
             Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "");
-            Assert.Equal("dialog-answer-one-char", Text(this.m_Dialog, "Dialog/Question/Content/TxtError"));
+            Assert.Equal("The answer needs at least one character.", Text(this.m_Dialog, "Dialog/Question/Content/TxtError"));
             Assert.False(Enabled(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
 
             Press(this.m_Dialog, "Dialog/Question/Buttons/BtnBack");
@@ -461,8 +461,8 @@ namespace Mmaf.Tests
             dialog.FoundMatch += () => found = true;
             dialog.SetOpponent(this.Rival());
             dialog.SetState(ChallengeState.Requesting);
-            Assert.Equal("dialog-server-sending-challenge", Text(dialog, "Dialog/Content/TxtBody"));
-            Assert.True(RunUntil(() => Text(dialog, "Dialog/Content/TxtBody") == "dialog-server-sent-challenge-waiting"));
+            Assert.Equal("Sending your challenge...", Text(dialog, "Dialog/Content/TxtBody"));
+            Assert.True(RunUntil(() => Text(dialog, "Dialog/Content/TxtBody") == "Waiting for your opponent to answer..."));
             string session = Kimura.Instance.Challenge.SessionId;
             var match = this.Server.State.Matches[session];
             Assert.Equal("Request", match.State);
@@ -501,14 +501,14 @@ namespace Mmaf.Tests
             Assert.Equal(request.SessionId, Kimura.Instance.Challenge.SessionId);
             Assert.True(Shown(dialog, "Dialog/Buttons/Confirm"));
             Assert.False(Shown(dialog, "Dialog/Buttons/BtnPrimary"));
-            Assert.Equal("dialog-server-challenge-decline-button", Text(dialog, "Dialog/Buttons/Confirm/BtnReject/Txt"));
+            Assert.Equal("Decline", Text(dialog, "Dialog/Buttons/Confirm/BtnReject/Txt"));
 
             Press(dialog, "Dialog/Buttons/Confirm/BtnReject");
             Assert.True(RunUntil(() => cleanups > 0));
             Assert.Null(Kimura.Instance.Challenge);
             Assert.Equal("Rejected", this.Server.State.Matches[request.SessionId].State);
             Assert.Equal(ChallengeState.Reject, Inbox(this.m_Rival.Id).Single().To<ChallengeMessage>().MessageState);
-            Assert.Equal("dialog-save-user-fail-close-button", Text(dialog, "Dialog/Buttons/BtnPrimary/Txt"));
+            Assert.Equal("Close", Text(dialog, "Dialog/Buttons/BtnPrimary/Txt"));
 
             Press(dialog, "Dialog/Buttons/BtnPrimary");
             Wait(0.5f);
@@ -528,8 +528,8 @@ namespace Mmaf.Tests
             dialog.SetState(ChallengeState.Requesting);
             Wait(0.5f);
             Assert.Equal(1, cleanups);
-            Assert.Equal("dialog-they-are-old", Text(dialog, "Dialog/Content/TxtBody"));
-            Assert.Equal("dialog-they-are-old-confirm-button", Text(dialog, "Dialog/Buttons/Confirm/BtnAccept/Txt"));
+            Assert.Equal("Rival has an older version of the game and cannot fight you yet.", Text(dialog, "Dialog/Content/TxtBody"));
+            Assert.Equal("OK", Text(dialog, "Dialog/Buttons/Confirm/BtnAccept/Txt"));
 
             Press(dialog, "Dialog/Buttons/Confirm/BtnAccept");
             Wait(0.5f);
@@ -564,7 +564,7 @@ namespace Mmaf.Tests
             var entries = GameState.User.Messages.Messages;
             Assert.Equal(new[] { MessageAreaType.Reward, MessageAreaType.BrokenReward }, entries.Select(m => m.Type));
             Assert.Equal(MessageStatus.Claimed, entries[0].Status);
-            Assert.Equal("message-reward-tournament\n\nmessage-reward-long", entries[0].LongSummary);
+            Assert.Equal("For your place in the tournament Weekly Open: rank 3.\n\nYou receive: 300 coins", entries[0].LongSummary);
             Assert.Equal(MessageStatus.Unread, entries[1].Status);
             Assert.Equal(1, GameState.User.Messages.UnreadCount());
             Assert.Equal(300, GameState.User.Soft.Current);
@@ -587,10 +587,10 @@ namespace Mmaf.Tests
             Assert.Equal("L", custom.LongSummary);
 
             var league = MessageFactory.Reward(Reward(50, 0, "League", "b", "2"), MessageStatus.Unclaimed);
-            Assert.Equal("message-reward-league\n\nmessage-reward-long", league.LongSummary);
+            Assert.Equal("For your place in the Bronze League: rank 2.\n\nYou receive: 50 coins", league.LongSummary);
             Assert.Equal(50, league.GetRewardMessage().Prizes.Single().Amount);
             var broken = MessageFactory.Reward(Reward(50, 7, "League", "b", "2"), MessageStatus.Unclaimed);
-            Assert.Equal("message-reward-long", broken.LongSummary);
+            Assert.Equal("You receive: ", broken.LongSummary);
 
             // Saved entries come back the same.
             GameState.User.Messages.AddMessage(friend, true);

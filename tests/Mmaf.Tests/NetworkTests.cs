@@ -511,7 +511,7 @@ namespace Mmaf.Tests
 
             List<LeaderboardLeague> leagues = null;
             Assert.True(Done((ok, fail) => Game.GetLeaderboardLeagues(l => { leagues = l; ok(); }, fail)));
-            Assert.Equal(new[] { "a", "b", "c", "d", "e" }, leagues.Select(l => l.Id));
+            Assert.Equal(new[] { "a", "b", "c", "d" }, leagues.Select(l => l.Id));
             Assert.NotEmpty(leagues[0].Prizes);
         }
 
@@ -683,7 +683,7 @@ namespace Mmaf.Tests
             Engine.RunFrames(5);
             Assert.Equal(1, fails);
             Assert.Equal(0, got);
-            Assert.Equal("server-timeout", Kimura.Message);
+            Assert.Equal("The server did not answer. Check your connection and try again.", Kimura.Message);
             Assert.Empty(Client.Nuggets);
             Assert.False(IconShown);
         }

@@ -292,7 +292,7 @@ namespace Mmaf.Tests
 
             var scheduled = Assert.Single(EtceteraAndroid.Scheduled);
             Assert.Equal("local-energy", scheduled.extraData);
-            Assert.Equal("local-energy-title", scheduled.title);
+            Assert.Equal("Energy full", scheduled.title);
             Assert.Equal(3600, scheduled.secondsFromNow);
             var stored = Assert.Single(GameState.User.Notifications.GetNotifications());
             Assert.Equal(scheduled.requestCode, stored.AndroidId);

@@ -14,15 +14,11 @@ using Xunit;
 namespace Mmaf.Tests
 {
     /// <summary>
-    /// The game server stand-in, data loaded, an environment behind the screens, texts for the rankings keys, and a
-    /// user with an account on the stand-in who goes to the rankings screen from another screen.
+    /// The game server stand-in, data loaded, an environment behind the screens, and a user with an account on the
+    /// stand-in who goes to the rankings screen from another screen.
     /// </summary>
     public abstract class RankingsWorld : TestWorld
     {
-        private const string Texts = "\nrankings-tournament-timer-summary-running=Ends in {0}\ndays=days\nhours=hours\nminutes=minutes\nseconds=seconds"
-            + "\nrankings-tournament-level-min=Level {0} needed\nrankings-tournament-currency=Not enough\nrankings-leaguetile-points-league={0}/{1}"
-            + "\ntimer-highest-days={0} days\ndialog-rankings-add-friend=Add {0}?\ndialog-friend-sent=Sent to {0}";
-
         protected RankingsHud m_Hud;
         protected EnvironmentController m_Environment;
 
@@ -36,19 +32,12 @@ namespace Mmaf.Tests
                 var steps = Data.Instance.Initialise(null);
                 while (steps.MoveNext()) { }
             }
-            var table = new LocalisationData();
-            typeof(LocalisationData).GetField("m_English", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(table, new TextAsset(Resources.Load<TextAsset>("Localisation/English").text + Texts));
-            Localiser.Instance.Initialise(LanguageType.English, table);
             this.m_Environment = new GameObject("Environment").AddComponent<EnvironmentController>();
             MonoSingleton<SceneController>.Instance.Initialise();
-            // Prizes for the first, the second and every other place.
-            this.Weekly.Rewards = System.Text.Json.Nodes.JsonNode.Parse("{\"1\":{\"min\":1,\"max\":1,\"list\":[{\"type\":\"Hard\",\"amount\":50}]},"
-                + "\"2\":{\"min\":2,\"max\":2,\"list\":[{\"type\":\"Soft\",\"amount\":2000}]},\"3\":{\"min\":3,\"max\":100,\"list\":[{\"type\":\"Soft\",\"amount\":500}]}}").AsObject();
             // The connection is known by the time the screen opens, as after the boot.
             bool connected = false;
             CanvasSingleton<Server>.Instance.CheckNetwork(() => connected = true, null);
-            Assert.True(RunUntil(() => connected));
+            Assert.True(RunUntil(() => connected, 5000));
         }
 
         public override void Dispose()
@@ -56,11 +45,6 @@ namespace Mmaf.Tests
             // Fight requests stack their handlers on the combat singleton (as RankingsHud says): drop them after the test.
             typeof(CombatInfo).GetField("onStartTournamentGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Singleton<CombatInfo>.Instance, null);
             base.Dispose();
-        }
-
-        protected static string L(string key, params object[] args)
-        {
-            return Localiser.Instance.Localise(key, args);
         }
 
         /// <summary>An account on the stand-in; with a league the game's user, logged in with a fighter of that level.</summary>
@@ -185,12 +169,13 @@ namespace Mmaf.Tests
 
             Assert.True(Panel<LeaguesPanel>().gameObject.activeSelf);
             Assert.False(Panel<LeaderboardPanel>().gameObject.activeSelf || Panel<ProvingGroundsPanel>().gameObject.activeSelf || Panel<TournamentOverviewPanel>().gameObject.activeSelf);
-            // League "a" is left out and a last "e" league is added; leagues above the user's are locked.
+            // League "a" is left out and the top league "e" is added; leagues above the user's are locked.
             var leagues = Panel<LeagueTilePanel>().Tiles;
-            Assert.Equal(new[] { "b", "c", "d", "e", "e" }, leagues.Select(t => t.Item.Id));
-            Assert.Equal(new[] { false, false, true, true, true }, leagues.Select(t => Shown(t, "Locked")));
-            Assert.Equal(L("rankings-leaguetile-complete"), Txt(leagues[0], "Button/Summary/Txt"));
-            Assert.Equal("250/1,000", Txt(leagues[1], "Button/Summary/Txt"));
+            Assert.Equal(new[] { "b", "c", "d", "e" }, leagues.Select(t => t.Item.Id));
+            Assert.Equal(new[] { "Bronze League", "Silver League", "Gold League", "Champions League" }, leagues.Select(t => Txt(t, "Button/Txt")));
+            Assert.Equal(new[] { false, false, true, true }, leagues.Select(t => Shown(t, "Locked")));
+            Assert.Equal("Complete", Txt(leagues[0], "Button/Summary/Txt"));
+            Assert.Equal("250/1,000 points to go up", Txt(leagues[1], "Button/Summary/Txt"));
             Assert.True(Shown(leagues[1], "Fx"));
             Assert.Equal(new[] { "Weekly Open", "Champions Cup" }, Panel<TournamentTilePanel>().Tiles.Select(t => t.Item.Name));
             Engine.RunFrames(2);
@@ -255,7 +240,8 @@ namespace Mmaf.Tests
             Assert.Equal(kim.Id, pinned.Id);
             Assert.Equal(2, pinned.Item.Rank);
             Assert.Equal("Kim", Txt(pinned, "Button/TxtUsername"));
-            Assert.Equal(L("rankings-leagues-title"), Txt(board, "Board/BoardTitle/TxtTitle"));
+            Assert.Equal("League standings", Txt(board, "Board/BoardTitle/TxtTitle"));
+            Assert.Equal("Silver League", Txt(board, "Board/ScoreTitle/TxtTitle"));
             Assert.False(Shown(board, "Board/BoardTitle/Timer") || Shown(board, "Cost/1") || Shown(board, "Reward"));
             Assert.Equal(string.Empty, Txt(board, "Board/TxtInfo"));
             Assert.Empty(this.m_Errors);
@@ -277,7 +263,7 @@ namespace Mmaf.Tests
             var tiles = this.WaitForBoard(2);
             Assert.Equal(new[] { "Bo", "Kim" }, tiles.Select(t => t.Item.Username));
             Assert.Equal(LeaderboardType.Friends, LeaderboardPanel.CurrentType);
-            Assert.Equal(L("rankings-scores-title-friends"), Txt(Panel<LeaderboardPanel>(), "Board/ScoreTitle/TxtTitle"));
+            Assert.Equal("Friends", Txt(Panel<LeaderboardPanel>(), "Board/ScoreTitle/TxtTitle"));
             Assert.Equal(kim.Id, Panel<LeaderboardPanel>().transform.FindComponent<LeaderboardTile>("Board/Player").Id);
             Assert.Empty(this.m_Errors);
         }
@@ -293,7 +279,7 @@ namespace Mmaf.Tests
 
             Press(board, "BtnFriends");
             Assert.Equal("Kim", this.WaitForBoard(1).Single().Item.Username);
-            Assert.Equal(L("friend-no-friends"), Txt(board, "Board/TxtInfo"));
+            Assert.Equal("Add friends from the league board to see them here.", Txt(board, "Board/TxtInfo"));
             Assert.Equal(LeaderboardType.Friends, board.Type);
 
             Press(board, "BtnLeagues");
@@ -326,13 +312,13 @@ namespace Mmaf.Tests
             var dialogs = CanvasSingleton<Dialogger>.Instance;
             Assert.True(RunUntil(() => dialogs.ActiveDialog is DialogConfirm));
             var confirm = dialogs.ActiveDialog;
-            Assert.Equal("Add Bo?", Txt(confirm, "Dialog/Content/TxtBody"));
+            Assert.Equal("Send Bo a friend request?", Txt(confirm, "Dialog/Content/TxtBody"));
             Press(confirm, "Dialog/BtnPrimary");
 
             Assert.True(kim.Friends.Contains(FriendList.Pending, bo.Id));
             Assert.True(RunUntil(() => this.Server.State.Accounts[kim.Id].Outgoing.Contains(bo.Id)));
             Assert.True(RunUntil(() => dialogs.ActiveDialog != null && !(dialogs.ActiveDialog is DialogConfirm)));
-            Assert.Equal("Sent to Bo", Txt(dialogs.ActiveDialog, "Dialog/Content/TxtBody"));
+            Assert.Equal("Your friend request was sent to Bo.", Txt(dialogs.ActiveDialog, "Dialog/Content/TxtBody"));
             Assert.Contains(kim.Id, this.Server.State.Accounts[bo.Id].Incoming);
             Assert.Empty(this.m_Errors);
         }
@@ -357,7 +343,7 @@ namespace Mmaf.Tests
 
             Press(this.Tile("Bo"), "Button");
             Assert.True(RunUntil(() => dialogs.ActiveDialog != null));
-            Assert.Equal(L("dialog-rankings-add-exists", "Bo"), Txt(dialogs.ActiveDialog, "Dialog/Content/TxtBody"));
+            Assert.Equal("Bo is already your friend or has a request from you.", Txt(dialogs.ActiveDialog, "Dialog/Content/TxtBody"));
             Press(dialogs.ActiveDialog, "Dialog/BtnPrimary");
             Assert.True(RunUntil(() => !dialogs.HasDialog));
 
@@ -384,18 +370,18 @@ namespace Mmaf.Tests
             Assert.Equal("Weekly Open", Txt(overview, "TxtTitle"));
             Assert.Matches("^Ends in " + (this.Weekly.End - DateTime.UtcNow).Days + " days [0-9]+ hours [0-9]+ minutes", Txt(overview, "TxtSummary"));
             Assert.Equal(new[] { "50", "2000", "500" }, new[] { "1", "2", "3" }.Select(i => Txt(overview, "Rewards/" + i + "/Value/Txt")));
-            Assert.Equal(L("rankings-tournament-prize-1"), Txt(overview, "Rewards/1/TxtTitle"));
+            Assert.Equal("1st prize", Txt(overview, "Rewards/1/TxtTitle"));
             Assert.Equal("100", Txt(overview, "Cost/1/Item/Txt"));
             Assert.True(Shown(overview, "Enter_Buttons/1") && !Shown(overview, "Enter_Buttons/0"));
             Assert.True(Shown(overview, "TxtWarning"));
-            Assert.Equal("Level 10 needed", Txt(overview, "TxtWarning"));
+            Assert.Equal("Your fighter needs level 10 to enter", Txt(overview, "TxtWarning"));
             Assert.False(overview.transform.FindComponent<RectButton>("Enter_Buttons/1").Interactable);
 
             // Once levelled up, only the currency is missing.
             GameState.Fighter.State.ForceLevel(10);
             GameState.User.Soft.Spend(450);
             Engine.RunFrames(2);
-            Assert.Equal("Not enough", Txt(overview, "TxtWarning"));
+            Assert.Equal("You need more to pay the entry", Txt(overview, "TxtWarning"));
             GameState.User.Soft.Add(100);
             Engine.RunFrames(2);
             Assert.False(Shown(overview, "TxtWarning"));

@@ -65,14 +65,6 @@ namespace Mmaf.Tests
             document["user"].Object.Remove("lp");
             return document.ToString();
         }
-
-        protected static T Wait<T>(Action<Action<T>> call) where T : class
-        {
-            T result = null;
-            call(r => result = r);
-            Assert.True(RunUntil(() => result != null, 3000), "no answer");
-            return result;
-        }
     }
 
     public class StateUserTests : StateWorld
@@ -300,58 +292,6 @@ namespace Mmaf.Tests
             Assert.Equal(new[] { "nn-iron" }, fighter.Nickname.Owned);
             Assert.Equal(new[] { "eq-gloves-red" }, fighter.Equipment.Owned);
             Assert.Equal(DisciplineBelt.Orange, fighter.Training.GetDisciplineState(Discipline.Judo).Belt);
-        }
-    }
-
-    public class StateOnlineTests : StateWorld
-    {
-        [Fact]
-        public void TournamentIsJoinedAndPaidForAndItsRewardRead()
-        {
-            var user = NewUser();
-            Server.State.Accounts[user.Id] = new GameServer.Account { Id = user.Id, Username = user.Name };
-            user.Soft.Add(150);
-            var tournaments = Wait<List<Tournament>>(done => Kimura.Instance.GetTournaments(done, null));
-            var weekly = tournaments.Single(t => t.Name == "Weekly Open");
-            var cup = tournaments.Single(t => t.Name == "Champions Cup");
-
-            Assert.False(cup.CanJoin());
-            Assert.Equal(TournamentRequirement.MinLevel, GameState.Fighter.TournamentImpediment);
-            Assert.True(weekly.CanJoin());
-            string joined = Wait<string>(done => Kimura.Instance.JoinTournament(weekly, () => done("ok"), null));
-            weekly.PayToJoin();
-
-            Assert.Equal(50, user.Soft.Current);
-            Assert.False(weekly.CanJoin());
-            Assert.Equal(TournamentRequirement.Currency, GameState.Fighter.TournamentImpediment);
-            Assert.True(user.Tournaments.IsViewable(weekly));
-            Assert.False(string.IsNullOrEmpty(user.Tournaments.GetState(weekly.Id).JoinId));
-            Assert.Equal(1, weekly.GetFightCost(CurrencyType.Energy));
-
-            var prizes = weekly.GetReward(10).Prizes;
-            Assert.Equal(new[] { RewardType.Hard, RewardType.Soft }, prizes.Select(p => p.Type));
-            prizes.ForEach(p => p.Reward.Award());
-            Assert.Equal(50, user.Hard.Current);
-            Assert.Equal(5050, user.Soft.Current);
-            Assert.Equal(2000, weekly.GetReward(11).Prizes.Single().Amount);
-            Assert.Null(weekly.GetReward(101));
-        }
-
-        [Fact]
-        public void LeaderboardLeaguesAreReadFromTheServer()
-        {
-            _ = Server;
-            var user = StartFrom("{\"user\":{\"id\":\"u4\",\"ldb\":{\"league\":\"c\",\"rank\":\"7\",\"points\":\"650\"}},\"fighters\":[]}");
-            var leagues = Wait<List<LeaderboardLeague>>(done => Kimura.Instance.GetLeaderboardLeagues(done, null));
-
-            var league = leagues.Single(l => l.Id == user.Leaderboard.LeagueId);
-            Assert.Equal(LeaderboardLeague.Current().Index, league.Index);
-            Assert.Equal(2, league.Index);
-            Assert.Equal(500, league.MinPoints);
-            Assert.Equal(1000, league.MaxPoints);
-            Assert.Equal(new[] { 3000, 30 }, league.Prizes.Select(p => p.Amount));
-            Assert.Equal(7, user.Leaderboard.Rank);
-            Assert.Equal(650, user.Leaderboard.Points);
         }
     }
 

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using GameServer;
+using LanbeTia.Unity;
+using LanbeTia.Unity.Mmaf;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +29,15 @@ namespace Mmaf.Tests
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
             PlayerPrefs.DeleteAll();
             Application.logMessageReceived += this.OnLog;
+            LoadTexts(LanguageType.English);
+        }
+
+        /// <summary>Loads the shipped texts (Localisation/English) for the language, as the boot does.</summary>
+        protected static void LoadTexts(LanguageType language)
+        {
+            var data = new LocalisationData();
+            typeof(LocalisationData).GetField("m_English", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, Resources.Load<TextAsset>("Localisation/English"));
+            Singleton<Localiser>.Instance.Initialise(language, data);
         }
 
         /// <summary>The game server stand-in, started on first use.</summary>

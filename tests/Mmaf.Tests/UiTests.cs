@@ -296,7 +296,7 @@ namespace Mmaf.Tests
             toaster.PopupToast();
             var toast = UnityEngine.Object.FindObjectOfType<InfoToast>();
             Assert.NotNull(toast);
-            Assert.Equal(Localiser.Instance.Localise("toast-reward"), TextAt(toast, "Button/Body/Txt"));
+            Assert.Equal("You have a new reward!", TextAt(toast, "Button/Body/Txt"));
 
             Wait(0.2f);
             Tap(640, 360);
@@ -335,7 +335,7 @@ namespace Mmaf.Tests
                 toaster.DismissToast();
                 Wait(0.6f);
             }
-            Assert.Equal(new[] { "toast-reward", "toast-friend-received", "toast-discipline" }.Select(k => Localiser.Instance.Localise(k, "New")), shown);
+            Assert.Equal(new[] { "You have a new reward!", "New sent you a friend request.", "A new discipline is open to train!" }, shown);
 
             // The slices left out were dropped; a new pop takes new slices only.
             toaster.PopupToast();
@@ -433,10 +433,14 @@ namespace Mmaf.Tests
             Assert.Equal(2500.ToString("N0"), TextAt(bar, "CurrencyBar/Button/Soft/Txt"));
             Assert.Equal("2/10", TextAt(bar, "EnergyBar/Button/Bar/Txt"));
             Assert.True(bar.transform.Find("EnergyBar/Button/FxEmpty").gameObject.activeSelf);
+            // Spent energy starts the refill, whose countdown shows its time in the text.
+            fighter.Energy.Spend(1);
+            Wait(0.1f);
+            Assert.Matches("^NEXT ENERGY IN 1[45]:[0-9]{2}$", TextAt(bar, "EnergyBar/Button/TxtTimer"));
 
             Tap(440, 360);
             var dialog = Assert.IsType<CurrencyDialog>(Dialogs.ActiveDialog);
-            Assert.Equal(Localiser.Instance.Localise("dialog-currency-hard-title"), TextAt(dialog, "Dialog/TxtTitle"));
+            Assert.Equal("Cash", TextAt(dialog, "Dialog/TxtTitle"));
             GameState.User.Soft.Add(500);
             Wait(0.5f);
             Tap(640, 360);
@@ -446,7 +450,7 @@ namespace Mmaf.Tests
 
             Tap(840, 360);
             dialog = Assert.IsType<CurrencyDialog>(Dialogs.ActiveDialog);
-            Assert.Equal(Localiser.Instance.Localise("dialog-currency-energy-title"), TextAt(dialog, "Dialog/TxtTitle"));
+            Assert.Equal("Energy", TextAt(dialog, "Dialog/TxtTitle"));
 
             // Off Android the top bar's signature read at its start fails, as it does in Unity there.
             Assert.All(this.m_Errors, e => Assert.Contains("only supported on Android", e));
@@ -471,7 +475,7 @@ namespace Mmaf.Tests
             Assert.Equal("02", TextAt(bar, "Main/Level/TxtPrev"));
             Assert.Equal("03", TextAt(bar, "Main/Level/TxtNext"));
             Assert.Equal("30 / 250", TextAt(bar, "Main/Exp/Txt"));
-            Assert.Equal(Localiser.Instance.Localise("reward-maxstamina", 5), TextAt(bar, "Main/Reward/Txt"));
+            Assert.Equal("+5 max stamina", TextAt(bar, "Main/Reward/Txt"));
             Assert.Equal(1, GameState.Fighter.State.Level);
             this.AssertNoErrors();
         }
