@@ -365,6 +365,8 @@ namespace Mmaf.Tests
             var merge = (AccountMergeDialog)Dialogs.ActiveDialog;
             Assert.Contains("f-loc", Text(merge, "Dialog/ComparePanel/Cache/FighterName/Txt"));
             Assert.Contains("f-srv", Text(merge, "Dialog/ComparePanel/Server/FighterName/Txt"));
+            Assert.Matches("^Level <color=#[0-9A-F]+>02</color>$", Text(merge, "Dialog/ComparePanel/Cache/Level/Txt"));
+            Assert.Matches("^<color=#[0-9A-F]+>70</color> coins$", Text(merge, "Dialog/ComparePanel/Server/Coins/Txt"));
 
             // A choice is confirmed or taken back.
             Press(merge, "Dialog/ComparePanel/Server");
