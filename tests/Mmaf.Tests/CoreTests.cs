@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using LanbeTia.Unity;
 using LanbeTia.Unity.Json;
 using LanbeTia.Unity.Mmaf;
