@@ -163,20 +163,24 @@ namespace Mmaf.Tests
             Assert.Equal(2500.ToString("N0"), bar.transform.FindComponent<Text>("CurrencyBar/Button/Soft/Txt").text);
             Assert.True(bar.transform.Find("EnergyBar/Button/FxEmpty").gameObject.activeSelf);
             Assert.True(bar.transform.Find("EnergyBar/Button/BtnPopout").gameObject.activeSelf);
+            // Spent energy starts the refill, whose countdown shows its time in the text.
+            GameState.Fighter.Energy.Spend(1);
+            Engine.RunFrames(3);
+            Assert.Matches("^NEXT ENERGY IN 1[45]:[0-9]{2}$", bar.transform.FindComponent<Text>("EnergyBar/Button/TxtTimer").text);
 
             var dialogger = CanvasSingleton<Dialogger>.Instance;
             Tap(bar.transform.Find("CurrencyBar/Button"));
-            Assert.IsType<CurrencyDialog>(dialogger.ActiveDialog);
+            Assert.Equal("Cash", Assert.IsType<CurrencyDialog>(dialogger.ActiveDialog).transform.FindComponent<Text>("Dialog/TxtTitle").text);
             GameState.User.Soft.Add(500);
             Engine.RunFrames(30);
             Tap(dialogger.ActiveDialog.transform.Find("Dialog/BtnClose"));
             Assert.True(RunUntil(() => !dialogger.HasDialog));
             Assert.Equal(3000.ToString("N0"), bar.transform.FindComponent<Text>("CurrencyBar/Button/Soft/Txt").text);
-            Assert.Equal("2/10", bar.transform.FindComponent<Text>("EnergyBar/Button/Bar/Txt").text);
+            Assert.Equal("1/10", bar.transform.FindComponent<Text>("EnergyBar/Button/Bar/Txt").text);
 
             Tap(bar.transform.Find("EnergyBar/Button"));
             var dialog = Assert.IsType<CurrencyDialog>(dialogger.ActiveDialog);
-            Assert.Equal(Localiser.Instance.Localise("dialog-currency-energy-title"), dialog.transform.FindComponent<Text>("Dialog/TxtTitle").text);
+            Assert.Equal("Energy", dialog.transform.FindComponent<Text>("Dialog/TxtTitle").text);
             this.AssertNoErrors();
         }
 

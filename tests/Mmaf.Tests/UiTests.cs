@@ -296,7 +296,7 @@ namespace Mmaf.Tests
             toaster.PopupToast();
             var toast = UnityEngine.Object.FindObjectOfType<InfoToast>();
             Assert.NotNull(toast);
-            Assert.Equal(Localiser.Instance.Localise("toast-reward"), TextAt(toast, "Button/Body/Txt"));
+            Assert.Equal("You have a new reward!", TextAt(toast, "Button/Body/Txt"));
 
             Wait(0.2f);
             Tap(640, 360);
@@ -335,7 +335,7 @@ namespace Mmaf.Tests
                 toaster.DismissToast();
                 Wait(0.6f);
             }
-            Assert.Equal(new[] { "toast-reward", "toast-friend-received", "toast-discipline" }.Select(k => Localiser.Instance.Localise(k, "New")), shown);
+            Assert.Equal(new[] { "You have a new reward!", "New sent you a friend request.", "A new discipline is open to train!" }, shown);
 
             // The slices left out were dropped; a new pop takes new slices only.
             toaster.PopupToast();
@@ -448,7 +448,7 @@ namespace Mmaf.Tests
             Assert.Equal("02", TextAt(bar, "Main/Level/TxtPrev"));
             Assert.Equal("03", TextAt(bar, "Main/Level/TxtNext"));
             Assert.Equal("30 / 250", TextAt(bar, "Main/Exp/Txt"));
-            Assert.Equal(Localiser.Instance.Localise("reward-maxstamina", 5), TextAt(bar, "Main/Reward/Txt"));
+            Assert.Equal("+5 max stamina", TextAt(bar, "Main/Reward/Txt"));
             Assert.Equal(1, GameState.Fighter.State.Level);
             this.AssertNoErrors();
         }
