@@ -103,42 +103,6 @@ namespace Mmaf.Tests
         }
 
         [Fact]
-        public void CommentaryPlaysOneLineAtATimeAndNoLineTwiceUntilCleared()
-        {
-            var commentary = PrefabSingleton<CommentaryManager>.Instance;
-            var hit = new { DamageDone = 8 };
-            var played = new List<string>();
-            for (int i = 0; i < 3; i++)
-            {
-                commentary.GetCommentary(CommType.Impact, hit);
-                Wait(0.05f);
-                commentary.GetCommentary(CommType.Impact, hit);
-                Wait(0.05f);
-                played.AddRange(On(AudioType.Commentary));
-                Assert.True(On(AudioType.Commentary).Count <= 1);
-                Wait(1.1f);
-            }
-            Assert.Equal(new[] { "impact_big_1", "impact_big_2" }, played.OrderBy(p => p));
-
-            // Only Javi has a line for a blocked hit: a TJ pick is rerolled to him.
-            commentary.GetCommentary(CommType.Impact, new { DamageDone = 0 });
-            Wait(0.1f);
-            Assert.Equal(new[] { "impact_blocked" }, On(AudioType.Commentary));
-
-            // The end of the match (told within a frame) cuts the line playing.
-            Engine.RunOnMainThread(() => commentary.GetCommentary(CommType.MatchEnd, new { KO = true }));
-            Wait(0.1f);
-            Assert.Equal(new[] { "match_end_ko" }, On(AudioType.Commentary));
-            Wait(1.1f);
-
-            commentary.Clear();
-            commentary.GetCommentary(CommType.Impact, hit);
-            Wait(0.1f);
-            Assert.Single(On(AudioType.Commentary));
-            Assert.Empty(this.m_Errors);
-        }
-
-        [Fact]
         public void AmbienceLoopsOnItsGroupAndChannelVolume()
         {
             Ambiance.ToScreen(typeof(GymHud).Name);

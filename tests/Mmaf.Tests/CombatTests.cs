@@ -275,6 +275,48 @@ namespace Mmaf.Tests
             Engine.Step();
         }
 
+        [Fact]
+        public void EveryCombatEffectPlaysOnTheHudAndGoesWhenDone()
+        {
+            var hud = Object.Instantiate(Resources.Load<GameObject>("CombatHud"));
+            var effects = hud.GetComponentInChildren<CombatHudEffects>();
+            Engine.Step();
+            int templates = effects.transform.childCount;
+
+            // Damage shows its value (the left winner's offence on the right, as the pairs are stored).
+            effects.PlayDamageFx(true, true, 7);
+            Transform damage = effects.transform.GetChild(templates);
+            Assert.Equal("DamageOffenceRight:7", damage.name.Replace("(Clone)", string.Empty) + ":" + damage.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            bool told = false;
+            effects.PlayFxForMinigame(SecondaryType.Submission, () => told = true);
+            Assert.Equal("Minigame:minigame_submission", Shown(effects));
+            effects.PlayFxResult(WinType.KO);
+            Assert.Equal("Large:result_ko", Shown(effects));
+            effects.PlayFxTurns(1);
+            Assert.Equal("Large:turns_1", Shown(effects));
+            effects.PlayFxFight();
+            Assert.Equal("Large:fight", Shown(effects));
+            effects.PlayFxForWinner(false);
+            Assert.Equal("Win:lose", Shown(effects));
+            effects.PlayFxForTraining(true);
+            Assert.Equal("Show:training_winner", Shown(effects));
+            // No result image for no win, no turn image past the list, no show for a training loss.
+            effects.PlayFxResult(WinType.None);
+            effects.PlayFxTurns(9);
+            effects.PlayFxForTraining(false);
+            Assert.Equal(templates + 7, effects.transform.childCount);
+
+            Assert.True(RunUntil(() => effects.transform.childCount == templates, 60));
+            Assert.True(told);
+
+            // A card moves to its panel's exchange slot and back.
+            var card = hud.transform.Find("PanelRight/Cards/Card1").GetComponent<CombatObject>();
+            card.ParentToExchange(2);
+            Assert.Same(hud.transform.Find("PanelRight/Exchange/2"), card.transform.parent);
+            card.ParentToOriginal();
+            Assert.Same(hud.transform.Find("PanelRight/Cards"), card.transform.parent);
+        }
+
         private static List<string> Playing()
         {
             return PrefabSingleton<Audio>.Instance.GetAllSounds(Audio.Type.Commentary).Select(s => s.name).ToList();
