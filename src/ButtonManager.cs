@@ -126,7 +126,8 @@ namespace LanbeTia.Unity.Mmaf
             }
             else
             {
-                Camera camera = Camera.main;
+                // A canvas drawn by a camera is seen through that camera.
+                Camera camera = canvases.Length > 0 && canvases[canvases.Length - 1].worldCamera != null ? canvases[canvases.Length - 1].worldCamera : Camera.main;
                 if (camera == null)
                     return false;
                 rect.GetWorldCorners(this.m_Corners);

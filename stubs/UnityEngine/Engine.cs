@@ -75,6 +75,7 @@ namespace UnityEngine
                 s_Phase = FramePhase.LateUpdate;
                 CallAll("LateUpdate", true);
                 CallAll("OnGUI", false);
+                foreach (Object canvas in FindObjects(typeof(Canvas), false)) ((Canvas)canvas).PlaceBeforeCamera();
                 s_Phase = FramePhase.EndOfFrame;
                 CoroutineRunner.RunDue(true);
                 s_Phase = FramePhase.Destroy;

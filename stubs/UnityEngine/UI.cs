@@ -30,9 +30,30 @@ namespace UnityEngine
     [DisallowMultipleComponent]
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera { get; set; }
-        public float planeDistance { get; set; } = 100f;
+        private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
+        private Camera m_WorldCamera;
+        private float m_PlaneDistance = 100f;
+
+        public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; PlaceBeforeCamera(); } }
+        public Camera worldCamera { get { return m_WorldCamera; } set { m_WorldCamera = value; PlaceBeforeCamera(); } }
+        public float planeDistance { get { return m_PlaneDistance; } set { m_PlaneDistance = value; PlaceBeforeCamera(); } }
+
+        /// <summary>
+        /// A root canvas drawn by a camera faces it at its plane distance, scaled so that the
+        /// canvas fills the camera's view (the engine keeps it there each frame).
+        /// </summary>
+        internal void PlaceBeforeCamera()
+        {
+            if (m_RenderMode != RenderMode.ScreenSpaceCamera || m_WorldCamera == null || !isRootCanvas) return;
+            Transform cam = m_WorldCamera.transform;
+            float height = m_WorldCamera.orthographic ? 2f * m_WorldCamera.orthographicSize
+                : 2f * m_PlaneDistance * (float)Math.Tan(m_WorldCamera.fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float scale = height / (transform is RectTransform rect ? rect.rect.height : Screen.height);
+            Vector3 parent = transform.parent != null ? transform.parent.lossyScale : Vector3.one;
+            transform.position = cam.position + cam.forward * m_PlaneDistance;
+            transform.rotation = cam.rotation;
+            transform.localScale = new Vector3(scale / parent.x, scale / parent.y, scale / parent.z);
+        }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
@@ -210,16 +231,61 @@ namespace UnityEngine.EventSystems
         public bool IsPointerOverGameObject() => false;
 
         public bool IsPointerOverGameObject(int pointerId) => false;
+
+        /// <summary>Each frame the system's input module processes the input.</summary>
+        protected virtual void Update()
+        {
+            BaseInputModule module = GetComponent<BaseInputModule>();
+            if (module != null && module.isActiveAndEnabled) module.Process();
+        }
     }
 
-    /// <summary>Base of input modules (plain holder).</summary>
+    /// <summary>Base of input modules: turns the frame's input into events.</summary>
     public abstract class BaseInputModule : UIBehaviour
     {
+        public virtual void Process() { }
     }
 
-    /// <summary>The standard input module (plain holder).</summary>
+    /// <summary>
+    /// The standard input module: a press of the mouse (button 0) goes, as a pointer-down event, to
+    /// the first handler up the hierarchy from the topmost raycast graphic under the pointer
+    /// (<see cref="UI.GraphicRaycaster"/>s, by canvas sorting order, then drawing order).
+    /// </summary>
     public class StandaloneInputModule : BaseInputModule
     {
+        public override void Process()
+        {
+            if (!Input.GetMouseButtonDown(0)) return;
+            Vector2 position = Input.mousePosition;
+            GameObject over = null;
+            int order = int.MinValue;
+            foreach (UI.GraphicRaycaster raycaster in FindObjectsOfType<UI.GraphicRaycaster>())
+            {
+                Canvas canvas = raycaster.GetComponent<Canvas>();
+                GameObject hit = raycaster.isActiveAndEnabled && canvas != null ? raycaster.Raycast(position) : null;
+                if (hit != null && canvas.sortingOrder >= order)
+                {
+                    over = hit;
+                    order = canvas.sortingOrder;
+                }
+            }
+            if (over == null) return;
+
+            var data = new PointerEventData(EventSystem.current) { position = position, pressPosition = position, pointerEnter = over, eligibleForClick = true };
+            for (Transform t = over.transform; t != null; t = t.parent)
+            {
+                foreach (MonoBehaviour handler in t.GetComponents<MonoBehaviour>())
+                {
+                    if (handler is IPointerDownHandler down && handler.isActiveAndEnabled)
+                    {
+                        down.OnPointerDown(data);
+                        data.pointerPress = t.gameObject;
+                        return;
+                    }
+                }
+            }
+        }
+
         public string horizontalAxis { get; set; } = "Horizontal";
         public string verticalAxis { get; set; } = "Vertical";
         public string submitButton { get; set; } = "Submit";
@@ -904,6 +970,36 @@ namespace UnityEngine.UI
     public class GraphicRaycaster : BaseRaycaster
     {
         public bool ignoreReversedGraphics { get; set; } = true;
+
+        /// <summary>The last drawn active raycast target of this canvas under the screen point, or null.</summary>
+        internal GameObject Raycast(Vector2 point)
+        {
+            Canvas canvas = GetComponent<Canvas>().rootCanvas;
+            GameObject top = null;
+            foreach (Graphic graphic in GetComponentsInChildren<Graphic>())
+            {
+                if (graphic.raycastTarget && graphic.isActiveAndEnabled && graphic.rectTransform != null && Contains(canvas, graphic.rectTransform, point))
+                    top = graphic.gameObject;
+            }
+            return top;
+        }
+
+        /// <summary>Whether the screen point falls within the rectangle: through the canvas camera, or the overlay's screen space.</summary>
+        internal static bool Contains(Canvas canvas, RectTransform rect, Vector2 point)
+        {
+            var corners = new Vector3[4];
+            rect.GetWorldCorners(corners);
+            if (canvas.renderMode == RenderMode.ScreenSpaceCamera && canvas.worldCamera != null)
+            {
+                Vector3 min = canvas.worldCamera.WorldToScreenPoint(corners[0]);
+                Vector3 max = canvas.worldCamera.WorldToScreenPoint(corners[2]);
+                return point.x >= Mathf.Min(min.x, max.x) && point.x <= Mathf.Max(min.x, max.x) && point.y >= Mathf.Min(min.y, max.y) && point.y <= Mathf.Max(min.y, max.y);
+            }
+            RectTransform root = canvas.GetComponent<RectTransform>();
+            float scale = canvas.scaleFactor <= 0f ? 1f : canvas.scaleFactor;
+            Vector3 world = root.TransformPoint(new Vector3((point.x / scale) + root.rect.xMin, (point.y / scale) + root.rect.yMin, 0f));
+            return rect.rect.Contains(rect.InverseTransformPoint(world));
+        }
     }
 
     /// <summary>Layout sizes set by hand (plain holder).</summary>

@@ -3,8 +3,8 @@ using System.Linq;
 using LanbeTia.Unity;
 using LanbeTia.Unity.Mmaf;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Mmaf.Tests
 {
@@ -13,12 +13,14 @@ namespace Mmaf.Tests
     {
         public MinigameTests()
         {
-            MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
             if (Data.Instance.Training == null)
             {
                 var steps = Data.Instance.Initialise(null);
                 while (steps.MoveNext()) { }
             }
+            var user = new UserProfile();
+            user.AddFighter(new FighterProfile());
+            MonoSingleton<GameState>.Instance.SetUser(user);
             DailyLeaderboardHud.Session = null;
             MonoSingleton<Game>.Instance.ComputeDeviceScale();
             MonoSingleton<CameraMan>.Instance.Initialise();
@@ -36,27 +38,34 @@ namespace Mmaf.Tests
         }
 
         /// <summary>
-        /// Spawns the session's minigame as the game does, on its hud: the environment (standing
-        /// in for its scene) holds the player of the discipline's minigame set.
+        /// Starts the session's minigame as the game does: in the environment the game loads, the
+        /// manager loads the session's set and spawns the game, played on its hud.
         /// </summary>
         private static T Spawn<T>(MinigameSession session, out MinigameHud hud) where T : Minigame
         {
-            Transform parent = new GameObject("GymEnvironment").AddComponent<EnvironmentController>().transform;
-            foreach (string name in new[] { "Minigames", session.Discipline.Type.ToString(), session.Type.ToString(), "Player", "Man" })
-            {
-                var child = new GameObject(name).transform;
-                child.SetParent(parent, false);
-                parent = child;
-            }
-            parent.gameObject.AddComponent<MinigameFighterController>();
+            Object.Instantiate(Resources.Load<GameObject>("BreakoutEnvironment"));
             MonoSingleton<SceneController>.Instance.Initialise();
+            Engine.Step();
+            hud = Object.Instantiate(Resources.Load<GameObject>("MinigameHud")).GetComponent<MinigameHud>();
+            hud.BeginHud();
 
             var manager = CanvasSingleton<MinigameManager>.Instance;
             manager.Initialise(session);
+            bool loaded = false;
+            manager.LoadMinigame(hud, () => loaded = true);
+            Assert.True(RunUntil(() => loaded, 10));
             var game = (T)manager.SpawnGame();
-            hud = new GameObject("MinigameHud", typeof(RectTransform)).AddComponent<MinigameHud>();
             game.Initialise(hud, session);
             return game;
+        }
+
+        /// <summary>A player's tap at the screen point.</summary>
+        private static void TapAt(Vector2 point)
+        {
+            Engine.SetMouse(point, true);
+            Engine.Step();
+            Engine.SetMouse(point, false);
+            Engine.Step();
         }
 
         private static bool Started(Minigame game, MinigameHud hud)
@@ -93,16 +102,16 @@ namespace Mmaf.Tests
             return (slider.anchoredPosition.y - half, slider.anchoredPosition.y + half, target.anchoredPosition.y - targetHalf, target.anchoredPosition.y + targetHalf);
         }
 
-        /// <summary>Presses once the slider is in the target (or clear of it), then waits for the next pattern.</summary>
+        /// <summary>Presses once the slider is well in the target (or clear of it), then waits for the next pattern.</summary>
         private static void Press(SwingBar bar, bool hit)
         {
             Assert.True(RunUntil(() =>
             {
                 var b = Bar(bar);
-                bool inside = (b.min <= b.targetMax && b.min > b.targetMin) || (b.max <= b.targetMax && b.max > b.targetMin);
-                return hit ? inside : (b.min > b.targetMax || b.max < b.targetMin);
+                float centre = (b.min + b.max) / 2f, targetCentre = (b.targetMin + b.targetMax) / 2f;
+                return hit ? Math.Abs(centre - targetCentre) < (b.targetMax - b.targetMin) / 2f - 20f : (b.min > b.targetMax + 20f || b.max < b.targetMin - 20f);
             }, 120));
-            bar.OnBtnInput(null);
+            TapAt(new Vector2(Screen.width / 2f, Screen.height / 2f));
             Assert.False(bar.Pressable);
             Assert.True(RunUntil(() => bar.Pressable, 60));
         }
@@ -169,7 +178,7 @@ namespace Mmaf.Tests
             Assert.False(bar.Pressable);
             Assert.False(bar.transform.Find("Bar").gameObject.activeSelf);
             Assert.Equal(10, Singleton<TrainingInfo>.Instance.Score);
-            bar.OnBtnInput(null);
+            TapAt(new Vector2(Screen.width / 2f, Screen.height / 2f));
             Engine.RunFrames(40);
             Assert.Equal(10, bar.Score);
         }
@@ -179,16 +188,12 @@ namespace Mmaf.Tests
             return game.transform.Find("Targets").Cast<Transform>().Single(z => z.Find("Button").gameObject.activeSelf);
         }
 
-        /// <summary>A press on the zone at that offset from its centre, or beside every zone, as the event system passes it.</summary>
+        /// <summary>A tap on the zone at that offset (in the game's units) from its middle, as the canvas lays it on the screen, or beside every zone.</summary>
         private static void Tap(TapToFill game, Transform zone, float offset = 0f)
         {
-            var data = new PointerEventData(null) { pointerPress = game.gameObject };
-            if (zone != null)
-            {
-                data.pointerPress = zone.Find("Button").gameObject;
-                data.position = (zone.GetComponent<TargetZone>().Centre + new Vector2(offset, 0f)) * (float)Game.Instance.Scale;
-            }
-            game.GetComponent<MultiTapButton>().OnPointerDown(data);
+            var canvas = game.GetComponentInParent<Canvas>();
+            Vector3 place = zone == null ? new Vector3(0f, 300f, 0f) : canvas.transform.InverseTransformPoint(zone.Find("Button").position);
+            TapAt(new Vector2(Screen.width / 2f + place.x * canvas.scaleFactor + offset * (float)Game.Instance.Scale, Screen.height / 2f + place.y * canvas.scaleFactor));
         }
 
         /// <summary>Waits for the next zone (after the emote or the fail pause) to be tapped.</summary>

@@ -1,3 +1,4 @@
+using LanbeTia.Unity.Mmaf;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,7 +7,8 @@ namespace LanbeTia.Unity
     /// <summary>
     /// A <see cref="PrefabSingleton{T}"/> that draws on a canvas of its own, in front of the
     /// canvases of lower <see cref="Order"/>. Its content goes under <see cref="m_Transform"/>,
-    /// the canvas child named "Canvas" (made when the prefab has none).
+    /// the canvas child named "Canvas" (made when the prefab has none; an overlay unless the prefab's
+    /// canvas is drawn by a camera, which is then the camera of the screens).
     /// </summary>
     public abstract class CanvasSingleton<T> : PrefabSingleton<T> where T : CanvasSingleton<T>
     {
@@ -30,8 +32,18 @@ namespace LanbeTia.Unity
                 canvas.SetParent(this.transform, false);
             }
             this.m_Transform = (RectTransform)canvas;
-            Canvas component = canvas.GetComponent<Canvas>() ?? canvas.gameObject.AddComponent<Canvas>();
-            component.renderMode = RenderMode.ScreenSpaceOverlay;
+            Canvas component = canvas.GetComponent<Canvas>();
+            if (component == null)
+            {
+                component = canvas.gameObject.AddComponent<Canvas>();
+                component.renderMode = RenderMode.ScreenSpaceOverlay;
+            }
+            else if (component.renderMode == RenderMode.ScreenSpaceCamera)
+            {
+                // A canvas the prefab has drawn by a camera is drawn by the camera of the screens.
+                MonoSingleton<CameraMan>.Instance.Initialise();
+                component.worldCamera = MonoSingleton<CameraMan>.Instance.HudCam;
+            }
             component.sortingOrder = this.Order;
             if (canvas.GetComponent<CanvasScaler>() == null)
             {
