@@ -10,7 +10,8 @@ namespace Example
     /// (StartHud, or the root named by the first argument, e.g. AITests), then runs the frame loop
     /// at 30 frames a second until the frame limit (second argument, 600 by default) or until the
     /// game quits. A third argument names a key the player presses once a second (e.g. Space, which
-    /// runs the AI bench). The game's log is printed as it comes.
+    /// runs the AI bench). Each argument click:&lt;label&gt; clicks that immediate-GUI button once, one a
+    /// second in order (e.g. "click:Flip States" on the AI bench). The game's log is printed as it comes.
     /// </summary>
     public static class Program
     {
@@ -18,7 +19,8 @@ namespace Example
         {
             string root = args.Length > 0 ? args[0] : "StartHud";
             int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
-            KeyCode? key = args.Length > 2 ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
+            KeyCode? key = args.Length > 2 && !args[2].Contains(':') ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
+            var clicks = new System.Collections.Generic.Queue<string>(Array.FindAll(args, a => a.StartsWith("click:")));
 
             GameObject prefab = Resources.Load<GameObject>(root);
             if (prefab == null)
@@ -33,6 +35,10 @@ namespace Example
                 if (key.HasValue)
                 {
                     Engine.SetKey(key.Value, i % 30 == 15);
+                }
+                if (clicks.Count > 0 && i % 30 == 0 && i > 0)
+                {
+                    Engine.ClickGui(clicks.Dequeue().Substring("click:".Length));
                 }
                 Engine.Step(1f / 30f);
                 Thread.Sleep(5);

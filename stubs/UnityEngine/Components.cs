@@ -758,9 +758,14 @@ namespace UnityEngine
         public TextAnchor alignment { get; set; }
     }
 
-    /// <summary>The immediate GUI: draws nothing; buttons return false, fields return what they are given.</summary>
+    /// <summary>
+    /// The immediate GUI: draws nothing; a button answers true once for a click the host sent
+    /// (Engine.ClickGui) on its label, in the next frame's OnGUI; fields return what they are given.
+    /// </summary>
     public static class GUILayout
     {
+        internal static readonly HashSet<string> s_Clicks = new HashSet<string>();
+
         public static GUILayoutOption Width(float width) => new GUILayoutOption("Width", width);
         public static GUILayoutOption Height(float height) => new GUILayoutOption("Height", height);
         public static GUILayoutOption MinWidth(float minWidth) => new GUILayoutOption("MinWidth", minWidth);
@@ -786,8 +791,8 @@ namespace UnityEngine
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
         public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => false;
+        public static bool Button(string text, params GUILayoutOption[] options) => s_Clicks.Remove(text);
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => s_Clicks.Remove(text);
         public static bool RepeatButton(string text, params GUILayoutOption[] options) => false;
         public static string TextField(string text, params GUILayoutOption[] options) => text;
         public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => text;

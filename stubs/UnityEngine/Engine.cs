@@ -75,6 +75,7 @@ namespace UnityEngine
                 s_Phase = FramePhase.LateUpdate;
                 CallAll("LateUpdate", true);
                 CallAll("OnGUI", false);
+                GUILayout.s_Clicks.Clear();
                 foreach (Object canvas in FindObjects(typeof(Canvas), false)) ((Canvas)canvas).PlaceBeforeCamera();
                 s_Phase = FramePhase.EndOfFrame;
                 CoroutineRunner.RunDue(true);
@@ -113,6 +114,12 @@ namespace UnityEngine
         {
             Input.s_MousePosition = position;
             Input.s_MouseHeld = held;
+        }
+
+        /// <summary>Clicks the immediate-GUI button of that label (as the player would) in the next frame.</summary>
+        public static void ClickGui(string label)
+        {
+            GUILayout.s_Clicks.Add(label);
         }
 
         /// <summary>Holds or releases the key (as the player would), for the next frames.</summary>

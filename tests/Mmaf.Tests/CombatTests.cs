@@ -44,6 +44,12 @@ namespace Mmaf.Tests
             return Data.Instance.Combat.Skills.Find(s => s.Move.Name == name);
         }
 
+        /// <summary>A printed hand: the names of skills of the category, run together.</summary>
+        private static Regex Hand(Category category)
+        {
+            return new Regex("^(" + string.Join("|", Names(Data.Instance.Combat.Skills.ByCategory(category)).Select(Regex.Escape)) + ")+$");
+        }
+
         [Fact]
         public void BenchPrintsTheComputersAttacksOnEachPressOfSpace()
         {
@@ -62,14 +68,34 @@ namespace Mmaf.Tests
 
             // One line a press: the right side's chosen attacks run together, paid by its 6 stamina.
             Assert.Equal(3, this.m_Logs.Count);
-            var attacks = Data.Instance.Combat.Skills.ByCategory(Category.Offence);
-            var pattern = new Regex("^(" + string.Join("|", attacks.Select(s => Regex.Escape(s.Move.Name))) + ")+$");
             foreach (string line in this.m_Logs)
             {
-                var match = pattern.Match(line);
+                var match = Hand(Category.Offence).Match(line);
                 Assert.True(match.Success, line);
                 Assert.True(match.Groups[1].Captures.Sum(c => GetSkill(c.Value).Stamina) <= 6, line);
             }
+        }
+
+        [Fact]
+        public void BenchButtonsRunTenHandsAndFlipTheSides()
+        {
+            Object.Instantiate(Resources.Load<GameObject>("AITests"));
+            Engine.Step();
+            this.m_Logs.Clear();
+
+            // "x10" runs ten hands of the attacking right side.
+            Engine.ClickGui("x10");
+            Engine.Step();
+            Assert.Equal(10, this.m_Logs.Count);
+            Assert.All(this.m_Logs, line => Assert.Matches(Hand(Category.Offence), line));
+
+            // "Flip States" makes the right side defend: its next hand holds defences only.
+            Engine.ClickGui("Flip States");
+            Engine.Step();
+            this.m_Logs.Clear();
+            Engine.ClickGui("x1");
+            Engine.Step();
+            Assert.Matches(Hand(Category.Defence), this.m_Logs.Single());
         }
 
         /// <summary>Fitness and genes of each genome file of the batch folder, by number.</summary>
