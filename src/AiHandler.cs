@@ -28,8 +28,7 @@ public class AiHandler {
 
         for (int i = 0; i < BatchSize; i++) {
 
-            // Loads from the Genetic path, while CreateBatch writes under Resources/AI/Genetic;
-            // files are expected at info0 to info(BatchSize - 1).
+            // Files are expected at info0 to info(BatchSize - 1).
             var info = Utilities.LoadJson("Data/AI/Genetic/info"+i).To<GeneticAiInfo>();
 
             m_Genetic.Add(info);
@@ -112,7 +111,7 @@ public class AiHandler {
 
 
             // The file index follows the list order, overwriting any existing file of that name.
-            var path = "/Resources/AI/Genetic/info" + i + ".txt";
+            var path = "/Resources/Data/AI/Genetic/info" + i + ".txt";
             var filepath = Application.dataPath + path;
 
 

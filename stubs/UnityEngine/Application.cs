@@ -248,8 +248,8 @@ namespace UnityEngine
         /// <summary>Reachable by LAN unless Engine.InternetReachability says otherwise.</summary>
         public static NetworkReachability internetReachability => Engine.InternetReachability;
 
-        /// <summary>UNITY_DATA_PATH, default BaseDirectory/Data.</summary>
-        public static string dataPath => Env("UNITY_DATA_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Data");
+        /// <summary>UNITY_DATA_PATH, default BaseDirectory/Assets (the folder of Resources, as in the editor).</summary>
+        public static string dataPath => Env("UNITY_DATA_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Assets");
 
         /// <summary>UNITY_PERSISTENT_DATA_PATH, default TEMP/mmaf/persistent; created on access.</summary>
         public static string persistentDataPath

@@ -109,30 +109,23 @@ namespace Mmaf.Tests
         }
 
         [Fact]
-        public void AiHandlerBreedsTheFittestOfARandomBatchIntoTheNextOnDisk()
+        public void AiHandlerBreedsTheShippedGenerationAndLoadsBackTheBredOne()
         {
-            // The handler writes under the data path's Resources/AI/Genetic and reads Data/AI/Genetic
-            // from the resources: both name one folder here.
-            string root = this.m_Folder = Path.Combine(Path.GetTempPath(), "mmaf-tests", Guid.NewGuid().ToString("N"));
-            string folder = Path.Combine(root, "Resources", "Data", "AI", "Genetic");
+            // The tools write under the data path (the editor's Assets folder) what the resources
+            // read: here a copy of the shipped generation, so that the build's stays as shipped.
+            string shipped = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", "Data", "AI", "Genetic");
+            string assets = Path.Combine(this.m_Folder = Path.Combine(Path.GetTempPath(), "mmaf-tests", Guid.NewGuid().ToString("N")), "Assets");
+            string folder = Path.Combine(assets, "Resources", "Data", "AI", "Genetic");
             Directory.CreateDirectory(folder);
-            Directory.CreateDirectory(Path.Combine(root, "Assets"));
-            Directory.CreateSymbolicLink(Path.Combine(root, "Assets", "Resources"), Path.Combine(root, "Resources", "Data"));
-            string seed = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", "Data", "AI", "ais3.txt"));
-            for (int i = 0; i < 100; i++)
-                File.WriteAllText(Path.Combine(folder, "info" + i + ".txt"), seed);
-            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(root, "Resources"));
-            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(root, "Assets"));
+            foreach (string file in Directory.GetFiles(shipped))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(assets, "Resources"));
+            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", assets);
 
-            var handler = new AiHandler();
-            handler.CreateRandomBatch();
             var batch = ReadBatch(folder);
             Assert.All(batch, g => Assert.True(g.genes.Length == AiWeight.GeneCount && g.genes.All(x => x >= 0d && x < 2d)));
             Assert.Equal(100, batch.Select(g => string.Join(",", g.genes)).Distinct().Count());
-
-            // Written files are read afresh once the engine drops its loaded assets (as an editor reimports them).
-            Engine.Reset();
-            handler.LoadGenetics();
+            var handler = new AiHandler();
             for (int i = 0; i < 100; i++)
                 handler.SetFitness(i, i);
             Assert.True(handler.StartBreeding());
@@ -158,6 +151,15 @@ namespace Mmaf.Tests
             }
             // The rest of the batch stays as it was.
             Assert.Equal(batch.Skip(20).Select(g => g.genes), bred.Skip(20).Select(g => g.genes));
+
+            // Read afresh once the engine drops its loaded assets (as the editor reimports them), the
+            // bred generation is the one loaded: ranked the other way round, its first ten lead.
+            Engine.Reset();
+            handler = new AiHandler();
+            for (int i = 0; i < 100; i++)
+                handler.SetFitness(i, -i);
+            Assert.True(handler.StartBreeding());
+            Assert.Equal(bred.Take(10).Select(g => g.genes), ReadBatch(folder).Take(10).Select(g => g.genes));
         }
 
         private static List<string> Names(List<Skill> skills)
