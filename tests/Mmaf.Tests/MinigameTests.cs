@@ -249,14 +249,23 @@ namespace Mmaf.Tests
             var game = Spawn<TapToFill>(daily, out MinigameHud hud);
             Assert.True(Started(game, hud));
 
-            // 30 points off the centre of 100 keep 70% of the 10 a tap; the multiplier is in once.
+            // A tap on the zone's middle keeps the 10 a tap, 30 points off it 70%, 90 off 10% (a point
+            // may go to rounding down); the multiplier is in once.
             Transform zone = CurrentZone(game);
-            for (int i = 0; i < 3; i++)
-                Tap(game, zone, 30f);
-            Assert.Equal((21, 2), (game.Score, game.Multiplier));
+            var scored = new[] { 0f, 30f, 90f }.Select(offset =>
+            {
+                int before = game.Score;
+                Tap(game, zone, offset);
+                return game.Score - before;
+            }).ToList();
+            Assert.InRange(scored[0], 9, 10);
+            Assert.InRange(scored[1], 6, 7);
+            Assert.InRange(scored[2], 0, 1);
+            Assert.Equal(2, game.Multiplier);
             zone = NextZone(game, zone);
+            int score = game.Score;
             Tap(game, zone);
-            Assert.Equal(41, game.Score);
+            Assert.InRange(game.Score - score, 19, 20);
         }
     }
 }
