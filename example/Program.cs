@@ -11,7 +11,9 @@ namespace Example
     /// at 30 frames a second until the frame limit (second argument, 600 by default) or until the
     /// game quits. A third argument names a key the player presses once a second (e.g. Space, which
     /// runs the AI bench); arguments tap:&lt;button&gt; and key:&lt;key&gt; are the player's taps and
-    /// keys, one after the other (see <see cref="Taps"/>). The game's log is printed as it comes.
+    /// keys, one after the other (see <see cref="Taps"/>). Each argument
+    /// click:&lt;label&gt; clicks that immediate-GUI button once, one a second in order (e.g.
+    /// "click:Flip States" on the AI bench). The game's log is printed as it comes.
     /// </summary>
     public static class Program
     {
@@ -21,6 +23,7 @@ namespace Example
             int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
             KeyCode? key = args.Length > 2 && !args[2].Contains(':') ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
             var taps = new Taps(args);
+            var clicks = new System.Collections.Generic.Queue<string>(Array.FindAll(args, a => a.StartsWith("click:")));
 
             if (Resources.Load<GameObject>(root) == null)
             {
@@ -36,6 +39,10 @@ namespace Example
                     Engine.SetKey(key.Value, i % 30 == 15);
                 }
                 taps.Update();
+                if (clicks.Count > 0 && i % 30 == 0 && i > 0)
+                {
+                    Engine.ClickGui(clicks.Dequeue().Substring("click:".Length));
+                }
                 Engine.Step(1f / 30f);
                 Thread.Sleep(5);
             }

@@ -82,6 +82,8 @@ namespace UnityEngine
                 s_Phase = FramePhase.LateUpdate;
                 CallAll("LateUpdate", true);
                 CallAll("OnGUI", false);
+                GUILayout.s_Clicks.Clear();
+                foreach (Object canvas in FindObjects(typeof(Canvas), false)) ((Canvas)canvas).PlaceBeforeCamera();
                 s_Phase = FramePhase.EndOfFrame;
                 CoroutineRunner.RunDue(true);
                 s_Phase = FramePhase.Destroy;
@@ -136,6 +138,12 @@ namespace UnityEngine
             }
             Camera camera = Camera.main;
             return camera == null ? Vector2.zero : (Vector2)camera.WorldToScreenPoint(centre);
+        }
+
+        /// <summary>Clicks the immediate-GUI button of that label (as the player would) in the next frame.</summary>
+        public static void ClickGui(string label)
+        {
+            GUILayout.s_Clicks.Add(label);
         }
 
         /// <summary>Holds or releases the key (as the player would), for the next frames.</summary>

@@ -44,6 +44,12 @@ namespace Mmaf.Tests
             return Data.Instance.Combat.Skills.Find(s => s.Move.Name == name);
         }
 
+        /// <summary>A printed hand: the names of skills of the category, run together.</summary>
+        private static Regex Hand(Category category)
+        {
+            return new Regex("^(" + string.Join("|", Names(Data.Instance.Combat.Skills.ByCategory(category)).Select(Regex.Escape)) + ")+$");
+        }
+
         [Fact]
         public void BenchPrintsTheComputersAttacksOnEachPressOfSpace()
         {
@@ -62,14 +68,34 @@ namespace Mmaf.Tests
 
             // One line a press: the right side's chosen attacks run together, paid by its 6 stamina.
             Assert.Equal(3, this.m_Logs.Count);
-            var attacks = Data.Instance.Combat.Skills.ByCategory(Category.Offence);
-            var pattern = new Regex("^(" + string.Join("|", attacks.Select(s => Regex.Escape(s.Move.Name))) + ")+$");
             foreach (string line in this.m_Logs)
             {
-                var match = pattern.Match(line);
+                var match = Hand(Category.Offence).Match(line);
                 Assert.True(match.Success, line);
                 Assert.True(match.Groups[1].Captures.Sum(c => GetSkill(c.Value).Stamina) <= 6, line);
             }
+        }
+
+        [Fact]
+        public void BenchButtonsRunTenHandsAndFlipTheSides()
+        {
+            Object.Instantiate(Resources.Load<GameObject>("AITests"));
+            Engine.Step();
+            this.m_Logs.Clear();
+
+            // "x10" runs ten hands of the attacking right side.
+            Engine.ClickGui("x10");
+            Engine.Step();
+            Assert.Equal(10, this.m_Logs.Count);
+            Assert.All(this.m_Logs, line => Assert.Matches(Hand(Category.Offence), line));
+
+            // "Flip States" makes the right side defend: its next hand holds defences only.
+            Engine.ClickGui("Flip States");
+            Engine.Step();
+            this.m_Logs.Clear();
+            Engine.ClickGui("x1");
+            Engine.Step();
+            Assert.Matches(Hand(Category.Defence), this.m_Logs.Single());
         }
 
         /// <summary>Fitness and genes of each genome file of the batch folder, by number.</summary>
@@ -83,30 +109,23 @@ namespace Mmaf.Tests
         }
 
         [Fact]
-        public void AiHandlerBreedsTheFittestOfARandomBatchIntoTheNextOnDisk()
+        public void AiHandlerBreedsTheShippedGenerationAndLoadsBackTheBredOne()
         {
-            // The handler writes under the data path's Resources/AI/Genetic and reads Data/AI/Genetic
-            // from the resources: both name one folder here.
-            string root = this.m_Folder = Path.Combine(Path.GetTempPath(), "mmaf-tests", Guid.NewGuid().ToString("N"));
-            string folder = Path.Combine(root, "Resources", "Data", "AI", "Genetic");
+            // The tools write under the data path (the editor's Assets folder) what the resources
+            // read: here a copy of the shipped generation, so that the build's stays as shipped.
+            string shipped = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", "Data", "AI", "Genetic");
+            string assets = Path.Combine(this.m_Folder = Path.Combine(Path.GetTempPath(), "mmaf-tests", Guid.NewGuid().ToString("N")), "Assets");
+            string folder = Path.Combine(assets, "Resources", "Data", "AI", "Genetic");
             Directory.CreateDirectory(folder);
-            Directory.CreateDirectory(Path.Combine(root, "Assets"));
-            Directory.CreateSymbolicLink(Path.Combine(root, "Assets", "Resources"), Path.Combine(root, "Resources", "Data"));
-            string seed = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", "Data", "AI", "ais3.txt"));
-            for (int i = 0; i < 100; i++)
-                File.WriteAllText(Path.Combine(folder, "info" + i + ".txt"), seed);
-            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(root, "Resources"));
-            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(root, "Assets"));
+            foreach (string file in Directory.GetFiles(shipped))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(assets, "Resources"));
+            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", assets);
 
-            var handler = new AiHandler();
-            handler.CreateRandomBatch();
             var batch = ReadBatch(folder);
             Assert.All(batch, g => Assert.True(g.genes.Length == AiWeight.GeneCount && g.genes.All(x => x >= 0d && x < 2d)));
             Assert.Equal(100, batch.Select(g => string.Join(",", g.genes)).Distinct().Count());
-
-            // Written files are read afresh once the engine drops its loaded assets (as an editor reimports them).
-            Engine.Reset();
-            handler.LoadGenetics();
+            var handler = new AiHandler();
             for (int i = 0; i < 100; i++)
                 handler.SetFitness(i, i);
             Assert.True(handler.StartBreeding());
@@ -132,6 +151,15 @@ namespace Mmaf.Tests
             }
             // The rest of the batch stays as it was.
             Assert.Equal(batch.Skip(20).Select(g => g.genes), bred.Skip(20).Select(g => g.genes));
+
+            // Read afresh once the engine drops its loaded assets (as the editor reimports them), the
+            // bred generation is the one loaded: ranked the other way round, its first ten lead.
+            Engine.Reset();
+            handler = new AiHandler();
+            for (int i = 0; i < 100; i++)
+                handler.SetFitness(i, -i);
+            Assert.True(handler.StartBreeding());
+            Assert.Equal(bred.Take(10).Select(g => g.genes), ReadBatch(folder).Take(10).Select(g => g.genes));
         }
 
         private static List<string> Names(List<Skill> skills)
@@ -273,6 +301,48 @@ namespace Mmaf.Tests
                 "SecondaryLeft:secondary_combo,SecondaryLeft:secondary_combo,SecondaryLeft:secondary_combo",
             });
             Engine.Step();
+        }
+
+        [Fact]
+        public void EveryCombatEffectPlaysOnTheHudAndGoesWhenDone()
+        {
+            var hud = Object.Instantiate(Resources.Load<GameObject>("CombatHud"));
+            var effects = hud.GetComponentInChildren<CombatHudEffects>();
+            Engine.Step();
+            int templates = effects.transform.childCount;
+
+            // Damage shows its value (the left winner's offence on the right, as the pairs are stored).
+            effects.PlayDamageFx(true, true, 7);
+            Transform damage = effects.transform.GetChild(templates);
+            Assert.Equal("DamageOffenceRight:7", damage.name.Replace("(Clone)", string.Empty) + ":" + damage.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            bool told = false;
+            effects.PlayFxForMinigame(SecondaryType.Submission, () => told = true);
+            Assert.Equal("Minigame:minigame_submission", Shown(effects));
+            effects.PlayFxResult(WinType.KO);
+            Assert.Equal("Large:result_ko", Shown(effects));
+            effects.PlayFxTurns(1);
+            Assert.Equal("Large:turns_1", Shown(effects));
+            effects.PlayFxFight();
+            Assert.Equal("Large:fight", Shown(effects));
+            effects.PlayFxForWinner(false);
+            Assert.Equal("Win:lose", Shown(effects));
+            effects.PlayFxForTraining(true);
+            Assert.Equal("Show:training_winner", Shown(effects));
+            // No result image for no win, no turn image past the list, no show for a training loss.
+            effects.PlayFxResult(WinType.None);
+            effects.PlayFxTurns(9);
+            effects.PlayFxForTraining(false);
+            Assert.Equal(templates + 7, effects.transform.childCount);
+
+            Assert.True(RunUntil(() => effects.transform.childCount == templates, 60));
+            Assert.True(told);
+
+            // A card moves to its panel's exchange slot and back.
+            var card = hud.transform.Find("PanelRight/Cards/Card1").GetComponent<CombatObject>();
+            card.ParentToExchange(2);
+            Assert.Same(hud.transform.Find("PanelRight/Exchange/2"), card.transform.parent);
+            card.ParentToOriginal();
+            Assert.Same(hud.transform.Find("PanelRight/Cards"), card.transform.parent);
         }
 
         private static List<string> Playing()
