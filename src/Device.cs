@@ -195,8 +195,8 @@ namespace LanbeTia.Unity.Mmaf
             var encodedId = id.EncodeStringToBase64();
 
             // The stored id is the Base64 form. It is written only after the server accepts it, so
-            // a failed send is retried on the next id callback.
-            if(GameState.User != null && GameState.User.OneSignalId != encodedId)
+            // a failed send is retried on the next id callback. A guest has no account to send it with.
+            if(GameState.User != null && !string.IsNullOrEmpty(GameState.User.Id) && GameState.User.OneSignalId != encodedId)
             {
                 Kimura.Instance.AddSocial(encodedId, "onesignal", () =>
                 {

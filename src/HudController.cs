@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 namespace LanbeTia.Unity.Mmaf
@@ -29,7 +30,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Whether entering this screen is recorded as a crash-report breadcrumb.</summary>
         protected virtual bool LeaveBreadcrumb { get { return true; } }
 
-        /// <summary>Whether this screen acts on the campaigns and redirects pushed by the server.</summary>
+        /// <summary>Whether this screen acts on the campaigns and redirects pushed by the server, and reads the player's inbox while it is up.</summary>
         protected virtual bool HandleServerMessages { get { return true; } }
 
         /// <summary>Whether the network activity icon may show on this screen.</summary>
@@ -74,7 +75,10 @@ namespace LanbeTia.Unity.Mmaf
             CanvasSingleton<Server>.Instance.ToggleIconAllowed(this.AllowNetworkIcon);
 
             if (this.HandleServerMessages)
+            {
                 this.HandlePushedMessages();
+                StartCoroutine(PollServerMessages());
+            }
 
             this.UpdateTopBar();
         }
@@ -221,6 +225,30 @@ namespace LanbeTia.Unity.Mmaf
                 if (location != this.GetType().Name && Resources.Load<GameObject>(location) != null)
                     this.ToScreen(location);
             }
+        }
+
+        /// <summary>Reads the player's inbox at the server's poll interval, one poll at a time, while the screen is up.</summary>
+        private IEnumerator PollServerMessages()
+        {
+            Kimura.Instance.GetConfig();
+            while (true)
+            {
+                yield return new WaitForSeconds(Kimura.FightPollTime);
+                bool done = false;
+                Kimura.Instance.PollMessages(OnChallengeOpened, () => done = true);
+                while (!done)
+                    yield return null;
+            }
+        }
+
+        /// <summary>A challenge that came in: once its match is found, the screen goes to the fight.</summary>
+        private void OnChallengeOpened(ChallengeDialog dialog)
+        {
+            dialog.FoundMatch += () =>
+            {
+                dialog.Close();
+                ToEnvironment(Singleton<CombatInfo>.Instance.ArenaScene, TransitionDirection.Backward, () => ToScreen<CombatHud>(), true);
+            };
         }
         #endregion
     }

@@ -20,7 +20,11 @@ namespace LanbeTia.Unity.Mmaf
 
         public void SendFriendRequest(FriendMessage message, Action callback, Action fail)
         {
-            Server.PostFriendRequest(GameState.User.Id, message.Serialise(), On((data) => callback.AttemptInvoke(), fail), this.Lost(fail));
+            Server.PostFriendRequest(GameState.User.Id, message.Serialise(), On((data) =>
+            {
+                GameState.User.Friends.Add(FriendList.Pending, message.FriendId);
+                callback.AttemptInvoke();
+            }, fail), this.Lost(fail));
         }
 
         /// <summary>The callback gets the user document of a user.</summary>

@@ -150,11 +150,13 @@ namespace LanbeTia.Unity.Mmaf
             this.UpdateUserData(GameState.Document(), callback, fail);
         }
 
-        /// <summary>The game's save, whichever it is, goes on as the account.</summary>
+        /// <summary>The game's save, whichever it is, goes on as the account: its fighters are the account's, and the push id is asked for again to be sent with it.</summary>
         private void LoggedIn(UserProfile account)
         {
             GameState.User.Initialise(account.Id, account.Name);
+            GameState.User.Fighters.ForEach((f) => f.Initialise(GameState.User));
             GameState.User.Network.SetState(AccountState.Active);
+            Device.OnUserCreated();
         }
 
         /// <summary>The callback gets the question and id of the account when the name is taken; fail runs when it is free.</summary>

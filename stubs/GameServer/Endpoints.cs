@@ -455,6 +455,7 @@ namespace GameServer
                 var form = await Form(ctx);
                 JsonObject data;
                 if (!JsonField(form, "data", out data)) return Bad("data is not a JSON object");
+                if (data.Count == 1 && data["data"] is JsonObject wrapped) data = wrapped;
                 lock (s.Sync)
                 {
                     var to = s.Find(recipient);

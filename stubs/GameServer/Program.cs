@@ -57,8 +57,8 @@
 // GET  /v3/campaign/{user}/{campaign} -> 200 the stored campaign: {campaign[,redirect][,reward:
 //                         RewardServerMessage JSON][,shop:{discount:[..],active:[..]}]} | 404
 //                         (seeded: "welcome" with a reward list, "shop" with a redirect)
-// POST /v3/message/{recipient} data = any message JSON (ServerMessage: type,...): queued in the
-//                         recipient's inbox     -> 201 {recipient,queued}
+// POST /v3/message/{recipient} data = any message JSON (ServerMessage: type,...), or one wrapped
+//                         as {data:{..}} (VersionMessage): queued in the recipient's inbox -> 201 {recipient,queued}
 // GET  /v3/message/{id}   -> 200 [message, ...] (the inbox, then emptied; [] when none)
 // POST /v3/challenge/create data = ChallengeMessage {type,userId,username,fighterId,fighterName,
 //                         state,sessionId,oppId,oppFigId,ver}: new match (state Request), the

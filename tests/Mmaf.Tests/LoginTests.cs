@@ -416,13 +416,38 @@ namespace Mmaf.Tests
 
         protected static Server Client { get { return CanvasSingleton<Server>.Instance; } }
 
-        /// <summary>A user's inbox on the server, as the game's message poll reads it (and empties it).</summary>
-        protected static List<JsonObject> Inbox(string userId)
+        /// <summary>What reached the rival's inbox on the server (taken out of it).</summary>
+        protected List<JsonObject> RivalInbox()
         {
-            List<JsonObject> messages = null;
-            Client.PollMessage(userId, r => messages = r.DataAsText.ParseJson()["data"].Array, null);
-            Assert.True(RunUntil(() => messages != null));
-            return messages;
+            lock (this.Server.State.Sync)
+            {
+                var messages = this.m_Rival.Inbox.Select(m => m.ToJsonString().ParseJson()).ToList();
+                this.m_Rival.Inbox.Clear();
+                return messages;
+            }
+        }
+
+        /// <summary>Puts the title screen up, as the scene controller does: it reads the player's inbox while it is up.</summary>
+        protected static HudController Screen()
+        {
+            var hud = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("TitleHud")).GetComponent<HudController>();
+            MonoSingleton<SceneController>.Instance.Initialise(hud);
+            hud.BeginHud();
+            return hud;
+        }
+
+        /// <summary>Taps a shown button at its place on the screen, through the button manager.</summary>
+        protected static void Tap(Component root, string path)
+        {
+            var rect = root.transform.FindComponent<RectButton>(path).GetRect();
+            Assert.True(rect.gameObject.activeInHierarchy, path + " is not shown");
+            var canvas = rect.GetComponentsInParent<Canvas>().Last();
+            Vector3 local = canvas.GetRect().InverseTransformPoint(rect.TransformPoint(rect.rect.center));
+            var point = new Vector2(local.x - canvas.GetRect().rect.xMin, local.y - canvas.GetRect().rect.yMin) * (canvas.scaleFactor <= 0f ? 1f : canvas.scaleFactor);
+            Engine.SetMouse(point, true);
+            Engine.Step();
+            Engine.SetMouse(point, false);
+            Engine.Step();
         }
 
         /// <summary>A request of the rival's device or of support, sent through the game's client and answered.</summary>
@@ -453,29 +478,55 @@ namespace Mmaf.Tests
             return rival;
         }
 
+        private static string Body(Component dialog)
+        {
+            return Text(dialog, "Dialog/Content/TxtBody");
+        }
+
+        private static string Localised(string key, params object[] args)
+        {
+            return Singleton<Localiser>.Instance.Localise(key, args);
+        }
+
+        /// <summary>The player challenges the rival from a challenge dialog, as the friends' screens open it.</summary>
+        private ChallengeDialog Challenge()
+        {
+            var dialog = Dialogs.ChallengeDialog();
+            dialog.SetOpponent(this.Rival());
+            dialog.SetState(ChallengeState.Requesting);
+            Assert.True(RunUntil(() => Body(dialog) == Localised("dialog-server-sent-challenge-waiting")));
+            var request = this.RivalInbox().Single().To<ChallengeMessage>();
+            Assert.Equal(ChallengeState.Request, request.MessageState);
+            Assert.Equal(this.m_Me.Id, request.UserId);
+            Assert.Equal(Kimura.Instance.Challenge.SessionId, request.SessionId);
+            return dialog;
+        }
+
+        /// <summary>The rival's challenge, which opens the dialog by itself on the player's screen.</summary>
+        private ChallengeDialog Challenged()
+        {
+            Send(done => Client.PostChallenge(this.FromRival(ChallengeState.Request).Serialise(), done, null));
+            Assert.True(RunUntil(() => Dialogs.ActiveDialog is ChallengeDialog));
+            var dialog = (ChallengeDialog)Dialogs.ActiveDialog;
+            Wait(0.5f);
+            Assert.Equal(Localised("dialog-server-challenge-request", "Rival"), Body(dialog));
+            Assert.False(Shown(dialog, "Dialog/Buttons/BtnPrimary"));
+            return dialog;
+        }
+
         [Fact]
         public void ChallengeIsSentAcceptedByTheRivalAndJoined()
         {
-            var dialog = Dialogs.ChallengeDialog();
+            Screen();
+            var dialog = this.Challenge();
             bool found = false;
             dialog.FoundMatch += () => found = true;
-            dialog.SetOpponent(this.Rival());
-            dialog.SetState(ChallengeState.Requesting);
-            Assert.Equal("dialog-server-sending-challenge", Text(dialog, "Dialog/Content/TxtBody"));
-            Assert.True(RunUntil(() => Text(dialog, "Dialog/Content/TxtBody") == "dialog-server-sent-challenge-waiting"));
             string session = Kimura.Instance.Challenge.SessionId;
             var match = this.Server.State.Matches[session];
             Assert.Equal("Request", match.State);
-            var request = Inbox(this.m_Rival.Id).Single().To<ChallengeMessage>();
-            Assert.Equal(ChallengeState.Request, request.MessageState);
-            Assert.Equal(this.m_Me.Id, request.UserId);
 
             Send(done => Client.PostChallengeAccept(session, this.FromRival(ChallengeState.Accept, session).Serialise(), this.m_RivalUser.ActiveFighter.MatchSerialise(), done, null));
-            var accept = Inbox(this.m_Me.Id).Single().To<ChallengeMessage>();
-            Assert.Equal(ChallengeState.Accept, accept.MessageState);
-            dialog.SetChallenge(accept);
-            dialog.SetState(accept.MessageState);
-            Assert.True(RunUntil(() => found));
+            Assert.True(RunUntil(() => found, 1500));
 
             Assert.Equal("Joined", match.State);
             Assert.True(match.Fighters.ContainsKey(this.m_Me.Id));
@@ -488,36 +539,56 @@ namespace Mmaf.Tests
         }
 
         [Fact]
-        public void ChallengeFromTheRivalIsRejected()
+        public void ChallengeFromTheRivalOpensByItselfAndAcceptingGoesToTheFight()
         {
-            Send(done => Client.PostChallenge(this.FromRival(ChallengeState.Request).Serialise(), done, null));
-            var request = Inbox(this.m_Me.Id).Single().To<ChallengeMessage>();
-            var dialog = Dialogs.ChallengeDialog();
+            Screen();
+            var dialog = this.Challenged();
+            string session = Kimura.Instance.Challenge.SessionId;
+            Tap(dialog, "Dialog/Buttons/Confirm/BtnAccept");
+            Assert.True(RunUntil(() => this.Server.State.Matches[session].State == "Accepted"));
+            Assert.Equal(ChallengeState.Accept, this.RivalInbox().Single().To<ChallengeMessage>().MessageState);
+
+            Send(done => Client.PostChallengeJoin(session, this.FromRival(ChallengeState.Join, session).Serialise(), this.m_RivalUser.ActiveFighter.MatchSerialise(), done, null));
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is CombatHud, 1500));
+            Assert.True(dialog == null);
+            Assert.Equal("f-riv", CombatInfo.Instance.Opponent.Id);
+            Assert.Equal(MatchType.PvP, CombatInfo.Instance.Match.Type);
+            Assert.Equal(session, Kimura.Instance.Challenge.SessionId);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void ARejectedChallengeIsShownAndTheRivalsIsRejected()
+        {
+            Screen();
+            var dialog = this.Challenge();
             int cleanups = 0;
             dialog.Cleanup += () => cleanups++;
-            dialog.SetChallenge(request);
-            dialog.SetState(request.MessageState);
-            Wait(0.5f);
-            Assert.Equal(request.SessionId, Kimura.Instance.Challenge.SessionId);
-            Assert.True(Shown(dialog, "Dialog/Buttons/Confirm"));
-            Assert.False(Shown(dialog, "Dialog/Buttons/BtnPrimary"));
-            Assert.Equal("dialog-server-challenge-decline-button", Text(dialog, "Dialog/Buttons/Confirm/BtnReject/Txt"));
-
-            Press(dialog, "Dialog/Buttons/Confirm/BtnReject");
-            Assert.True(RunUntil(() => cleanups > 0));
+            string session = Kimura.Instance.Challenge.SessionId;
+            Send(done => Client.PostChallengeReject(session, this.FromRival(ChallengeState.Reject, session).Serialise(), done, null));
+            Assert.True(RunUntil(() => cleanups > 0, 1500));
+            Assert.Equal(Localised("dialog-server-challenge-rejected", "Rival"), Body(dialog));
             Assert.Null(Kimura.Instance.Challenge);
-            Assert.Equal("Rejected", this.Server.State.Matches[request.SessionId].State);
-            Assert.Equal(ChallengeState.Reject, Inbox(this.m_Rival.Id).Single().To<ChallengeMessage>().MessageState);
-            Assert.Equal("dialog-save-user-fail-close-button", Text(dialog, "Dialog/Buttons/BtnPrimary/Txt"));
+            Tap(dialog, "Dialog/Buttons/BtnPrimary");
+            Wait(0.5f);
+            Assert.True(dialog == null);
 
-            Press(dialog, "Dialog/Buttons/BtnPrimary");
+            dialog = this.Challenged();
+            session = Kimura.Instance.Challenge.SessionId;
+            Assert.Equal(Localised("dialog-server-challenge-decline-button"), Text(dialog, "Dialog/Buttons/Confirm/BtnReject/Txt"));
+            Tap(dialog, "Dialog/Buttons/Confirm/BtnReject");
+            Assert.True(RunUntil(() => Kimura.Instance.Challenge == null));
+            Assert.Equal("Rejected", this.Server.State.Matches[session].State);
+            Assert.Equal(ChallengeState.Reject, this.RivalInbox().Single().To<ChallengeMessage>().MessageState);
+            Tap(dialog, "Dialog/Buttons/BtnPrimary");
             Wait(0.5f);
             Assert.True(dialog == null);
             Assert.False(Dialogs.HasDialog);
             this.AssertNoErrors();
         }
+
         [Fact]
-        public void RivalOnAnOlderVersionIsSentAnUpdateNoteInsteadOfAChallenge()
+        public void AVersionMismatchSendsTheOlderSideANoteThatTellsItToUpdate()
         {
             lock (this.Server.State.Sync)
                 this.m_Rival.User["client"]["version"] = "0.9.0";
@@ -528,17 +599,28 @@ namespace Mmaf.Tests
             dialog.SetState(ChallengeState.Requesting);
             Wait(0.5f);
             Assert.Equal(1, cleanups);
-            Assert.Equal("dialog-they-are-old", Text(dialog, "Dialog/Content/TxtBody"));
-            Assert.Equal("dialog-they-are-old-confirm-button", Text(dialog, "Dialog/Buttons/Confirm/BtnAccept/Txt"));
-
-            Press(dialog, "Dialog/Buttons/Confirm/BtnAccept");
+            Assert.Equal(Localised("dialog-they-are-old", "Rival"), Body(dialog));
+            Tap(dialog, "Dialog/Buttons/Confirm/BtnAccept");
             Wait(0.5f);
             Assert.True(dialog == null);
-            var note = Inbox(this.m_Rival.Id).Single()["data"];
+            var note = this.RivalInbox().Single();
             Assert.Equal("Version", note["type"].String);
             Assert.Equal(this.m_Me.Id, note["sender"].String);
             Assert.Empty(this.Server.State.Matches);
             Assert.Null(Kimura.Instance.Challenge);
+
+            // The same note from a newer rival reaches the player: the dialog says to update.
+            lock (this.Server.State.Sync)
+                this.m_Rival.User["client"]["version"] = "1.1.0";
+            Screen();
+            Send(done => Client.PostMessage(this.m_Me.Id, new VersionMessage(this.m_Me.Id, "Rival", this.m_Rival.Id).Serialise(), done, null));
+            Assert.True(RunUntil(() => Dialogs.ActiveDialog is ChallengeDialog, 1500));
+            dialog = (ChallengeDialog)Dialogs.ActiveDialog;
+            Assert.Equal(Localised("dialog-i-am-old", "Rival"), Body(dialog));
+            Assert.Equal(Localised("dialog-i-am-old-update-button"), Text(dialog, "Dialog/Buttons/Confirm/BtnAccept/Txt"));
+            Tap(dialog, "Dialog/Buttons/Confirm/BtnReject");
+            Wait(0.5f);
+            Assert.True(dialog == null);
             this.AssertNoErrors();
         }
     }
@@ -554,22 +636,52 @@ namespace Mmaf.Tests
         }
 
         [Fact]
-        public void RewardsInTheInboxBecomeEntriesAndTheAutomaticOneIsClaimed()
+        public void TheInboxRewardIsClaimedOnceAndNotesBecomeMessagesButAGuestReadsNone()
         {
-            // Support sends a reward and one whose receipt does not match it.
-            Send(done => Client.PostMessage(this.m_Me.Id, Reward(300, 0, "Tournament", "Weekly Open", "3").ParseJson(), done, null));
-            Send(done => Client.PostMessage(this.m_Me.Id, Reward(900, 1, "Support", "sorry").ParseJson(), done, null));
-            Inbox(this.m_Me.Id).ForEach(Kimura.Instance.HandleRewardServerMessage);
+            // Support sends a reward, one whose receipt does not match it, and two notes.
+            foreach (var message in new[] { Reward(300, 0, "Tournament", "Weekly Open", "3"), Reward(900, 1, "Support", "sorry"),
+                "{\"type\":\"Info\",\"msg\":\"update\"}", "{\"type\":\"CustomInfo\",\"title\":\"T\",\"shortSummary\":\"S\",\"longSummary\":\"L\"}" })
+                Send(done => Client.PostMessage(this.m_Me.Id, message.ParseJson(), done, null));
+            var player = GameState.User;
+            MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
+            Screen();
+            Assert.False(RunUntil(() => Client.GetNugget(CallType.Messages) != null, 150));
 
-            var entries = GameState.User.Messages.Messages;
-            Assert.Equal(new[] { MessageAreaType.Reward, MessageAreaType.BrokenReward }, entries.Select(m => m.Type));
+            MonoSingleton<GameState>.Instance.SetUser(player);
+            Assert.True(RunUntil(() => player.Messages.Messages.Count == 4, 1500));
+            Wait(3f);
+            var entries = player.Messages.Messages;
+            Assert.Equal(new[] { MessageAreaType.Reward, MessageAreaType.BrokenReward, MessageAreaType.Info, MessageAreaType.CustomInfo }, entries.Select(m => m.Type));
             Assert.Equal(MessageStatus.Claimed, entries[0].Status);
-            Assert.Equal("message-reward-tournament\n\nmessage-reward-long", entries[0].LongSummary);
-            Assert.Equal(MessageStatus.Unread, entries[1].Status);
-            Assert.Equal(1, GameState.User.Messages.UnreadCount());
-            Assert.Equal(300, GameState.User.Soft.Current);
+            Assert.Equal(Singleton<Localiser>.Instance.Localise("message-info-long-update"), entries[2].LongSummary);
+            Assert.Equal("L", entries[3].LongSummary);
+            Assert.Equal(300, player.Soft.Current);
             Assert.True(RunUntil(() => { lock (this.Server.State.Sync) return (int)this.m_Me.User["soft"]["c"] == 300; }));
             Assert.Contains("\"s\":" + (int)MessageStatus.Claimed, PlayerPrefs.GetString("user-cache"));
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void TheRivalsFriendRequestAndItsAcceptOfOursReachTheListsAndMessages()
+        {
+            Screen();
+            var friends = GameState.User.Friends;
+            Send(done => Client.PostFriendRequest(this.m_Rival.Id, new FriendMessage(this.m_Rival.Id, "Rival", this.m_Me.Id, FriendRequestState.Request).Serialise(), done, null));
+            Assert.True(RunUntil(() => GameState.User.Messages.Messages.Count == 1, 1500));
+            var entry = GameState.User.Messages.Messages.Single();
+            Assert.Equal(MessageAreaType.Friend, entry.Type);
+            Assert.Equal(new[] { this.m_Rival.Id, "Rival" }, entry.Items);
+            Assert.Equal(MessageStatus.Unread, entry.Status);
+            Assert.True(friends.Contains(FriendList.Requests, this.m_Rival.Id));
+
+            bool sent = false;
+            Kimura.Instance.SendFriendRequest(new FriendMessage(this.m_Me.Id, "Kimbo", this.m_Rival.Id, FriendRequestState.Request), () => sent = true, null);
+            Assert.True(RunUntil(() => sent));
+            Assert.True(friends.Contains(FriendList.Pending, this.m_Rival.Id));
+            Send(done => Client.PostFriendAccept(this.m_Rival.Id, new FriendMessage(this.m_Rival.Id, "Rival", this.m_Me.Id, FriendRequestState.Accept).Serialise(), done, null));
+            Assert.True(RunUntil(() => friends.Contains(FriendList.Friend, this.m_Rival.Id), 1500));
+            Assert.False(friends.Contains(FriendList.Pending, this.m_Rival.Id) || friends.Contains(FriendList.Requests, this.m_Rival.Id));
+            Assert.Equal(2, GameState.User.Messages.Messages.Count(m => m.Type == MessageAreaType.Friend));
             this.AssertNoErrors();
         }
 
