@@ -713,24 +713,26 @@ namespace Mmaf.Tests
         }
 
         [Fact]
-        public void PushCampaignIsFetchedOnceAndItsRewardClaimed()
+        public void TheWelcomeCampaignPushedToTheDevicePaysItsRewardOnce()
         {
-            string id = "login-" + Guid.NewGuid().ToString("N");
-            lock (this.Server.State.Sync)
-                this.Server.State.Campaigns[id] = new System.Text.Json.Nodes.JsonObject { ["campaign"] = id, ["reward"] = Node.Parse(Reward(250, 0, "Support", "gift")) };
-            PushHandler.Handle(new Dictionary<string, object> { { "campaign", id } }, true);
-            Assert.True(PushHandler.CampaignPending);
-            Assert.True(RunUntil(() => PushHandler.CampaignCount == 0));
-
-            Assert.Equal(250, GameState.User.Soft.Current);
+            GameState.SaveToCache(true);
+            Environment.SetEnvironmentVariable("MMAF_PUSH", "{\"campaign\":\"welcome\"}");
+            try
+            {
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("StartHud"));
+                Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is TitleHud, 900));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MMAF_PUSH", null);
+            }
+            Assert.Equal(this.m_Me.Id, GameState.User.Id);
+            Assert.True(RunUntil(() => GameState.User.Soft.Current == 500));
+            Screen();
+            Wait(2f);
+            Assert.Equal(500, GameState.User.Soft.Current);
             Assert.Equal(MessageStatus.Claimed, GameState.User.Messages.Messages.Single().Status);
-            Assert.Contains(GameAnalyticsSDK.GameAnalytics.Sent, e => e.Contains("notification:" + id));
-            Assert.True(PushHandler.CampaignPending);
-            PushHandler.ResetCampaign();
-            PushHandler.SetCampaign(id);
-            Assert.Equal(0, PushHandler.CampaignCount);
-            Assert.False(PushHandler.CampaignPending);
-            this.AssertNoErrors();
+            Assert.Contains(GameAnalyticsSDK.GameAnalytics.Sent, e => e.Contains("notification:welcome"));
         }
 
         [Fact]

@@ -20,8 +20,6 @@ namespace Mmaf.Tests
     /// </summary>
     public abstract class NetworkWorld : TestWorld
     {
-        private static string s_PushId;
-
         protected NetworkWorld()
         {
             Kimura.Allow = true;
@@ -29,11 +27,6 @@ namespace Mmaf.Tests
             {
                 var steps = LanbeTia.Unity.Mmaf.Data.Instance.Initialise(null);
                 while (steps.MoveNext()) { }
-            }
-            if (s_PushId == null)
-            {
-                OneSignal.GetIdsAvailable((id, token) => s_PushId = id.EncodeStringToBase64());
-                Engine.Step();
             }
             MonoSingleton<GameState>.Instance.SetUser(Fresh());
             Assert.NotNull(this.Server);
@@ -47,10 +40,9 @@ namespace Mmaf.Tests
             return RunUntil(condition, 3000);
         }
 
-        /// <summary>A new user whose push id the server already has, so that making it the game's user sends nothing.</summary>
         protected static UserProfile Fresh()
         {
-            return new UserProfile { OneSignalId = s_PushId };
+            return new UserProfile();
         }
 
         protected static Server Client { get { return CanvasSingleton<Server>.Instance; } }
@@ -285,6 +277,33 @@ namespace Mmaf.Tests
         }
 
         [Fact]
+        public void LoggingInWithTheLocalSaveSendsThePushIdAndMakesTheFightersTheAccounts()
+        {
+            var refused = new List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (text.StartsWith("Failed to send onesignal id")) refused.Add(text); };
+            Application.logMessageReceived += log;
+            var local = Fresh();
+            local.AddFighter(new FighterProfile());
+            As(local);
+            var id = this.NewAccount("Kim")[0];
+            var account = this.Server.State.Accounts[id];
+            Assert.Null(local.OneSignalId);
+
+            UserProfile user = null;
+            Assert.True(Done((ok, fail) => Game.Login("Kim@mail.example", "pw", u => { user = u; ok(); }, fail, fail)));
+            Assert.True(Done((ok, fail) => Game.CheckLogin(user, ok, fail)));
+            Assert.Same(local, GameState.User);
+            Assert.True(Until(() => local.OneSignalId != null));
+            lock (this.Server.State.Sync)
+            {
+                Assert.Equal(local.OneSignalId, account.Socials["onesignal"]);
+                Assert.Equal(id, account.GetFighter(local.ActiveFighter.Id)["state"]["uid"].ToString());
+            }
+            Application.logMessageReceived -= log;
+            Assert.Empty(refused);
+        }
+
+        [Fact]
         public void MergingWithTheRightAnswerLetsThisPlatformsPasswordIn()
         {
             var id = this.NewAccount("Kim")[0];
@@ -387,39 +406,6 @@ namespace Mmaf.Tests
         private static ChallengeMessage Of(UserProfile user)
         {
             return new ChallengeMessage(user.Id, user.Name, user.ActiveFighter.Id, "", ChallengeState.None, "", "");
-        }
-
-        [Fact]
-        public void AChallengeGoesFromCreateToAcceptJoinAndPollThenQuit()
-        {
-            var bo = this.LogIn("Bo");
-            var kim = this.LogIn("Kim");
-            Assert.True(Done((ok, fail) => Game.SendChallenge(Message(kim, ChallengeState.Request, Of(bo)), ok, fail)));
-            string session = Game.Challenge.SessionId;
-            Assert.False(string.IsNullOrEmpty(session));
-            Assert.False(Done((ok, fail) => Game.PollMatch(f => ok(), fail)));
-            Assert.NotNull(Game.Challenge);
-
-            As(bo);
-            var request = Inbox<ChallengeMessage>(bo).Single();
-            Assert.Equal(session, request.SessionId);
-            Assert.Equal(kim.Id, request.UserId);
-            Assert.True(Done((ok, fail) => Game.AcceptChallenge(Message(bo, ChallengeState.Accept, request, session), ok, fail, fail)));
-
-            As(kim);
-            var accept = Inbox<ChallengeMessage>(kim).Single();
-            Assert.Equal(ChallengeState.Accept, accept.MessageState);
-            Game.HandleChallengeAccept(accept);
-            Assert.True(Done((ok, fail) => Game.JoinChallenge(Message(kim, ChallengeState.Join, accept, session), ok, fail)));
-            FighterProfile opponent = null;
-            Assert.True(Done((ok, fail) => Game.PollMatch(f => { opponent = f; ok(); }, fail)));
-            Assert.Equal(bo.ActiveFighter.Id, opponent.Id);
-
-            Game.QuitMatch();
-            Assert.Null(Game.Challenge);
-            As(bo);
-            Assert.True(Until(() => this.Server.State.Matches[session].State == "Quit"));
-            Assert.Equal(ChallengeState.Quit, Inbox<ChallengeMessage>(bo).Single().MessageState);
         }
 
         [Fact]

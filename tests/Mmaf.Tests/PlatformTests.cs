@@ -103,19 +103,6 @@ namespace Mmaf.Tests
         }
 
         [Fact]
-        public void OneSignalIdIsSentOnceAUserIsCreated()
-        {
-            Boot();
-            Wait();
-            MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
-            var account = this.Account("Kim");
-            Device.OnUserCreated();
-
-            Assert.True(RunUntil(() => GameState.User.OneSignalId != null));
-            Assert.Equal(GameState.User.OneSignalId, account.Socials["onesignal"]);
-        }
-
-        [Fact]
         public void OneSignalIdRefusedByTheServerIsNotKept()
         {
             GameState.User.Initialise("5f0000000000000000000bad", "Kim");
