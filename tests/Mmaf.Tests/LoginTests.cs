@@ -419,10 +419,10 @@ namespace Mmaf.Tests
         /// <summary>What reached the rival's inbox on the server (taken out of it).</summary>
         protected List<JsonObject> RivalInbox()
         {
-            lock (this.Server.State.Sync)
+            lock (Server.State.Sync)
             {
-                var messages = this.m_Rival.Inbox.Select(m => m.ToJsonString().ParseJson()).ToList();
-                this.m_Rival.Inbox.Clear();
+                var messages = m_Rival.Inbox.Select(m => m.ToJsonString().ParseJson()).ToList();
+                m_Rival.Inbox.Clear();
                 return messages;
             }
         }
@@ -492,12 +492,12 @@ namespace Mmaf.Tests
         private ChallengeDialog Challenge()
         {
             var dialog = Dialogs.ChallengeDialog();
-            dialog.SetOpponent(this.Rival());
+            dialog.SetOpponent(Rival());
             dialog.SetState(ChallengeState.Requesting);
             Assert.True(RunUntil(() => Body(dialog) == Localised("dialog-server-sent-challenge-waiting")));
-            var request = this.RivalInbox().Single().To<ChallengeMessage>();
+            var request = RivalInbox().Single().To<ChallengeMessage>();
             Assert.Equal(ChallengeState.Request, request.MessageState);
-            Assert.Equal(this.m_Me.Id, request.UserId);
+            Assert.Equal(m_Me.Id, request.UserId);
             Assert.Equal(Kimura.Instance.Challenge.SessionId, request.SessionId);
             return dialog;
         }
@@ -505,7 +505,7 @@ namespace Mmaf.Tests
         /// <summary>The rival's challenge, which opens the dialog by itself on the player's screen.</summary>
         private ChallengeDialog Challenged()
         {
-            Send(done => Client.PostChallenge(this.FromRival(ChallengeState.Request).Serialise(), done, null));
+            Send(done => Client.PostChallenge(FromRival(ChallengeState.Request).Serialise(), done, null));
             Assert.True(RunUntil(() => Dialogs.ActiveDialog is ChallengeDialog));
             var dialog = (ChallengeDialog)Dialogs.ActiveDialog;
             Wait(0.5f);
@@ -518,7 +518,7 @@ namespace Mmaf.Tests
         public void ChallengeIsSentAcceptedByTheRivalAndJoined()
         {
             Screen();
-            var dialog = this.Challenge();
+            var dialog = Challenge();
             bool found = false;
             dialog.FoundMatch += () => found = true;
             string session = Kimura.Instance.Challenge.SessionId;
@@ -542,30 +542,30 @@ namespace Mmaf.Tests
         public void ChallengeFromTheRivalOpensByItselfAndAcceptingGoesToTheFight()
         {
             Screen();
-            var dialog = this.Challenged();
+            var dialog = Challenged();
             string session = Kimura.Instance.Challenge.SessionId;
             Tap(dialog, "Dialog/Buttons/Confirm/BtnAccept");
-            Assert.True(RunUntil(() => this.Server.State.Matches[session].State == "Accepted"));
-            Assert.Equal(ChallengeState.Accept, this.RivalInbox().Single().To<ChallengeMessage>().MessageState);
+            Assert.True(RunUntil(() => Server.State.Matches[session].State == "Accepted"));
+            Assert.Equal(ChallengeState.Accept, RivalInbox().Single().To<ChallengeMessage>().MessageState);
 
-            Send(done => Client.PostChallengeJoin(session, this.FromRival(ChallengeState.Join, session).Serialise(), this.m_RivalUser.ActiveFighter.MatchSerialise(), done, null));
+            Send(done => Client.PostChallengeJoin(session, FromRival(ChallengeState.Join, session).Serialise(), m_RivalUser.ActiveFighter.MatchSerialise(), done, null));
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is CombatHud, 1500));
             Assert.True(dialog == null);
             Assert.Equal("f-riv", CombatInfo.Instance.Opponent.Id);
             Assert.Equal(MatchType.PvP, CombatInfo.Instance.Match.Type);
             Assert.Equal(session, Kimura.Instance.Challenge.SessionId);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
         public void ARejectedChallengeIsShownAndTheRivalsIsRejected()
         {
             Screen();
-            var dialog = this.Challenge();
+            var dialog = Challenge();
             int cleanups = 0;
             dialog.Cleanup += () => cleanups++;
             string session = Kimura.Instance.Challenge.SessionId;
-            Send(done => Client.PostChallengeReject(session, this.FromRival(ChallengeState.Reject, session).Serialise(), done, null));
+            Send(done => Client.PostChallengeReject(session, FromRival(ChallengeState.Reject, session).Serialise(), done, null));
             Assert.True(RunUntil(() => cleanups > 0, 1500));
             Assert.Equal(Localised("dialog-server-challenge-rejected", "Rival"), Body(dialog));
             Assert.Null(Kimura.Instance.Challenge);
@@ -573,13 +573,13 @@ namespace Mmaf.Tests
             Wait(0.5f);
             Assert.True(dialog == null);
 
-            dialog = this.Challenged();
+            dialog = Challenged();
             session = Kimura.Instance.Challenge.SessionId;
             Assert.Equal(Localised("dialog-server-challenge-decline-button"), Text(dialog, "Dialog/Buttons/Confirm/BtnReject/Txt"));
             Tap(dialog, "Dialog/Buttons/Confirm/BtnReject");
             Assert.True(RunUntil(() => Kimura.Instance.Challenge == null));
-            Assert.Equal("Rejected", this.Server.State.Matches[session].State);
-            Assert.Equal(ChallengeState.Reject, this.RivalInbox().Single().To<ChallengeMessage>().MessageState);
+            Assert.Equal("Rejected", Server.State.Matches[session].State);
+            Assert.Equal(ChallengeState.Reject, RivalInbox().Single().To<ChallengeMessage>().MessageState);
             Tap(dialog, "Dialog/Buttons/BtnPrimary");
             Wait(0.5f);
             Assert.True(dialog == null);
@@ -603,17 +603,17 @@ namespace Mmaf.Tests
             Tap(dialog, "Dialog/Buttons/Confirm/BtnAccept");
             Wait(0.5f);
             Assert.True(dialog == null);
-            var note = this.RivalInbox().Single();
+            var note = RivalInbox().Single();
             Assert.Equal("Version", note["type"].String);
             Assert.Equal(this.m_Me.Id, note["sender"].String);
             Assert.Empty(this.Server.State.Matches);
             Assert.Null(Kimura.Instance.Challenge);
 
             // The same note from a newer rival reaches the player: the dialog says to update.
-            lock (this.Server.State.Sync)
-                this.m_Rival.User["client"]["version"] = "1.1.0";
+            lock (Server.State.Sync)
+                m_Rival.User["client"]["version"] = "1.1.0";
             Screen();
-            Send(done => Client.PostMessage(this.m_Me.Id, new VersionMessage(this.m_Me.Id, "Rival", this.m_Rival.Id).Serialise(), done, null));
+            Send(done => Client.PostMessage(m_Me.Id, new VersionMessage(m_Me.Id, "Rival", m_Rival.Id).Serialise(), done, null));
             Assert.True(RunUntil(() => Dialogs.ActiveDialog is ChallengeDialog, 1500));
             dialog = (ChallengeDialog)Dialogs.ActiveDialog;
             Assert.Equal(Localised("dialog-i-am-old", "Rival"), Body(dialog));
@@ -641,7 +641,7 @@ namespace Mmaf.Tests
             // Support sends a reward, one whose receipt does not match it, and two notes.
             foreach (var message in new[] { Reward(300, 0, "Tournament", "Weekly Open", "3"), Reward(900, 1, "Support", "sorry"),
                 "{\"type\":\"Info\",\"msg\":\"update\"}", "{\"type\":\"CustomInfo\",\"title\":\"T\",\"shortSummary\":\"S\",\"longSummary\":\"L\"}" })
-                Send(done => Client.PostMessage(this.m_Me.Id, message.ParseJson(), done, null));
+                Send(done => Client.PostMessage(m_Me.Id, message.ParseJson(), done, null));
             var player = GameState.User;
             MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
             Screen();
@@ -666,23 +666,23 @@ namespace Mmaf.Tests
         {
             Screen();
             var friends = GameState.User.Friends;
-            Send(done => Client.PostFriendRequest(this.m_Rival.Id, new FriendMessage(this.m_Rival.Id, "Rival", this.m_Me.Id, FriendRequestState.Request).Serialise(), done, null));
+            Send(done => Client.PostFriendRequest(m_Rival.Id, new FriendMessage(m_Rival.Id, "Rival", m_Me.Id, FriendRequestState.Request).Serialise(), done, null));
             Assert.True(RunUntil(() => GameState.User.Messages.Messages.Count == 1, 1500));
             var entry = GameState.User.Messages.Messages.Single();
             Assert.Equal(MessageAreaType.Friend, entry.Type);
-            Assert.Equal(new[] { this.m_Rival.Id, "Rival" }, entry.Items);
+            Assert.Equal(new[] { m_Rival.Id, "Rival" }, entry.Items);
             Assert.Equal(MessageStatus.Unread, entry.Status);
-            Assert.True(friends.Contains(FriendList.Requests, this.m_Rival.Id));
+            Assert.True(friends.Contains(FriendList.Requests, m_Rival.Id));
 
             bool sent = false;
-            Kimura.Instance.SendFriendRequest(new FriendMessage(this.m_Me.Id, "Kimbo", this.m_Rival.Id, FriendRequestState.Request), () => sent = true, null);
+            Kimura.Instance.SendFriendRequest(new FriendMessage(m_Me.Id, "Kimbo", m_Rival.Id, FriendRequestState.Request), () => sent = true, null);
             Assert.True(RunUntil(() => sent));
-            Assert.True(friends.Contains(FriendList.Pending, this.m_Rival.Id));
-            Send(done => Client.PostFriendAccept(this.m_Rival.Id, new FriendMessage(this.m_Rival.Id, "Rival", this.m_Me.Id, FriendRequestState.Accept).Serialise(), done, null));
-            Assert.True(RunUntil(() => friends.Contains(FriendList.Friend, this.m_Rival.Id), 1500));
-            Assert.False(friends.Contains(FriendList.Pending, this.m_Rival.Id) || friends.Contains(FriendList.Requests, this.m_Rival.Id));
+            Assert.True(friends.Contains(FriendList.Pending, m_Rival.Id));
+            Send(done => Client.PostFriendAccept(m_Rival.Id, new FriendMessage(m_Rival.Id, "Rival", m_Me.Id, FriendRequestState.Accept).Serialise(), done, null));
+            Assert.True(RunUntil(() => friends.Contains(FriendList.Friend, m_Rival.Id), 1500));
+            Assert.False(friends.Contains(FriendList.Pending, m_Rival.Id) || friends.Contains(FriendList.Requests, m_Rival.Id));
             Assert.Equal(2, GameState.User.Messages.Messages.Count(m => m.Type == MessageAreaType.Friend));
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -726,7 +726,7 @@ namespace Mmaf.Tests
             {
                 Environment.SetEnvironmentVariable("MMAF_PUSH", null);
             }
-            Assert.Equal(this.m_Me.Id, GameState.User.Id);
+            Assert.Equal(m_Me.Id, GameState.User.Id);
             Assert.True(RunUntil(() => GameState.User.Soft.Current == 500));
             Screen();
             Wait(2f);

@@ -285,8 +285,8 @@ namespace Mmaf.Tests
             var local = Fresh();
             local.AddFighter(new FighterProfile());
             As(local);
-            var id = this.NewAccount("Kim")[0];
-            var account = this.Server.State.Accounts[id];
+            var id = NewAccount("Kim")[0];
+            var account = Server.State.Accounts[id];
             Assert.Null(local.OneSignalId);
 
             UserProfile user = null;
@@ -294,7 +294,7 @@ namespace Mmaf.Tests
             Assert.True(Done((ok, fail) => Game.CheckLogin(user, ok, fail)));
             Assert.Same(local, GameState.User);
             Assert.True(Until(() => local.OneSignalId != null));
-            lock (this.Server.State.Sync)
+            lock (Server.State.Sync)
             {
                 Assert.Equal(local.OneSignalId, account.Socials["onesignal"]);
                 Assert.Equal(id, account.GetFighter(local.ActiveFighter.Id)["state"]["uid"].ToString());
