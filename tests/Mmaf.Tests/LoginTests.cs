@@ -494,7 +494,7 @@ namespace Mmaf.Tests
             var dialog = Dialogs.ChallengeDialog();
             dialog.SetOpponent(Rival());
             dialog.SetState(ChallengeState.Requesting);
-            Assert.True(RunUntil(() => Body(dialog) == Localised("dialog-server-sent-challenge-waiting")));
+            Assert.True(RunUntil(() => Body(dialog) == Localised("dialog-server-sent-challenge-waiting"), 1500));
             var request = RivalInbox().Single().To<ChallengeMessage>();
             Assert.Equal(ChallengeState.Request, request.MessageState);
             Assert.Equal(m_Me.Id, request.UserId);
@@ -506,7 +506,7 @@ namespace Mmaf.Tests
         private ChallengeDialog Challenged()
         {
             Send(done => Client.PostChallenge(FromRival(ChallengeState.Request).Serialise(), done, null));
-            Assert.True(RunUntil(() => Dialogs.ActiveDialog is ChallengeDialog));
+            Assert.True(RunUntil(() => Dialogs.ActiveDialog is ChallengeDialog, 1500));
             var dialog = (ChallengeDialog)Dialogs.ActiveDialog;
             Wait(0.5f);
             Assert.Equal(Localised("dialog-server-challenge-request", "Rival"), Body(dialog));
@@ -545,7 +545,7 @@ namespace Mmaf.Tests
             var dialog = Challenged();
             string session = Kimura.Instance.Challenge.SessionId;
             Tap(dialog, "Dialog/Buttons/Confirm/BtnAccept");
-            Assert.True(RunUntil(() => Server.State.Matches[session].State == "Accepted"));
+            Assert.True(RunUntil(() => Server.State.Matches[session].State == "Accepted", 1500));
             Assert.Equal(ChallengeState.Accept, RivalInbox().Single().To<ChallengeMessage>().MessageState);
 
             Send(done => Client.PostChallengeJoin(session, FromRival(ChallengeState.Join, session).Serialise(), m_RivalUser.ActiveFighter.MatchSerialise(), done, null));
@@ -577,7 +577,7 @@ namespace Mmaf.Tests
             session = Kimura.Instance.Challenge.SessionId;
             Assert.Equal(Localised("dialog-server-challenge-decline-button"), Text(dialog, "Dialog/Buttons/Confirm/BtnReject/Txt"));
             Tap(dialog, "Dialog/Buttons/Confirm/BtnReject");
-            Assert.True(RunUntil(() => Kimura.Instance.Challenge == null));
+            Assert.True(RunUntil(() => Kimura.Instance.Challenge == null, 1500));
             Assert.Equal("Rejected", Server.State.Matches[session].State);
             Assert.Equal(ChallengeState.Reject, RivalInbox().Single().To<ChallengeMessage>().MessageState);
             Tap(dialog, "Dialog/Buttons/BtnPrimary");
@@ -676,7 +676,7 @@ namespace Mmaf.Tests
 
             bool sent = false;
             Kimura.Instance.SendFriendRequest(new FriendMessage(m_Me.Id, "Kimbo", m_Rival.Id, FriendRequestState.Request), () => sent = true, null);
-            Assert.True(RunUntil(() => sent));
+            Assert.True(RunUntil(() => sent, 1500));
             Assert.True(friends.Contains(FriendList.Pending, m_Rival.Id));
             Send(done => Client.PostFriendAccept(m_Rival.Id, new FriendMessage(m_Rival.Id, "Rival", m_Me.Id, FriendRequestState.Accept).Serialise(), done, null));
             Assert.True(RunUntil(() => friends.Contains(FriendList.Friend, m_Rival.Id), 1500));
@@ -727,7 +727,7 @@ namespace Mmaf.Tests
                 Environment.SetEnvironmentVariable("MMAF_PUSH", null);
             }
             Assert.Equal(m_Me.Id, GameState.User.Id);
-            Assert.True(RunUntil(() => GameState.User.Soft.Current == 500));
+            Assert.True(RunUntil(() => GameState.User.Soft.Current == 500, 1500));
             Screen();
             Wait(2f);
             Assert.Equal(500, GameState.User.Soft.Current);
