@@ -1,9 +1,52 @@
 namespace LanbeTia.Unity.Mmaf
 {
     /// <summary>
-    /// 『Mmaf』 Dialog: the settings offered during the tutorial.
+    /// 『Mmaf』 Dialog: the settings offered during the tutorial, one <see cref="ToggleButton"/>
+    /// (with its <see cref="OnOffToggle"/>) under "Content" for each option <see cref="Prefs"/>
+    /// keeps. It shows the stored state, and a toggle stores its change and applies it.
     /// </summary>
     public class OptionsDialog : Dialog
     {
+        #region Methods
+        protected override void Start()
+        {
+            base.Start();
+            // Audio's toggles take a mute flag, so the shown state is the opposite of muted.
+            SetToggle("BtnMusic", !PrefabSingleton<Audio>.Instance.IsMusicMuted());
+            SetToggle("BtnSfx", !PrefabSingleton<Audio>.Instance.IsSfxMuted());
+            SetToggle("BtnNotify", Prefs.AllowNotify);
+        }
+
+        public void OnBtnMusic(Interaction eventData)
+        {
+            bool state = IsOn(eventData);
+            Prefs.SetMusicState(state);
+            PrefabSingleton<Audio>.Instance.ToggleMusic(!state);
+        }
+
+        public void OnBtnSfx(Interaction eventData)
+        {
+            bool state = IsOn(eventData);
+            Prefs.SetSfxState(state);
+            PrefabSingleton<Audio>.Instance.ToggleSfx(!state);
+        }
+
+        public void OnBtnNotify(Interaction eventData)
+        {
+            Prefs.SetNotifyState(IsOn(eventData));
+        }
+
+        private void SetToggle(string path, bool state)
+        {
+            var toggle = m_RectContent.FindComponent<ToggleButton>(path);
+            if (toggle != null)
+                toggle.SetToggle(state, false);
+        }
+
+        private static bool IsOn(Interaction eventData)
+        {
+            return ((ToggleButton)eventData.Button).Active;
+        }
+        #endregion
     }
 }

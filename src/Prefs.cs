@@ -51,9 +51,9 @@ namespace LanbeTia.Unity.Mmaf
 
         public static void LoadFromPrefs()
         {
-            // Music and sfx read as off when never stored, while notifications default to on.
-            PrefabSingleton<Audio>.Instance.ToggleMusic(GetPlayerPref(CacheMusicOption));
-            PrefabSingleton<Audio>.Instance.ToggleSfx(GetPlayerPref(CacheSfxOption));
+            // Music, sfx and notifications default to on when never stored; Audio's toggles take a mute flag.
+            PrefabSingleton<Audio>.Instance.ToggleMusic(!GetPlayerPref(CacheMusicOption, true));
+            PrefabSingleton<Audio>.Instance.ToggleSfx(!GetPlayerPref(CacheSfxOption, true));
             AllowNotify = GetPlayerPref(AllowNotification, true);
         }
 

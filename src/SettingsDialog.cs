@@ -1,9 +1,10 @@
 namespace LanbeTia.Unity.Mmaf
 {
     /// <summary>
-    /// 『Mmaf』 Dialog: the game's settings.
+    /// 『Mmaf』 Dialog: the game's settings, the options of <see cref="OptionsDialog"/> (so one
+    /// settings prefab serves both openers).
     /// </summary>
-    public class SettingsDialog : Dialog
+    public class SettingsDialog : OptionsDialog
     {
     }
 }

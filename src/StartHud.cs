@@ -114,6 +114,7 @@ namespace LanbeTia.Unity.Mmaf
             // data.
             MonoSingleton<GameState>.Instance.Initialise();
             GameState.User.OnNewPlaySession();
+            Prefs.LoadFromPrefs();
             
             yield return GetLoadDelay();
             DependantSingleton<VideoAds>.Instance.Initialise(task.Increment);

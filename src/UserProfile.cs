@@ -474,7 +474,7 @@ namespace LanbeTia.Unity.Mmaf
 			Quests.OnDeserialised(this);
 			Soft.OnDeserialised(this, null);
 			Inventory.OnDeserialised(this);
-			Messages.OnDeserialised(this, null);
+			Tournaments.OnDeserialised(this);
 			Leaderboard.OnDeserialised(this);
 			// Fighters are notified last, after the user-level states.
 			m_Fighters.ForEach(f => f.OnDeserialised(this));
@@ -655,6 +655,8 @@ namespace LanbeTia.Unity.Mmaf
 				Sponsors,
 				Inventory,
 				Hard,
+				Soft,
+				History,
 				FirstTime,
                 Tutorial,
 				Onboarding,

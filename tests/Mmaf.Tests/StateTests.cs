@@ -98,6 +98,24 @@ namespace Mmaf.Tests
         }
 
         [Fact]
+        public void CoinsAndMatchHistorySaveOnTheirOwnAndNamelessTournamentsAreDroppedOnLoad()
+        {
+            var user = NewUser();
+            user.Soft.Add(50);
+            Assert.Equal(50, PlayerPrefs.GetString("user-cache").ParseJson()["user"]["soft"]["c"].Int);
+            var match = new Match(MatchType.PvP, GameLocation.None, GameState.Fighter, GameState.Fighter);
+            user.History.AddMatch(match, "m1");
+            var document = PlayerPrefs.GetString("user-cache").ParseJson();
+            Assert.Equal("m1", document["user"]["hi"].To<MatchHistoryStateCollection>().Matches[0].MatchId);
+
+            document["user"].Object["tmt"] = "[{\"id\":\"t1\"},{\"s\":2}]".ParseJson();
+            Engine.Reset();
+            var loaded = StartFrom(document.ToString());
+            Assert.Equal(50, loaded.Soft.Current);
+            Assert.Equal("t1", Assert.Single(loaded.Tournaments.States).UniqueId);
+        }
+
+        [Fact]
         public void OldSaveWithAnEarlierVersionIsUpgradedOnLoad()
         {
             var user = StartFrom("{\"user\":{\"id\":\"u2\",\"username\":\"Old\",\"fighter\":[],\"first\":" +

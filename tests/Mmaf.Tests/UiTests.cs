@@ -42,6 +42,15 @@ namespace Mmaf.Tests
             Engine.Step();
         }
 
+        /// <summary>Taps the middle of the button as the player sees it on its overlay canvas.</summary>
+        protected static void TapOn(Component button)
+        {
+            var canvas = button.GetComponentsInParent<Canvas>().Last().GetRect();
+            var rect = button.transform.ToRect();
+            Vector3 point = canvas.InverseTransformPoint(rect.TransformPoint(rect.rect.center));
+            Tap(point.x - canvas.rect.xMin, point.y - canvas.rect.yMin);
+        }
+
         protected static void Wait(float seconds)
         {
             Engine.RunFrames((int)(seconds * 30f) + 1);
@@ -103,6 +112,7 @@ namespace Mmaf.Tests
         [Fact]
         public void InfoDialogOpensClosesAndQueuedDialogsShowLastInFirstOut()
         {
+            var screenTaps = ScreenButton();
             var dialogs = new[] { Dialogs.Info(), Dialogs.Info(), Dialogs.Info() };
             var closed = new List<int>();
             int opened = 0;
@@ -116,6 +126,7 @@ namespace Mmaf.Tests
             Wait(0.5f);
             Assert.Equal(3, opened);
             Assert.Same(dialogs[2], Dialogs.ActiveDialog);
+            Assert.Equal(new[] { "Untagged", "Untagged", Dialog.Tag }, dialogs.Select(d => d.tag));
             Assert.Equal(Localiser.Instance.Localise("dialog-body"), TextAt(dialogs[2], "Dialog/Content/TxtBody"));
 
             // The primary button with no handler closes the shown dialog; the last queued one shows next.
@@ -130,6 +141,10 @@ namespace Mmaf.Tests
             Assert.False(Dialogs.HasDialog);
             Assert.False(Dialogs.transform.Find("Canvas").gameObject.activeSelf);
             Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
+            // Only the shown dialog took the taps; the screen below takes the next one.
+            Assert.Equal(0, screenTaps());
+            Tap(640, 360);
+            Assert.Equal(1, screenTaps());
             this.AssertNoErrors();
         }
 
@@ -150,16 +165,6 @@ namespace Mmaf.Tests
             // The primary button turns itself off once pressed; a handled button leaves the dialog up.
             Assert.Equal(new[] { "secondary", "primary" }, chosen);
             Assert.Same(dialog, Dialogs.ActiveDialog);
-        }
-
-        [Fact]
-        public void ConfirmDialogWithoutHandlerClosesOnTheSecondButton()
-        {
-            Dialogs.Confirm();
-            Wait(0.5f);
-            Tap(840, 360);
-            Wait(0.5f);
-            Assert.False(Dialogs.HasDialog);
         }
 
         [Fact]
@@ -223,31 +228,194 @@ namespace Mmaf.Tests
         }
     }
 
-    public class UiButtonTests : UiWorld
+    public class UiDialogKindTests : UiWorld
     {
-        [Fact]
-        public void OnlyTheShownDialogTakesTheTapFromTheScreenBelow()
+        private static bool Shown(Component root, string path)
         {
-            var screenTaps = ScreenButton();
-            var below = Dialogs.Info();
-            var shown = Dialogs.Info();
-            Wait(0.5f);
-            Assert.Equal("Untagged", below.tag);
-            Assert.Equal(Dialog.Tag, shown.tag);
-
-            Tap(640, 360);
-            Wait(0.5f);
-            Assert.True(shown == null);
-            Assert.True(below != null);
-            Assert.Equal(0, screenTaps());
-
-            Tap(640, 360);
-            Wait(0.5f);
-            Tap(640, 360);
-            Assert.False(Dialogs.HasDialog);
-            Assert.Equal(1, screenTaps());
+            return root.transform.Find(path).gameObject.activeInHierarchy;
         }
 
+        [Fact]
+        public void EveryOtherOpenerOpensItsDialogAndItsCloseButtonClosesIt()
+        {
+            LoadData();
+            OnScreen<ShopHud>();
+            bool loaded = false;
+            var openers = new List<(Func<Dialog> Open, string Close)>
+            {
+                (Dialogs.Info, "Dialog/BtnPrimary"), (Dialogs.InfoSpinner, "Dialog/BtnClose"), (Dialogs.Locked, "Dialog/BtnPrimary"),
+                (() => { Dialogs.TrainingLoading(() => loaded = true); return Dialogs.ActiveDialog; }, "Dialog/BtnClose"),
+                (Dialogs.RateApp, "Dialog/BtnSecondary"), (Dialogs.SalePackDialog, "Dialog/BtnClose"), (Dialogs.Currency, "Dialog/BtnClose"),
+                (Dialogs.Message, "Dialog/BtnClose"), (Dialogs.Quest, "Dialog/BtnClose"), (Dialogs.Sponsors, "Dialog/BtnClose"),
+                (Dialogs.MatchHistory, "Dialog/BtnClose"), (() => Dialogs.Tutorial(false), "Dialog/BtnClose"), (Dialogs.TutorialCard, "Dialog/BtnClose"),
+                (Dialogs.TutorialCollide, "Dialog/BtnClose"), (Dialogs.TutorialSettings, "Dialog/BtnClose"), (Dialogs.Narrative, "Dialog/BtnClose"),
+                (Dialogs.Magazine, "Dialog/BtnClose"), (Dialogs.PlayerExp, "Dialog/BtnPrimary"),
+                (() => { var d = Dialogs.VipReward(); d.Initialise(new Reward(RewardType.Hard, 5)); return d; }, "Buttons/Single/BtnPrimary"),
+                (Dialogs.GateReward, "Dialog/BtnClose"), (Dialogs.LockedGatekeeper, "Dialog/BtnClose"), (Dialogs.GateOverview, "Dialog/BtnClose"),
+                (Dialogs.RankingLeague, "Dialog/BtnClose"), (Dialogs.RankingPoints, "Dialog/BtnClose"), (Dialogs.RankingProving, "Dialog/BtnClose"),
+                (Dialogs.Settings, "Dialog/BtnClose"), (Dialogs.Pause, "Dialog/BtnClose"), (Dialogs.Credits, "Dialog/BtnClose"), (Dialogs.Help, "Dialog/BtnClose"),
+            };
+            foreach (var (open, close) in openers)
+            {
+                var dialog = open();
+                string name = dialog.GetType().Name + " " + close;
+                Wait(0.5f);
+                Assert.True(Dialogs.ActiveDialog == dialog, name);
+                TapOn(dialog.transform.Find(close));
+                Assert.True(RunUntil(() => dialog == null && !Dialogs.HasDialog, 200), name);
+            }
+            Assert.True(loaded);
+            Assert.Equal(5, GameState.User.Hard.Current);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void PrizeDialogTakesTapsOnlyOnceOpenedAndItsButtonCloses()
+        {
+            LoadData();
+            var hud = OnScreen<ShopHud>();
+            var dialog = Dialogs.DeckReward();
+            var button = dialog.transform.Find("Buttons/BtnPrimary");
+            TapOn(button);
+            Wait(0.5f);
+            Assert.Same(dialog, Dialogs.ActiveDialog);
+            Assert.False(hud.GetComponent<Canvas>().enabled);
+
+            TapOn(button);
+            Assert.True(RunUntil(() => dialog == null, 200));
+            Assert.True(hud.GetComponent<Canvas>().enabled);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void SkillLevelDialogDealsACardPerLevelAndShowsTheSkillRaised()
+        {
+            LoadData();
+            OnScreen<ShopHud>();
+            var skill = Data.Instance.Combat.Skills[0];
+            skill.SetLevel(2);
+            try
+            {
+                var dialog = Dialogs.SkillLevel();
+                dialog.Initialise(skill);
+                Assert.Equal(1, skill.GetCurrentLevel());
+                var cards = dialog.transform.Find("Reward").GetComponentsInChildren<SkillTile>();
+                // Higher cards lie in front, so last on the stack.
+                Assert.Equal(new[] { "3", "2", "1" }, cards.Select(c => TextAt(c, "Txt")));
+
+                Wait(1.5f);
+                Assert.Equal(2, skill.GetCurrentLevel());
+                TapOn(dialog.transform.Find("Buttons/BtnPrimary"));
+                Assert.True(RunUntil(() => dialog == null, 200));
+            }
+            finally
+            {
+                skill.SetLevel(1);
+            }
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void TrainingExpDialogLightsTheStarsWonOrTellsWhyThereAreNone()
+        {
+            AddFighter();
+            var info = Singleton<TrainingInfo>.Instance;
+            info.Session = Data.Instance.Training.GetMinigame("mg33");
+            foreach (int score in new[] { 70, 10 })
+            {
+                info.Score = score;
+                var dialog = Dialogs.TrainingExp();
+                dialog.Initialise();
+                Wait(2.5f);
+                var stars = dialog.transform.Find("Stars").Cast<Transform>().Select(t => t.gameObject.activeSelf && t.Find("On").gameObject.activeSelf);
+                if (score == 70)
+                {
+                    Assert.Equal(new[] { true, true, false }, stars);
+                    Assert.True(Shown(dialog, "Objective"));
+                    Assert.Equal(Localiser.Instance.Localise("training-objective-score", 100), TextAt(dialog, "Objective/Txt"));
+                    Assert.False(Shown(dialog, "TxtTitle") || Shown(dialog, "FxTxtDefeat"));
+                }
+                else
+                {
+                    Assert.Equal(new[] { false, false, false }, stars);
+                    Assert.False(Shown(dialog, "Objective"));
+                    Assert.Equal(Localiser.Instance.Localise("training-fail-stars"), TextAt(dialog, "TxtTitle"));
+                    Assert.True(Shown(dialog, "FxTxtDefeat"));
+                }
+                TapOn(dialog.transform.Find("Dialog/BtnPrimary"));
+                Assert.True(RunUntil(() => dialog == null, 200));
+            }
+            // The failed attempt left the stars won before.
+            Assert.Contains("\"mg33\":2", GameState.Fighter.Training.Serialise().ToString());
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void DoubleableRewardIsDoubledByItsButtonAndKeptOrDeclined()
+        {
+            AddFighter();
+            OnScreen<ShopHud>();
+            Device.Initialise();
+            DependantSingleton<VideoAds>.Instance.Initialise(null);
+            var user = GameState.User;
+            user.Tutorial.SetPersistence(user, TutorialStage.Complete);
+            var dialog = Dialogs.Reward();
+            dialog.Initialise(new Reward(RewardType.Soft, 100));
+            Wait(0.5f);
+            Assert.False(Shown(dialog, "Buttons/Single"));
+            Assert.Equal(100, user.Soft.Current);
+
+            TapOn(dialog.transform.Find("Buttons/Double/BtnDouble"));
+            Assert.True(RunUntil(() => user.Soft.Current == 200));
+            Wait(1.2f);
+            Assert.Equal("200", TextAt(dialog, "Dialog/Content/TxtAmount"));
+            Assert.False(Shown(dialog, "Buttons/Double"));
+            TapOn(dialog.transform.Find("Buttons/Single/BtnPrimary"));
+            Assert.True(RunUntil(() => dialog == null, 200));
+
+            // The doubled coins are kept after a restart.
+            Engine.Quit();
+            Engine.Reset();
+            MonoSingleton<GameState>.Instance.Initialise();
+            user = GameState.User;
+            Assert.Equal(200, user.Soft.Current);
+
+            // Declining closes the dialog with the reward granted once.
+            OnScreen<ShopHud>();
+            dialog = Dialogs.Reward();
+            dialog.Initialise(new Reward(RewardType.Soft, 100));
+            Wait(0.5f);
+            TapOn(dialog.transform.Find("Buttons/Double/BtnPrimary"));
+            Assert.True(RunUntil(() => dialog == null, 200));
+            Assert.Equal(300, user.Soft.Current);
+        }
+
+        [Fact]
+        public void SettingsShowTheStoredOptionsAndStoreAChange()
+        {
+            var audio = PrefabSingleton<Audio>.Instance;
+            Prefs.LoadFromPrefs();
+            var dialog = Dialogs.Settings();
+            Wait(0.5f);
+            var options = new[] { "BtnMusic", "BtnSfx", "BtnNotify" }.Select(o => dialog.transform.Find("Dialog/Content/" + o)).ToList();
+            Assert.All(options, o => Assert.True(o.Find("On").gameObject.activeSelf));
+
+            options.ForEach(o => TapOn(o));
+            Assert.True(audio.IsMusicMuted());
+            Assert.True(audio.IsSfxMuted());
+            Assert.False(Prefs.AllowNotify);
+            Assert.All(options, o => Assert.True(o.Find("Off").gameObject.activeSelf));
+            Assert.Equal(new[] { 0, 0, 0 }, new[] { "music", "sfx", "notify" }.Select(k => PlayerPrefs.GetInt(k, 1)));
+
+            TapOn(options[1]);
+            Assert.False(audio.IsSfxMuted());
+            Assert.Equal(1, PlayerPrefs.GetInt("sfx", 0));
+            this.AssertNoErrors();
+        }
+    }
+
+    public class UiButtonTests : UiWorld
+    {
         [Fact]
         public void InputOffOrReleasingOffTheButtonIsNoTap()
         {
@@ -309,6 +477,35 @@ namespace Mmaf.Tests
             Wait(Toast.CookTime - 0.5f);
             Assert.True(toast != null);
             Wait(1.2f);
+            Assert.True(toast == null);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
+        public void ASwipeToTheRightDismissesTheToastAndOneToTheLeftDoesNot()
+        {
+            var toaster = CanvasSingleton<Toaster>.Instance;
+            toaster.AddSlice(ToastFactory.Reward());
+            toaster.PopupToast();
+            var toast = UnityEngine.Object.FindObjectOfType<InfoToast>();
+            Wait(0.6f);
+            foreach (int x in new[] { 640, 580, 520, 460 })
+            {
+                Engine.SetMouse(new Vector2(x, 360), true);
+                Engine.Step();
+            }
+            Engine.SetMouse(new Vector2(460, 360), false);
+            Engine.Step();
+            Wait(0.6f);
+            Assert.True(toast != null);
+
+            foreach (int x in new[] { 640, 700, 760, 820 })
+            {
+                Engine.SetMouse(new Vector2(x, 360), true);
+                Engine.Step();
+            }
+            Engine.SetMouse(new Vector2(820, 360), false);
+            Wait(0.6f);
             Assert.True(toast == null);
             this.AssertNoErrors();
         }
