@@ -283,6 +283,56 @@ namespace Mmaf.Tests
         }
 
         [Fact]
+        public void ALeagueChangeShowsItsDialogAndTheScreenTakesTapsOnceItIsClosed()
+        {
+            var kim = this.User("Kim", "c", ",\"ld\":1,\"rd\":-1");
+            this.Score("c", kim.Id, "Kim", 250);
+            this.OpenLeagueBoard(1);
+            var dialogs = CanvasSingleton<Dialogger>.Instance;
+            Assert.True(RunUntil(() => dialogs.ActiveDialog is RankingLeagueDialog));
+            Assert.Equal(L("dialog-ranking-league-up-title"), Txt(dialogs.ActiveDialog, "Dialog/TxtTitle"));
+            var screen = new GameObject("Hud", typeof(RectTransform), typeof(Canvas));
+            var button = new GameObject("Btn", typeof(RectTransform)).AddComponent<RectButton>();
+            button.transform.SetParent(screen.transform, false);
+            int taps = 0;
+            button.OnTap.End.AddListener(e => taps++);
+            Engine.RunFrames(8);
+
+            Tap();
+            Assert.True(RunUntil(() => !dialogs.HasDialog));
+            var fx = Panel<LeaderboardPanel>().transform.Find("FxLeagues").gameObject;
+            Assert.True(fx.activeSelf);
+            Assert.True(RunUntil(() => !fx.activeSelf));
+            Assert.Equal((0, 0), (GameState.User.Leaderboard.LeagueDelta, GameState.User.Leaderboard.RankDelta));
+            Tap();
+            Assert.Equal(1, taps);
+        }
+
+        [Fact]
+        public void ARankChangePlaysOnThePlayersTiles()
+        {
+            var kim = this.User("Kim", "c", ",\"rd\":-1");
+            this.Score("c", "5f0000000000000000000b01", "Bo", 300);
+            this.Score("c", kim.Id, "Kim", 250);
+            var tiles = this.OpenLeagueBoard(2);
+            var pinned = Panel<LeaderboardPanel>().transform.FindComponent<LeaderboardTile>("Board/Player");
+            Assert.True(RunUntil(() => GameState.User.Leaderboard.RankDelta == 0));
+            var played = new[] { pinned, tiles[1] }.Select(t => t.GetComponentInChildren<UiEffect>()).ToList();
+            Assert.All(played, fx => Assert.NotNull(fx));
+            Assert.Null(tiles[0].GetComponentInChildren<UiEffect>());
+            Assert.True(RunUntil(() => played.All(fx => fx == null)));
+        }
+
+        /// <summary>Presses and releases the pointer in the middle of the screen.</summary>
+        private static void Tap()
+        {
+            Engine.SetMouse(new Vector2(640, 360), true);
+            Engine.Step();
+            Engine.SetMouse(new Vector2(640, 360), false);
+            Engine.Step();
+        }
+
+        [Fact]
         public void BoardsSwitchInPlaceAndAPlayerWithoutFriendsIsTold()
         {
             var kim = this.User("Kim", "c");

@@ -65,6 +65,33 @@ namespace Mmaf.Tests
         }
     }
 
+    public class StartSettingsTests : StartWorld
+    {
+        [Fact]
+        public void ANewPlayerHearsMusicAndMusicTurnedOffInTheSettingsStaysOffAfterARestart()
+        {
+            Boot();
+            Assert.False(PrefabSingleton<Audio>.Instance.IsMusicMuted());
+            Engine.Quit();
+            Engine.Reset();
+            CanvasSingleton<Dialogger>.Instance.Settings();
+            Engine.RunFrames(10);
+
+            // The music toggle is the settings dialog's first, left of the middle and above it.
+            Engine.SetMouse(new Vector2(440, 510), true);
+            Engine.Step();
+            Engine.SetMouse(new Vector2(440, 510), false);
+            Engine.Step();
+            Assert.True(PrefabSingleton<Audio>.Instance.IsMusicMuted());
+
+            Engine.Quit();
+            Engine.Reset();
+            Boot();
+            Assert.True(PrefabSingleton<Audio>.Instance.IsMusicMuted());
+            Assert.False(PrefabSingleton<Audio>.Instance.IsSfxMuted());
+        }
+    }
+
     public class StartHubTests : StartWorld
     {
         private GymHud OpenHub()
