@@ -11,7 +11,7 @@ namespace LanbeTia.Unity.Mmaf
         protected override void Start()
         {
             base.Start();
-            // Audio's toggles take a mute flag, so the shown state is the opposite of muted.
+            // Audio's toggles take a mute flag, so a toggle shows the opposite of muted.
             SetToggle("BtnMusic", !PrefabSingleton<Audio>.Instance.IsMusicMuted());
             SetToggle("BtnSfx", !PrefabSingleton<Audio>.Instance.IsSfxMuted());
             SetToggle("BtnNotify", Prefs.AllowNotify);
@@ -19,16 +19,17 @@ namespace LanbeTia.Unity.Mmaf
 
         public void OnBtnMusic(Interaction eventData)
         {
-            bool state = IsOn(eventData);
-            Prefs.SetMusicState(state);
-            PrefabSingleton<Audio>.Instance.ToggleMusic(!state);
+            // Prefs keeps music and sfx as Audio's mute flag, the opposite of the toggle.
+            bool mute = !IsOn(eventData);
+            Prefs.SetMusicState(mute);
+            PrefabSingleton<Audio>.Instance.ToggleMusic(mute);
         }
 
         public void OnBtnSfx(Interaction eventData)
         {
-            bool state = IsOn(eventData);
-            Prefs.SetSfxState(state);
-            PrefabSingleton<Audio>.Instance.ToggleSfx(!state);
+            bool mute = !IsOn(eventData);
+            Prefs.SetSfxState(mute);
+            PrefabSingleton<Audio>.Instance.ToggleSfx(mute);
         }
 
         public void OnBtnNotify(Interaction eventData)

@@ -51,9 +51,10 @@ namespace LanbeTia.Unity.Mmaf
 
         public static void LoadFromPrefs()
         {
-            // Music, sfx and notifications default to on when never stored; Audio's toggles take a mute flag.
-            PrefabSingleton<Audio>.Instance.ToggleMusic(!GetPlayerPref(CacheMusicOption, true));
-            PrefabSingleton<Audio>.Instance.ToggleSfx(!GetPlayerPref(CacheSfxOption, true));
+            // Music and sfx store Audio's mute flag, which reads as false (sound on) when never
+            // stored, while notifications default to on.
+            PrefabSingleton<Audio>.Instance.ToggleMusic(GetPlayerPref(CacheMusicOption));
+            PrefabSingleton<Audio>.Instance.ToggleSfx(GetPlayerPref(CacheSfxOption));
             AllowNotify = GetPlayerPref(AllowNotification, true);
         }
 

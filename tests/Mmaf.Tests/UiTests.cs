@@ -405,11 +405,13 @@ namespace Mmaf.Tests
             Assert.True(audio.IsSfxMuted());
             Assert.False(Prefs.AllowNotify);
             Assert.All(options, o => Assert.True(o.Find("Off").gameObject.activeSelf));
-            Assert.Equal(new[] { 0, 0, 0 }, new[] { "music", "sfx", "notify" }.Select(k => PlayerPrefs.GetInt(k, 1)));
 
+            // What the dialog stored is what the game reads back.
             TapOn(options[1]);
+            audio.ToggleMusic(false);
+            Prefs.LoadFromPrefs();
+            Assert.True(audio.IsMusicMuted());
             Assert.False(audio.IsSfxMuted());
-            Assert.Equal(1, PlayerPrefs.GetInt("sfx", 0));
             this.AssertNoErrors();
         }
     }
