@@ -68,27 +68,36 @@ namespace Mmaf.Tests
     public class StartSettingsTests : StartWorld
     {
         [Fact]
-        public void ANewPlayerHearsMusicAndMusicTurnedOffInTheSettingsStaysOffAfterARestart()
+        public void ANewPlayerHearsSoundAndTheSettingsChosenAreAppliedAgainAtTheNextStart()
         {
             Boot();
-            Assert.False(PrefabSingleton<Audio>.Instance.IsMusicMuted());
+            var audio = PrefabSingleton<Audio>.Instance;
+            Assert.False(audio.IsMusicMuted() || audio.IsSfxMuted());
             Engine.Quit();
             Engine.Reset();
-            CanvasSingleton<Dialogger>.Instance.Settings();
+
+            var dialog = CanvasSingleton<Dialogger>.Instance.Settings();
             Engine.RunFrames(10);
-
-            // The music toggle is the settings dialog's first, left of the middle and above it.
-            Engine.SetMouse(new Vector2(440, 510), true);
-            Engine.Step();
-            Engine.SetMouse(new Vector2(440, 510), false);
-            Engine.Step();
-            Assert.True(PrefabSingleton<Audio>.Instance.IsMusicMuted());
+            var options = new[] { "BtnMusic", "BtnSfx", "BtnNotify" }.Select(o => dialog.transform.Find("Dialog/Content/" + o)).ToList();
+            Assert.All(options, o => Assert.True(o.Find("On").gameObject.activeSelf));
+            // The toggles stand in a row above the middle: music, sound effects, notifications.
+            foreach (int x in new[] { 440, 640, 840, 640 })
+            {
+                Engine.SetMouse(new Vector2(x, 510), true);
+                Engine.Step();
+                Engine.SetMouse(new Vector2(x, 510), false);
+                Engine.Step();
+            }
+            audio = PrefabSingleton<Audio>.Instance;
+            Assert.Equal((true, false, false), (audio.IsMusicMuted(), audio.IsSfxMuted(), Prefs.AllowNotify));
+            Assert.Equal(new[] { "Off", "On", "Off" }, options.Select(o => o.Find("On").gameObject.activeSelf ? "On" : "Off"));
 
             Engine.Quit();
             Engine.Reset();
+            Prefs.AllowNotify = true;
             Boot();
-            Assert.True(PrefabSingleton<Audio>.Instance.IsMusicMuted());
-            Assert.False(PrefabSingleton<Audio>.Instance.IsSfxMuted());
+            audio = PrefabSingleton<Audio>.Instance;
+            Assert.Equal((true, false, false), (audio.IsMusicMuted(), audio.IsSfxMuted(), Prefs.AllowNotify));
         }
     }
 

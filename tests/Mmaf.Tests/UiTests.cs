@@ -389,31 +389,6 @@ namespace Mmaf.Tests
             Assert.True(RunUntil(() => dialog == null, 200));
             Assert.Equal(300, user.Soft.Current);
         }
-
-        [Fact]
-        public void SettingsShowTheStoredOptionsAndStoreAChange()
-        {
-            var audio = PrefabSingleton<Audio>.Instance;
-            Prefs.LoadFromPrefs();
-            var dialog = Dialogs.Settings();
-            Wait(0.5f);
-            var options = new[] { "BtnMusic", "BtnSfx", "BtnNotify" }.Select(o => dialog.transform.Find("Dialog/Content/" + o)).ToList();
-            Assert.All(options, o => Assert.True(o.Find("On").gameObject.activeSelf));
-
-            options.ForEach(o => TapOn(o));
-            Assert.True(audio.IsMusicMuted());
-            Assert.True(audio.IsSfxMuted());
-            Assert.False(Prefs.AllowNotify);
-            Assert.All(options, o => Assert.True(o.Find("Off").gameObject.activeSelf));
-
-            // What the dialog stored is what the game reads back.
-            TapOn(options[1]);
-            audio.ToggleMusic(false);
-            Prefs.LoadFromPrefs();
-            Assert.True(audio.IsMusicMuted());
-            Assert.False(audio.IsSfxMuted());
-            this.AssertNoErrors();
-        }
     }
 
     public class UiButtonTests : UiWorld
