@@ -355,7 +355,7 @@ namespace Mmaf.Tests
         {
             AddFighter();
             OnScreen<ShopHud>();
-            Device.Initialise();
+            VideoAdManager.CreateInstance();
             DependantSingleton<VideoAds>.Instance.Initialise(null);
             var user = GameState.User;
             user.Tutorial.SetPersistence(user, TutorialStage.Complete);
@@ -388,6 +388,7 @@ namespace Mmaf.Tests
             TapOn(dialog.transform.Find("Buttons/Double/BtnPrimary"));
             Assert.True(RunUntil(() => dialog == null, 200));
             Assert.Equal(300, user.Soft.Current);
+            this.AssertNoErrors();
         }
     }
 
