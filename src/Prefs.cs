@@ -51,7 +51,8 @@ namespace LanbeTia.Unity.Mmaf
 
         public static void LoadFromPrefs()
         {
-            // Music and sfx read as off when never stored, while notifications default to on.
+            // Music and sfx store Audio's mute flag, which reads as false (sound on) when never
+            // stored, while notifications default to on.
             PrefabSingleton<Audio>.Instance.ToggleMusic(GetPlayerPref(CacheMusicOption));
             PrefabSingleton<Audio>.Instance.ToggleSfx(GetPlayerPref(CacheSfxOption));
             AllowNotify = GetPlayerPref(AllowNotification, true);

@@ -74,6 +74,42 @@ namespace Mmaf.Tests
         }
     }
 
+    public class StartSettingsTests : StartWorld
+    {
+        [Fact]
+        public void ANewPlayerHearsSoundAndTheSettingsChosenAreAppliedAgainAtTheNextStart()
+        {
+            Boot();
+            var audio = PrefabSingleton<Audio>.Instance;
+            Assert.False(audio.IsMusicMuted() || audio.IsSfxMuted());
+            Engine.Quit();
+            Engine.Reset();
+
+            var dialog = CanvasSingleton<Dialogger>.Instance.Settings();
+            Engine.RunFrames(10);
+            var options = new[] { "BtnMusic", "BtnSfx", "BtnNotify" }.Select(o => dialog.transform.Find("Dialog/Content/" + o)).ToList();
+            Assert.All(options, o => Assert.True(o.Find("On").gameObject.activeSelf));
+            // The toggles stand in a row above the middle: music, sound effects, notifications.
+            foreach (int x in new[] { 440, 640, 840, 640 })
+            {
+                Engine.SetMouse(new Vector2(x, 510), true);
+                Engine.Step();
+                Engine.SetMouse(new Vector2(x, 510), false);
+                Engine.Step();
+            }
+            audio = PrefabSingleton<Audio>.Instance;
+            Assert.Equal((true, false, false), (audio.IsMusicMuted(), audio.IsSfxMuted(), Prefs.AllowNotify));
+            Assert.Equal(new[] { "Off", "On", "Off" }, options.Select(o => o.Find("On").gameObject.activeSelf ? "On" : "Off"));
+
+            Engine.Quit();
+            Engine.Reset();
+            Prefs.AllowNotify = true;
+            Boot();
+            audio = PrefabSingleton<Audio>.Instance;
+            Assert.Equal((true, false, false), (audio.IsMusicMuted(), audio.IsSfxMuted(), Prefs.AllowNotify));
+        }
+    }
+
     public class StartHubTests : StartWorld
     {
         /// <summary>Boots to the title with a player who has a fighter and has finished the tutorial, and taps the title.</summary>
