@@ -30,7 +30,7 @@ namespace LanbeTia.Unity.Mmaf
 			// The screen mouse position is used directly as an anchored position. This assumes the
 			// manager's rect maps one to one onto screen space.
 			ripple.anchoredPosition = Input.mousePosition;
-			fxRipple.Play(() => ReturnToPool(rect));
+			fxRipple.Play(() => { m_Active.Remove(rect); ReturnToPool(rect); });
 			m_Active.Add(rect);
 		}
 

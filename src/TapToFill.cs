@@ -56,10 +56,6 @@ namespace LanbeTia.Unity.Mmaf
             base.Awake();
             m_Targets = transform.FindComponents<TargetZone>("Targets");
 
-            // Handlers are added here and again in Setup, so each zone's TimerComplete carries two
-            // subscriptions once Setup has run.
-            m_Targets.ForEach(t => t.TimerComplete += OnZoneTimerComplete);
-
             m_MultiButton = GetComponent<MultiTapButton>();
             // Taps landing on a zone's child are mapped to the owning TargetZone.
             m_MultiButton.Hit += (hitTransform, position) => OnTargetTap(hitTransform.GetComponentInParent<TargetZone>(), position);
@@ -265,11 +261,12 @@ namespace LanbeTia.Unity.Mmaf
                 var pos = position * m_Scale;
                 var dist = Vector2.Distance(zone.Centre, pos);
 
-                // Further taps on a filled zone add nothing to taps or score.
-                if (m_CurrentTaps < m_GoalTaps)
+                // Further taps on a filled zone add nothing and complete nothing.
+                if (m_CurrentTaps >= m_GoalTaps)
                 {
-                    IncreaseTaps(dist);
+                    return;
                 }
+                IncreaseTaps(dist);
 
                 if (m_CurrentTaps >= m_GoalTaps)
                 {

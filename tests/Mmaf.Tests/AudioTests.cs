@@ -443,10 +443,14 @@ namespace Mmaf.Tests
             Wait(0.6f);
             Assert.Equal(0, Showing());
 
-            // With all five out the oldest is taken again.
+            // With all five out the oldest is taken again: six quick ripples show at the last five places.
             for (int i = 0; i < 6; i++)
+            {
+                Engine.SetMouse(new Vector2(10 * i, 0), false);
+                Engine.Step();
                 manager.FireRipple();
-            Assert.Equal(5, Showing());
+            }
+            Assert.Equal(new[] { 10f, 20f, 30f, 40f, 50f }, ripples.Where(r => r.gameObject.activeSelf).Select(r => ((RectTransform)r.Find("FxRipple")).anchoredPosition.x).OrderBy(x => x));
             Assert.Equal(5, manager.transform.childCount);
             manager.KillRipples();
             Assert.Equal(0, Showing());
