@@ -25,6 +25,7 @@ namespace LanbeTia.Unity.Mmaf
         LeaguesPanel m_LeaguesPanel;
 
         List<Tournament> m_Tournaments;
+        Action m_OnStartTournamentGame;
         #endregion
 
         #region Methods
@@ -215,13 +216,15 @@ namespace LanbeTia.Unity.Mmaf
             var combatInfo = Singleton<CombatInfo>.Instance;
             var tournament = m_Tournaments[0];
             combatInfo.ArenaType = tournament.GetArena();
-            // The handler is added to a singleton on every fight request, so repeated requests
-            // stack handlers that all run when the game starts.
-            combatInfo.onStartTournamentGame += () => 
+            // One handler a request: it replaces an earlier request's and runs for one game.
+            combatInfo.onStartTournamentGame -= m_OnStartTournamentGame;
+            m_OnStartTournamentGame = () => 
             {
+                combatInfo.onStartTournamentGame -= m_OnStartTournamentGame;
                 combatInfo.Match.SetLocation(GameLocation.Tournament);
                 combatInfo.Match.SetIsSponsoredTournament(tournament.IsSponsored);
             };
+            combatInfo.onStartTournamentGame += m_OnStartTournamentGame;
             JoinLobby(tournament);
         }
         void OnLobbyFight()

@@ -53,7 +53,7 @@ namespace Mmaf.Tests
 
         public override void Dispose()
         {
-            // Fight requests stack their handlers on the combat singleton (as RankingsHud says): drop them after the test.
+            // A fight request leaves its handler on the combat singleton until a game starts: drop it after the test.
             typeof(CombatInfo).GetField("onStartTournamentGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Singleton<CombatInfo>.Instance, null);
             base.Dispose();
         }
@@ -527,6 +527,26 @@ namespace Mmaf.Tests
             Assert.True(RunUntil(() => CanvasSingleton<Dialogger>.Instance.ActiveDialog is LoginDialog));
             Assert.False(kim.Network.LoggedIn);
             Assert.IsType<RankingsHud>(MonoSingleton<SceneController>.Instance.Hud);
+        }
+
+        [Fact]
+        public void ATournamentFightRequestedTwiceMakesOnlyTheNextRankedGameATournamentOne()
+        {
+            var kim = this.User("Kim", "c");
+            kim.Soft.Add(100);
+            var overview = this.OpenTournament();
+            Press(overview, "Enter_Buttons/1");
+            this.WaitForBoard(1);
+            GameState.Fighter.Energy.Add(2);
+            var board = Panel<LeaderboardPanel>();
+            Press(board, "BtnFight");
+            Press(board, "BtnFight");
+
+            var combat = Singleton<CombatInfo>.Instance;
+            combat.StartRankedGame();
+            Assert.Equal(GameLocation.Tournament, combat.Match.Location);
+            combat.StartRankedGame();
+            Assert.Equal(GameLocation.Ranked, combat.Match.Location);
         }
     }
 }
