@@ -9,6 +9,11 @@ namespace LanbeTia.Unity.Mmaf
     /// </summary>
     public class StockData : IDeserialisable
     {
+        #region Constants
+        /// <summary>The id of the animation entry for a null equipment or one without its own entry.</summary>
+        private const string DefaultAnimation = "default";
+        #endregion
+
         #region Fields
         private List<SalePack> m_SalePacks = new List<SalePack>();
         private List<EquipmentAnimation> m_Animations = new List<EquipmentAnimation>();
@@ -30,9 +35,10 @@ namespace LanbeTia.Unity.Mmaf
             Prefs.SetCampaigns(this.m_Campaigns);
         }
 
+        /// <summary>How the equipment is shown off; a null or unknown one gets the default entry.</summary>
         public EquipmentAnimation FindEquipmentAnimation(EquipmentProduct equipment)
         {
-            return this.m_Animations.FindById(equipment.Id);
+            return (equipment == null ? null : m_Animations.FindById(equipment.Id)) ?? m_Animations.FindById(DefaultAnimation);
         }
 
         public void Deserialise(JsonObject json)
