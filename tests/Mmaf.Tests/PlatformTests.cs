@@ -25,6 +25,7 @@ namespace Mmaf.Tests
             Application.logMessageReceived += this.OnLog;
             Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", null);
             Environment.SetEnvironmentVariable("MMAF_AD_FILL", null);
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, null);
             foreach (var type in new[] { typeof(IronSourceEvents), typeof(Prime31.FacebookManager), typeof(GoogleIABManager), typeof(EtceteraAndroidManager) })
                 foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
                     field.SetValue(null, null);
@@ -38,6 +39,7 @@ namespace Mmaf.Tests
         {
             Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", null);
             Environment.SetEnvironmentVariable("MMAF_AD_FILL", null);
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, null);
             if (GameState.User == null) MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
             Application.logMessageReceived -= this.OnLog;
             base.Dispose();
@@ -132,6 +134,7 @@ namespace Mmaf.Tests
         [Fact]
         public void ShownVideoHandsThePlacementsRewardToTheCallback()
         {
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "currency_energy=3,DefaultOfferWall=25");
             Boot();
             var ads = DependantSingleton<VideoAds>.Instance;
             bool ready = false;
@@ -147,10 +150,15 @@ namespace Mmaf.Tests
             Assert.True(ready);
             var reward = Assert.Single(rewards);
             Assert.Equal(RewardType.Energy, reward.Type);
-            Assert.Equal(IronSource.RewardAmount, reward.GetInt());
+            Assert.Equal(3, reward.GetInt());
             Assert.Equal(new[] { "init(" + Device.IronSourceId + ")", "showRewardedVideo(currency_energy)" }, IronSource.Sent);
-            Assert.Equal(new[] { "Design(incentvideo:open, 0)", "Design(incentvideo:complete, 10)" }, GameAnalytics.Sent);
+            Assert.Equal(new[] { "Design(incentvideo:open, 0)", "Design(incentvideo:complete, 3)" }, GameAnalytics.Sent);
             Assert.Contains("SendTag(adViewed, true)", OneSignal.Sent);
+
+            // A placement the ad network pays nothing for closes without a reward.
+            ads.Show(VideoAds.Placement.CurrencySoft, rewards.Add);
+            Assert.True(RunUntil(() => rewards.Count > 1));
+            Assert.Null(rewards[1]);
         }
 
         [Fact]
@@ -188,11 +196,12 @@ namespace Mmaf.Tests
         [Fact]
         public void OfferWallPaysItsCreditsAsHardCurrency()
         {
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "currency_energy=3,DefaultOfferWall=25");
             var reward = Assert.Single(this.Show());
 
             Assert.Equal(RewardType.Hard, reward.Type);
-            Assert.Equal(IronSource.RewardAmount, reward.GetInt());
-            Assert.Equal(new[] { "Design(offerwall:open, 0)", "Design(offerwall:complete, 10)" }, GameAnalytics.Sent);
+            Assert.Equal(25, reward.GetInt());
+            Assert.Equal(new[] { "Design(offerwall:open, 0)", "Design(offerwall:complete, 25)" }, GameAnalytics.Sent);
             Assert.Equal(new[] { "trackEvent(ADJUST_OFFER_COMPLETE_TOKEN)" }, Adjust.Sent);
         }
 
@@ -203,6 +212,15 @@ namespace Mmaf.Tests
 
             Assert.Null(Assert.Single(this.Show()));
             Assert.Equal(new[] { "Design(offerwall:fail, 0)" }, GameAnalytics.Sent);
+        }
+
+        [Fact]
+        public void OfferWallThatTheAdNetworkPaysNothingForCreditsNothing()
+        {
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "currency_energy=3");
+
+            Assert.Null(Assert.Single(this.Show()));
+            Assert.Empty(Adjust.Sent);
         }
     }
 

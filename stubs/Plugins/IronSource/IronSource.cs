@@ -1,13 +1,19 @@
 // Plain stand-in of the ironSource ads SDK (IronSource.Agent): an ad "shows" at once and raises,
 // on the next frame, the IronSourceEvents the game listens to. No ad is there to show when the
-// setting MMAF_AD_FILL is "0".
+// setting MMAF_AD_FILL is "0". What a placement pays is the ad network's configuration, the
+// setting MMAF_AD_REWARDS ("placement=amount,..."; the offer wall's placement is
+// "DefaultOfferWall"); a placement it does not name pays nothing.
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 
 public class IronSource
 {
-    /// <summary>What one shown ad pays: the amount of a rewarded video's reward, the credits of an offer wall visit.</summary>
-    public const int RewardAmount = 10;
+    /// <summary>Setting: "placement=amount,..." - what a shown ad of each placement pays.</summary>
+    public const string RewardsSetting = "MMAF_AD_REWARDS";
+
+    /// <summary>The placement of the offer wall, which the game shows without naming one.</summary>
+    public const string OfferWallPlacement = "DefaultOfferWall";
 
     static readonly IronSource s_Agent = new IronSource();
     bool m_InterstitialReady;
@@ -49,8 +55,9 @@ public class IronSource
             StandIn.Later(() => IronSourceEvents.RaiseVideoFailed(IronSourceError.NoFill()));
             return;
         }
+        var amount = RewardOf(placementName);
         var rewardName = CultureInfo.InvariantCulture.TextInfo.ToTitleCase(placementName.Substring(placementName.LastIndexOf('_') + 1));
-        var placement = new IronSourcePlacement(placementName, rewardName, RewardAmount);
+        var placement = amount > 0 ? new IronSourcePlacement(placementName, rewardName, amount) : null;
         StandIn.Later(() => IronSourceEvents.RaiseVideoShown(placement));
     }
 
@@ -63,14 +70,30 @@ public class IronSource
             StandIn.Later(() => IronSourceEvents.RaiseOfferwallFailed(IronSourceError.NoFill()));
             return;
         }
-        m_TotalCredits += RewardAmount;
+        var amount = RewardOf(OfferWallPlacement);
+        m_TotalCredits += amount;
         var credits = new Dictionary<string, object>
         {
-            { "credits", RewardAmount },
+            { "credits", amount },
             { "totalCredits", m_TotalCredits },
             { "totalCreditsFlag", false }
         };
-        StandIn.Later(() => IronSourceEvents.RaiseOfferwallShown(IronSourceConfig.Instance.ClientSideCallbacks ? credits : null));
+        StandIn.Later(() => IronSourceEvents.RaiseOfferwallShown(IronSourceConfig.Instance.ClientSideCallbacks && amount > 0 ? credits : null));
+    }
+
+    /// <summary>What the setting says the placement pays; 0 when it does not name it.</summary>
+    static int RewardOf(string placementName)
+    {
+        foreach (var entry in (Environment.GetEnvironmentVariable(RewardsSetting) ?? string.Empty).Split(','))
+        {
+            var parts = entry.Split('=');
+            int amount;
+            if (parts.Length == 2 && parts[0].Trim() == placementName && int.TryParse(parts[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out amount))
+            {
+                return amount;
+            }
+        }
+        return 0;
     }
 
     public void loadInterstitial()

@@ -29,11 +29,11 @@ public class IronSourceEvents : MonoBehaviour
         onRewardedVideoAdShowFailedEvent?.Invoke(error);
     }
 
-    /// <summary>A video opens, pays its placement's reward and closes.</summary>
+    /// <summary>A video opens, pays its placement's reward (when it has one) and closes.</summary>
     internal static void RaiseVideoShown(IronSourcePlacement placement)
     {
         onRewardedVideoAdOpenedEvent?.Invoke();
-        onRewardedVideoAdRewardedEvent?.Invoke(placement);
+        if (placement != null) onRewardedVideoAdRewardedEvent?.Invoke(placement);
         onRewardedVideoAdClosedEvent?.Invoke();
     }
 
