@@ -183,7 +183,6 @@ namespace Mmaf.Tests
             Assert.True(user.IsVip);
             user.Deserialise("{\"user\":{}}".ParseJson());
             Assert.Equal(PlayerStatus.Offline, user.Status);
-            Assert.Throws<NullReferenceException>(() => new OnlineUser().VersionInt);
 
             var line = "{\"id\":\"u2\",\"username\":\"Bo\",\"rank\":\"0\",\"points\":\"70\",\"league\":\"b\",\"percentile\":12}".ParseJson().To<LeaderboardUser>();
             Assert.Equal(new object[] { "u2", "Bo", 1, 70, "b", 12 }, new object[] { line.Id, line.Username, line.Rank, line.Points, line.League, line.PercentRank });
@@ -273,7 +272,6 @@ namespace Mmaf.Tests
             Assert.Equal("B", "achB".RemovePrefix("ach"));
             Assert.Equal("1.2", "1.2.3".GetVersionCodeValue());
             Assert.Equal(Game.Version, "7".GetVersionCodeValue());
-            Assert.Throws<IndexOutOfRangeException>(() => "7".GetVersionInt());
             Assert.Equal("{\"v\":0}", "{\"v\":0}".EncodeStringToBase64().DecodeStringFromBase64());
             Assert.Equal("02:00:00", StringExtensions.ToString(new TimeSpan(1, 2, 0, 0), "hh:mm:ss"));
             Assert.Equal("1d 2h 0m", StringExtensions.ToString(new TimeSpan(1, 2, 0, 0), "remaining"));

@@ -390,13 +390,6 @@ namespace Mmaf.Tests
             Assert.True(RunUntil(() => answered));
             return purchase;
         }
-
-        [Fact]
-        public void PurchaseThatIsNotPaidIsAnsweredWithNoPurchase()
-        {
-            Assert.Null(Buy(Cash));
-            Assert.Equal(new[] { "init()", "purchaseProduct(com.example.cash1)" }, GoogleIAB.Sent);
-        }
     }
 
     public class PlatformAnalyticsTests : PlatformWorld

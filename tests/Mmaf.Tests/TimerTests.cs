@@ -1,54 +1,39 @@
+using System;
+using LanbeTia.Unity;
+using LanbeTia.Unity.Json;
 using LanbeTia.Unity.Mmaf;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Mmaf.Tests
 {
-    /// <summary>A component that runs a timer from the frame loop, as the game's screens do.</summary>
-    public class TimerHost : MonoBehaviour
-    {
-        public Timer Timer;
-
-        private void Update()
-        {
-            this.Timer.Update(Time.deltaTime);
-        }
-    }
-
     public class TimerTests : TestWorld
     {
-        [Fact]
-        public void TimerCountsDownThroughTheFrameLoopToItsCompletion()
+        private static string Json(string state, DateTime start, int minutes)
         {
-            int completed = 0;
-            var host = new GameObject("Host").AddComponent<TimerHost>();
-            host.Timer = new Timer(75.5f, () => completed++);
+            return "{\"_id\":\"t1\",\"trnState\":\"ts" + state + "\",\"trnTimer\":\"" + start.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'") +
+                "\",\"trnDuration\":" + minutes + ",\"trnRewards\":{}}";
+        }
 
-            Engine.RunFrames(10, 0.5f);
-            Assert.Equal(0, completed);
-            Assert.Equal(75.5f, host.Timer.GetTimeLeft());
+        [Fact]
+        public void TournamentTimerCountsDownThroughTheFrameLoopThenShowsTheTournamentsNewState()
+        {
+            var tournament = Json("Running", DateTime.UtcNow.AddMinutes(-1), 2).ParseJson().To<LanbeTia.Unity.Mmaf.Tournament>();
+            var timer = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tiles/TournamentTile")).transform.FindComponent<TournamentTimer>("Button/Timer");
+            Text title = timer.transform.FindComponent<Text>("TxtTitle"), time = timer.transform.FindComponent<Text>("TxtTime");
+            timer.Initialise(tournament);
+            Engine.Step();
+            Assert.Equal(Localiser.Instance.Localise("rankings-tournament-timer-title-running"), title.text);
+            Assert.Matches("^00:0[01]:[0-9]{2}$", time.text);
 
-            host.Timer.Toggle(true);
-            Engine.RunFrames(1, 0.5f);
-            Assert.Equal("01:15", host.Timer.GetMinuteSecondString());
-            string shown = host.Timer.GetMinuteSecondString();
-            Assert.Same(shown, host.Timer.GetMinuteSecondString(shown));
-
-            host.Timer.Pause();
-            Engine.RunFrames(10, 0.5f);
-            Assert.Equal(75f, host.Timer.GetTimeLeft());
-            host.Timer.Resume();
-
-            while (completed == 0 && Time.time < 200f)
-            {
-                Engine.Step(0.5f);
-            }
-            Assert.Equal(1, completed);
-            Assert.Equal(0f, host.Timer.GetTimeLeft());
-            Assert.Equal("00:00:00", host.Timer.GetHourMinuteSecondString());
-            // Once done it goes on firing on every update until it is reset.
-            Engine.RunFrames(2);
-            Assert.Equal(3, completed);
+            // The state read meanwhile shows once the minute left has run out on the frame loop.
+            tournament.Deserialise(Json("Finished", DateTime.UtcNow.AddMinutes(-2), 1).ParseJson());
+            Engine.RunFrames(50, 0.5f);
+            Assert.Equal(Localiser.Instance.Localise("rankings-tournament-timer-title-running"), title.text);
+            Engine.RunFrames(80, 0.5f);
+            Assert.Equal(Localiser.Instance.Localise("rankings-tournament-timer-title-finished"), title.text);
+            Assert.False(time.gameObject.activeSelf);
         }
     }
 }

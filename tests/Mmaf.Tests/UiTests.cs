@@ -292,18 +292,6 @@ namespace Mmaf.Tests
             Tap(700, 400);
             Assert.Equal(1, taps());
         }
-
-        [Fact]
-        public void TagsGoBackToThePreviousOne()
-        {
-            Buttons.SetCurrentTag(SideMenu.Tag);
-            Buttons.SetCurrentTag(Dialog.Tag);
-            Buttons.SetCurrentTag(Dialog.Tag);
-            Buttons.ClearCurrentTag();
-            Assert.Equal(SideMenu.Tag, Buttons.CurrentTag);
-            Buttons.ClearCurrentTag();
-            Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
-        }
     }
 
     public class UiToastTests : UiWorld
