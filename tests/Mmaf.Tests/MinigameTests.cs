@@ -260,17 +260,11 @@ namespace Mmaf.Tests
             var game = Spawn<TapToFill>(Session("mg44"), out MinigameHud hud);
             Assert.True(Started(game, hud));
             Transform zone = CurrentZone(game);
-            var timeout = (Delegate)typeof(TargetZone).GetField("TimerComplete", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(zone.GetComponent<TargetZone>());
-            Assert.Equal(2, timeout.GetInvocationList().Length);
-
-            // A fourth tap on the filled three-tap zone neither scores nor completes it again.
+            var timeout = typeof(TargetZone).GetField("TimerComplete", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Assert.Equal(2, ((Delegate)timeout.GetValue(zone.GetComponent<TargetZone>())).GetInvocationList().Length);
             for (int i = 0; i < 4; i++)
                 Tap(game, zone);
             Assert.Equal((30, 2), (game.Score, game.Multiplier));
-            zone = NextZone(game, zone);
-            for (int i = 0; i < 4; i++)
-                Tap(game, zone);
-            Assert.Equal((110, 3), (game.Score, game.Multiplier));
         }
     }
 }

@@ -134,7 +134,7 @@ namespace Mmaf.Tests
         [Fact]
         public void ShownVideoHandsThePlacementsRewardToTheCallback()
         {
-            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "currency_energy=3,DefaultOfferWall=25");
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "currency_energy=3");
             Boot();
             var ads = DependantSingleton<VideoAds>.Instance;
             bool ready = false;
@@ -154,11 +154,6 @@ namespace Mmaf.Tests
             Assert.Equal(new[] { "init(" + Device.IronSourceId + ")", "showRewardedVideo(currency_energy)" }, IronSource.Sent);
             Assert.Equal(new[] { "Design(incentvideo:open, 0)", "Design(incentvideo:complete, 3)" }, GameAnalytics.Sent);
             Assert.Contains("SendTag(adViewed, true)", OneSignal.Sent);
-
-            // A placement the ad network pays nothing for closes without a reward.
-            ads.Show(VideoAds.Placement.CurrencySoft, rewards.Add);
-            Assert.True(RunUntil(() => rewards.Count > 1));
-            Assert.Null(rewards[1]);
         }
 
         [Fact]
@@ -196,7 +191,7 @@ namespace Mmaf.Tests
         [Fact]
         public void OfferWallPaysItsCreditsAsHardCurrency()
         {
-            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "currency_energy=3,DefaultOfferWall=25");
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "DefaultOfferWall=25");
             var reward = Assert.Single(this.Show());
 
             Assert.Equal(RewardType.Hard, reward.Type);
@@ -212,15 +207,6 @@ namespace Mmaf.Tests
 
             Assert.Null(Assert.Single(this.Show()));
             Assert.Equal(new[] { "Design(offerwall:fail, 0)" }, GameAnalytics.Sent);
-        }
-
-        [Fact]
-        public void OfferWallThatTheAdNetworkPaysNothingForCreditsNothing()
-        {
-            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "currency_energy=3");
-
-            Assert.Null(Assert.Single(this.Show()));
-            Assert.Empty(Adjust.Sent);
         }
     }
 

@@ -532,16 +532,12 @@ namespace Mmaf.Tests
         [Fact]
         public void ATournamentFightRequestedTwiceMakesOnlyTheNextRankedGameATournamentOne()
         {
-            var kim = this.User("Kim", "c");
-            kim.Soft.Add(100);
-            var overview = this.OpenTournament();
-            Press(overview, "Enter_Buttons/1");
+            this.User("Kim", "c").Soft.Add(100);
+            Press(this.OpenTournament(), "Enter_Buttons/1");
             this.WaitForBoard(1);
             GameState.Fighter.Energy.Add(2);
-            var board = Panel<LeaderboardPanel>();
-            Press(board, "BtnFight");
-            Press(board, "BtnFight");
-
+            Press(Panel<LeaderboardPanel>(), "BtnFight");
+            Press(Panel<LeaderboardPanel>(), "BtnFight");
             var combat = Singleton<CombatInfo>.Instance;
             combat.StartRankedGame();
             Assert.Equal(GameLocation.Tournament, combat.Match.Location);

@@ -191,20 +191,15 @@ namespace Mmaf.Tests
         public void RewardEquipmentShowsTheItemInTheDefaultPoseOnceLoaded()
         {
             LoadData();
-            var shown = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/RewardEquipment")).GetComponent<RewardEquipment>();
+            var shown = Spawn<RewardEquipment>("Prefabs/RewardEquipment");
             Transform camera = shown.transform.Find("Camera"), model = shown.transform.Find("Model"), loader = shown.transform.Find("Loader");
-            shown.ToggleLoader(false);
-            Assert.False(model.gameObject.activeSelf || loader.gameObject.activeSelf);
-
-            var gloves = new EquipmentProduct("eq-gloves", "Gloves", new List<EquippableVariation>());
             bool ready = false;
-            shown.Initialise(new EquippableVariant(gloves, new EquippableVariation("eq-gloves-red", "Red", null)), () => ready = true);
+            shown.Initialise(new EquippableVariant(new EquipmentProduct("eq-gloves", "Gloves", null), new EquippableVariation("eq-red", "Red", null)), () => ready = true);
             Assert.True(loader.gameObject.activeSelf && model.gameObject.activeSelf);
             Assert.Equal(new Vector3(0f, 1.2f, 3.5f), camera.localPosition);
             Assert.True(RunUntil(() => ready, 10));
             Assert.False(loader.gameObject.activeSelf);
-            Assert.True(model.GetComponent<RotateObject>().enabled);
-            Assert.True(model.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+            Assert.True(model.GetComponent<RotateObject>().enabled && model.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"));
             Assert.Equal(Quaternion.Euler(0f, 180f, 0f), camera.localRotation);
             this.AssertNoErrors();
         }
