@@ -267,5 +267,18 @@ namespace Mmaf.Tests
             Tap(game, zone);
             Assert.InRange(game.Score - score, 19, 20);
         }
+
+        [Fact]
+        public void TapToFillHandlesAZonesTimeoutOnceAndIgnoresTapsOnAFullZone()
+        {
+            var game = Spawn<TapToFill>(Session("mg44"), out MinigameHud hud);
+            Assert.True(Started(game, hud));
+            Transform zone = CurrentZone(game);
+            var timeout = typeof(TargetZone).GetField("TimerComplete", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Assert.Equal(2, ((Delegate)timeout.GetValue(zone.GetComponent<TargetZone>())).GetInvocationList().Length);
+            for (int i = 0; i < 4; i++)
+                Tap(game, zone);
+            Assert.Equal((30, 2), (game.Score, game.Multiplier));
+        }
     }
 }

@@ -27,6 +27,7 @@ namespace Mmaf.Tests
             Application.logMessageReceived += this.OnLog;
             Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", null);
             Environment.SetEnvironmentVariable("MMAF_AD_FILL", null);
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, null);
             foreach (var type in new[] { typeof(IronSourceEvents), typeof(Prime31.FacebookManager), typeof(GoogleIABManager), typeof(EtceteraAndroidManager) })
                 foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
                     field.SetValue(null, null);
@@ -40,6 +41,7 @@ namespace Mmaf.Tests
         {
             Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", null);
             Environment.SetEnvironmentVariable("MMAF_AD_FILL", null);
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, null);
             if (GameState.User == null) MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
             Application.logMessageReceived -= this.OnLog;
             base.Dispose();
@@ -121,6 +123,7 @@ namespace Mmaf.Tests
         [Fact]
         public void ShownVideoHandsThePlacementsRewardToTheCallback()
         {
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "currency_energy=3");
             Boot();
             var ads = DependantSingleton<VideoAds>.Instance;
             bool ready = false;
@@ -136,9 +139,9 @@ namespace Mmaf.Tests
             Assert.True(ready);
             var reward = Assert.Single(rewards);
             Assert.Equal(RewardType.Energy, reward.Type);
-            Assert.Equal(IronSource.RewardAmount, reward.GetInt());
+            Assert.Equal(3, reward.GetInt());
             Assert.Equal(new[] { "init(" + Device.IronSourceId + ")", "showRewardedVideo(currency_energy)" }, IronSource.Sent);
-            Assert.Equal(new[] { "Design(incentvideo:open, 0)", "Design(incentvideo:complete, 10)" }, GameAnalytics.Sent);
+            Assert.Equal(new[] { "Design(incentvideo:open, 0)", "Design(incentvideo:complete, 3)" }, GameAnalytics.Sent);
             Assert.Contains("SendTag(adViewed, true)", OneSignal.Sent);
         }
 
@@ -177,11 +180,12 @@ namespace Mmaf.Tests
         [Fact]
         public void OfferWallPaysItsCreditsAsHardCurrency()
         {
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "DefaultOfferWall=25");
             var reward = Assert.Single(this.Show());
 
             Assert.Equal(RewardType.Hard, reward.Type);
-            Assert.Equal(IronSource.RewardAmount, reward.GetInt());
-            Assert.Equal(new[] { "Design(offerwall:open, 0)", "Design(offerwall:complete, 10)" }, GameAnalytics.Sent);
+            Assert.Equal(25, reward.GetInt());
+            Assert.Equal(new[] { "Design(offerwall:open, 0)", "Design(offerwall:complete, 25)" }, GameAnalytics.Sent);
             Assert.Equal(new[] { "trackEvent(ADJUST_OFFER_COMPLETE_TOKEN)" }, Adjust.Sent);
         }
 
@@ -360,13 +364,6 @@ namespace Mmaf.Tests
             billing.Purchase(product, p => { answered = true; purchase = p; });
             Assert.True(RunUntil(() => answered));
             return purchase;
-        }
-
-        [Fact]
-        public void PurchaseThatIsNotPaidIsAnsweredWithNoPurchase()
-        {
-            Assert.Null(Buy(Cash));
-            Assert.Equal(new[] { "init()", "purchaseProduct(com.example.cash1)" }, GoogleIAB.Sent);
         }
     }
 

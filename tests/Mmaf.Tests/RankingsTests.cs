@@ -41,7 +41,7 @@ namespace Mmaf.Tests
 
         public override void Dispose()
         {
-            // Fight requests stack their handlers on the combat singleton (as RankingsHud says): drop them after the test.
+            // A fight request leaves its handler on the combat singleton until a game starts: drop it after the test.
             typeof(CombatInfo).GetField("onStartTournamentGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Singleton<CombatInfo>.Instance, null);
             base.Dispose();
         }
@@ -562,6 +562,22 @@ namespace Mmaf.Tests
             Assert.True(RunUntil(() => CanvasSingleton<Dialogger>.Instance.ActiveDialog is LoginDialog));
             Assert.False(kim.Network.LoggedIn);
             Assert.IsType<RankingsHud>(MonoSingleton<SceneController>.Instance.Hud);
+        }
+
+        [Fact]
+        public void ATournamentFightRequestedTwiceMakesOnlyTheNextRankedGameATournamentOne()
+        {
+            this.User("Kim", "c").Soft.Add(100);
+            Press(this.OpenTournament(), "Enter_Buttons/1");
+            this.WaitForBoard(1);
+            GameState.Fighter.Energy.Add(2);
+            Press(Panel<LeaderboardPanel>(), "BtnFight");
+            Press(Panel<LeaderboardPanel>(), "BtnFight");
+            var combat = Singleton<CombatInfo>.Instance;
+            combat.StartRankedGame();
+            Assert.Equal(GameLocation.Tournament, combat.Match.Location);
+            combat.StartRankedGame();
+            Assert.Equal(GameLocation.Ranked, combat.Match.Location);
         }
     }
 }

@@ -8,6 +8,8 @@ using LanbeTia.Unity.Mmaf;
 using UnityEngine;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Mmaf.Tests
 {
     /// <summary>

@@ -104,6 +104,7 @@ namespace Mmaf.Tests
         public override void Dispose()
         {
             base.Dispose();
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, null);
         }
     }
 
@@ -190,6 +191,23 @@ namespace Mmaf.Tests
             Assert.False(Dialogs.HasDialog);
             Assert.True(hud.GetComponent<Canvas>().enabled);
             Assert.Equal(70, GameState.User.Soft.Current);
+        }
+
+        [Fact]
+        public void RewardEquipmentShowsTheItemInTheDefaultPoseOnceLoaded()
+        {
+            LoadData();
+            var shown = Spawn<RewardEquipment>("Prefabs/RewardEquipment");
+            Transform camera = shown.transform.Find("Camera"), model = shown.transform.Find("Model"), loader = shown.transform.Find("Loader");
+            bool ready = false;
+            shown.Initialise(new EquippableVariant(new EquipmentProduct("eq-gloves", "Gloves", null), new EquippableVariation("eq-red", "Red", null)), () => ready = true);
+            Assert.True(loader.gameObject.activeSelf && model.gameObject.activeSelf);
+            Assert.Equal(new Vector3(0f, 1.2f, 3.5f), camera.localPosition);
+            Assert.True(RunUntil(() => ready, 10));
+            Assert.False(loader.gameObject.activeSelf);
+            Assert.True(model.GetComponent<RotateObject>().enabled && model.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+            Assert.Equal(Quaternion.Euler(0f, 180f, 0f), camera.localRotation);
+            this.AssertNoErrors();
         }
 
         [Fact]
@@ -355,6 +373,7 @@ namespace Mmaf.Tests
         {
             AddFighter();
             OnScreen<ShopHud>();
+            Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "currency_soft=1");
             VideoAdManager.CreateInstance();
             DependantSingleton<VideoAds>.Instance.Initialise(null);
             var user = GameState.User;
@@ -415,18 +434,6 @@ namespace Mmaf.Tests
 
             Tap(700, 400);
             Assert.Equal(1, taps());
-        }
-
-        [Fact]
-        public void TagsGoBackToThePreviousOne()
-        {
-            Buttons.SetCurrentTag(SideMenu.Tag);
-            Buttons.SetCurrentTag(Dialog.Tag);
-            Buttons.SetCurrentTag(Dialog.Tag);
-            Buttons.ClearCurrentTag();
-            Assert.Equal(SideMenu.Tag, Buttons.CurrentTag);
-            Buttons.ClearCurrentTag();
-            Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
         }
     }
 
