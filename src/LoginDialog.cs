@@ -58,7 +58,7 @@ namespace LanbeTia.Unity.Mmaf
 
       m_CreatePanel.Failed += () => 
       {
-        SetState(State.Question, m_QuestionPanel.ChosenQuestion);
+        SetState(State.Question, m_CurrentState == State.Merge ? m_QuestionPanel.ChosenQuestion : string.Empty);
       };
     }
 

@@ -226,6 +226,45 @@ namespace Mmaf.Tests
         }
 
         [Fact]
+        public void AFailedCreationLetsThePlayerRetryAndGoBack()
+        {
+            Action<string> tap = path => Tap(this.m_Dialog.transform.FindComponent<RectButton>("Dialog/" + path));
+            this.Open();
+            this.SignInWithGoogle();
+            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Username")));
+            Type(this.m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie");
+            tap("Username/Attempting/Buttons/BtnContinue");
+            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Question")));
+            var tiles = this.m_Dialog.transform.FindComponent<QuestionTilePanel>("Dialog/Question/Questions").Tiles;
+
+            // Another player takes the name before the account is created: the server refuses it,
+            // and the question comes back open, so Continue tries the creation again (not the merge).
+            this.Account("Newbie");
+            for (int i = 0; i < 2; i++)
+            {
+                Wait(0.5f);
+                Assert.All(tiles, t => Assert.True(t.transform.FindComponent<RectButton>("Button").Interactable));
+                Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
+                tap("Question/Buttons/BtnContinue");
+                Assert.True(RunUntil(() => Text(this.m_Dialog, "Dialog/Creating/Content/TxtError") == "username taken"));
+                Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Question"), 120));
+            }
+
+            Wait(0.5f);
+            tap("Question/Buttons/BtnBack");
+            Assert.True(Shown(this.m_Dialog, "Dialog/Username/Attempting"));
+            Type(this.m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie2");
+            tap("Username/Attempting/Buttons/BtnContinue");
+            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Question")));
+            Wait(0.5f);
+            Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
+            tap("Question/Buttons/BtnContinue");
+            Assert.True(RunUntil(() => this.m_LoggedIn));
+            Assert.Equal(this.Server.State.FindByUsername("Newbie2").Id, GameState.User.Id);
+            this.AssertNoErrors();
+        }
+
+        [Fact]
         public void TakenNameLeadsToTheMergeWhichTakesOnlyTheRightAnswer()
         {
             var taken = this.Account("Taken", "f-srv");
