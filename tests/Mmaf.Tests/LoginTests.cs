@@ -210,7 +210,8 @@ namespace Mmaf.Tests
             var tiles = this.m_Dialog.transform.FindComponent<QuestionTilePanel>("Dialog/Question/Questions").Tiles;
             Assert.Equal(new[] { "lcd1", "lcd2", "lcd3", "lcd4", "lcd5", "lcd6" }, tiles.Select(t => t.Id));
             Assert.Equal("lcd1", question.ChosenQuestion);
-            Press(tiles[3], "Button");
+            Wait(0.5f);
+            Tap(tiles[3].transform.FindComponent<RectButton>("Button"));
             Assert.Equal("lcd4", question.ChosenQuestion);
             Assert.False(Enabled(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
             Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");

@@ -538,6 +538,9 @@ namespace Mmaf.Tests
             bool shown = false;
             panel.Populate(data, TransitionDirection.Forward, () => shown = true);
             Assert.True(RunUntil(() => shown, 100));
+            // Question tiles answer in a dialog: tagged as the dialogger tags a dialog it shows.
+            panel.SetTagRecursively("Dialog");
+            PrefabSingleton<ButtonManager>.Instance.SetCurrentTag("Dialog");
 
             // Five pooled tiles of 100 points in a 300-point window, the first at the top (y 510).
             Assert.Equal(new[] { "q0", "q1", "q2", "q3", "q4" }, panel.Tiles.Select(t => t.Id));
