@@ -12,8 +12,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public Achievement()
         {
-            this.Max = 1;
-            this.Linked = new List<string>();
+            Max = 1;
+            Linked = new List<string>();
         }
         #endregion
 
@@ -28,13 +28,13 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("name", obj => this.m_Name = obj.String);
-            json.Try("max", obj => this.Max = obj.Double);
-            json.Try("session", obj => this.Session = obj.String);
-            json.Try("linked", obj => this.Linked = obj.ToListString());
-            json.Try("google", obj => this.GoogleId = obj.String);
-            json.Try("apple", obj => this.AppleId = obj.String);
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("name", obj => m_Name = obj.String);
+            json.Try("max", obj => Max = obj.Double);
+            json.Try("session", obj => Session = obj.String);
+            json.Try("linked", obj => Linked = obj.ToListString());
+            json.Try("google", obj => GoogleId = obj.String);
+            json.Try("apple", obj => AppleId = obj.String);
         }
         #endregion
     }

@@ -11,7 +11,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public AchievementData()
         {
-            this.Achievements = new List<Achievement>();
+            Achievements = new List<Achievement>();
         }
         #endregion
 
@@ -22,7 +22,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public Achievement GetAchievement(string id)
         {
-            return this.Achievements.FindById(id);
+            return Achievements.FindById(id);
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace LanbeTia.Unity.Mmaf
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("achievements", obj => this.Achievements = obj.ToList<Achievement>());
+            json.Try("achievements", obj => Achievements = obj.ToList<Achievement>());
         }
         #endregion
     }

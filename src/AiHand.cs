@@ -13,9 +13,9 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public AiHand(List<Skill> skills, double weight, double power)
         {
-            this.Skills = skills;
-            this.Weight = weight;
-            this.Chance = Math.Pow(weight + 1d, power);
+            Skills = skills;
+            Weight = weight;
+            Chance = Math.Pow(weight + 1d, power);
         }
         #endregion
 
@@ -28,7 +28,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public string GetValues(Color colour)
         {
-            return ("W " + this.Weight.ToString("N2") + " - C " + this.Chance.ToString("N2")).Recolour(colour);
+            return ("W " + Weight.ToString("N2") + " - C " + Chance.ToString("N2")).Recolour(colour);
         }
         #endregion
     }

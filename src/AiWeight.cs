@@ -17,14 +17,14 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public AiWeight(IList<double> genes)
         {
-            this.Damage = genes[0];
-            this.Defense = genes[1];
-            this.Targets = new Tuple<double, double>(genes[2], genes[3]);
-            this.Values = new Dictionary<SecondaryType, Tuple<double, double>>();
+            Damage = genes[0];
+            Defense = genes[1];
+            Targets = new Tuple<double, double>(genes[2], genes[3]);
+            Values = new Dictionary<SecondaryType, Tuple<double, double>>();
             var types = Utilities.GetValues<SecondaryType>();
             for (int i = 0; i < types.Count; i++)
             {
-                this.Values[types[i]] = new Tuple<double, double>(genes[4 + 2 * i], genes[5 + 2 * i]);
+                Values[types[i]] = new Tuple<double, double>(genes[4 + 2 * i], genes[5 + 2 * i]);
             }
         }
         #endregion

@@ -26,7 +26,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Properties
         public Animator Animator
         {
-            get { return this.m_Animator ?? (this.m_Animator = this.GetComponent<Animator>()); }
+            get { return m_Animator ?? (m_Animator = GetComponent<Animator>()); }
         }
 
         public bool IsPlaying { get; private set; }
@@ -34,7 +34,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Whether the player holds no animation at all.</summary>
         public bool IsEmpty
         {
-            get { return this.m_Clips.Count == 0; }
+            get { return m_Clips.Count == 0; }
         }
         #endregion
 
@@ -43,74 +43,74 @@ namespace LanbeTia.Unity.Mmaf
         {
             if (direction == TransitionDirection.None)
             {
-                this.SnapToStart(type.ToString());
+                SnapToStart(type.ToString());
                 callback.AttemptInvoke();
                 return;
             }
 
-            this.Play(type.ToString(), callback);
+            Play(type.ToString(), callback);
         }
 
         /// <summary>Plays the state, cutting short the one playing (whose callback is dropped).</summary>
         public void Play(string name, Action callback = null)
         {
-            this.StopAnimations();
-            this.Animator.Play(name);
+            StopAnimations();
+            Animator.Play(name);
 
-            if (!this.m_Clips.Contains(name) || !this.isActiveAndEnabled)
+            if (!m_Clips.Contains(name) || !isActiveAndEnabled)
             {
                 callback.AttemptInvoke();
                 return;
             }
 
-            this.IsPlaying = true;
-            this.m_Callback = callback;
-            this.m_Routine = this.StartCoroutine(this.Run());
+            IsPlaying = true;
+            m_Callback = callback;
+            m_Routine = StartCoroutine(Run());
         }
 
         public void SetUpdateMode(AnimatorUpdateMode mode)
         {
-            this.Animator.updateMode = mode;
+            Animator.updateMode = mode;
         }
 
         /// <summary>Stops the state playing; its callback is dropped.</summary>
         public void StopAnimations()
         {
-            if (this.m_Routine != null)
+            if (m_Routine != null)
             {
-                this.StopCoroutine(this.m_Routine);
+                StopCoroutine(m_Routine);
             }
-            this.m_Routine = null;
-            this.m_Callback = null;
-            this.IsPlaying = false;
+            m_Routine = null;
+            m_Callback = null;
+            IsPlaying = false;
         }
 
         /// <summary>Jumps to the end of the state playing, which still calls back.</summary>
         public void SnapToEnd()
         {
-            Action callback = this.m_Callback;
-            this.StopAnimations();
+            Action callback = m_Callback;
+            StopAnimations();
             callback.AttemptInvoke();
         }
 
         /// <summary>Holds the first frame of the state without playing it.</summary>
         public void SnapToStart(string name)
         {
-            this.StopAnimations();
-            this.Animator.Play(name, 0, 0f);
+            StopAnimations();
+            Animator.Play(name, 0, 0f);
         }
 
         private IEnumerator Run()
         {
-            if (this.Animator.updateMode == AnimatorUpdateMode.UnscaledTime)
-                yield return new WaitForSecondsRealtime(this.m_Length);
+            if (Animator.updateMode == AnimatorUpdateMode.UnscaledTime)
+                yield return new WaitForSecondsRealtime(m_Length);
             else
-                yield return new WaitForSeconds(this.m_Length);
+                yield return new WaitForSeconds(m_Length);
 
-            Action callback = this.m_Callback;
-            this.m_Routine = null;
-            this.m_Callback = null;
-            this.IsPlaying = false;
+            Action callback = m_Callback;
+            m_Routine = null;
+            m_Callback = null;
+            IsPlaying = false;
             callback.AttemptInvoke();
         }
         #endregion

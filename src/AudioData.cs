@@ -16,12 +16,12 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The lines for the event, in combat or on the screens.</summary>
         public List<CommentaryInfo> GetCommentaryByType(CommType type, bool combat)
         {
-            return this.m_Commentary.FindAll(c => c.Type == type && c.Combat == combat);
+            return m_Commentary.FindAll(c => c.Type == type && c.Combat == combat);
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("commentary", obj => this.m_Commentary = obj.ToList<CommentaryInfo>());
+            json.Try("commentary", obj => m_Commentary = obj.ToList<CommentaryInfo>());
         }
         #endregion
     }

@@ -23,48 +23,48 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public Billing()
         {
-            GoogleIABManager.billingSupportedEvent += this.OnInitialised;
-            GoogleIABManager.purchaseSucceededEvent += this.OnPurchaseSucceeded;
-            GoogleIABManager.purchaseFailedEvent += this.OnPurchaseFailed;
+            GoogleIABManager.billingSupportedEvent += OnInitialised;
+            GoogleIABManager.purchaseSucceededEvent += OnPurchaseSucceeded;
+            GoogleIABManager.purchaseFailedEvent += OnPurchaseFailed;
         }
         #endregion
 
         #region Methods
         public void Initialise(Action callback)
         {
-            this.m_InitCallback = callback;
+            m_InitCallback = callback;
             GoogleIAB.init(PublicKey);
         }
 
         public void Purchase(CurrencyProduct product, Action<InAppPurchase> callback)
         {
-            this.m_Product = product;
-            this.m_PurchaseCallback = callback;
+            m_Product = product;
+            m_PurchaseCallback = callback;
             GoogleIAB.purchaseProduct(product.Iap.ProductId, product.Id);
         }
 
         private void OnInitialised()
         {
-            var callback = this.m_InitCallback;
-            this.m_InitCallback = null;
+            var callback = m_InitCallback;
+            m_InitCallback = null;
             callback.AttemptInvoke();
         }
 
         private void OnPurchaseSucceeded(GooglePurchase purchase)
         {
-            this.InvokePurchaseCallback(new InAppPurchase(this.m_Product, purchase));
+            InvokePurchaseCallback(new InAppPurchase(m_Product, purchase));
         }
 
         private void OnPurchaseFailed(string error, int response)
         {
             Debug.Log("Purchase failed (" + response + "): " + error);
-            this.InvokePurchaseCallback(null);
+            InvokePurchaseCallback(null);
         }
 
         private void InvokePurchaseCallback(InAppPurchase purchase)
         {
-            var callback = this.m_PurchaseCallback;
-            this.m_PurchaseCallback = null;
+            var callback = m_PurchaseCallback;
+            m_PurchaseCallback = null;
             callback.AttemptInvoke(purchase);
         }
         #endregion

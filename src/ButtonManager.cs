@@ -28,31 +28,31 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The pointer's position on the screen at the last frame.</summary>
         public Vector3 PointerPosition { get; private set; }
 
-        public string CurrentTag { get { return this.m_CurrentTag; } }
+        public string CurrentTag { get { return m_CurrentTag; } }
         #endregion
 
         #region Methods
         /// <summary>Blocks new presses while off.</summary>
         public void ToggleInput(bool state)
         {
-            this.m_InputEnabled = state;
+            m_InputEnabled = state;
         }
 
         /// <summary>Gives the input to the buttons tagged so; the tag it replaces is kept to go back to.</summary>
         public void SetCurrentTag(string tag)
         {
-            if (tag != this.m_CurrentTag)
+            if (tag != m_CurrentTag)
             {
-                this.m_PreviousTag = this.m_CurrentTag;
-                this.m_CurrentTag = tag;
+                m_PreviousTag = m_CurrentTag;
+                m_CurrentTag = tag;
             }
         }
 
         /// <summary>Gives the input back to the buttons of the previous tag.</summary>
         public void ClearCurrentTag()
         {
-            this.m_CurrentTag = this.m_PreviousTag;
-            this.m_PreviousTag = Untagged;
+            m_CurrentTag = m_PreviousTag;
+            m_PreviousTag = Untagged;
         }
 
         private void Update()
@@ -61,39 +61,39 @@ namespace LanbeTia.Unity.Mmaf
             if (Input.touchCount > 0)
             {
                 Touch touch = Input.GetTouch(0);
-                this.PointerPosition = touch.position;
+                PointerPosition = touch.position;
                 down = touch.phase == TouchPhase.Began;
                 up = touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled;
                 held = !down && !up;
             }
             else
             {
-                this.PointerPosition = Input.mousePosition;
+                PointerPosition = Input.mousePosition;
                 down = Input.GetMouseButtonDown(0);
                 up = Input.GetMouseButtonUp(0);
                 held = !down && !up && Input.GetMouseButton(0);
             }
 
-            if (down && this.m_InputEnabled)
+            if (down && m_InputEnabled)
             {
-                this.m_Pressed.Clear();
-                this.m_Pressed.AddRange(this.GetButtonsAt(this.PointerPosition));
-                this.m_Pressed.ForEach(b => b.OnPointerDown());
+                m_Pressed.Clear();
+                m_Pressed.AddRange(GetButtonsAt(PointerPosition));
+                m_Pressed.ForEach(b => b.OnPointerDown());
             }
             else if (held || up)
             {
-                foreach (RectButton button in this.m_Pressed.ToArray())
+                foreach (RectButton button in m_Pressed.ToArray())
                 {
                     if (button == null)
                         continue;
-                    bool hit = this.IsOver(button, this.PointerPosition);
+                    bool hit = IsOver(button, PointerPosition);
                     if (held)
                         button.OnPointerHold(hit);
                     else
                         button.OnPointerUp(hit);
                 }
                 if (up)
-                    this.m_Pressed.Clear();
+                    m_Pressed.Clear();
             }
         }
 
@@ -101,7 +101,7 @@ namespace LanbeTia.Unity.Mmaf
         {
             // Among equal sort layers the newest button is on top.
             List<RectButton> hits = FindObjectsOfType<RectButton>().Reverse()
-                .Where(b => b.gameObject.activeInHierarchy && b.Interactable && b.CompareTag(this.m_CurrentTag) && this.IsOver(b, point))
+                .Where(b => b.gameObject.activeInHierarchy && b.Interactable && b.CompareTag(m_CurrentTag) && IsOver(b, point))
                 .OrderByDescending(b => b.SortLayer).ToList();
 
             int count = 0;
@@ -130,9 +130,9 @@ namespace LanbeTia.Unity.Mmaf
                 Camera camera = canvases.Length > 0 && canvases[canvases.Length - 1].worldCamera != null ? canvases[canvases.Length - 1].worldCamera : Camera.main;
                 if (camera == null)
                     return false;
-                rect.GetWorldCorners(this.m_Corners);
-                Vector3 min = camera.WorldToScreenPoint(this.m_Corners[0]);
-                Vector3 max = camera.WorldToScreenPoint(this.m_Corners[2]);
+                rect.GetWorldCorners(m_Corners);
+                Vector3 min = camera.WorldToScreenPoint(m_Corners[0]);
+                Vector3 max = camera.WorldToScreenPoint(m_Corners[2]);
                 return point.x >= Mathf.Min(min.x, max.x) && point.x <= Mathf.Max(min.x, max.x) && point.y >= Mathf.Min(min.y, max.y) && point.y <= Mathf.Max(min.y, max.y);
             }
             return rect.rect.Contains(rect.InverseTransformPoint(world));

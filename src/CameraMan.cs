@@ -18,25 +18,25 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Builds the cameras once.</summary>
         public void Initialise()
         {
-            if (this.SceneCam == null)
+            if (SceneCam == null)
             {
-                this.SceneCam = PrefabFactory.SceneCam();
-                this.SceneCam.transform.SetParent(this.transform, false);
+                SceneCam = PrefabFactory.SceneCam();
+                SceneCam.transform.SetParent(transform, false);
             }
 
-            if (this.HudCam == null)
+            if (HudCam == null)
             {
-                this.HudCam = PrefabFactory.HudCam();
-                this.HudCam.transform.SetParent(this.transform, true);
+                HudCam = PrefabFactory.HudCam();
+                HudCam.transform.SetParent(transform, true);
             }
         }
 
         /// <summary>Puts the scene camera at the point, looking the way the point faces.</summary>
         public void MoveTo(Transform point)
         {
-            this.Initialise();
-            this.SceneCam.SetPosition(point.position);
-            this.SceneCam.SetLookAt(point.position + point.forward);
+            Initialise();
+            SceneCam.SetPosition(point.position);
+            SceneCam.SetLookAt(point.position + point.forward);
         }
         #endregion
     }

@@ -7,8 +7,8 @@ namespace LanbeTia.Unity.Mmaf
     {
         public ChallengeSession(ChallengeMessage message)
         {
-            this.SessionId = message.SessionId;
-            this.Message = message;
+            SessionId = message.SessionId;
+            Message = message;
         }
 
         public string SessionId { get; private set; }

@@ -28,29 +28,29 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Initialise(MatchFighter fighter)
         {
-            this.Fighter = fighter;
-            this.Skills = new List<Skill>();
-            this.m_Chosen = new List<Skill>();
+            Fighter = fighter;
+            Skills = new List<Skill>();
+            m_Chosen = new List<Skill>();
         }
 
         public void SetOpponent(CombatAi opponent)
         {
-            this.m_Opponent = opponent;
+            m_Opponent = opponent;
         }
 
         public void SetState(Category state)
         {
-            this.m_State = state;
+            m_State = state;
         }
 
         public void SetSkills(List<Skill> skills)
         {
-            this.Skills = skills;
+            Skills = skills;
         }
 
         public void SetChosen(List<Skill> chosen)
         {
-            this.m_Chosen = chosen;
+            m_Chosen = chosen;
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace LanbeTia.Unity.Mmaf
         /// </summary>
         public List<Skill> GetSkills(bool fromDeck)
         {
-            var skills = (fromDeck ? this.Fighter.Skills : Data.Instance.Combat.Skills).ByCategory(this.m_State);
+            var skills = (fromDeck ? Fighter.Skills : Data.Instance.Combat.Skills).ByCategory(m_State);
             if (!fromDeck)
             {
                 skills = skills.Shuffle();

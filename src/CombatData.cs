@@ -34,7 +34,7 @@ namespace LanbeTia.Unity.Mmaf
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("skills", obj => this.Skills = obj.ToList<Skill>());
+            json.Try("skills", obj => Skills = obj.ToList<Skill>());
         }
         #endregion
     }

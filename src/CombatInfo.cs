@@ -31,25 +31,25 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void StartFriendGame()
         {
-            this.Start(MatchType.PvP, GameLocation.Friend);
+            Start(MatchType.PvP, GameLocation.Friend);
         }
 
         public void StartRankedGame()
         {
-            this.Start(MatchType.PvP, GameLocation.Ranked);
-            this.onStartTournamentGame.AttemptInvoke();
+            Start(MatchType.PvP, GameLocation.Ranked);
+            onStartTournamentGame.AttemptInvoke();
         }
 
         public void StartOfflineBotGame(AiType type)
         {
-            this.BotAi = type;
-            this.Start(MatchType.PvE, GameLocation.Quick);
+            BotAi = type;
+            Start(MatchType.PvE, GameLocation.Quick);
         }
 
         private void Start(MatchType type, GameLocation location)
         {
-            this.Match = new Match(type, location, GameState.Fighter, this.Opponent);
-            this.JustWon = false;
+            Match = new Match(type, location, GameState.Fighter, Opponent);
+            JustWon = false;
         }
         #endregion
     }

@@ -27,7 +27,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public bool CheckConditions(object obj)
         {
-            return this.m_Conditions.TrueForAll(c => c.A == CommCondition.None || Check(Read(obj, c.A.ToString()), c.B, c.C));
+            return m_Conditions.TrueForAll(c => c.A == CommCondition.None || Check(Read(obj, c.A.ToString()), c.B, c.C));
         }
 
         private static object Read(object obj, string member)
@@ -62,12 +62,12 @@ namespace LanbeTia.Unity.Mmaf
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("type", obj => this.Type = obj.ToEnum<CommType>());
-            json.Try("combat", obj => this.Combat = obj.Boolean);
-            json.Try("file", obj => this.FileName = obj.String);
-            json.Try("commentators", obj => this.Commentator = obj.ToListEnum<Commentator>());
-            json.Try("conditions", obj => this.m_Conditions = obj.Array.Extract(c => Tuple.Create(c["condition"].ToEnum<CommCondition>(), c["compare"].ToEnum<CommCompare>(), c["value"].String)));
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("type", obj => Type = obj.ToEnum<CommType>());
+            json.Try("combat", obj => Combat = obj.Boolean);
+            json.Try("file", obj => FileName = obj.String);
+            json.Try("commentators", obj => Commentator = obj.ToListEnum<Commentator>());
+            json.Try("conditions", obj => m_Conditions = obj.Array.Extract(c => Tuple.Create(c["condition"].ToEnum<CommCondition>(), c["compare"].ToEnum<CommCompare>(), c["value"].String)));
         }
         #endregion
     }

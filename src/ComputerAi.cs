@@ -21,41 +21,41 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public ComputerAi(AiWeight weight)
         {
-            this.m_Weight = weight;
+            m_Weight = weight;
         }
         #endregion
 
         #region Methods
         public void SetDifficulty(AiType type)
         {
-            this.m_Difficulty = type;
+            m_Difficulty = type;
         }
 
         public virtual List<Skill> ChooseMoves()
         {
-            bool secondary = this.m_Difficulty != AiType.Agressive;
-            double power = this.GetPower();
+            bool secondary = m_Difficulty != AiType.Agressive;
+            double power = GetPower();
             var draw = new WeightedRandom<AiHand>();
 
-            this.m_Hands = new List<AiHand>();
-            foreach (var skills in this.Skills.GetPermutations())
+            m_Hands = new List<AiHand>();
+            foreach (var skills in Skills.GetPermutations())
             {
-                if (skills.Sum(s => s.Stamina) <= this.Fighter.Stamina)
+                if (skills.Sum(s => s.Stamina) <= Fighter.Stamina)
                 {
-                    var hand = new AiHand(skills, skills.Sum(s => s.CalculateWeight(this.m_Weight, true, secondary)), power);
-                    this.m_Hands.Add(hand);
+                    var hand = new AiHand(skills, skills.Sum(s => s.CalculateWeight(m_Weight, true, secondary)), power);
+                    m_Hands.Add(hand);
                     draw.Add(hand, hand.Chance);
                 }
             }
 
-            var chosen = this.m_Difficulty == AiType.Fixed ? null : draw.GetNext();
-            this.m_Chosen = (chosen ?? this.m_Hands[0]).Skills;
-            return this.m_Chosen;
+            var chosen = m_Difficulty == AiType.Fixed ? null : draw.GetNext();
+            m_Chosen = (chosen ?? m_Hands[0]).Skills;
+            return m_Chosen;
         }
 
         private double GetPower()
         {
-            switch (this.m_Difficulty)
+            switch (m_Difficulty)
             {
                 case AiType.Hardest:
                 case AiType.Calculating:

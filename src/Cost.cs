@@ -8,8 +8,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public Cost(CurrencyType type, int price)
         {
-            this.Type = type;
-            this.Price = price;
+            Type = type;
+            Price = price;
         }
         #endregion
 
@@ -25,11 +25,11 @@ namespace LanbeTia.Unity.Mmaf
         /// </summary>
         public bool CanAfford()
         {
-            switch (this.Type)
+            switch (Type)
             {
-                case CurrencyType.Soft: return GameState.User.Soft.Current >= this.Price;
-                case CurrencyType.Hard: return GameState.User.Hard.Current >= this.Price;
-                case CurrencyType.Energy: return GameState.Fighter.Energy.Current >= this.Price;
+                case CurrencyType.Soft: return GameState.User.Soft.Current >= Price;
+                case CurrencyType.Hard: return GameState.User.Hard.Current >= Price;
+                case CurrencyType.Energy: return GameState.Fighter.Energy.Current >= Price;
                 default: return false;
             }
         }
@@ -37,11 +37,11 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Takes the price from the same holder that <see cref="CanAfford"/> reads.</summary>
         public void Spend()
         {
-            switch (this.Type)
+            switch (Type)
             {
-                case CurrencyType.Soft: GameState.User.Soft.Spend(this.Price); break;
-                case CurrencyType.Hard: GameState.User.Hard.Spend(this.Price); break;
-                case CurrencyType.Energy: GameState.Fighter.Energy.Spend(this.Price); break;
+                case CurrencyType.Soft: GameState.User.Soft.Spend(Price); break;
+                case CurrencyType.Hard: GameState.User.Hard.Spend(Price); break;
+                case CurrencyType.Energy: GameState.Fighter.Energy.Spend(Price); break;
             }
         }
         #endregion

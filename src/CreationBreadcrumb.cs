@@ -20,18 +20,18 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         private void Awake()
         {
-            this.m_Selected = this.transform.FindGameObject("Selected");
+            m_Selected = transform.FindGameObject("Selected");
         }
 
         public void ToggleSelected(bool state)
         {
-            if (this.m_Selected != null)
-                this.m_Selected.SetActive(state);
+            if (m_Selected != null)
+                m_Selected.SetActive(state);
         }
 
         public void OnBtnCrumb(Interaction eventData)
         {
-            this.Selected(this);
+            Selected(this);
         }
         #endregion
     }

@@ -15,19 +15,19 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void InitialiseAsFighter(CurrencyType type)
         {
-            this.SetTitle("currency-" + type.ToString().ToLower());
+            SetTitle("currency-" + type.ToString().ToLower());
         }
 
         public void InitialiseAsUser()
         {
-            this.SetTitle("currency-user");
+            SetTitle("currency-user");
         }
 
         public void OnBtnLogout(Interaction eventData)
         {
             eventData.Button.ToggleInteractable(false);
-            this.Logout();
-            this.Close();
+            Logout();
+            Close();
         }
         #endregion
     }

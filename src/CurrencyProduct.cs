@@ -8,8 +8,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public CurrencyProduct(string id, string name, IapInfo iap, bool isBundle) : base(id, name)
         {
-            this.Iap = iap;
-            this.IsBundle = isBundle;
+            Iap = iap;
+            IsBundle = isBundle;
         }
         #endregion
 

@@ -16,7 +16,7 @@ namespace LanbeTia.Unity.Mmaf
 
         public CurrencyState(CurrencyType type)
         {
-            this.Type = type;
+            Type = type;
         }
         #endregion
 
@@ -33,31 +33,31 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Add(int amount)
         {
-            this.Current += amount;
-            this.Save();
+            Current += amount;
+            Save();
         }
 
         /// <summary>Takes the amount when it is held; returns whether it was.</summary>
         public bool Spend(int amount)
         {
-            if (amount > this.Current)
+            if (amount > Current)
             {
                 return false;
             }
-            this.Current -= amount;
-            this.SpentCurrency(this.Type, amount);
-            this.Save();
+            Current -= amount;
+            SpentCurrency(Type, amount);
+            Save();
             return true;
         }
 
         public override JsonObject SerialiseState()
         {
-            return new Dictionary<string, JsonObject> { { "c", this.Current.ToJson() } }.ToJson();
+            return new Dictionary<string, JsonObject> { { "c", Current.ToJson() } }.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("c", obj => this.Current = obj.Int, "current");
+            json.Try("c", obj => Current = obj.Int, "current");
         }
         #endregion
     }

@@ -15,12 +15,12 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public CustomiseState()
         {
-            this.Belt = DisciplineBelt.White;
+            Belt = DisciplineBelt.White;
         }
 
         public CustomiseState(FighterPreset preset) : this()
         {
-            this.m_Look = preset.Look;
+            m_Look = preset.Look;
         }
 
         /// <summary>The look of a fighter of the game, saved as this state saves.</summary>
@@ -28,7 +28,7 @@ namespace LanbeTia.Unity.Mmaf
         {
             if (info.Look != null)
             {
-                this.Deserialise(info.Look);
+                Deserialise(info.Look);
             }
         }
         #endregion
@@ -40,24 +40,24 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void SetBeltColour(DisciplineBelt belt)
         {
-            this.Belt = belt;
-            this.Save();
+            Belt = belt;
+            Save();
         }
 
         public override JsonObject SerialiseState()
         {
-            var json = new Dictionary<string, JsonObject> { { "b", ((int)this.Belt).ToJson() } };
-            if (this.m_Look != null)
+            var json = new Dictionary<string, JsonObject> { { "b", ((int)Belt).ToJson() } };
+            if (m_Look != null)
             {
-                json.Add("l", this.m_Look);
+                json.Add("l", m_Look);
             }
             return json.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("b", obj => this.Belt = obj.ToEnum<DisciplineBelt>());
-            json.Try("l", obj => this.m_Look = obj);
+            json.Try("b", obj => Belt = obj.ToEnum<DisciplineBelt>());
+            json.Try("l", obj => m_Look = obj);
         }
         #endregion
     }

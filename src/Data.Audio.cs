@@ -8,7 +8,7 @@ namespace LanbeTia.Unity.Mmaf
 
         #region Properties
         /// <summary>The audio table, read from Data/Audio on first use.</summary>
-        public AudioData Audio { get { return this.m_Audio ?? (this.m_Audio = Load<AudioData>("Data/Audio")); } }
+        public AudioData Audio { get { return m_Audio ?? (m_Audio = Load<AudioData>("Data/Audio")); } }
         #endregion
     }
 }

@@ -8,7 +8,7 @@ namespace LanbeTia.Unity.Mmaf
 
         #region Properties
         /// <summary>The combat table, read from Data/Combat on first use.</summary>
-        public CombatData Combat { get { return this.m_Combat ?? (this.m_Combat = Load<CombatData>("Data/Combat")); } }
+        public CombatData Combat { get { return m_Combat ?? (m_Combat = Load<CombatData>("Data/Combat")); } }
         #endregion
     }
 }

@@ -25,19 +25,19 @@ namespace LanbeTia.Unity.Mmaf
         public IEnumerator Initialise(DataHolder holder)
         {
             holder = holder ?? new DataHolder();
-            this.Rewards = Load<RewardData>(holder.Rewards);
+            Rewards = Load<RewardData>(holder.Rewards);
             yield return null;
-            this.Fighter = Load<FighterData>(holder.Fighter);
+            Fighter = Load<FighterData>(holder.Fighter);
             yield return null;
-            this.Stock = Load<StockData>(holder.Stock);
+            Stock = Load<StockData>(holder.Stock);
             yield return null;
-            this.Achievements = Load<AchievementData>(holder.Achievements);
+            Achievements = Load<AchievementData>(holder.Achievements);
             yield return null;
-            this.Story = Load<StoryData>(holder.Story);
+            Story = Load<StoryData>(holder.Story);
             yield return null;
-            this.Tutorial = Load<TutorialData>(holder.Tutorial);
+            Tutorial = Load<TutorialData>(holder.Tutorial);
             yield return null;
-            this.Training = Load<TrainingData>(holder.Training);
+            Training = Load<TrainingData>(holder.Training);
         }
 
         /// <summary>Reads a table from its resource; an empty table when the resource is missing.</summary>

@@ -27,13 +27,13 @@ namespace LanbeTia.Unity.Mmaf
         #endregion
 
         #region Properties
-        public string Fighter { get { return this.m_Fighter; } }
-        public string Rewards { get { return this.m_Rewards; } }
-        public string Stock { get { return this.m_Stock; } }
-        public string Achievements { get { return this.m_Achievements; } }
-        public string Story { get { return this.m_Story; } }
-        public string Tutorial { get { return this.m_Tutorial; } }
-        public string Training { get { return this.m_Training; } }
+        public string Fighter { get { return m_Fighter; } }
+        public string Rewards { get { return m_Rewards; } }
+        public string Stock { get { return m_Stock; } }
+        public string Achievements { get { return m_Achievements; } }
+        public string Story { get { return m_Story; } }
+        public string Tutorial { get { return m_Tutorial; } }
+        public string Training { get { return m_Training; } }
         #endregion
     }
 }

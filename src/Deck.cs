@@ -10,7 +10,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public Deck(List<Skill> skills)
         {
-            this.Skills = skills;
+            Skills = skills;
         }
         #endregion
 

@@ -22,7 +22,7 @@ namespace LanbeTia.Unity.Mmaf
         {
             if (info.Deck != null)
             {
-                this.Deserialise(info.Deck);
+                Deserialise(info.Deck);
             }
         }
         #endregion
@@ -30,12 +30,12 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public override JsonObject SerialiseState()
         {
-            return this.m_Decks ?? new Dictionary<string, JsonObject>().ToJson();
+            return m_Decks ?? new Dictionary<string, JsonObject>().ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            this.m_Decks = json;
+            m_Decks = json;
         }
         #endregion
     }

@@ -8,7 +8,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public DisciplineInfo(Discipline type)
         {
-            this.Type = type;
+            Type = type;
         }
         #endregion
 

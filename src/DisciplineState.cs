@@ -11,12 +11,12 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public DisciplineState()
         {
-            this.Belt = DisciplineBelt.White;
+            Belt = DisciplineBelt.White;
         }
 
         public DisciplineState(Discipline discipline) : this()
         {
-            this.Discipline = discipline;
+            Discipline = discipline;
         }
         #endregion
 
@@ -31,17 +31,17 @@ namespace LanbeTia.Unity.Mmaf
         {
             return new Dictionary<string, JsonObject>
             {
-                { "d", ((int)this.Discipline).ToJson() },
-                { "b", ((int)this.Belt).ToJson() },
-                { "o", this.Order.ToJson() },
+                { "d", ((int)Discipline).ToJson() },
+                { "b", ((int)Belt).ToJson() },
+                { "o", Order.ToJson() },
             }.ToJson();
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("d", obj => this.Discipline = obj.ToEnum<Discipline>());
-            json.Try("b", obj => this.Belt = obj.ToEnum<DisciplineBelt>());
-            json.Try("o", obj => this.Order = obj.Int);
+            json.Try("d", obj => Discipline = obj.ToEnum<Discipline>());
+            json.Try("b", obj => Belt = obj.ToEnum<DisciplineBelt>());
+            json.Try("o", obj => Order = obj.Int);
         }
         #endregion
     }

@@ -15,12 +15,12 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         protected override void SerialiseExtra(Dictionary<string, JsonObject> json)
         {
-            json.Add("percent", this.Percent.ToJson());
+            json.Add("percent", Percent.ToJson());
         }
 
         protected override void DeserialiseExtra(JsonObject json)
         {
-            json.Try("percent", obj => this.Percent = obj.ParseInt());
+            json.Try("percent", obj => Percent = obj.ParseInt());
         }
         #endregion
     }

@@ -20,7 +20,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The path of that name below the environment, or null.</summary>
         public MonoBehaviour GetPath(string name)
         {
-            return this.transform.FindComponent<MonoBehaviour>(name);
+            return transform.FindComponent<MonoBehaviour>(name);
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace LanbeTia.Unity.Mmaf
         /// </summary>
         public Transform GetMinigameRootForCurrentSession(MinigameSession session, Discipline discipline)
         {
-            Transform root = this.transform.Find("Minigames/" + discipline);
+            Transform root = transform.Find("Minigames/" + discipline);
             return root != null ? root.Find(session.Type.ToString()) ?? root : null;
         }
         #endregion

@@ -18,10 +18,10 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("animation", obj => this.AnimationName = obj.String);
-            json.Try("position", obj => this.Position = new Vector3(obj[0].Float, obj[1].Float, obj[2].Float));
-            json.Try("rotation", obj => this.Rotation = Quaternion.Euler(obj[0].Float, obj[1].Float, obj[2].Float));
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("animation", obj => AnimationName = obj.String);
+            json.Try("position", obj => Position = new Vector3(obj[0].Float, obj[1].Float, obj[2].Float));
+            json.Try("rotation", obj => Rotation = Quaternion.Euler(obj[0].Float, obj[1].Float, obj[2].Float));
         }
         #endregion
     }

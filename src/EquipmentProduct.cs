@@ -10,7 +10,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public EquipmentProduct(string id, string name, List<EquippableVariation> variations) : base(id, name)
         {
-            this.Variations = variations;
+            Variations = variations;
         }
         #endregion
 
@@ -23,7 +23,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>This product in the variation of that id, or null when it has none.</summary>
         public EquippableVariant GetVariant(string variationId)
         {
-            var variation = this.Variations.Find(v => v.Id == variationId);
+            var variation = Variations.Find(v => v.Id == variationId);
             return variation == null ? null : new EquippableVariant(this, variation);
         }
         #endregion

@@ -11,7 +11,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public EquipmentState()
         {
-            this.Owned = new List<string>();
+            Owned = new List<string>();
         }
         #endregion
 
@@ -22,21 +22,21 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Add(string id)
         {
-            if (!this.Owned.Contains(id))
+            if (!Owned.Contains(id))
             {
-                this.Owned.Add(id);
-                this.Save();
+                Owned.Add(id);
+                Save();
             }
         }
 
         public override JsonObject SerialiseState()
         {
-            return new Dictionary<string, JsonObject> { { "o", this.Owned.ToJson() } }.ToJson();
+            return new Dictionary<string, JsonObject> { { "o", Owned.ToJson() } }.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("o", obj => this.Owned = obj.ToListString());
+            json.Try("o", obj => Owned = obj.ToListString());
         }
         #endregion
     }

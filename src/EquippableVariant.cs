@@ -8,18 +8,18 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public EquippableVariant(EquipmentProduct product, EquippableVariation variation)
         {
-            this.Product = product;
-            this.Variation = variation;
+            Product = product;
+            Variation = variation;
         }
         #endregion
 
         #region Properties
-        public string Id { get { return this.Variation.Id; } }
+        public string Id { get { return Variation.Id; } }
         public EquipmentProduct Product { get; private set; }
         public EquippableVariation Variation { get; private set; }
 
         /// <summary>The piece of equipment this is a variation of.</summary>
-        public EquipmentProduct Equipment { get { return this.Product; } }
+        public EquipmentProduct Equipment { get { return Product; } }
         #endregion
     }
 }

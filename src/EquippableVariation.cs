@@ -9,15 +9,15 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public EquippableVariation(string id, string name, Cost cost, EquipmentProduct bundle = null) : base(id, name)
         {
-            this.Cost = cost;
-            this.Bundle = bundle;
+            Cost = cost;
+            Bundle = bundle;
         }
         #endregion
 
         #region Properties
         public Cost Cost { get; private set; }
         public EquipmentProduct Bundle { get; private set; }
-        public bool IsInBundle { get { return this.Bundle != null; } }
+        public bool IsInBundle { get { return Bundle != null; } }
         #endregion
     }
 }

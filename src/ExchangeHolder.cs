@@ -9,10 +9,10 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public ExchangeHolder(Skill offence, Skill defence, bool playerOffence)
         {
-            this.Offence = offence;
-            this.Defence = defence;
-            this.PlayerOffence = playerOffence;
-            this.Result = new ExchangeResult(offence, defence);
+            Offence = offence;
+            Defence = defence;
+            PlayerOffence = playerOffence;
+            Result = new ExchangeResult(offence, defence);
         }
         #endregion
 

@@ -14,7 +14,7 @@ namespace LanbeTia.Unity.Mmaf
         public ExchangeResult(Skill offence, Skill defence)
         {
             bool covered = defence != null && offence.Move.Targets.TrueForAll(defence.HasTarget);
-            this.m_DefenseDamage = covered ? (offence.Value - defence.Value).Max(0) : offence.Value;
+            m_DefenseDamage = covered ? (offence.Value - defence.Value).Max(0) : offence.Value;
         }
         #endregion
 
@@ -22,7 +22,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The damage the defending fighter takes.</summary>
         public int GetDefenseDamage()
         {
-            return this.m_DefenseDamage;
+            return m_DefenseDamage;
         }
         #endregion
     }

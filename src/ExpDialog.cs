@@ -25,7 +25,7 @@ namespace LanbeTia.Unity.Mmaf
         protected override void Awake()
         {
             base.Awake();
-            this.m_Stars = this.m_RectRoot.FindComponents<OnOffToggle>("Stars");
+            m_Stars = m_RectRoot.FindComponents<OnOffToggle>("Stars");
         }
 
         /// <summary>Fills the dialog from the result.</summary>
@@ -36,49 +36,49 @@ namespace LanbeTia.Unity.Mmaf
         public override void Begin()
         {
             base.Begin();
-            this.BeginAnimations();
+            BeginAnimations();
         }
 
         public override void Close()
         {
-            this.StopAnimations();
+            StopAnimations();
             base.Close();
         }
 
         /// <summary>Holds the buttons back and lights the stars won.</summary>
         protected virtual void BeginAnimations()
         {
-            if (this.m_BtnPrimary != null)
-                this.m_BtnPrimary.Toggle(false);
-            this.StartCoroutine(this.LightStars());
+            if (m_BtnPrimary != null)
+                m_BtnPrimary.Toggle(false);
+            StartCoroutine(LightStars());
         }
 
         protected virtual void StopAnimations()
         {
-            this.StopAllCoroutines();
+            StopAllCoroutines();
         }
 
         protected virtual void OnStarsComplete()
         {
-            this.AttemptComplete();
+            AttemptComplete();
         }
 
         /// <summary>Lets the player leave.</summary>
         protected void AttemptComplete()
         {
-            if (this.m_BtnPrimary != null)
-                this.m_BtnPrimary.Toggle(true);
+            if (m_BtnPrimary != null)
+                m_BtnPrimary.Toggle(true);
         }
 
         private IEnumerator LightStars()
         {
-            this.m_Stars.ForEach(s => s.SetState(false));
-            for (int i = 0; i < this.m_StarCount && i < this.m_Stars.Count; i++)
+            m_Stars.ForEach(s => s.SetState(false));
+            for (int i = 0; i < m_StarCount && i < m_Stars.Count; i++)
             {
                 yield return new WaitForSeconds(StarDelay);
-                this.m_Stars[i].SetState(true);
+                m_Stars[i].SetState(true);
             }
-            this.OnStarsComplete();
+            OnStarsComplete();
         }
         #endregion
     }

@@ -8,8 +8,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public FightNode(string id, string name, int number, Cost cost) : base(id, name)
         {
-            this.Number = number;
-            this.Cost = cost;
+            Number = number;
+            Cost = cost;
         }
         #endregion
 

@@ -24,7 +24,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Unity
         protected virtual void Awake()
         {
-            this.m_Animator = this.GetComponentInChildren<Animator>(true);
+            m_Animator = GetComponentInChildren<Animator>(true);
         }
         #endregion
 
@@ -38,7 +38,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Dresses the fighter in the look, then calls back.</summary>
         public void SetEquipment(CustomiseState look, Action callback)
         {
-            this.Look = look;
+            Look = look;
             callback.AttemptInvoke();
         }
 
@@ -46,7 +46,7 @@ namespace LanbeTia.Unity.Mmaf
         public Transform GetAttachPoint(Locations location)
         {
             Transform bone;
-            return this.transform.SearchChildren().TryGetValue(location.ToString(), out bone) ? bone : this.transform;
+            return transform.SearchChildren().TryGetValue(location.ToString(), out bone) ? bone : transform;
         }
         #endregion
     }

@@ -18,10 +18,10 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public FighterData()
         {
-            this.MaxSlots = 1;
-            this.m_Levels = new List<FighterLevel>();
-            this.m_Fighters = new List<FighterInfo>();
-            this.m_Teams = new List<Team>();
+            MaxSlots = 1;
+            m_Levels = new List<FighterLevel>();
+            m_Fighters = new List<FighterInfo>();
+            m_Teams = new List<Team>();
         }
         #endregion
 
@@ -40,27 +40,27 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The level (1 is the first entry), or null past the last level.</summary>
         public FighterLevel GetLevelInfo(int level)
         {
-            return level >= 1 && level <= this.m_Levels.Count ? this.m_Levels[level - 1] : null;
+            return level >= 1 && level <= m_Levels.Count ? m_Levels[level - 1] : null;
         }
 
         public FighterInfo GetInfo(string id)
         {
-            return this.m_Fighters.FindById(id);
+            return m_Fighters.FindById(id);
         }
 
         public Team GetTeam(string id)
         {
-            return this.m_Teams.FindById(id);
+            return m_Teams.FindById(id);
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("slots", obj => this.MaxSlots = obj.Int);
-            json.Try("energy", obj => this.MaxEnergy = obj.Int);
-            json.Try("energy-hours", obj => this.EnergyHours = obj.Double);
-            json.Try("levels", obj => this.m_Levels = obj.ToList<FighterLevel>());
-            json.Try("fighters", obj => this.m_Fighters = obj.ToList<FighterInfo>());
-            json.Try("teams", obj => this.m_Teams = obj.ToList<Team>());
+            json.Try("slots", obj => MaxSlots = obj.Int);
+            json.Try("energy", obj => MaxEnergy = obj.Int);
+            json.Try("energy-hours", obj => EnergyHours = obj.Double);
+            json.Try("levels", obj => m_Levels = obj.ToList<FighterLevel>());
+            json.Try("fighters", obj => m_Fighters = obj.ToList<FighterInfo>());
+            json.Try("teams", obj => m_Teams = obj.ToList<Team>());
         }
         #endregion
     }

@@ -12,8 +12,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public FighterInfo()
         {
-            this.Level = 1;
-            this.Disciplines = new List<Discipline>();
+            Level = 1;
+            Disciplines = new List<Discipline>();
         }
         #endregion
 
@@ -30,15 +30,15 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("name", obj => this.m_Name = obj.String);
-            json.Try("level", obj => this.Level = obj.Int);
-            json.Try("team", obj => this.Team = obj.String);
-            json.Try("disciplines", obj => this.Disciplines = obj.ToListEnum<Discipline>());
-            json.Try("look", obj => this.Look = obj);
-            json.Try("skills", obj => this.Skills = obj);
-            json.Try("deck", obj => this.Deck = obj);
-            json.Try("training", obj => this.Training = obj);
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("name", obj => m_Name = obj.String);
+            json.Try("level", obj => Level = obj.Int);
+            json.Try("team", obj => Team = obj.String);
+            json.Try("disciplines", obj => Disciplines = obj.ToListEnum<Discipline>());
+            json.Try("look", obj => Look = obj);
+            json.Try("skills", obj => Skills = obj);
+            json.Try("deck", obj => Deck = obj);
+            json.Try("training", obj => Training = obj);
         }
         #endregion
     }

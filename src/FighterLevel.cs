@@ -18,13 +18,13 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public FighterLevel()
         {
-            this.Rewards = new List<Reward>();
+            Rewards = new List<Reward>();
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("exp", obj => this.Exp = obj.Int);
-            json.Try("rewards", obj => this.Rewards = obj.ToList<Reward>());
+            json.Try("exp", obj => Exp = obj.Int);
+            json.Try("rewards", obj => Rewards = obj.ToList<Reward>());
         }
         #endregion
     }

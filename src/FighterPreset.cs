@@ -16,10 +16,10 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("name", obj => this.m_Name = obj.String);
-            json.Try("look", obj => this.Look = obj);
-            json.Try("team", obj => this.Team = obj.String);
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("name", obj => m_Name = obj.String);
+            json.Try("look", obj => Look = obj);
+            json.Try("team", obj => Team = obj.String);
         }
         #endregion
     }

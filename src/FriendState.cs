@@ -21,58 +21,58 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public FriendState()
         {
-            this.m_Lists = new Dictionary<FriendList, List<string>>();
+            m_Lists = new Dictionary<FriendList, List<string>>();
         }
         #endregion
 
         #region Properties
-        public bool IsMax { get { return this.Get(FriendList.Friend).Count >= MaxFriends; } }
+        public bool IsMax { get { return Get(FriendList.Friend).Count >= MaxFriends; } }
         #endregion
 
         #region Methods
         /// <summary>Whether the id is in any list.</summary>
         public bool Contains(string id)
         {
-            return this.Contains(FriendList.All, id);
+            return Contains(FriendList.All, id);
         }
 
         /// <summary>Whether the id is in the list (All: in any list).</summary>
         public bool Contains(FriendList list, string id)
         {
-            return list == FriendList.All ? this.m_Lists.Values.Any(l => l.Contains(id)) : this.Get(list).Contains(id);
+            return list == FriendList.All ? m_Lists.Values.Any(l => l.Contains(id)) : Get(list).Contains(id);
         }
 
         /// <summary>Adds the id to the list; checkServer also sends the change to the server.</summary>
         public void Add(FriendList list, string id, bool checkServer = false)
         {
-            if (!this.Get(list).Contains(id))
+            if (!Get(list).Contains(id))
             {
-                this.Get(list).Add(id);
-                this.Changed(checkServer);
+                Get(list).Add(id);
+                Changed(checkServer);
             }
         }
 
         public void Remove(FriendList list, string id, bool checkServer = false)
         {
-            if (this.Get(list).Remove(id))
+            if (Get(list).Remove(id))
             {
-                this.Changed(checkServer);
+                Changed(checkServer);
             }
         }
 
         /// <summary>The ids in the list.</summary>
         public List<string> Get(FriendList list)
         {
-            if (!this.m_Lists.ContainsKey(list))
+            if (!m_Lists.ContainsKey(list))
             {
-                this.m_Lists.Add(list, new List<string>());
+                m_Lists.Add(list, new List<string>());
             }
-            return this.m_Lists[list];
+            return m_Lists[list];
         }
 
         private void Changed(bool checkServer)
         {
-            this.Save();
+            Save();
             if (checkServer)
             {
                 GameState.SaveToServer();
@@ -81,12 +81,12 @@ namespace LanbeTia.Unity.Mmaf
 
         public override JsonObject SerialiseState()
         {
-            return this.m_Lists.Where(l => l.Value.Count > 0).ToDictionary(l => ((int)l.Key).ToString(), l => l.Value.ToJson()).ToJson();
+            return m_Lists.Where(l => l.Value.Count > 0).ToDictionary(l => ((int)l.Key).ToString(), l => l.Value.ToJson()).ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            this.m_Lists = json.Object.ToDictionary(l => (FriendList)int.Parse(l.Key), l => l.Value.ToListString());
+            m_Lists = json.Object.ToDictionary(l => (FriendList)int.Parse(l.Key), l => l.Value.ToListString());
         }
         #endregion
     }

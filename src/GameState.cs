@@ -31,7 +31,7 @@ namespace LanbeTia.Unity.Mmaf
         public void Initialise()
         {
             var text = PlayerPrefs.GetString(CacheKey, string.Empty);
-            this.SetUser(string.IsNullOrEmpty(text) ? new UserProfile() : Load(text.ParseJson()));
+            SetUser(string.IsNullOrEmpty(text) ? new UserProfile() : Load(text.ParseJson()));
         }
 
         /// <summary>Makes the user the game's own and activates its saved fighter.</summary>

@@ -22,7 +22,7 @@ namespace LanbeTia.Unity.Mmaf
 
         #region Properties
         public float Fitness { get; set; }
-        public AiWeight Weight { get { return new AiWeight(this.m_Genes); } }
+        public AiWeight Weight { get { return new AiWeight(m_Genes); } }
         #endregion
 
         #region Methods
@@ -38,26 +38,26 @@ namespace LanbeTia.Unity.Mmaf
 
         public GeneticAiInfo Clone()
         {
-            return new GeneticAiInfo { m_Genes = this.m_Genes.Clone(), Fitness = this.Fitness };
+            return new GeneticAiInfo { m_Genes = m_Genes.Clone(), Fitness = Fitness };
         }
 
         /// <summary>Takes the other's genes from a random point to the end.</summary>
         public void Cross(GeneticAiInfo other)
         {
-            for (int i = Utilities.GetRandom(1, this.m_Genes.Count); i < this.m_Genes.Count; i++)
+            for (int i = Utilities.GetRandom(1, m_Genes.Count); i < m_Genes.Count; i++)
             {
-                this.m_Genes[i] = other.m_Genes[i];
+                m_Genes[i] = other.m_Genes[i];
             }
         }
 
         /// <summary>Moves some genes (one in ten) by up to half a point, never below zero.</summary>
         public void Mutate()
         {
-            for (int i = 0; i < this.m_Genes.Count; i++)
+            for (int i = 0; i < m_Genes.Count; i++)
             {
                 if (Utilities.GetRandomBool(MutationPercent))
                 {
-                    this.m_Genes[i] = System.Math.Max(0d, this.m_Genes[i] + Utilities.GetRandom(-MutationSize, MutationSize));
+                    m_Genes[i] = System.Math.Max(0d, m_Genes[i] + Utilities.GetRandom(-MutationSize, MutationSize));
                 }
             }
         }
@@ -65,15 +65,15 @@ namespace LanbeTia.Unity.Mmaf
         public string ConvertToString()
         {
             var json = new Dictionary<string, JsonObject>();
-            json.Add("f", this.Fitness.ToJson());
-            json.Add("g", this.m_Genes.Extract(g => g.ToJson()).ToJson());
+            json.Add("f", Fitness.ToJson());
+            json.Add("g", m_Genes.Extract(g => g.ToJson()).ToJson());
             return json.ToJson().ToString();
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("f", obj => this.Fitness = obj.Float);
-            json.Try("g", obj => this.m_Genes = obj.Array.Extract(g => g.Double));
+            json.Try("f", obj => Fitness = obj.Float);
+            json.Try("g", obj => m_Genes = obj.Array.Extract(g => g.Double));
         }
         #endregion
     }

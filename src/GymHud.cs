@@ -12,7 +12,7 @@ namespace LanbeTia.Unity.Mmaf
             // The hub's energy bar offers free energy for a video once the energy runs low.
             m_TopBar.ToggleEnergyPopout(true);
             base.BeginHud();
-            this.BeginScreen(true, this.DoFirstTimeChecks);
+            BeginScreen(true, DoFirstTimeChecks);
         }
 
         /// <summary>Goes to the rankings: the leagues, the leaderboards and the tournaments.</summary>

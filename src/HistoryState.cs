@@ -15,12 +15,12 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public override JsonObject SerialiseState()
         {
-            return this.m_History ?? new Dictionary<string, JsonObject>().ToJson();
+            return m_History ?? new Dictionary<string, JsonObject>().ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            this.m_History = json;
+            m_History = json;
         }
         #endregion
     }

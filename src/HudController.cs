@@ -40,14 +40,14 @@ namespace LanbeTia.Unity.Mmaf
         #region Unity
         protected virtual void Awake()
         {
-            this.m_Transform = this.transform.ToRect();
-            this.m_Animation = this.GetComponent<AnimationPlayer>();
-            this.m_TopBar = this.GetComponentInChildren<TopBar>(true);
+            m_Transform = transform.ToRect();
+            m_Animation = GetComponent<AnimationPlayer>();
+            m_TopBar = GetComponentInChildren<TopBar>(true);
 
-            if (this.m_TopBar != null)
+            if (m_TopBar != null)
             {
-                this.m_TopBar.GoBack += this.GoToPrevious;
-                this.m_TopBar.SideMenu += this.OnSideMenu;
+                m_TopBar.GoBack += GoToPrevious;
+                m_TopBar.SideMenu += OnSideMenu;
             }
         }
 
@@ -59,8 +59,8 @@ namespace LanbeTia.Unity.Mmaf
                 var dialogger = CanvasSingleton<Dialogger>.Instance;
                 if (dialogger.HasCloseableDialog())
                     dialogger.CloseDialog();
-                else if (!dialogger.HasDialog && !this.m_IsLeaving)
-                    this.GoToPrevious();
+                else if (!dialogger.HasDialog && !m_IsLeaving)
+                    GoToPrevious();
             }
         }
         #endregion
@@ -69,18 +69,18 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Sets the screen up once it is spawned.</summary>
         public virtual void BeginHud()
         {
-            if (this.LeaveBreadcrumb)
-                Debugger.LeaveBreadcrumb(this.GetType().Name);
+            if (LeaveBreadcrumb)
+                Debugger.LeaveBreadcrumb(GetType().Name);
 
-            CanvasSingleton<Server>.Instance.ToggleIconAllowed(this.AllowNetworkIcon);
+            CanvasSingleton<Server>.Instance.ToggleIconAllowed(AllowNetworkIcon);
 
-            if (this.HandleServerMessages)
+            if (HandleServerMessages)
             {
-                this.HandlePushedMessages();
+                HandlePushedMessages();
                 StartCoroutine(PollServerMessages());
             }
 
-            this.UpdateTopBar();
+            UpdateTopBar();
         }
 
         /// <summary>Plays the top bar and the screen's own animation, calling back when both are done.</summary>
@@ -88,20 +88,20 @@ namespace LanbeTia.Unity.Mmaf
         {
             var task = new Task(2, callback);
 
-            if (this.m_TopBar != null)
-                this.m_TopBar.Transition(type, direction, task.Increment);
+            if (m_TopBar != null)
+                m_TopBar.Transition(type, direction, task.Increment);
             else
                 task.Increment();
 
-            if (this.m_Animation != null)
-                this.m_Animation.Play(type, direction, task.Increment);
+            if (m_Animation != null)
+                m_Animation.Play(type, direction, task.Increment);
             else
                 task.Increment();
         }
 
         public void PopupToast()
         {
-            if (this.AllowToast)
+            if (AllowToast)
                 CanvasSingleton<Toaster>.Instance.PopupToast();
         }
         #endregion
@@ -111,42 +111,42 @@ namespace LanbeTia.Unity.Mmaf
         protected virtual void BeginScreen(bool enableInput = true, Action callback = null)
         {
             PrefabSingleton<ButtonManager>.Instance.ToggleInput(false);
-            this.Transition(TransitionType.Enter, this.m_EntranceDirection, () =>
+            Transition(TransitionType.Enter, m_EntranceDirection, () =>
             {
                 if (enableInput)
                     PrefabSingleton<ButtonManager>.Instance.ToggleInput(true);
-                this.PopupToast();
+                PopupToast();
                 callback.AttemptInvoke();
             });
         }
 
         protected TransitionDirection GetEntranceDirection()
         {
-            return this.m_EntranceDirection;
+            return m_EntranceDirection;
         }
 
         /// <summary>Plays the screen out and replaces it with the screen of that name, moving the scene camera to the camera point of that name.</summary>
         protected virtual void ToScreen(string screen, string camera = null, TransitionDirection direction = TransitionDirection.Forward)
         {
-            if (this.m_IsLeaving)
+            if (m_IsLeaving)
                 return;
 
-            this.m_IsLeaving = true;
+            m_IsLeaving = true;
             PrefabSingleton<ButtonManager>.Instance.ToggleInput(false);
-            this.Transition(TransitionType.Exit, direction, () => MonoSingleton<SceneController>.Instance.ToScreen(screen, camera, direction));
+            Transition(TransitionType.Exit, direction, () => MonoSingleton<SceneController>.Instance.ToScreen(screen, camera, direction));
         }
 
         /// <summary>Goes to the screen of type T, moving the scene camera to its camera point unless told not to.</summary>
         protected void ToScreen<T>(bool moveCamera = true, TransitionDirection direction = TransitionDirection.Forward) where T : HudController
         {
-            this.ToScreen(typeof(T).Name, moveCamera ? typeof(T).Name : null, direction);
+            ToScreen(typeof(T).Name, moveCamera ? typeof(T).Name : null, direction);
         }
 
         /// <summary>Plays the screen out, then loads the environment scene behind the loading dialog and calls back.</summary>
         protected void ToEnvironment(string scene, TransitionDirection direction, Action callback, bool fadeLoading)
         {
             PrefabSingleton<ButtonManager>.Instance.ToggleInput(false);
-            this.Transition(TransitionType.Exit, direction, () =>
+            Transition(TransitionType.Exit, direction, () =>
                 CanvasSingleton<Dialogger>.Instance.Loading(fadeLoading, () =>
                     MonoSingleton<SceneController>.Instance.LoadEnvironment(scene, callback)));
         }
@@ -156,19 +156,19 @@ namespace LanbeTia.Unity.Mmaf
         {
             string previous = MonoSingleton<SceneController>.Instance.PreviousHud;
             if (previous != null)
-                this.ToScreen(previous, previous, TransitionDirection.Backward);
+                ToScreen(previous, previous, TransitionDirection.Backward);
         }
 
         /// <summary>What the back button does.</summary>
         protected virtual void GoToPrevious()
         {
-            this.LeaveScreen();
+            LeaveScreen();
         }
 
         protected void UpdateTopBar()
         {
-            if (this.m_TopBar != null)
-                this.m_TopBar.UpdateFields();
+            if (m_TopBar != null)
+                m_TopBar.UpdateFields();
         }
 
         /// <summary>Opens what the side menu entry stands for.</summary>
@@ -178,20 +178,20 @@ namespace LanbeTia.Unity.Mmaf
             switch (btn)
             {
                 case SideMenuBtn.Switch:
-                    this.ToScreen<FighterManagementHud>();
+                    ToScreen<FighterManagementHud>();
                     break;
                 case SideMenuBtn.Sponsors:
-                    dialogger.Sponsors().Closed += this.UpdateTopBar;
+                    dialogger.Sponsors().Closed += UpdateTopBar;
                     break;
                 case SideMenuBtn.History:
                     dialogger.MatchHistory();
                     break;
                 case SideMenuBtn.Login:
-                    dialogger.Login(this.UpdateTopBar);
+                    dialogger.Login(UpdateTopBar);
                     break;
                 case SideMenuBtn.Logout:
                     GameState.User.Network.Logout();
-                    this.UpdateTopBar();
+                    UpdateTopBar();
                     break;
                 case SideMenuBtn.Settings:
                     dialogger.Settings();
@@ -209,21 +209,21 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods/Private
         internal void SetEntranceDirection(TransitionDirection direction)
         {
-            this.m_EntranceDirection = direction;
+            m_EntranceDirection = direction;
         }
 
         /// <summary>Fetches the campaigns pushed meanwhile and follows a pushed redirect to its screen.</summary>
         private void HandlePushedMessages()
         {
             if (PushHandler.CampaignPending)
-                PushHandler.GetCampaigns(this.UpdateTopBar, null);
+                PushHandler.GetCampaigns(UpdateTopBar, null);
 
             if (PushHandler.Redirect)
             {
                 string location = PushHandler.RedirectLocation;
                 PushHandler.ResetRedirect();
-                if (location != this.GetType().Name && Resources.Load<GameObject>(location) != null)
-                    this.ToScreen(location);
+                if (location != GetType().Name && Resources.Load<GameObject>(location) != null)
+                    ToScreen(location);
             }
         }
 

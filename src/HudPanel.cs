@@ -19,35 +19,35 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         protected virtual void Awake()
         {
-            this.m_Transform = this.transform.ToRect();
-            this.m_Animation = this.GetComponent<AnimationPlayer>();
-            this.m_SubPanels = new List<HudPanel>(this.GetComponentsInChildren<HudPanel>(true));
-            this.m_SubPanels.RemoveAll(p => p == this || p.transform.parent.GetComponentInParent<HudPanel>() != this);
+            m_Transform = transform.ToRect();
+            m_Animation = GetComponent<AnimationPlayer>();
+            m_SubPanels = new List<HudPanel>(GetComponentsInChildren<HudPanel>(true));
+            m_SubPanels.RemoveAll(p => p == this || p.transform.parent.GetComponentInParent<HudPanel>() != this);
         }
 
         /// <summary>Activates the panel and plays it in.</summary>
         public virtual void Show(TransitionDirection direction, Action callback)
         {
-            this.gameObject.SetActive(true);
-            this.Transition(TransitionType.Enter, direction, callback);
+            gameObject.SetActive(true);
+            Transition(TransitionType.Enter, direction, callback);
         }
 
         public virtual void Transition(TransitionType type, TransitionDirection direction, Action callback)
         {
-            this.TransitionInternal(type, direction, callback);
+            TransitionInternal(type, direction, callback);
         }
 
         /// <summary>Plays the panel's animation and those of its sub-panels, calling back once all are done.</summary>
         protected virtual void TransitionInternal(TransitionType type, TransitionDirection direction, Action callback)
         {
-            var task = new Task(this.m_SubPanels.Count + 1, callback);
+            var task = new Task(m_SubPanels.Count + 1, callback);
 
-            if (this.m_Animation != null)
-                this.m_Animation.Play(type, direction, task.Increment);
+            if (m_Animation != null)
+                m_Animation.Play(type, direction, task.Increment);
             else
                 task.Increment();
 
-            this.m_SubPanels.ForEach(p => p.Transition(type, direction, task.Increment));
+            m_SubPanels.ForEach(p => p.Transition(type, direction, task.Increment));
         }
         #endregion
     }

@@ -8,9 +8,9 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public IapInfo(string productId, long microPrice, string currencyCode)
         {
-            this.ProductId = productId;
-            this.MicroPrice = microPrice;
-            this.CurrencyCode = currencyCode;
+            ProductId = productId;
+            MicroPrice = microPrice;
+            CurrencyCode = currencyCode;
         }
         #endregion
 

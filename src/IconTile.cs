@@ -29,19 +29,19 @@ namespace LanbeTia.Unity.Mmaf
         protected override void Awaken()
         {
             base.Awaken();
-            this.m_ImgIcon = this.m_Transform.FindComponent<Image>(this.ImgIconPath);
+            m_ImgIcon = m_Transform.FindComponent<Image>(ImgIconPath);
         }
 
         protected override void PopulateWith(T data)
         {
-            if (this.AutoLoadIcon)
-                this.LoadIcon(data);
+            if (AutoLoadIcon)
+                LoadIcon(data);
         }
 
         /// <summary>Loads the item's icon (its variant of that suffix) into the icon image.</summary>
         protected void LoadIcon(T data, string suffix = null)
         {
-            this.m_ImgIcon.LoadAndApplyIcon(data.SpriteId, data.LoadImage, null, suffix, this);
+            m_ImgIcon.LoadAndApplyIcon(data.SpriteId, data.LoadImage, null, suffix, this);
         }
         #endregion
     }

@@ -10,12 +10,12 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public InAppPurchase(CurrencyProduct product, GooglePurchase purchase)
         {
-            this.Product = product;
-            this.OrderId = purchase.orderId;
-            this.PurchaseToken = purchase.purchaseToken;
-            this.Payload = purchase.developerPayload;
-            this.Receipt = purchase.originalJson;
-            this.Signature = purchase.signature;
+            Product = product;
+            OrderId = purchase.orderId;
+            PurchaseToken = purchase.purchaseToken;
+            Payload = purchase.developerPayload;
+            Receipt = purchase.originalJson;
+            Signature = purchase.signature;
         }
         #endregion
 

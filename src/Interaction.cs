@@ -37,46 +37,46 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public Interaction(RectTransform transform, RectButton button)
         {
-            this.Transform = transform;
-            this.Button = button;
+            Transform = transform;
+            Button = button;
         }
 
         public void OnPointerDown()
         {
-            this.OnRelease();
-            this.m_StartPos = this.m_LastPos = ButtonManager.Instance.PointerPosition;
-            this.m_StartTime = Time.unscaledTime;
-            this.WasOnButton = true;
-            this.IsOnButton = true;
+            OnRelease();
+            m_StartPos = m_LastPos = ButtonManager.Instance.PointerPosition;
+            m_StartTime = Time.unscaledTime;
+            WasOnButton = true;
+            IsOnButton = true;
         }
 
         public void OnPointerHold(bool hit)
         {
-            this.Track(hit);
+            Track(hit);
         }
 
         public void OnPointerUp(bool hit)
         {
-            this.Track(hit);
+            Track(hit);
         }
 
         /// <summary>Forgets the press, so the next one starts with fresh deltas and times.</summary>
         public void OnRelease()
         {
-            this.WasOnButton = false;
-            this.IsOnButton = false;
-            this.DeltaPos = this.TotalDeltaPos = Vector3.zero;
-            this.TotalDeltaTime = 0f;
+            WasOnButton = false;
+            IsOnButton = false;
+            DeltaPos = TotalDeltaPos = Vector3.zero;
+            TotalDeltaTime = 0f;
         }
 
         private void Track(bool hit)
         {
             Vector3 pos = ButtonManager.Instance.PointerPosition;
-            this.DeltaPos = pos - this.m_LastPos;
-            this.TotalDeltaPos = pos - this.m_StartPos;
-            this.TotalDeltaTime = Time.unscaledTime - this.m_StartTime;
-            this.m_LastPos = pos;
-            this.IsOnButton = hit;
+            DeltaPos = pos - m_LastPos;
+            TotalDeltaPos = pos - m_StartPos;
+            TotalDeltaTime = Time.unscaledTime - m_StartTime;
+            m_LastPos = pos;
+            IsOnButton = hit;
         }
         #endregion
     }

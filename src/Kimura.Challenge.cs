@@ -24,13 +24,13 @@ namespace LanbeTia.Unity.Mmaf
             {
                 GameState.User.Friends.Add(FriendList.Pending, message.FriendId);
                 callback.AttemptInvoke();
-            }, fail), this.Lost(fail));
+            }, fail), Lost(fail));
         }
 
         /// <summary>The callback gets the user document of a user.</summary>
         public void GetFriendInfo(string userId, Action<JsonObject> callback, Action fail, Action timeout)
         {
-            Server.GetFriendInfo(userId, On(callback, fail), this.Lost(timeout));
+            Server.GetFriendInfo(userId, On(callback, fail), Lost(timeout));
         }
         #endregion
 
@@ -41,9 +41,9 @@ namespace LanbeTia.Unity.Mmaf
             Server.PostChallenge(message.Serialise(), On((data) =>
             {
                 message.Deserialise(data["message"]);
-                this.Challenge = new ChallengeSession(message);
+                Challenge = new ChallengeSession(message);
                 callback.AttemptInvoke();
-            }, fail), this.Lost(fail));
+            }, fail), Lost(fail));
         }
 
         /// <summary>
@@ -54,18 +54,18 @@ namespace LanbeTia.Unity.Mmaf
         public void AcceptChallenge(ChallengeMessage message, Action callback, Action fail, Action closed)
         {
             Server.PostChallengeAccept(message.SessionId, message.Serialise(), GameState.Fighter.MatchSerialise(),
-                this.Step(callback, fail, closed), this.Lost(closed));
+                Step(callback, fail, closed), Lost(closed));
         }
 
         /// <summary>Joins the accepted challenge in hand with the active fighter; nothing is sent without one.</summary>
         public void JoinChallenge(ChallengeMessage message, Action callback, Action fail)
         {
-            if (this.Challenge != null)
+            if (Challenge != null)
             {
                 Server.PostChallengeJoin(message.SessionId, message.Serialise(), GameState.Fighter.MatchSerialise(),
-                    this.Step(callback, fail, fail), this.Lost(() =>
+                    Step(callback, fail, fail), Lost(() =>
                     {
-                        this.ClearChallenge();
+                        ClearChallenge();
                         fail.AttemptInvoke();
                     }));
             }
@@ -73,12 +73,12 @@ namespace LanbeTia.Unity.Mmaf
 
         public void RejectChallenge(ChallengeMessage message, Action callback, Action fail, Action closed)
         {
-            Server.PostChallengeReject(message.SessionId, message.Serialise(), this.Step(callback, fail, closed), this.Lost(closed));
+            Server.PostChallengeReject(message.SessionId, message.Serialise(), Step(callback, fail, closed), Lost(closed));
         }
 
         public void CancelChallenge(ChallengeMessage message, Action callback, Action fail, Action closed)
         {
-            Server.PostChallengeCancel(message.SessionId, message.Serialise(), this.Step(callback, fail, closed), this.Lost(closed));
+            Server.PostChallengeCancel(message.SessionId, message.Serialise(), Step(callback, fail, closed), Lost(closed));
         }
 
         private Action<HTTPResponse> Step(Action callback, Action fail, Action closed)
@@ -87,7 +87,7 @@ namespace LanbeTia.Unity.Mmaf
             {
                 if (status == StatusCode.NotFound || status == StatusCode.Conflict)
                 {
-                    this.ClearChallenge();
+                    ClearChallenge();
                     closed.AttemptInvoke();
                 }
                 else
@@ -100,28 +100,28 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>A challenge request came in: it becomes the challenge in hand.</summary>
         public void HandleChallengeRequest(ChallengeMessage message)
         {
-            this.Challenge = new ChallengeSession(message);
+            Challenge = new ChallengeSession(message);
         }
 
         /// <summary>The other side accepted the challenge in hand.</summary>
         public void HandleChallengeAccept(ChallengeMessage message)
         {
-            this.Challenge.Message = message;
+            Challenge.Message = message;
         }
 
         public void HandleChallengeReject()
         {
-            this.ClearChallenge();
+            ClearChallenge();
         }
 
         public void HandleChallengeCancel()
         {
-            this.ClearChallenge();
+            ClearChallenge();
         }
 
         public void ClearChallenge()
         {
-            this.Challenge = null;
+            Challenge = null;
         }
         #endregion
 
@@ -132,7 +132,7 @@ namespace LanbeTia.Unity.Mmaf
         /// </summary>
         public void PollMatch(Action<FighterProfile> callback, Action fail)
         {
-            Server.PollMatch(this.Challenge.SessionId, GameState.User.Id, OnStatus((data) =>
+            Server.PollMatch(Challenge.SessionId, GameState.User.Id, OnStatus((data) =>
             {
                 JsonObject fighter = data["fighter"];
                 fighter.Try(data["fighterId"].String, (f) => fighter = f);
@@ -141,7 +141,7 @@ namespace LanbeTia.Unity.Mmaf
             {
                 if (status == StatusCode.NotFound || status == StatusCode.Conflict)
                 {
-                    this.ClearChallenge();
+                    ClearChallenge();
                 }
                 fail.AttemptInvoke();
             }), fail);
@@ -150,11 +150,11 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Tells the other side the match of the challenge in hand is quit, and lets it go.</summary>
         public void QuitMatch()
         {
-            ChallengeMessage other = this.Challenge.Message;
+            ChallengeMessage other = Challenge.Message;
             var message = new ChallengeMessage(GameState.User.Id, GameState.User.Name, GameState.Fighter.Id, GameState.Fighter.Name,
-                ChallengeState.Quit, other.UserId, other.FighterId, this.Challenge.SessionId);
-            Server.QuitMatch(this.Challenge.SessionId, message.Serialise(), null, null);
-            this.ClearChallenge();
+                ChallengeState.Quit, other.UserId, other.FighterId, Challenge.SessionId);
+            Server.QuitMatch(Challenge.SessionId, message.Serialise(), null, null);
+            ClearChallenge();
         }
         #endregion
     }

@@ -94,7 +94,7 @@ namespace LanbeTia.Unity.Mmaf
         {
             return () =>
             {
-                this.Log(1, "server-timeout", false, true, true);
+                Log(1, "server-timeout", false, true, true);
                 fail.AttemptInvoke();
             };
         }
@@ -113,7 +113,7 @@ namespace LanbeTia.Unity.Mmaf
                 UserProfile user = GameState.Load(data);
                 user.Network.SetToken(data["token"].String);
                 callback.AttemptInvoke(user);
-            }, fail), this.Lost(timeout));
+            }, fail), Lost(timeout));
         }
 
         /// <summary>
@@ -125,15 +125,15 @@ namespace LanbeTia.Unity.Mmaf
         public void CheckLogin(UserProfile user, Action callback, Action fail)
         {
             UserProfile local = GameState.User;
-            bool load = this.AllowDeserialise;
-            this.AllowDeserialise = false;
+            bool load = AllowDeserialise;
+            AllowDeserialise = false;
             bool differ = local.Id != user.Id || local.Steps != user.Steps;
             if (load && differ && local.FighterIdCount > 0 && user.FighterIdCount > 0)
             {
                 AccountMergeDialog dialog = CanvasSingleton<Dialogger>.Instance.AccountMerge();
                 dialog.Initialise(user, (next) =>
                 {
-                    this.LoggedIn(user);
+                    LoggedIn(user);
                     next.AttemptInvoke();
                 }, callback);
                 return;
@@ -146,8 +146,8 @@ namespace LanbeTia.Unity.Mmaf
             {
                 local.Network.SetTokens(user.Network);
             }
-            this.LoggedIn(user);
-            this.UpdateUserData(GameState.Document(), callback, fail);
+            LoggedIn(user);
+            UpdateUserData(GameState.Document(), callback, fail);
         }
 
         /// <summary>The game's save, whichever it is, goes on as the account: its fighters are the account's, and the push id is asked for again to be sent with it.</summary>
@@ -163,33 +163,33 @@ namespace LanbeTia.Unity.Mmaf
         public void CheckUsername(string username, Action<string, string> callback, Action fail, Action timeout)
         {
             Message = string.Empty;
-            Server.CheckUsername(username, On((data) => callback.AttemptInvoke(data["question"].String ?? string.Empty, data["id"].String), fail), this.Lost(timeout));
+            Server.CheckUsername(username, On((data) => callback.AttemptInvoke(data["question"].String ?? string.Empty, data["id"].String), fail), Lost(timeout));
         }
 
         /// <summary>Creates an account holding the local save.</summary>
         public void CreateAccount(string username, string email, string password, string question, string answer, Action callback, Action fail)
         {
             Message = string.Empty;
-            Server.CreateAccount(GameState.Document(), username, email, password, question, answer, On((data) => callback.AttemptInvoke(), fail), this.Lost(fail));
+            Server.CreateAccount(GameState.Document(), username, email, password, question, answer, On((data) => callback.AttemptInvoke(), fail), Lost(fail));
         }
 
         /// <summary>Lets this platform's password into an account, given the answer to its question.</summary>
         public void MergeAccount(string userId, string password, string answer, Action callback, Action fail)
         {
             Message = string.Empty;
-            Server.MergeAccount(userId, password, answer, On((data) => callback.AttemptInvoke(), fail), this.Lost(fail));
+            Server.MergeAccount(userId, password, answer, On((data) => callback.AttemptInvoke(), fail), Lost(fail));
         }
 
         /// <summary>Links a social platform's id to the user's account.</summary>
         public void AddSocial(string socialId, string platform, Action callback, Action fail)
         {
-            Server.AddSocial(GameState.User.Id, platform, socialId, On((data) => callback.AttemptInvoke(), fail), this.Lost(fail));
+            Server.AddSocial(GameState.User.Id, platform, socialId, On((data) => callback.AttemptInvoke(), fail), Lost(fail));
         }
 
         /// <summary>The callback gets the accounts linked to those ids of the platform.</summary>
         public void SearchUsersPlatform(string platform, List<string> ids, Action<JsonObject> callback, Action fail)
         {
-            Server.SearchUsersPlatform(platform, ids, On(callback, fail), this.Lost(fail));
+            Server.SearchUsersPlatform(platform, ids, On(callback, fail), Lost(fail));
         }
 
         /// <summary>Stores the user document on the server while logged in.</summary>
@@ -197,7 +197,7 @@ namespace LanbeTia.Unity.Mmaf
         {
             if (GameState.User.Network.LoggedIn)
             {
-                Server.UpdateUserData(GameState.User.Id, document, On((data) => callback.AttemptInvoke(), fail), this.Lost(fail));
+                Server.UpdateUserData(GameState.User.Id, document, On((data) => callback.AttemptInvoke(), fail), Lost(fail));
             }
         }
         #endregion

@@ -22,9 +22,9 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public LayoutGrid(List<Rect> positions, Vector2 gridSize, Vector2 maxSize)
         {
-            this.Positions = positions;
-            this.GridSize = gridSize;
-            this.MaxSize = maxSize;
+            Positions = positions;
+            GridSize = gridSize;
+            MaxSize = maxSize;
         }
         #endregion
     }

@@ -9,9 +9,9 @@ namespace LanbeTia.Unity.Mmaf
 		#region Constructors
 		public LeaderboardAccolade(LeaderboardAccoladeType type, int value, bool earned)
 		{
-			this.Type = type;
-			this.Value = value;
-			this.Earned = earned;
+			Type = type;
+			Value = value;
+			Earned = earned;
 		}
 		#endregion
 
@@ -25,7 +25,7 @@ namespace LanbeTia.Unity.Mmaf
 		/// <summary>The localised line of the type ("leaderboard-accolade-streak"...) with the value.</summary>
 		public string GetSummary()
 		{
-			return this.Type.ToLocalisedString(this.Value);
+			return Type.ToLocalisedString(Value);
 		}
 		#endregion
 	}

@@ -13,7 +13,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public LeaderboardState()
         {
-            this.LeagueId = string.Empty;
+            LeagueId = string.Empty;
         }
         #endregion
 
@@ -31,33 +31,33 @@ namespace LanbeTia.Unity.Mmaf
         public bool ShowBot { get; private set; }
 
         /// <summary>Whether the user is still in the proving grounds, without a league.</summary>
-        public bool IsProving { get { return string.IsNullOrEmpty(this.LeagueId); } }
+        public bool IsProving { get { return string.IsNullOrEmpty(LeagueId); } }
         #endregion
 
         #region Methods
         /// <summary>Takes the standing of another copy, such as the server's, noting the moves.</summary>
         public void Apply(LeaderboardState other)
         {
-            if (!this.IsProving && !other.IsProving)
+            if (!IsProving && !other.IsProving)
             {
-                this.LeagueDelta += LeaderboardLeague.GetLeagueIndex(this.LeagueId) - LeaderboardLeague.GetLeagueIndex(other.LeagueId);
-                this.RankDelta += this.LeagueId == other.LeagueId ? this.Rank - other.Rank : 0;
+                LeagueDelta += LeaderboardLeague.GetLeagueIndex(LeagueId) - LeaderboardLeague.GetLeagueIndex(other.LeagueId);
+                RankDelta += LeagueId == other.LeagueId ? Rank - other.Rank : 0;
             }
-            this.LeagueId = other.LeagueId;
-            this.Rank = other.Rank;
-            this.Points = other.Points;
-            this.ProvingProgress = other.ProvingProgress;
-            this.ShowBot = other.ShowBot;
-            this.Save();
+            LeagueId = other.LeagueId;
+            Rank = other.Rank;
+            Points = other.Points;
+            ProvingProgress = other.ProvingProgress;
+            ShowBot = other.ShowBot;
+            Save();
         }
 
         /// <summary>Stops offering the bot once it has been offered.</summary>
         public void ResetBot(bool save)
         {
-            this.ShowBot = false;
+            ShowBot = false;
             if (save)
             {
-                this.Save();
+                Save();
             }
         }
 
@@ -65,25 +65,25 @@ namespace LanbeTia.Unity.Mmaf
         {
             return new Dictionary<string, JsonObject>
             {
-                { "l", this.LeagueId.ToJson() },
-                { "r", this.Rank.ToJson() },
-                { "p", this.Points.ToJson() },
-                { "pp", this.ProvingProgress.ToJson() },
-                { "b", this.ShowBot.ToJson() },
-                { "ld", this.LeagueDelta.ToJson() },
-                { "rd", this.RankDelta.ToJson() },
+                { "l", LeagueId.ToJson() },
+                { "r", Rank.ToJson() },
+                { "p", Points.ToJson() },
+                { "pp", ProvingProgress.ToJson() },
+                { "b", ShowBot.ToJson() },
+                { "ld", LeagueDelta.ToJson() },
+                { "rd", RankDelta.ToJson() },
             }.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("l", obj => this.LeagueId = obj.String, "league");
-            json.Try("r", obj => this.Rank = obj.ParseInt(), "rank");
-            json.Try("p", obj => this.Points = obj.ParseInt(), "points");
-            json.Try("pp", obj => this.ProvingProgress = obj.Int);
-            json.Try("b", obj => this.ShowBot = obj.Boolean);
-            json.Try("ld", obj => this.LeagueDelta = obj.Int);
-            json.Try("rd", obj => this.RankDelta = obj.Int);
+            json.Try("l", obj => LeagueId = obj.String, "league");
+            json.Try("r", obj => Rank = obj.ParseInt(), "rank");
+            json.Try("p", obj => Points = obj.ParseInt(), "points");
+            json.Try("pp", obj => ProvingProgress = obj.Int);
+            json.Try("b", obj => ShowBot = obj.Boolean);
+            json.Try("ld", obj => LeagueDelta = obj.Int);
+            json.Try("rd", obj => RankDelta = obj.Int);
         }
         #endregion
     }

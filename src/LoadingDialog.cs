@@ -18,9 +18,9 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Show(bool fade, Action callback)
         {
-            this.Transition(TransitionType.Enter, fade ? TransitionDirection.Forward : TransitionDirection.None, () =>
+            Transition(TransitionType.Enter, fade ? TransitionDirection.Forward : TransitionDirection.None, () =>
             {
-                this.Begin();
+                Begin();
                 callback.AttemptInvoke();
             });
         }

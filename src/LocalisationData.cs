@@ -26,10 +26,10 @@ namespace LanbeTia.Unity.Mmaf
             TextAsset table = null;
             switch (language)
             {
-                case LanguageType.BrazilianPortuguese: table = this.m_BrazilianPortuguese; break;
-                case LanguageType.Spanish: table = this.m_Spanish; break;
+                case LanguageType.BrazilianPortuguese: table = m_BrazilianPortuguese; break;
+                case LanguageType.Spanish: table = m_Spanish; break;
             }
-            return table != null ? table : this.m_English;
+            return table != null ? table : m_English;
         }
         #endregion
     }

@@ -18,8 +18,8 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Loads the table of the language.</summary>
         public void Initialise(LanguageType language, LocalisationData data)
         {
-            this.m_Language = language;
-            this.m_Texts.Clear();
+            m_Language = language;
+            m_Texts.Clear();
             TextAsset table = data == null ? null : data.GetTable(language);
             if (table == null)
             {
@@ -31,21 +31,21 @@ namespace LanbeTia.Unity.Mmaf
                 int split = line.IndexOf('=');
                 if (split > 0 && !line.StartsWith("#"))
                 {
-                    this.m_Texts[line.Substring(0, split).Trim()] = line.Substring(split + 1).TrimEnd('\r').Replace("\\n", "\n");
+                    m_Texts[line.Substring(0, split).Trim()] = line.Substring(split + 1).TrimEnd('\r').Replace("\\n", "\n");
                 }
             }
         }
 
         public LanguageType GetLanguage()
         {
-            return this.m_Language;
+            return m_Language;
         }
 
         /// <summary>The text of the key with the arguments filled in; the key itself when it has no text.</summary>
         public string Localise(string key, params object[] args)
         {
             string text;
-            if (key == null || !this.m_Texts.TryGetValue(key, out text))
+            if (key == null || !m_Texts.TryGetValue(key, out text))
             {
                 return key;
             }

@@ -13,11 +13,11 @@ namespace LanbeTia.Unity.Mmaf
 
         public Match(MatchType type, GameLocation location, FighterProfile player, FighterProfile opponent)
         {
-            this.Type = type;
-            this.Location = location;
-            this.Player = new MatchFighter(player);
-            this.Opponent = new MatchFighter(opponent);
-            this.Result = new MatchResult();
+            Type = type;
+            Location = location;
+            Player = new MatchFighter(player);
+            Opponent = new MatchFighter(opponent);
+            Result = new MatchResult();
         }
         #endregion
 
@@ -33,12 +33,12 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void SetLocation(GameLocation location)
         {
-            this.Location = location;
+            Location = location;
         }
 
         public void SetIsSponsoredTournament(bool sponsored)
         {
-            this.IsSponsoredTournament = sponsored;
+            IsSponsoredTournament = sponsored;
         }
         #endregion
     }

@@ -11,8 +11,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public MatchFighter(FighterProfile profile)
         {
-            this.Profile = profile;
-            this.Skills = new List<Skill>();
+            Profile = profile;
+            Skills = new List<Skill>();
         }
         #endregion
 
@@ -25,17 +25,17 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Initialise(List<Skill> skills)
         {
-            this.Skills = skills;
+            Skills = skills;
         }
 
         public void RegainStamina(int amount)
         {
-            this.Stamina += amount;
+            Stamina += amount;
         }
 
         public void SetStamina(int amount)
         {
-            this.Stamina = amount;
+            Stamina = amount;
         }
         #endregion
     }

@@ -18,7 +18,7 @@ namespace LanbeTia.Unity.Mmaf
         protected override void Awake()
         {
             base.Awake();
-            this.Closing += () => this.Refresh();
+            Closing += () => Refresh();
         }
         #endregion
     }

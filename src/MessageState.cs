@@ -21,15 +21,15 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public MessageState()
         {
-            this.Items = new List<string>();
+            Items = new List<string>();
         }
 
         /// <summary>A new message, unread or already read.</summary>
         public MessageState(MessageAreaType type, bool unread) : this()
         {
-            this.Id = Guid.NewGuid().ToString("N");
-            this.Type = type;
-            this.Status = unread ? MessageStatus.Unread : MessageStatus.Read;
+            Id = Guid.NewGuid().ToString("N");
+            Type = type;
+            Status = unread ? MessageStatus.Unread : MessageStatus.Read;
         }
         #endregion
 
@@ -38,93 +38,93 @@ namespace LanbeTia.Unity.Mmaf
         public MessageAreaType Type { get; private set; }
         public MessageStatus Status { get; private set; }
         public List<string> Items { get; private set; }
-        public string Name { get { return this.m_Name ?? this.Localise("title", null); } }
-        public string ShortSummary { get { return this.m_Short ?? this.Localise("short", this.m_ShortArg); } }
-        public string LongSummary { get { return this.m_Long ?? this.Localise("long", this.m_LongArg); } }
+        public string Name { get { return m_Name ?? Localise("title", null); } }
+        public string ShortSummary { get { return m_Short ?? Localise("short", m_ShortArg); } }
+        public string LongSummary { get { return m_Long ?? Localise("long", m_LongArg); } }
         #endregion
 
         #region Methods
         public void SetStatus(MessageStatus status)
         {
-            this.Status = status;
+            Status = status;
         }
 
         /// <summary>Adds an item.</summary>
         public void SetItem(string item)
         {
-            this.Items.Add(item);
+            Items.Add(item);
         }
 
         /// <summary>Replaces the items.</summary>
         public void SetItem(List<string> items)
         {
-            this.Items = items;
+            Items = items;
         }
 
         public void SetShortSummary(string summary)
         {
-            this.m_ShortArg = summary;
+            m_ShortArg = summary;
         }
 
         public void SetLongSummary(string summary)
         {
-            this.m_LongArg = summary;
+            m_LongArg = summary;
         }
 
         public void ForceName(string name)
         {
-            this.m_Name = name;
+            m_Name = name;
         }
 
         public void ForceShortSummary(string summary)
         {
-            this.m_Short = summary;
+            m_Short = summary;
         }
 
         public void ForceLongSummary(string summary)
         {
-            this.m_Long = summary;
+            m_Long = summary;
         }
 
         /// <summary>The reward that a reward message carries as its first item, or null.</summary>
         public RewardServerMessage GetRewardMessage()
         {
-            return this.Type == MessageAreaType.Reward && this.Items.Count > 0 ? this.Items[0].ParseJson().To<RewardServerMessage>() : null;
+            return Type == MessageAreaType.Reward && Items.Count > 0 ? Items[0].ParseJson().To<RewardServerMessage>() : null;
         }
 
         private string Localise(string part, string arg)
         {
-            return Singleton<Localiser>.Instance.Localise("message-" + this.Type.ToString().ToLower() + "-" + part, arg);
+            return Singleton<Localiser>.Instance.Localise("message-" + Type.ToString().ToLower() + "-" + part, arg);
         }
 
         public JsonObject Serialise()
         {
             var json = new Dictionary<string, JsonObject>
             {
-                { "id", this.Id.ToJson() },
-                { "t", ((int)this.Type).ToJson() },
-                { "s", ((int)this.Status).ToJson() },
-                { "i", this.Items.ToJson() },
+                { "id", Id.ToJson() },
+                { "t", ((int)Type).ToJson() },
+                { "s", ((int)Status).ToJson() },
+                { "i", Items.ToJson() },
             };
-            this.Add(json, "sa", this.m_ShortArg);
-            this.Add(json, "la", this.m_LongArg);
-            this.Add(json, "n", this.m_Name);
-            this.Add(json, "sh", this.m_Short);
-            this.Add(json, "lo", this.m_Long);
+            Add(json, "sa", m_ShortArg);
+            Add(json, "la", m_LongArg);
+            Add(json, "n", m_Name);
+            Add(json, "sh", m_Short);
+            Add(json, "lo", m_Long);
             return json.ToJson();
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.Id = obj.String);
-            json.Try("t", obj => this.Type = obj.ToEnum<MessageAreaType>());
-            json.Try("s", obj => this.Status = obj.ToEnum<MessageStatus>());
-            json.Try("i", obj => this.Items = obj.ToListString());
-            json.Try("sa", obj => this.m_ShortArg = obj.String);
-            json.Try("la", obj => this.m_LongArg = obj.String);
-            json.Try("n", obj => this.m_Name = obj.String);
-            json.Try("sh", obj => this.m_Short = obj.String);
-            json.Try("lo", obj => this.m_Long = obj.String);
+            json.Try("id", obj => Id = obj.String);
+            json.Try("t", obj => Type = obj.ToEnum<MessageAreaType>());
+            json.Try("s", obj => Status = obj.ToEnum<MessageStatus>());
+            json.Try("i", obj => Items = obj.ToListString());
+            json.Try("sa", obj => m_ShortArg = obj.String);
+            json.Try("la", obj => m_LongArg = obj.String);
+            json.Try("n", obj => m_Name = obj.String);
+            json.Try("sh", obj => m_Short = obj.String);
+            json.Try("lo", obj => m_Long = obj.String);
         }
 
         private void Add(Dictionary<string, JsonObject> json, string key, string value)

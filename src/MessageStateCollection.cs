@@ -19,45 +19,45 @@ namespace LanbeTia.Unity.Mmaf
         #endregion
 
         #region Properties
-        public List<MessageState> Messages { get { return this.m_Messages.Clone(); } }
+        public List<MessageState> Messages { get { return m_Messages.Clone(); } }
         #endregion
 
         #region Methods
         public void AddMessage(MessageState message, bool save)
         {
-            this.m_Messages.Add(message);
+            m_Messages.Add(message);
             if (save)
             {
-                this.Save();
+                Save();
             }
-            this.MessagesUpdated();
+            MessagesUpdated();
         }
 
         public void ClaimMessage(string id)
         {
-            var message = this.m_Messages.FindById(id);
+            var message = m_Messages.FindById(id);
             if (message != null)
             {
                 message.SetStatus(MessageStatus.Claimed);
-                this.Save();
-                this.MessagesUpdated();
+                Save();
+                MessagesUpdated();
             }
         }
 
         /// <summary>The messages not yet read or claimed.</summary>
         public int UnreadCount()
         {
-            return this.m_Messages.FindAll(m => m.Status == MessageStatus.Unread || m.Status == MessageStatus.Unclaimed).Count;
+            return m_Messages.FindAll(m => m.Status == MessageStatus.Unread || m.Status == MessageStatus.Unclaimed).Count;
         }
 
         public override JsonObject SerialiseState()
         {
-            return new Dictionary<string, JsonObject> { { "m", this.m_Messages.ToJson() } }.ToJson();
+            return new Dictionary<string, JsonObject> { { "m", m_Messages.ToJson() } }.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("m", obj => this.m_Messages = obj.ToList<MessageState>());
+            json.Try("m", obj => m_Messages = obj.ToList<MessageState>());
         }
         #endregion
     }

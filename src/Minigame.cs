@@ -31,49 +31,49 @@ namespace LanbeTia.Unity.Mmaf
         public bool Pressable { get; protected set; }
 
         /// <summary>Whether this is the daily leaderboard's minigame.</summary>
-        public bool IsDaily { get { return this.m_Session != null && this.m_Session == DailyLeaderboardHud.Session; } }
+        public bool IsDaily { get { return m_Session != null && m_Session == DailyLeaderboardHud.Session; } }
         #endregion
 
         #region Unity
         protected virtual void Awake()
         {
-            this.m_TextEffects = this.GetComponentInChildren<MinigameTextEffects>(true);
+            m_TextEffects = GetComponentInChildren<MinigameTextEffects>(true);
         }
 
         protected virtual void Update()
         {
-            if (this.m_Hud != null)
-                this.m_Hud.GameTimer.Update(Time.deltaTime);
+            if (m_Hud != null)
+                m_Hud.GameTimer.Update(Time.deltaTime);
         }
         #endregion
 
         #region Methods
         public virtual void Initialise(MinigameHud hud, MinigameSession session)
         {
-            this.m_Hud = hud;
-            this.m_Session = session;
-            this.m_PlayerController = CanvasSingleton<MinigameManager>.Instance.PlayerController;
-            this.Score = 0;
-            this.Multiplier = session.Multiplier;
-            this.AssignParameters();
+            m_Hud = hud;
+            m_Session = session;
+            m_PlayerController = CanvasSingleton<MinigameManager>.Instance.PlayerController;
+            Score = 0;
+            Multiplier = session.Multiplier;
+            AssignParameters();
 
             hud.GameTimer.ClearEvents();
             hud.GameTimer.Initialise(session.SessionTime);
-            hud.GameTimer.Complete += this.EndMinigame;
-            this.WaitFor(session.InitialDelay, this.StartMinigame);
+            hud.GameTimer.Complete += EndMinigame;
+            this.WaitFor(session.InitialDelay, StartMinigame);
         }
 
         public virtual void StartMinigame()
         {
-            this.Pressable = true;
-            this.m_Hud.GameTimer.Toggle(true);
+            Pressable = true;
+            m_Hud.GameTimer.Toggle(true);
         }
 
         public virtual void EndMinigame()
         {
-            this.Pressable = false;
-            this.m_Hud.GameTimer.Toggle(false);
-            Singleton<TrainingInfo>.Instance.Score = this.Score;
+            Pressable = false;
+            m_Hud.GameTimer.Toggle(false);
+            Singleton<TrainingInfo>.Instance.Score = Score;
         }
 
         public virtual void OnBtnInput(Interaction eventData)
@@ -86,33 +86,33 @@ namespace LanbeTia.Unity.Mmaf
 
         protected virtual void CompletePattern()
         {
-            this.m_CurrentPattern++;
+            m_CurrentPattern++;
         }
 
         protected void IncreaseScore()
         {
-            this.IncreaseScore(this.m_Session.ScoreIncrement);
+            IncreaseScore(m_Session.ScoreIncrement);
         }
 
         protected void IncreaseScore(int amount, bool multiply = true)
         {
-            this.Score += multiply ? amount * this.Multiplier : amount;
+            Score += multiply ? amount * Multiplier : amount;
         }
 
         protected void IncreaseMultiplier()
         {
-            this.Multiplier = (this.Multiplier + 1).Min(this.m_Session.MaxMultiplier);
+            Multiplier = (Multiplier + 1).Min(m_Session.MaxMultiplier);
         }
 
         protected void DecreaseMultiplier(int amount)
         {
-            this.Multiplier = (this.Multiplier - amount).Max(this.m_Session.Multiplier);
+            Multiplier = (Multiplier - amount).Max(m_Session.Multiplier);
         }
 
         protected void PlayTextFeedback(MinigameSuccess success)
         {
-            if (this.m_TextEffects != null)
-                this.m_TextEffects.PlayFx(this.m_Session.Type, success);
+            if (m_TextEffects != null)
+                m_TextEffects.PlayFx(m_Session.Type, success);
         }
         #endregion
     }

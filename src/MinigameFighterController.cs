@@ -28,34 +28,34 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Initialise(Animator partner, bool isProp)
         {
-            this.m_Partner = partner;
-            this.m_PartnerIsProp = isProp;
+            m_Partner = partner;
+            m_PartnerIsProp = isProp;
         }
 
         public void SetSession(MinigameSession session)
         {
-            this.m_SuccessEmote = session.SuccessEmote;
-            this.m_FailEmote = session.FailEmote;
+            m_SuccessEmote = session.SuccessEmote;
+            m_FailEmote = session.FailEmote;
         }
 
         public void PlaySuccess(Action callback)
         {
-            this.Play(this.m_SuccessEmote, true, callback);
+            Play(m_SuccessEmote, true, callback);
         }
 
         public void PlayFail(Action callback)
         {
-            this.Play(this.m_FailEmote, !this.m_PartnerIsProp, callback);
+            Play(m_FailEmote, !m_PartnerIsProp, callback);
         }
 
         private void Play(string emote, bool partner, Action callback)
         {
             if (!string.IsNullOrEmpty(emote))
             {
-                if (this.m_Animator != null)
-                    this.m_Animator.SetTrigger(emote);
-                if (partner && this.m_Partner != null)
-                    this.m_Partner.SetTrigger(emote);
+                if (m_Animator != null)
+                    m_Animator.SetTrigger(emote);
+                if (partner && m_Partner != null)
+                    m_Partner.SetTrigger(emote);
             }
             this.WaitFor(EmoteTime, callback);
         }

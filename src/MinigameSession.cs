@@ -17,7 +17,7 @@ namespace LanbeTia.Unity.Mmaf
 
         #region Properties
         public MinigameType Type { get; private set; }
-        public FighterInfo Coach { get { return this.m_CoachId == null ? null : Singleton<Data>.Instance.Fighter.GetInfo(this.m_CoachId); } }
+        public FighterInfo Coach { get { return m_CoachId == null ? null : Singleton<Data>.Instance.Fighter.GetInfo(m_CoachId); } }
         public float InitialDelay { get; private set; }
         public float SessionTime { get; private set; }
         public int ScoreIncrement { get; private set; }
@@ -33,32 +33,32 @@ namespace LanbeTia.Unity.Mmaf
         public int GetIntParam(int index, int defaultValue)
         {
             float value;
-            return this.m_Params.TryGetValue(index, out value) ? (int)value : defaultValue;
+            return m_Params.TryGetValue(index, out value) ? (int)value : defaultValue;
         }
 
         public float GetFloatParam(int index, float defaultValue)
         {
             float value;
-            return this.m_Params.TryGetValue(index, out value) ? value : defaultValue;
+            return m_Params.TryGetValue(index, out value) ? value : defaultValue;
         }
 
         public override void Deserialise(JsonObject json)
         {
             base.Deserialise(json);
-            json.Try("type", obj => this.Type = obj.ToEnum<MinigameType>());
-            json.Try("coach", obj => this.m_CoachId = obj.String);
-            json.Try("delay", obj => this.InitialDelay = obj.Float);
-            json.Try("time", obj => this.SessionTime = obj.Float);
-            json.Try("score", obj => this.ScoreIncrement = obj.Int);
-            json.Try("multiplier", obj => this.Multiplier = obj.Int);
-            json.Try("max-multiplier", obj => this.MaxMultiplier = obj.Int);
-            json.Try("success-emote", obj => this.SuccessEmote = obj.String);
-            json.Try("fail-emote", obj => this.FailEmote = obj.String);
+            json.Try("type", obj => Type = obj.ToEnum<MinigameType>());
+            json.Try("coach", obj => m_CoachId = obj.String);
+            json.Try("delay", obj => InitialDelay = obj.Float);
+            json.Try("time", obj => SessionTime = obj.Float);
+            json.Try("score", obj => ScoreIncrement = obj.Int);
+            json.Try("multiplier", obj => Multiplier = obj.Int);
+            json.Try("max-multiplier", obj => MaxMultiplier = obj.Int);
+            json.Try("success-emote", obj => SuccessEmote = obj.String);
+            json.Try("fail-emote", obj => FailEmote = obj.String);
             json.Try("params", obj =>
             {
                 foreach (var pair in obj.Object)
                 {
-                    this.m_Params[int.Parse(pair.Key)] = pair.Value.Float;
+                    m_Params[int.Parse(pair.Key)] = pair.Value.Float;
                 }
             });
         }

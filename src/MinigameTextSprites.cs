@@ -24,7 +24,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The texts for the type and result; empty when there are none.</summary>
         public List<Sprite> GetImages(MinigameType type, MinigameSuccess success)
         {
-            Entry entry = this.m_Entries.Find(e => e.m_Type == type && e.m_Success == success);
+            Entry entry = m_Entries.Find(e => e.m_Type == type && e.m_Success == success);
             return entry == null ? new List<Sprite>() : entry.m_Sprites;
         }
     }

@@ -19,10 +19,10 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Deserialise(JsonObject json)
         {
-            json.Try("name", obj => this.Name = obj.String);
-            json.Try("targets", obj => this.Targets = obj.ToListEnum<BodyPart>());
-            json.Try("category", obj => this.Category = obj.ToEnum<Category>());
-            json.Try("position", obj => this.Position = obj.ToEnum<CagePosition>());
+            json.Try("name", obj => Name = obj.String);
+            json.Try("targets", obj => Targets = obj.ToListEnum<BodyPart>());
+            json.Try("category", obj => Category = obj.ToEnum<Category>());
+            json.Try("position", obj => Position = obj.ToEnum<CagePosition>());
         }
         #endregion
     }

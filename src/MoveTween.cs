@@ -20,26 +20,26 @@ namespace LanbeTia.Unity.Mmaf
         /// </summary>
         public void Initialise(float x)
         {
-            MoveType type = this.transform is RectTransform ? MoveType.Anchor : MoveType.Local;
-            this.Initialise(this.GetPosition(type) + new Vector3(x, 0, 0), type);
+            MoveType type = transform is RectTransform ? MoveType.Anchor : MoveType.Local;
+            Initialise(GetPosition(type) + new Vector3(x, 0, 0), type);
         }
 
         /// <summary>Moves to the position, read in the given space; the start is read here.</summary>
         public void Initialise(Vector3 position, MoveType type)
         {
-            this.m_Type = type;
-            this.m_Start = this.GetPosition(type);
-            this.m_Target = position;
+            m_Type = type;
+            m_Start = GetPosition(type);
+            m_Target = position;
         }
 
         protected override void Step(float t)
         {
-            Vector3 position = Vector3.LerpUnclamped(this.m_Start, this.m_Target, t);
-            switch (this.m_Type)
+            Vector3 position = Vector3.LerpUnclamped(m_Start, m_Target, t);
+            switch (m_Type)
             {
-                case MoveType.World: this.transform.position = position; break;
-                case MoveType.Local: this.transform.localPosition = position; break;
-                default: ((RectTransform)this.transform).anchoredPosition = position; break;
+                case MoveType.World: transform.position = position; break;
+                case MoveType.Local: transform.localPosition = position; break;
+                default: ((RectTransform)transform).anchoredPosition = position; break;
             }
         }
 
@@ -47,9 +47,9 @@ namespace LanbeTia.Unity.Mmaf
         {
             switch (type)
             {
-                case MoveType.World: return this.transform.position;
-                case MoveType.Local: return this.transform.localPosition;
-                default: return ((RectTransform)this.transform).anchoredPosition;
+                case MoveType.World: return transform.position;
+                case MoveType.Local: return transform.localPosition;
+                default: return ((RectTransform)transform).anchoredPosition;
             }
         }
         #endregion

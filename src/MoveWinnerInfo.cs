@@ -10,9 +10,9 @@ namespace LanbeTia.Unity.Mmaf
         public MoveWinnerInfo(ExchangeHolder holder)
         {
             bool offenceWon = holder.Result.GetDefenseDamage() > 0;
-            this.Winner = offenceWon ? holder.Offence : holder.Defence;
-            this.PlayerOffence = holder.PlayerOffence;
-            this.PlayerHasWon = offenceWon == holder.PlayerOffence;
+            Winner = offenceWon ? holder.Offence : holder.Defence;
+            PlayerOffence = holder.PlayerOffence;
+            PlayerHasWon = offenceWon == holder.PlayerOffence;
         }
         #endregion
 

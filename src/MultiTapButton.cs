@@ -23,19 +23,19 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Initialise(Timer timer)
         {
-            this.m_Timer = timer;
+            m_Timer = timer;
         }
 
         public void OnPointerDown(PointerEventData eventData)
         {
-            if (this.m_Timer == null || !this.m_Timer.IsEnabled)
+            if (m_Timer == null || !m_Timer.IsEnabled)
                 return;
 
             GameObject pressed = eventData.pointerPress ?? eventData.pointerEnter;
-            if (pressed != null && pressed != this.gameObject)
-                this.Hit(pressed.transform, eventData.position);
+            if (pressed != null && pressed != gameObject)
+                Hit(pressed.transform, eventData.position);
             else
-                this.Miss();
+                Miss();
         }
         #endregion
     }

@@ -30,9 +30,9 @@ namespace LanbeTia.Unity.Mmaf
 		#region Methods
 		private void Awake()
 		{
-			if (this.m_Mixer != null)
+			if (m_Mixer != null)
 			{
-				this.m_Group = this.m_Mixer.FindMatchingGroups(GroupName)[0];
+				m_Group = m_Mixer.FindMatchingGroups(GroupName)[0];
 			}
 		}
 
@@ -43,13 +43,13 @@ namespace LanbeTia.Unity.Mmaf
 			{
 				screen = MonoSingleton<SceneController>.Instance.Hud.GetType().Name;
 			}
-			this.PlayMusic(FightScreens.Contains(screen) ? "fight" : "menu", callback);
+			PlayMusic(FightScreens.Contains(screen) ? "fight" : "menu", callback);
 		}
 
 		/// <summary>Plays the rewards music, then calls back.</summary>
 		public void RewardsHud(Action callback)
 		{
-			this.PlayMusic("rewards", callback);
+			PlayMusic("rewards", callback);
 		}
 
 		private void PlayMusic(string track, Action callback)
@@ -59,7 +59,7 @@ namespace LanbeTia.Unity.Mmaf
 				if (clip != null && !Audio.Instance.IsPlaying(Audio.Type.Music, clip))
 				{
 					Audio.Instance.FadeAllSounds(Audio.Type.Music, FadeTime);
-					Audio.Instance.AddSound(Audio.Type.Music, clip, this.m_Group);
+					Audio.Instance.AddSound(Audio.Type.Music, clip, m_Group);
 
 					Sound sound = Audio.Instance.GetAudioSound(Audio.Type.Music, clip.name.ToLower());
 					sound.Play(clip, true);

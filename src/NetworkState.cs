@@ -13,7 +13,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public NetworkState()
         {
-            this.AccessToken = string.Empty;
+            AccessToken = string.Empty;
         }
         #endregion
 
@@ -26,33 +26,33 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void SetState(AccountState state)
         {
-            this.State = state;
-            this.Save();
+            State = state;
+            Save();
         }
 
         /// <summary>Starts a session with the token the server gave at login.</summary>
         public void SetToken(string accessToken)
         {
-            this.AccessToken = accessToken;
-            this.LoggedIn = !string.IsNullOrEmpty(accessToken);
-            this.Save();
+            AccessToken = accessToken;
+            LoggedIn = !string.IsNullOrEmpty(accessToken);
+            Save();
         }
 
         /// <summary>Takes over the session of another copy of the account.</summary>
         public void SetTokens(NetworkState other)
         {
-            this.AccessToken = other.AccessToken;
-            this.LoggedIn = other.LoggedIn;
-            this.State = other.State;
-            this.Save();
+            AccessToken = other.AccessToken;
+            LoggedIn = other.LoggedIn;
+            State = other.State;
+            Save();
         }
 
         /// <summary>Ends the session here; the account stays as it is.</summary>
         public void Logout()
         {
-            this.AccessToken = string.Empty;
-            this.LoggedIn = false;
-            this.Save();
+            AccessToken = string.Empty;
+            LoggedIn = false;
+            Save();
         }
 
         /// <summary>Asks the server whether the session is still accepted.</summary>
@@ -65,17 +65,17 @@ namespace LanbeTia.Unity.Mmaf
         {
             return new Dictionary<string, JsonObject>
             {
-                { "s", ((int)this.State).ToJson() },
-                { "t", this.AccessToken.ToJson() },
-                { "l", this.LoggedIn.ToJson() },
+                { "s", ((int)State).ToJson() },
+                { "t", AccessToken.ToJson() },
+                { "l", LoggedIn.ToJson() },
             }.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("s", obj => this.State = obj.ToEnum<AccountState>());
-            json.Try("t", obj => this.AccessToken = obj.String);
-            json.Try("l", obj => this.LoggedIn = obj.Boolean);
+            json.Try("s", obj => State = obj.ToEnum<AccountState>());
+            json.Try("t", obj => AccessToken = obj.String);
+            json.Try("l", obj => LoggedIn = obj.Boolean);
         }
         #endregion
     }

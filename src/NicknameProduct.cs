@@ -8,7 +8,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public NicknameProduct(string id, string name, Cost cost) : base(id, name)
         {
-            this.Cost = cost;
+            Cost = cost;
         }
         #endregion
 

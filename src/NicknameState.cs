@@ -11,18 +11,18 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public NicknameState()
         {
-            this.CurrentName = string.Empty;
-            this.Owned = new List<string>();
+            CurrentName = string.Empty;
+            Owned = new List<string>();
         }
 
         public NicknameState(FighterPreset preset) : this()
         {
-            this.CurrentName = preset.Name;
+            CurrentName = preset.Name;
         }
 
         public NicknameState(FighterInfo info) : this()
         {
-            this.CurrentName = info.Name;
+            CurrentName = info.Name;
         }
         #endregion
 
@@ -36,22 +36,22 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Add(string id)
         {
-            if (!this.Owned.Contains(id))
+            if (!Owned.Contains(id))
             {
-                this.Owned.Add(id);
-                this.Save();
+                Owned.Add(id);
+                Save();
             }
         }
 
         public override JsonObject SerialiseState()
         {
-            return new Dictionary<string, JsonObject> { { "n", this.CurrentName.ToJson() }, { "o", this.Owned.ToJson() } }.ToJson();
+            return new Dictionary<string, JsonObject> { { "n", CurrentName.ToJson() }, { "o", Owned.ToJson() } }.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("n", obj => this.CurrentName = obj.String);
-            json.Try("o", obj => this.Owned = obj.ToListString());
+            json.Try("n", obj => CurrentName = obj.String);
+            json.Try("o", obj => Owned = obj.ToListString());
         }
         #endregion
     }

@@ -17,15 +17,15 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         private void Awake()
         {
-            this.m_Badge = this.transform.FindGameObject("Badge");
-            this.m_TxtCount = this.transform.FindComponent<Text>("Badge/Txt");
+            m_Badge = transform.FindGameObject("Badge");
+            m_TxtCount = transform.FindComponent<Text>("Badge/Txt");
         }
 
         public void SetNotificationCount(int count)
         {
-            this.m_Badge.SetActive(count > 0);
-            if (this.m_TxtCount != null)
-                this.m_TxtCount.text = count.ToString();
+            m_Badge.SetActive(count > 0);
+            if (m_TxtCount != null)
+                m_TxtCount.text = count.ToString();
         }
         #endregion
     }

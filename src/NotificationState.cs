@@ -16,9 +16,9 @@ namespace LanbeTia.Unity.Mmaf
 
         public NotificationState(NotificationType type, DateTime expireTime, int androidId)
         {
-            this.Type = type;
-            this.ExpireTime = expireTime;
-            this.AndroidId = androidId;
+            Type = type;
+            ExpireTime = expireTime;
+            AndroidId = androidId;
         }
         #endregion
 
@@ -33,17 +33,17 @@ namespace LanbeTia.Unity.Mmaf
         {
             return new Dictionary<string, JsonObject>
             {
-                { "t", ((int)this.Type).ToJson() },
-                { "e", this.ExpireTime.ToJson() },
-                { "a", this.AndroidId.ToJson() },
+                { "t", ((int)Type).ToJson() },
+                { "e", ExpireTime.ToJson() },
+                { "a", AndroidId.ToJson() },
             }.ToJson();
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("t", obj => this.Type = obj.ToEnum<NotificationType>());
-            json.Try("e", obj => this.ExpireTime = obj.ToDateTime());
-            json.Try("a", obj => this.AndroidId = obj.Int);
+            json.Try("t", obj => Type = obj.ToEnum<NotificationType>());
+            json.Try("e", obj => ExpireTime = obj.ToDateTime());
+            json.Try("a", obj => AndroidId = obj.Int);
         }
         #endregion
     }

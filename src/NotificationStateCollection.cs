@@ -17,43 +17,43 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public List<NotificationState> GetNotifications()
         {
-            return this.m_Notifications.Clone();
+            return m_Notifications.Clone();
         }
 
         public bool HasNotification(NotificationType type)
         {
-            return this.m_Notifications.Exists(n => n.Type == type);
+            return m_Notifications.Exists(n => n.Type == type);
         }
 
         public void AddNotification(NotificationType type, DateTime expireTime, int androidId)
         {
-            this.m_Notifications.RemoveAll(n => n.Type == type);
-            this.m_Notifications.Add(new NotificationState(type, expireTime, androidId));
+            m_Notifications.RemoveAll(n => n.Type == type);
+            m_Notifications.Add(new NotificationState(type, expireTime, androidId));
         }
 
         public void RemoveNotification(NotificationType type)
         {
-            this.m_Notifications.RemoveAll(n => n.Type == type);
+            m_Notifications.RemoveAll(n => n.Type == type);
         }
 
         public void RemoveExpired()
         {
-            this.m_Notifications.RemoveAll(n => n.ExpireTime <= Game.Time);
+            m_Notifications.RemoveAll(n => n.ExpireTime <= Game.Time);
         }
 
         public void ClearNotifications()
         {
-            this.m_Notifications.Clear();
+            m_Notifications.Clear();
         }
 
         public override JsonObject SerialiseState()
         {
-            return new Dictionary<string, JsonObject> { { "n", this.m_Notifications.ToJson() } }.ToJson();
+            return new Dictionary<string, JsonObject> { { "n", m_Notifications.ToJson() } }.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("n", obj => this.m_Notifications = obj.ToList<NotificationState>());
+            json.Try("n", obj => m_Notifications = obj.ToList<NotificationState>());
         }
         #endregion
     }

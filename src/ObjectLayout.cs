@@ -21,7 +21,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>A cell with the spacing after it.</summary>
         public Vector2 PaddedCell
         {
-            get { return this.m_CellSize + this.m_Spacing; }
+            get { return m_CellSize + m_Spacing; }
         }
         #endregion
 
@@ -29,21 +29,21 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The cells of the grid that holds that many objects: whole lines, at least one.</summary>
         public LayoutGrid GetLayout(int count)
         {
-            int lines = Mathf.Max(1, this.m_Lines);
+            int lines = Mathf.Max(1, m_Lines);
             int length = Mathf.Max(1, Mathf.CeilToInt(count / (float)lines));
-            bool vertical = this.m_Direction == ScrollDirection.Vertical;
+            bool vertical = m_Direction == ScrollDirection.Vertical;
             var grid = vertical ? new Vector2(lines, length) : new Vector2(length, lines);
             var positions = new List<Rect>();
-            Vector2 padded = this.PaddedCell;
+            Vector2 padded = PaddedCell;
 
             for (int i = 0; i < lines * length; i++)
             {
                 int column = vertical ? i % lines : i / lines;
                 int row = vertical ? i / lines : i % lines;
-                positions.Add(new Rect(column * padded.x, -row * padded.y, this.m_CellSize.x, this.m_CellSize.y));
+                positions.Add(new Rect(column * padded.x, -row * padded.y, m_CellSize.x, m_CellSize.y));
             }
 
-            return new LayoutGrid(positions, grid, Vector2.Scale(grid, padded) - this.m_Spacing);
+            return new LayoutGrid(positions, grid, Vector2.Scale(grid, padded) - m_Spacing);
         }
         #endregion
     }

@@ -10,7 +10,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         private void Awake()
         {
-            DontDestroyOnLoad(this.gameObject);
+            DontDestroyOnLoad(gameObject);
         }
         #endregion
     }

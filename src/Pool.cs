@@ -23,41 +23,41 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>A free object, preferably one last used for that data type; null when all are out.</summary>
         public GameObject GetNext(Type type)
         {
-            int index = this.m_Free.FindIndex(f => f.Key == type);
+            int index = m_Free.FindIndex(f => f.Key == type);
             if (index < 0)
-                index = this.m_Free.Count - 1;
+                index = m_Free.Count - 1;
 
             if (index >= 0)
             {
-                GameObject go = this.m_Free[index].Value;
-                this.m_Free.RemoveAt(index);
+                GameObject go = m_Free[index].Value;
+                m_Free.RemoveAt(index);
                 return go;
             }
 
-            if (this.m_Size > 0 && this.m_All.Count >= this.m_Size)
+            if (m_Size > 0 && m_All.Count >= m_Size)
                 return null;
 
-            GameObject clone = Utilities.Clone(this.m_Prefab, this.transform);
-            this.m_All.Add(clone);
+            GameObject clone = Utilities.Clone(m_Prefab, transform);
+            m_All.Add(clone);
             return clone;
         }
 
         /// <summary>Takes the object back, hidden under the pool.</summary>
         public void Return(GameObject go, Type type)
         {
-            if (go == null || this.m_Free.Exists(f => f.Value == go))
+            if (go == null || m_Free.Exists(f => f.Value == go))
                 return;
 
             go.SetActive(false);
-            go.transform.SetParent(this.transform, false);
-            this.m_Free.Add(new KeyValuePair<Type, GameObject>(type, go));
+            go.transform.SetParent(transform, false);
+            m_Free.Add(new KeyValuePair<Type, GameObject>(type, go));
         }
 
         /// <summary>Every object the pool has made, in or out.</summary>
         public List<GameObject> GetAll()
         {
-            this.m_All.RemoveAll(go => go == null);
-            return new List<GameObject>(this.m_All);
+            m_All.RemoveAll(go => go == null);
+            return new List<GameObject>(m_All);
         }
         #endregion
     }

@@ -19,7 +19,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The reward that the prize gives.</summary>
         public Reward Reward
         {
-            get { return string.IsNullOrEmpty(this.Value) ? new Reward(this.Type, this.Amount) : new Reward(this.Type, this.Value); }
+            get { return string.IsNullOrEmpty(Value) ? new Reward(Type, Amount) : new Reward(Type, Value); }
         }
         #endregion
 
@@ -30,11 +30,11 @@ namespace LanbeTia.Unity.Mmaf
             json.Try("type", obj =>
             {
                 typed = Utilities.IsEnum<RewardType>(obj.String);
-                this.Type = typed ? obj.String.ParseEnum<RewardType>() : this.Type;
+                Type = typed ? obj.String.ParseEnum<RewardType>() : Type;
             });
-            json.Try("amount", obj => this.Amount = obj.ParseInt());
-            json.Try("value", obj => this.Value = obj.String);
-            this.IsValid = typed && (this.Amount > 0 || !string.IsNullOrEmpty(this.Value));
+            json.Try("amount", obj => Amount = obj.ParseInt());
+            json.Try("value", obj => Value = obj.String);
+            IsValid = typed && (Amount > 0 || !string.IsNullOrEmpty(Value));
         }
         #endregion
     }

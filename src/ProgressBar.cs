@@ -21,7 +21,7 @@ namespace LanbeTia.Unity.Mmaf
 
         public float Max
         {
-            get { return this.m_Max; }
+            get { return m_Max; }
         }
         #endregion
 
@@ -32,24 +32,24 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         protected virtual void Awake()
         {
-            this.m_ImgFill = this.transform.FindComponent<Image>("ImgFill");
+            m_ImgFill = transform.FindComponent<Image>("ImgFill");
         }
 
         public void SetMax(float max)
         {
-            this.m_Max = max;
-            this.SetValue(this.Value);
+            m_Max = max;
+            SetValue(Value);
         }
 
         /// <summary>Moves the bar to the value over the duration (at once for none or while hidden), after the delay.</summary>
         public void IncreaseTo(float value, float duration = 1f, float delay = 0f, Action callback = null)
         {
             this.StopAllTweens();
-            this.m_Target = value;
+            m_Target = value;
 
-            if ((duration <= 0f && delay <= 0f) || !this.isActiveAndEnabled)
+            if ((duration <= 0f && delay <= 0f) || !isActiveAndEnabled)
             {
-                this.SetValue(value);
+                SetValue(value);
                 callback.AttemptInvoke();
                 return;
             }
@@ -57,22 +57,22 @@ namespace LanbeTia.Unity.Mmaf
             this.WaitFor(delay, () =>
             {
                 var tween = this.Create<ValueTween>(duration, callback);
-                tween.Initialise(this.Value, value, this.SetValue);
+                tween.Initialise(Value, value, SetValue);
             });
         }
 
         /// <summary>Moves the bar on by the amount from where it is heading.</summary>
         public void IncreaseBy(float amount, float duration, float delay, Action callback)
         {
-            this.IncreaseTo(this.m_Target + amount, duration, delay, callback);
+            IncreaseTo(m_Target + amount, duration, delay, callback);
         }
 
         private void SetValue(float value)
         {
-            this.Value = value;
-            if (this.m_ImgFill != null)
-                this.m_ImgFill.fillAmount = this.m_Max > 0f ? Mathf.Clamp01(value / this.m_Max) : 0f;
-            this.UpdatedValue(value);
+            Value = value;
+            if (m_ImgFill != null)
+                m_ImgFill.fillAmount = m_Max > 0f ? Mathf.Clamp01(value / m_Max) : 0f;
+            UpdatedValue(value);
         }
         #endregion
     }

@@ -18,21 +18,21 @@ namespace LanbeTia.Unity.Mmaf
         protected override void Awake()
         {
             base.Awake();
-            this.m_Txt = this.transform.FindComponent<Text>("Txt");
-            this.m_Full = this.transform.FindGameObject("Max");
+            m_Txt = transform.FindComponent<Text>("Txt");
+            m_Full = transform.FindGameObject("Max");
         }
 
         /// <summary>Moves the bar to the energy held, out of the fighters' maximum.</summary>
         public void UpdateToCurrent(CurrencyState state)
         {
             int max = Data.Instance.Fighter.MaxEnergy;
-            this.SetMax(max);
-            this.IncreaseTo(state.Current);
+            SetMax(max);
+            IncreaseTo(state.Current);
 
-            if (this.m_Txt != null)
-                this.m_Txt.text = state.Current + "/" + max;
-            if (this.m_Full != null)
-                this.m_Full.SetActive(state.Current >= max);
+            if (m_Txt != null)
+                m_Txt.text = state.Current + "/" + max;
+            if (m_Full != null)
+                m_Full.SetActive(state.Current >= max);
         }
         #endregion
     }

@@ -12,8 +12,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public Quest()
         {
-            this.Target = 1;
-            this.Rewards = new List<Reward>();
+            Target = 1;
+            Rewards = new List<Reward>();
         }
         #endregion
 
@@ -26,48 +26,48 @@ namespace LanbeTia.Unity.Mmaf
 
         /// <summary>The game-state count the quest follows (see <see cref="QuestTracker"/>).</summary>
         public string Stat { get; private set; }
-        public bool IsComplete { get { return this.Progress >= this.Target; } }
+        public bool IsComplete { get { return Progress >= Target; } }
         #endregion
 
         #region Methods
         /// <summary>Marks the quest claimed; its rewards are given by whoever shows them.</summary>
         public void Claim()
         {
-            this.IsClaimed = true;
+            IsClaimed = true;
             GameState.SaveToCache(false);
         }
 
         /// <summary>Sets the progress from the followed count.</summary>
         public void Track(int value)
         {
-            this.Progress = value;
+            Progress = value;
         }
 
         public JsonObject Serialise()
         {
             return new Dictionary<string, JsonObject>
             {
-                { "id", this.m_Id.ToJson() },
-                { "name", this.m_Name.ToJson() },
-                { "rewards", this.Rewards.Extract(r => new Dictionary<string, JsonObject> { { "id", r.Id.ToJson() }, { "type", r.Type.ToString().ToJson() }, { "value", r.Value.ToJson() } }.ToJson()).ToJson() },
-                { "p", this.Progress.ToJson() },
-                { "t", this.Target.ToJson() },
-                { "vip", this.IsVip.ToJson() },
-                { "c", this.IsClaimed.ToJson() },
-                { "stat", this.Stat.ToJson() },
+                { "id", m_Id.ToJson() },
+                { "name", m_Name.ToJson() },
+                { "rewards", Rewards.Extract(r => new Dictionary<string, JsonObject> { { "id", r.Id.ToJson() }, { "type", r.Type.ToString().ToJson() }, { "value", r.Value.ToJson() } }.ToJson()).ToJson() },
+                { "p", Progress.ToJson() },
+                { "t", Target.ToJson() },
+                { "vip", IsVip.ToJson() },
+                { "c", IsClaimed.ToJson() },
+                { "stat", Stat.ToJson() },
             }.ToJson();
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("name", obj => this.m_Name = obj.String);
-            json.Try("rewards", obj => this.Rewards = obj.ToList<Reward>());
-            json.Try("p", obj => this.Progress = obj.Int);
-            json.Try("t", obj => this.Target = obj.Int);
-            json.Try("vip", obj => this.IsVip = obj.Boolean);
-            json.Try("c", obj => this.IsClaimed = obj.Boolean);
-            json.Try("stat", obj => this.Stat = obj.String);
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("name", obj => m_Name = obj.String);
+            json.Try("rewards", obj => Rewards = obj.ToList<Reward>());
+            json.Try("p", obj => Progress = obj.Int);
+            json.Try("t", obj => Target = obj.Int);
+            json.Try("vip", obj => IsVip = obj.Boolean);
+            json.Try("c", obj => IsClaimed = obj.Boolean);
+            json.Try("stat", obj => Stat = obj.String);
         }
         #endregion
     }

@@ -9,8 +9,8 @@ namespace LanbeTia.Unity.Mmaf
         public void Initialise(bool promoted)
         {
             string key = promoted ? "ranking-league-up" : "ranking-league-down";
-            this.SetTitle(key);
-            this.SetText(key);
+            SetTitle(key);
+            SetText(key);
         }
         #endregion
     }

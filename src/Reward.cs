@@ -12,20 +12,20 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public Reward()
         {
-            this.ShowTitle = true;
-            this.Location = RewardLocation.Misc;
+            ShowTitle = true;
+            Location = RewardLocation.Misc;
         }
 
         public Reward(RewardType type, int amount) : this()
         {
-            this.Type = type;
-            this.Value = amount.ToString();
+            Type = type;
+            Value = amount.ToString();
         }
 
         public Reward(RewardType type, string value) : this()
         {
-            this.Type = type;
-            this.Value = value;
+            Type = type;
+            Value = value;
         }
         #endregion
 
@@ -42,35 +42,35 @@ namespace LanbeTia.Unity.Mmaf
         public RewardLocation Location { get; set; }
 
         /// <summary>The amount as text, or the item's id.</summary>
-        public string Summary { get { return this.Value; } }
+        public string Summary { get { return Value; } }
         #endregion
 
         #region Methods
         public int GetInt()
         {
             int amount;
-            return int.TryParse(this.Value, out amount) ? amount : 0;
+            return int.TryParse(Value, out amount) ? amount : 0;
         }
 
         /// <summary>Soft and hard currency and energy are currencies.</summary>
         public bool IsCurrency()
         {
-            return this.Type == RewardType.Soft || this.Type == RewardType.Hard || this.Type == RewardType.Energy;
+            return Type == RewardType.Soft || Type == RewardType.Hard || Type == RewardType.Energy;
         }
 
         public CurrencyType GetCurrencyType()
         {
-            if (!this.IsCurrency())
+            if (!IsCurrency())
             {
-                throw new InvalidOperationException(this.Type + " is not a currency.");
+                throw new InvalidOperationException(Type + " is not a currency.");
             }
-            return (CurrencyType)(int)this.Type;
+            return (CurrencyType)(int)Type;
         }
 
         /// <summary>Gives the reward to the current user and fighter.</summary>
         public void Award()
         {
-            this.Award(GameState.User, GameState.Fighter);
+            Award(GameState.User, GameState.Fighter);
         }
 
         /// <summary>
@@ -79,20 +79,20 @@ namespace LanbeTia.Unity.Mmaf
         /// </summary>
         public void Award(UserProfile user, FighterProfile fighter)
         {
-            switch (this.Type)
+            switch (Type)
             {
-                case RewardType.Soft: user.Soft.Add(this.GetInt()); break;
-                case RewardType.Hard: user.Hard.Add(this.GetInt()); break;
-                case RewardType.Energy: fighter.Energy.Add(this.GetInt()); break;
+                case RewardType.Soft: user.Soft.Add(GetInt()); break;
+                case RewardType.Hard: user.Hard.Add(GetInt()); break;
+                case RewardType.Energy: fighter.Energy.Add(GetInt()); break;
                 case RewardType.MaxEnergy:
                 case RewardType.MaxHealth:
-                case RewardType.MaxStamina: fighter.State.AddMax(this.Type, this.GetInt()); break;
-                case RewardType.Move: fighter.Skills.Add(this.Value); break;
-                case RewardType.Nickname: fighter.Nickname.Add(this.Value); break;
-                case RewardType.Equipment: fighter.Equipment.Add(this.Value); break;
-                case RewardType.DisciplineRank: fighter.Training.RankUp(this.Value.ParseEnum<Discipline>(true)); break;
+                case RewardType.MaxStamina: fighter.State.AddMax(Type, GetInt()); break;
+                case RewardType.Move: fighter.Skills.Add(Value); break;
+                case RewardType.Nickname: fighter.Nickname.Add(Value); break;
+                case RewardType.Equipment: fighter.Equipment.Add(Value); break;
+                case RewardType.DisciplineRank: fighter.Training.RankUp(Value.ParseEnum<Discipline>(true)); break;
                 case RewardType.Bundle:
-                    foreach (string id in this.Value.Split(','))
+                    foreach (string id in Value.Split(','))
                     {
                         Data.Instance.Rewards.GetReward(id.Trim()).Award(user, fighter);
                     }
@@ -102,17 +102,17 @@ namespace LanbeTia.Unity.Mmaf
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("type", obj => this.Type = obj.ToEnum<RewardType>());
-            json.Try("value", obj => this.Value = obj.String, "amount");
-            json.Try("user", obj => this.IsUserLevel = obj.Boolean);
-            json.Try("title", obj => this.ShowTitle = obj.Boolean);
-            json.Try("location", obj => this.Location = obj.ToEnum<RewardLocation>());
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("type", obj => Type = obj.ToEnum<RewardType>());
+            json.Try("value", obj => Value = obj.String, "amount");
+            json.Try("user", obj => IsUserLevel = obj.Boolean);
+            json.Try("title", obj => ShowTitle = obj.Boolean);
+            json.Try("location", obj => Location = obj.ToEnum<RewardLocation>());
         }
 
         public override string ToString()
         {
-            return this.Type + ":" + this.Value;
+            return Type + ":" + Value;
         }
         #endregion
     }

@@ -16,12 +16,12 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The reward of that id, or null.</summary>
         public Reward GetReward(string id)
         {
-            return this.m_Rewards.FindById(id);
+            return m_Rewards.FindById(id);
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("rewards", obj => this.m_Rewards = obj.ToList<Reward>());
+            json.Try("rewards", obj => m_Rewards = obj.ToList<Reward>());
         }
         #endregion
     }

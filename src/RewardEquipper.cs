@@ -17,33 +17,33 @@ namespace LanbeTia.Unity.Mmaf
 		#region Methods
 		private void Awake()
 		{
-			this.m_Animator = this.gameObject.ForceComponent<Animator>();
+			m_Animator = gameObject.ForceComponent<Animator>();
 		}
 
 		/// <summary>Replaces the equipment worn with the variant's, then calls back with the animator.</summary>
 		public void Equip(RuntimeAnimatorController controller, EquippableVariant variant, Action<Animator> callback)
 		{
-			this.m_Animator.runtimeAnimatorController = controller;
-			if (this.m_Equipment != null)
+			m_Animator.runtimeAnimatorController = controller;
+			if (m_Equipment != null)
 			{
-				Destroy(this.m_Equipment);
+				Destroy(m_Equipment);
 			}
 
 			Assets.LoadAsset<GameObject>(this, "equipment", "equipment/" + variant.Id + ".prefab", (GameObject prefab) =>
 			{
 				if (prefab != null)
 				{
-					this.m_Equipment = Utilities.Clone(prefab, this.transform);
-					this.m_Equipment.SetLayerRecursively(this.gameObject.layer);
+					m_Equipment = Utilities.Clone(prefab, transform);
+					m_Equipment.SetLayerRecursively(gameObject.layer);
 				}
-				callback.AttemptInvoke(this.m_Animator);
+				callback.AttemptInvoke(m_Animator);
 			});
 		}
 
 		/// <summary>Puts the model and its equipment on the layer.</summary>
 		public void SetLayer(int layer)
 		{
-			this.gameObject.SetLayerRecursively(layer);
+			gameObject.SetLayerRecursively(layer);
 		}
 		#endregion
 	}

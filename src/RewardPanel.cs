@@ -21,11 +21,11 @@ namespace LanbeTia.Unity.Mmaf
         {
             bool isCurrency = reward.IsCurrency();
 
-            if (this.m_ImgIcon != null && isCurrency && this.m_CurrencyIcons != null)
-                this.m_ImgIcon.sprite = this.m_CurrencyIcons.GetImage(reward.GetCurrencyType());
+            if (m_ImgIcon != null && isCurrency && m_CurrencyIcons != null)
+                m_ImgIcon.sprite = m_CurrencyIcons.GetImage(reward.GetCurrencyType());
 
-            if (this.m_TxtAmount != null)
-                this.m_TxtAmount.text = isCurrency ? reward.GetInt().ToString("N0") : reward.Summary;
+            if (m_TxtAmount != null)
+                m_TxtAmount.text = isCurrency ? reward.GetInt().ToString("N0") : reward.Summary;
 
             callback.AttemptInvoke();
         }

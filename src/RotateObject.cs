@@ -17,18 +17,18 @@ namespace LanbeTia.Unity.Mmaf
 		#region Methods
 		private void Awake()
 		{
-			this.m_StartRotation = this.transform.localRotation;
+			m_StartRotation = transform.localRotation;
 		}
 
 		private void Update()
 		{
-			this.transform.Rotate(this.m_Speed * Time.deltaTime);
+			transform.Rotate(m_Speed * Time.deltaTime);
 		}
 
 		/// <summary>Turns the object back to the rotation it started with.</summary>
 		public void ResetRotation()
 		{
-			this.transform.localRotation = this.m_StartRotation;
+			transform.localRotation = m_StartRotation;
 		}
 		#endregion
 	}

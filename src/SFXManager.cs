@@ -29,9 +29,9 @@ namespace LanbeTia.Unity.Mmaf
 		#region Unity Methods
 		private void Awake()
 		{
-			if (this.m_Mixer != null)
+			if (m_Mixer != null)
 			{
-				this.m_Group = this.m_Mixer.FindMatchingGroups(GroupName)[0];
+				m_Group = m_Mixer.FindMatchingGroups(GroupName)[0];
 			}
 		}
 		#endregion
@@ -39,7 +39,7 @@ namespace LanbeTia.Unity.Mmaf
 		#region Buttons and UI
 		public void PreloadClip(ButtonSfx sfx, Action callback)
 		{
-			this.LoadClip(GetClipName(sfx), (AudioClip clip) => callback.AttemptInvoke());
+			LoadClip(GetClipName(sfx), (AudioClip clip) => callback.AttemptInvoke());
 		}
 
 		/// <summary>None plays nothing.</summary>
@@ -47,7 +47,7 @@ namespace LanbeTia.Unity.Mmaf
 		{
 			if (sfx != ButtonSfx.None)
 			{
-				this.Play(GetClipName(sfx), false);
+				Play(GetClipName(sfx), false);
 			}
 		}
 
@@ -56,45 +56,45 @@ namespace LanbeTia.Unity.Mmaf
 		{
 			if (sfx != UISfx.None)
 			{
-				this.Play(GetClipName(sfx), sfx == UISfx.Xp);
+				Play(GetClipName(sfx), sfx == UISfx.Xp);
 			}
 		}
 
 		public void StopXpCounter()
 		{
-			this.Stop(GetClipName(UISfx.Xp));
+			Stop(GetClipName(UISfx.Xp));
 		}
 		#endregion
 
 		#region Minigames
 		public void CorrectBig()
 		{
-			this.Play("minigame_correct_big", false);
+			Play("minigame_correct_big", false);
 		}
 
 		public void IncorrectBig()
 		{
-			this.Play("minigame_incorrect_big", false);
+			Play("minigame_incorrect_big", false);
 		}
 
 		public void PunchBag()
 		{
-			this.Play("minigame_punch_bag", false);
+			Play("minigame_punch_bag", false);
 		}
 
 		public void TapFill()
 		{
-			this.Play("minigame_tap_fill", false);
+			Play("minigame_tap_fill", false);
 		}
 
 		public void CircleTimer()
 		{
-			this.Play(CircleTimerClip, false);
+			Play(CircleTimerClip, false);
 		}
 
 		public void StopCircleTimer()
 		{
-			this.Stop(CircleTimerClip);
+			Stop(CircleTimerClip);
 		}
 		#endregion
 
@@ -113,13 +113,13 @@ namespace LanbeTia.Unity.Mmaf
 		{
 			if (loop)
 			{
-				this.m_Loops.Add(clipName);
+				m_Loops.Add(clipName);
 			}
-			this.LoadClip(clipName, (AudioClip clip) =>
+			LoadClip(clipName, (AudioClip clip) =>
 			{
-				if (!loop || this.m_Loops.Contains(clipName))
+				if (!loop || m_Loops.Contains(clipName))
 				{
-					Audio.Instance.SFX(clip, loop, this.m_Group);
+					Audio.Instance.SFX(clip, loop, m_Group);
 				}
 			});
 		}
@@ -127,7 +127,7 @@ namespace LanbeTia.Unity.Mmaf
 		/// <summary>Stops every copy of the clip playing, and a loop of it still loading.</summary>
 		private void Stop(string clipName)
 		{
-			this.m_Loops.Remove(clipName);
+			m_Loops.Remove(clipName);
 			Audio.Instance.DeleteAllSounds(Audio.Type.SFX, clipName);
 		}
 
@@ -135,7 +135,7 @@ namespace LanbeTia.Unity.Mmaf
 		private void LoadClip(string clipName, Action<AudioClip> callback)
 		{
 			AudioClip clip;
-			if (this.m_Clips.TryGetValue(clipName, out clip))
+			if (m_Clips.TryGetValue(clipName, out clip))
 			{
 				callback(clip);
 				return;
@@ -144,7 +144,7 @@ namespace LanbeTia.Unity.Mmaf
 			{
 				if (loaded != null)
 				{
-					this.m_Clips[clipName] = loaded;
+					m_Clips[clipName] = loaded;
 				}
 				callback(loaded);
 			});

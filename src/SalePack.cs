@@ -18,15 +18,15 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The currency that the pack's reward gives.</summary>
         public CurrencyType GetMainType()
         {
-            return this.Reward.GetCurrencyType();
+            return Reward.GetCurrencyType();
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("name", obj => this.m_Name = obj.String);
-            json.Try("reward", obj => this.Reward = Data.Instance.Rewards.GetReward(obj.String));
-            json.Try("incentive", obj => this.IsIncentive = obj.Boolean);
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("name", obj => m_Name = obj.String);
+            json.Try("reward", obj => Reward = Data.Instance.Rewards.GetReward(obj.String));
+            json.Try("incentive", obj => IsIncentive = obj.Boolean);
         }
         #endregion
     }

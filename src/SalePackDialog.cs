@@ -12,9 +12,9 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Initialise(SalePack pack)
         {
-            this.Pack = pack;
-            if (this.m_TxtTitle != null)
-                this.ForceTitle(pack.Name);
+            Pack = pack;
+            if (m_TxtTitle != null)
+                ForceTitle(pack.Name);
         }
         #endregion
     }

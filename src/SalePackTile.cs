@@ -16,21 +16,21 @@ namespace LanbeTia.Unity.Mmaf
         protected override void Awaken()
         {
             base.Awaken();
-            this.m_TxtName = this.m_Transform.FindComponent<Text>("TxtName");
-            this.m_TxtReward = this.m_Transform.FindComponent<Text>("TxtReward");
+            m_TxtName = m_Transform.FindComponent<Text>("TxtName");
+            m_TxtReward = m_Transform.FindComponent<Text>("TxtReward");
         }
 
         /// <summary>Shows the pack.</summary>
         public void Initialise(SalePack pack)
         {
-            this.gameObject.SetActive(true);
-            this.Initialise(pack, 0);
+            gameObject.SetActive(true);
+            Initialise(pack, 0);
         }
 
         protected override void PopulateWith(SalePack data)
         {
-            if (this.m_TxtName != null) { this.m_TxtName.text = data.Name; }
-            if (this.m_TxtReward != null && data.Reward != null) { this.m_TxtReward.text = data.Reward.Summary; }
+            if (m_TxtName != null) { m_TxtName.text = data.Name; }
+            if (m_TxtReward != null && data.Reward != null) { m_TxtReward.text = data.Reward.Summary; }
         }
         #endregion
     }

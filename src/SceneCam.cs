@@ -16,19 +16,19 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void SetPosition(Vector3 position)
         {
-            this.m_Position = position;
+            m_Position = position;
         }
 
         public void SetLookAt(Vector3 lookAt)
         {
-            this.m_LookAt = lookAt;
+            m_LookAt = lookAt;
         }
 
         private void LateUpdate()
         {
-            this.transform.position = this.m_Position;
-            if (this.m_LookAt != this.m_Position)
-                this.transform.LookAt(this.m_LookAt);
+            transform.position = m_Position;
+            if (m_LookAt != m_Position)
+                transform.LookAt(m_LookAt);
         }
         #endregion
     }

@@ -32,7 +32,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The name of the screen the current one was reached from (null at the first).</summary>
         public string PreviousHud
         {
-            get { return this.m_History.Count > 0 ? this.m_History[this.m_History.Count - 1] : null; }
+            get { return m_History.Count > 0 ? m_History[m_History.Count - 1] : null; }
         }
         #endregion
 
@@ -45,27 +45,27 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Finds the environment the first scene holds.</summary>
         public void Initialise()
         {
-            if (this.Environment == null)
-                this.Environment = FindObjectOfType<EnvironmentController>();
+            if (Environment == null)
+                Environment = FindObjectOfType<EnvironmentController>();
         }
 
         /// <summary>Takes the screen the first scene holds as the current one.</summary>
         public void Initialise(HudController hud)
         {
-            this.Hud = hud;
+            Hud = hud;
         }
 
         public T GetEnvironment<T>() where T : EnvironmentController
         {
-            return this.Environment as T;
+            return Environment as T;
         }
 
         /// <summary>Shows or hides the current screen's canvases.</summary>
         public void ToggleHud(bool state)
         {
-            if (this.Hud != null)
+            if (Hud != null)
             {
-                foreach (Canvas canvas in this.Hud.GetComponentsInChildren<Canvas>(true))
+                foreach (Canvas canvas in Hud.GetComponentsInChildren<Canvas>(true))
                     canvas.enabled = state;
             }
         }
@@ -87,24 +87,24 @@ namespace LanbeTia.Unity.Mmaf
             var dialogger = CanvasSingleton<Dialogger>.Instance;
             dialogger.PurgeDialogs();
 
-            if (this.Hud != null)
+            if (Hud != null)
             {
                 // Going back to the screen before drops it from the history.
-                if (direction == TransitionDirection.Backward && screen == this.PreviousHud)
-                    this.m_History.RemoveAt(this.m_History.Count - 1);
+                if (direction == TransitionDirection.Backward && screen == PreviousHud)
+                    m_History.RemoveAt(m_History.Count - 1);
                 else
-                    this.m_History.Add(this.Hud.GetType().Name);
-                Destroy(this.Hud.gameObject);
+                    m_History.Add(Hud.GetType().Name);
+                Destroy(Hud.gameObject);
             }
 
             var hud = Utilities.Clone<HudController>(prefab);
             hud.name = prefab.name;
             hud.SetEntranceDirection(direction);
-            this.Hud = hud;
+            Hud = hud;
 
-            if (camera != null && this.Environment != null)
+            if (camera != null && Environment != null)
             {
-                Transform point = this.Environment.transform.Find(camera);
+                Transform point = Environment.transform.Find(camera);
                 if (point != null)
                     MonoSingleton<CameraMan>.Instance.MoveTo(point);
             }
@@ -124,18 +124,18 @@ namespace LanbeTia.Unity.Mmaf
         /// </summary>
         internal void LoadEnvironment(string scene, Action callback)
         {
-            EnvironmentController previous = this.Environment;
+            EnvironmentController previous = Environment;
             if (previous != null)
                 Destroy(previous.gameObject);
 
             SceneManager.LoadScene(scene, LoadSceneMode.Additive);
-            this.Environment = Array.Find(FindObjectsOfType<EnvironmentController>(), e => e != previous);
+            Environment = Array.Find(FindObjectsOfType<EnvironmentController>(), e => e != previous);
 
-            if (this.Environment == null)
+            if (Environment == null)
             {
                 GameObject prefab = Resources.Load<GameObject>(scene);
                 if (prefab != null)
-                    this.Environment = Utilities.Clone<EnvironmentController>(prefab);
+                    Environment = Utilities.Clone<EnvironmentController>(prefab);
             }
 
             this.WaitForFrame(callback);

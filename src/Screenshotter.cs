@@ -19,7 +19,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Loads the mugshot of the current fighter.</summary>
         public void LoadMugshot(Action<Sprite> callback)
         {
-            this.LoadMugshot(GameState.Fighter.Id, callback);
+            LoadMugshot(GameState.Fighter.Id, callback);
         }
 
         /// <summary>Loads the fighter's mugshot; null when there is none.</summary>

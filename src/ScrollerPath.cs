@@ -23,23 +23,23 @@ namespace LanbeTia.Unity.Mmaf
         public float GetDuration()
         {
             float length = 0f;
-            for (int i = 1; i < this.transform.childCount; i++)
-                length += Vector3.Distance(this.transform.GetChild(i - 1).position, this.transform.GetChild(i).position);
+            for (int i = 1; i < transform.childCount; i++)
+                length += Vector3.Distance(transform.GetChild(i - 1).position, transform.GetChild(i).position);
             return length;
         }
 
         /// <summary>The point at that distance along the path (clamped to its ends).</summary>
         public PathPoint Sample(float t)
         {
-            Transform from = this.transform.GetChild(0);
+            Transform from = transform.GetChild(0);
             Transform to = from;
             float lerp = 0f;
 
-            for (int i = 1; i < this.transform.childCount; i++)
+            for (int i = 1; i < transform.childCount; i++)
             {
-                to = this.transform.GetChild(i);
+                to = transform.GetChild(i);
                 float length = Vector3.Distance(from.position, to.position);
-                if (t <= length || i == this.transform.childCount - 1)
+                if (t <= length || i == transform.childCount - 1)
                 {
                     lerp = length > 0f ? Mathf.Clamp01(t / length) : 1f;
                     break;

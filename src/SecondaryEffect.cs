@@ -17,9 +17,9 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Deserialise(JsonObject json)
         {
-            json.Try("type", obj => this.Attribute = obj.ToEnum<SecondaryType>());
-            json.Try("v1", obj => this.Value1 = obj.Int);
-            json.Try("v2", obj => this.Value2 = obj.Int);
+            json.Try("type", obj => Attribute = obj.ToEnum<SecondaryType>());
+            json.Try("v1", obj => Value1 = obj.Int);
+            json.Try("v2", obj => Value2 = obj.Int);
         }
         #endregion
     }

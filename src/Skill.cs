@@ -14,7 +14,7 @@ namespace LanbeTia.Unity.Mmaf
         #endregion
 
         #region Properties
-        public string Id { get { return this.m_SkillId + "-" + this.m_Level; } }
+        public string Id { get { return m_SkillId + "-" + m_Level; } }
         public Move Move { get; private set; } = new Move();
         public int Value { get; private set; }
         public int Stamina { get; private set; }
@@ -24,32 +24,32 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public bool HasTarget(BodyPart part)
         {
-            return this.Move.Targets.Contains(part);
+            return Move.Targets.Contains(part);
         }
 
         public bool HasActiveSecondary()
         {
-            return this.Secondary.Attribute != SecondaryType.None;
+            return Secondary.Attribute != SecondaryType.None;
         }
 
         public int GetCurrentLevel()
         {
-            return this.m_Level;
+            return m_Level;
         }
 
         public void SetLevel(int level)
         {
-            this.m_Level = level;
+            m_Level = level;
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_SkillId = obj.String);
-            json.Try("level", obj => this.m_Level = obj.Int);
-            json.Try("value", obj => this.Value = obj.Int);
-            json.Try("stamina", obj => this.Stamina = obj.Int);
-            json.Try("secondary", obj => this.Secondary = obj.To<SecondaryEffect>());
-            this.Move = json.To<Move>();
+            json.Try("id", obj => m_SkillId = obj.String);
+            json.Try("level", obj => m_Level = obj.Int);
+            json.Try("value", obj => Value = obj.Int);
+            json.Try("stamina", obj => Stamina = obj.Int);
+            json.Try("secondary", obj => Secondary = obj.To<SecondaryEffect>());
+            Move = json.To<Move>();
         }
         #endregion
     }

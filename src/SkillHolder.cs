@@ -11,10 +11,10 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public SkillHolder(Skill skill, double weight)
         {
-            this.Skill = skill;
-            this.Weight = weight;
-            this.ChoiceWeight = weight;
-            this.Linked = new List<SkillHolder>();
+            Skill = skill;
+            Weight = weight;
+            ChoiceWeight = weight;
+            Linked = new List<SkillHolder>();
         }
         #endregion
 

@@ -11,7 +11,7 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public SkillStateCollection()
         {
-            this.States = new List<string>();
+            States = new List<string>();
         }
 
         /// <summary>The moves of a fighter of the game, saved as this state saves.</summary>
@@ -19,7 +19,7 @@ namespace LanbeTia.Unity.Mmaf
         {
             if (info.Skills != null)
             {
-                this.Deserialise(info.Skills);
+                Deserialise(info.Skills);
             }
         }
         #endregion
@@ -32,21 +32,21 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Collects the move, once.</summary>
         public void Add(string id)
         {
-            if (!this.States.Contains(id))
+            if (!States.Contains(id))
             {
-                this.States.Add(id);
-                this.Save();
+                States.Add(id);
+                Save();
             }
         }
 
         public override JsonObject SerialiseState()
         {
-            return new Dictionary<string, JsonObject> { { "s", this.States.ToJson() } }.ToJson();
+            return new Dictionary<string, JsonObject> { { "s", States.ToJson() } }.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("s", obj => this.States = obj.ToListString());
+            json.Try("s", obj => States = obj.ToListString());
         }
         #endregion
     }

@@ -23,41 +23,41 @@ namespace LanbeTia.Unity.Mmaf
 
         public RectTransform Root
         {
-            get { return this.transform.ToRect(); }
+            get { return transform.ToRect(); }
         }
         #endregion
 
         #region Methods
         private void Awake()
         {
-            this.m_TxtName = this.transform.FindComponent<Text>("Txt");
+            m_TxtName = transform.FindComponent<Text>("Txt");
         }
 
         /// <summary>Runs each time the card has shown its skill.</summary>
         public void SetLoadingCompleteHandler(Action callback)
         {
-            this.m_OnLoaded = callback;
+            m_OnLoaded = callback;
         }
 
         public void Initialise(Skill skill, int index)
         {
-            this.m_Skill = skill;
-            this.m_Index = index;
-            this.Refresh();
+            m_Skill = skill;
+            m_Index = index;
+            Refresh();
         }
 
         public void Refresh()
         {
-            if (this.m_TxtName != null)
-                this.m_TxtName.text = this.UseIndexAsName ? this.m_Index.ToString() : this.m_Skill.Id;
+            if (m_TxtName != null)
+                m_TxtName.text = UseIndexAsName ? m_Index.ToString() : m_Skill.Id;
 
-            this.m_OnLoaded.AttemptInvoke();
+            m_OnLoaded.AttemptInvoke();
         }
 
         /// <summary>Plays the card's effect of that name, then calls back.</summary>
         public void PlayFx(string name, Action callback)
         {
-            var animation = this.GetComponent<AnimationPlayer>();
+            var animation = GetComponent<AnimationPlayer>();
             if (animation != null)
                 animation.Play(name, callback);
             else

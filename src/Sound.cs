@@ -20,24 +20,24 @@ namespace LanbeTia.Unity.Mmaf
 		#endregion
 
 		#region Properties
-		public AudioClip Clip { get { return this.m_Source.clip; } }
+		public AudioClip Clip { get { return m_Source.clip; } }
 
 		/// <summary>The volume in decibels.</summary>
-		public float Volume { get { return this.m_Volume; } }
+		public float Volume { get { return m_Volume; } }
 		#endregion
 
 		#region Unity Methods
 		private void Awake()
 		{
-			this.m_Source = this.gameObject.ForceComponent<AudioSource>();
-			this.m_Source.playOnAwake = false;
+			m_Source = gameObject.ForceComponent<AudioSource>();
+			m_Source.playOnAwake = false;
 		}
 
 		private void Update()
 		{
-			if (this.m_Started && !this.m_Paused && !this.m_Source.isPlaying)
+			if (m_Started && !m_Paused && !m_Source.isPlaying)
 			{
-				this.DestroySound();
+				DestroySound();
 			}
 		}
 		#endregion
@@ -50,35 +50,35 @@ namespace LanbeTia.Unity.Mmaf
 			{
 				group = mixer.FindMatchingGroups("Master")[0];
 			}
-			this.m_Source.outputAudioMixerGroup = group;
+			m_Source.outputAudioMixerGroup = group;
 		}
 
 		/// <summary>Holds the clip without playing it.</summary>
 		public void AddClip(AudioClip clip)
 		{
-			this.m_Source.clip = clip;
+			m_Source.clip = clip;
 		}
 
 		public void Play(AudioClip clip, bool loop)
 		{
-			this.m_Source.clip = clip;
-			this.m_Source.loop = loop;
-			this.m_Source.Play();
-			this.m_Started = true;
-			this.m_Paused = false;
+			m_Source.clip = clip;
+			m_Source.loop = loop;
+			m_Source.Play();
+			m_Started = true;
+			m_Paused = false;
 		}
 
 		/// <summary>Rises from silence to full volume over the duration (at once when 0 or less).</summary>
 		public void FadeIn(float duration)
 		{
-			this.ApplyVolume(duration > 0 ? Audio.MinVolume : Audio.MaxVolume);
-			this.SetVolume(Audio.MaxVolume, duration, null);
+			ApplyVolume(duration > 0 ? Audio.MinVolume : Audio.MaxVolume);
+			SetVolume(Audio.MaxVolume, duration, null);
 		}
 
 		/// <summary>Falls to silence over the duration, then removes the sound.</summary>
 		public void FadeOut(float duration)
 		{
-			this.SetVolume(Audio.MinVolume, duration, this.DestroySound);
+			SetVolume(Audio.MinVolume, duration, DestroySound);
 		}
 
 		/// <summary>Moves the volume to the decibels over the duration in seconds, then calls back.</summary>
@@ -87,50 +87,50 @@ namespace LanbeTia.Unity.Mmaf
 			this.StopAllTweens();
 			if (duration <= 0)
 			{
-				this.ApplyVolume(volume);
+				ApplyVolume(volume);
 				callback.AttemptInvoke();
 				return;
 			}
 			ValueTween tween = this.Create<ValueTween>(duration, EaseType.Linear, callback);
-			tween.Initialise(this.m_Volume, volume, this.ApplyVolume);
+			tween.Initialise(m_Volume, volume, ApplyVolume);
 		}
 
 		public void Stop()
 		{
 			this.StopAllTweens();
-			this.m_Source.Stop();
-			this.m_Paused = false;
+			m_Source.Stop();
+			m_Paused = false;
 		}
 
 		public void PauseSound()
 		{
-			if (this.m_Started && !this.m_Paused)
+			if (m_Started && !m_Paused)
 			{
-				this.m_Source.Pause();
-				this.m_Paused = true;
+				m_Source.Pause();
+				m_Paused = true;
 			}
 		}
 
 		public void ResumeSound()
 		{
-			if (this.m_Paused)
+			if (m_Paused)
 			{
-				this.m_Source.UnPause();
-				this.m_Paused = false;
+				m_Source.UnPause();
+				m_Paused = false;
 			}
 		}
 
 		public void DestroySound()
 		{
-			this.Stop();
-			Destroy(this.gameObject);
+			Stop();
+			Destroy(gameObject);
 		}
 
 		/// <summary>Sets the decibels, and the source's linear volume from them (silent at the minimum).</summary>
 		private void ApplyVolume(float volume)
 		{
-			this.m_Volume = volume;
-			this.m_Source.volume = volume <= Audio.MinVolume ? 0f : Mathf.Pow(10f, volume / 20f);
+			m_Volume = volume;
+			m_Source.volume = volume <= Audio.MinVolume ? 0f : Mathf.Pow(10f, volume / 20f);
 		}
 		#endregion
 	}

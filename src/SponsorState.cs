@@ -21,27 +21,27 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public bool HasClaimedToday()
         {
-            return this.m_ClaimedDay >= GameState.User.CurrentDay;
+            return m_ClaimedDay >= GameState.User.CurrentDay;
         }
 
         /// <summary>Whether a sponsor's deal runs today.</summary>
         public bool CanClaimToday()
         {
-            return !string.IsNullOrEmpty(this.Sponsor) && this.m_DaysLeft > 0;
+            return !string.IsNullOrEmpty(Sponsor) && m_DaysLeft > 0;
         }
 
         /// <summary>Counts the days passed off the deal; the sponsor leaves when none are left.</summary>
         public void OnDayAdvanced(int newDay, int oldDay, int seconds)
         {
-            if (!string.IsNullOrEmpty(this.Sponsor) && newDay > oldDay)
+            if (!string.IsNullOrEmpty(Sponsor) && newDay > oldDay)
             {
-                this.m_DaysLeft -= newDay - oldDay;
-                if (this.m_DaysLeft <= 0)
+                m_DaysLeft -= newDay - oldDay;
+                if (m_DaysLeft <= 0)
                 {
-                    this.m_DaysLeft = 0;
-                    this.Sponsor = null;
+                    m_DaysLeft = 0;
+                    Sponsor = null;
                 }
-                this.Save();
+                Save();
             }
         }
 
@@ -49,21 +49,21 @@ namespace LanbeTia.Unity.Mmaf
         {
             var json = new Dictionary<string, JsonObject>
             {
-                { "d", this.m_DaysLeft.ToJson() },
-                { "c", this.m_ClaimedDay.ToJson() },
+                { "d", m_DaysLeft.ToJson() },
+                { "c", m_ClaimedDay.ToJson() },
             };
-            if (!string.IsNullOrEmpty(this.Sponsor))
+            if (!string.IsNullOrEmpty(Sponsor))
             {
-                json.Add("s", this.Sponsor.ToJson());
+                json.Add("s", Sponsor.ToJson());
             }
             return json.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("s", obj => this.Sponsor = obj.String);
-            json.Try("d", obj => this.m_DaysLeft = obj.Int);
-            json.Try("c", obj => this.m_ClaimedDay = obj.Int);
+            json.Try("s", obj => Sponsor = obj.String);
+            json.Try("d", obj => m_DaysLeft = obj.Int);
+            json.Try("c", obj => m_ClaimedDay = obj.Int);
         }
         #endregion
     }

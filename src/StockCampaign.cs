@@ -13,7 +13,7 @@ namespace LanbeTia.Unity.Mmaf
         public StockCampaignType Type { get; private set; }
         public string Target { get; private set; }
         public DateTime End { get; private set; }
-        public bool IsActive { get { return Game.Time < this.End; } }
+        public bool IsActive { get { return Game.Time < End; } }
         #endregion
 
         #region Methods
@@ -21,20 +21,20 @@ namespace LanbeTia.Unity.Mmaf
         {
             var json = new System.Collections.Generic.Dictionary<string, JsonObject>
             {
-                { "type", this.Type.ToString().ToJson() },
-                { "target", this.Target.ToJson() },
-                { "end", this.End.ToJson() }
+                { "type", Type.ToString().ToJson() },
+                { "target", Target.ToJson() },
+                { "end", End.ToJson() }
             };
-            this.SerialiseExtra(json);
+            SerialiseExtra(json);
             return json.ToJson();
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("type", obj => this.Type = obj.ToEnum<StockCampaignType>());
-            json.Try("target", obj => this.Target = obj.String);
-            json.Try("end", obj => this.End = obj.ToDateTime());
-            this.DeserialiseExtra(json);
+            json.Try("type", obj => Type = obj.ToEnum<StockCampaignType>());
+            json.Try("target", obj => Target = obj.String);
+            json.Try("end", obj => End = obj.ToDateTime());
+            DeserialiseExtra(json);
         }
 
         protected virtual void SerialiseExtra(System.Collections.Generic.Dictionary<string, JsonObject> json)

@@ -24,15 +24,15 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Every sale pack, or when available only those the user has not bought.</summary>
         public List<SalePack> GetSalePacks(bool available)
         {
-            return available ? this.m_SalePacks.FindAll(p => !GameState.User.FirstTime.HasBoughtSalePack(p.Id)) : this.m_SalePacks.Clone();
+            return available ? m_SalePacks.FindAll(p => !GameState.User.FirstTime.HasBoughtSalePack(p.Id)) : m_SalePacks.Clone();
         }
 
         /// <summary>Keeps the campaigns, each in place of an earlier one of the same type and target.</summary>
         public void AddCampaigns(List<StockCampaign> campaigns)
         {
-            campaigns.ForEach(c => this.m_Campaigns.RemoveAll(o => o.GetType() == c.GetType() && o.Target == c.Target));
-            this.m_Campaigns.AddRange(campaigns);
-            Prefs.SetCampaigns(this.m_Campaigns);
+            campaigns.ForEach(c => m_Campaigns.RemoveAll(o => o.GetType() == c.GetType() && o.Target == c.Target));
+            m_Campaigns.AddRange(campaigns);
+            Prefs.SetCampaigns(m_Campaigns);
         }
 
         /// <summary>How the equipment is shown off; a null or unknown one gets the default entry.</summary>
@@ -43,9 +43,9 @@ namespace LanbeTia.Unity.Mmaf
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("salepacks", obj => this.m_SalePacks = obj.ToList<SalePack>());
-            json.Try("animations", obj => this.m_Animations = obj.ToList<EquipmentAnimation>());
-            this.m_Campaigns = Prefs.GetDiscounts().FindAll(c => c.IsActive);
+            json.Try("salepacks", obj => m_SalePacks = obj.ToList<SalePack>());
+            json.Try("animations", obj => m_Animations = obj.ToList<EquipmentAnimation>());
+            m_Campaigns = Prefs.GetDiscounts().FindAll(c => c.IsActive);
         }
         #endregion
     }

@@ -17,12 +17,12 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public GameData GetNode(string id)
         {
-            return this.m_Nodes.FindById(id);
+            return m_Nodes.FindById(id);
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("nodes", obj => this.m_Nodes = obj.Array.Select(n => CreateNode(n)).ToList());
+            json.Try("nodes", obj => m_Nodes = obj.Array.Select(n => CreateNode(n)).ToList());
         }
 
         private static GameData CreateNode(JsonObject json)

@@ -16,16 +16,16 @@ namespace LanbeTia.Unity.Mmaf
         public override JsonObject SerialiseState()
         {
             var json = new Dictionary<string, JsonObject>();
-            if (!string.IsNullOrEmpty(this.Current))
+            if (!string.IsNullOrEmpty(Current))
             {
-                json.Add("c", this.Current.ToJson());
+                json.Add("c", Current.ToJson());
             }
             return json.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("c", obj => this.Current = obj.String);
+            json.Try("c", obj => Current = obj.String);
         }
         #endregion
     }

@@ -15,16 +15,16 @@ namespace LanbeTia.Unity.Mmaf
         public Brand Brand { get; private set; }
 
         /// <summary>The coach's fighter, from the fighter table.</summary>
-        public FighterInfo HeadCoach { get { return Data.Instance.Fighter.GetInfo(this.m_HeadCoach); } }
+        public FighterInfo HeadCoach { get { return Data.Instance.Fighter.GetInfo(m_HeadCoach); } }
         #endregion
 
         #region Methods
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("name", obj => this.m_Name = obj.String);
-            json.Try("brand", obj => this.Brand = obj.ToEnum<Brand>());
-            json.Try("coach", obj => this.m_HeadCoach = obj.String);
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("name", obj => m_Name = obj.String);
+            json.Try("brand", obj => Brand = obj.ToEnum<Brand>());
+            json.Try("coach", obj => m_HeadCoach = obj.String);
         }
         #endregion
     }

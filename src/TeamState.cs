@@ -19,34 +19,34 @@ namespace LanbeTia.Unity.Mmaf
 
         public TeamState(FighterPreset preset)
         {
-            this.m_Team = preset.Team;
+            m_Team = preset.Team;
         }
 
         public TeamState(FighterInfo info)
         {
-            this.m_Team = info.Team;
+            m_Team = info.Team;
         }
         #endregion
 
         #region Properties
         /// <summary>The team from the fighter table, or null when the fighter has none.</summary>
-        public Team CurrentTeam { get { return Data.Instance.Fighter.GetTeam(this.m_Team); } }
+        public Team CurrentTeam { get { return Data.Instance.Fighter.GetTeam(m_Team); } }
         #endregion
 
         #region Methods
         public override JsonObject SerialiseState()
         {
             var json = new Dictionary<string, JsonObject>();
-            if (!string.IsNullOrEmpty(this.m_Team))
+            if (!string.IsNullOrEmpty(m_Team))
             {
-                json.Add("t", this.m_Team.ToJson());
+                json.Add("t", m_Team.ToJson());
             }
             return json.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("t", obj => this.m_Team = obj.String);
+            json.Try("t", obj => m_Team = obj.String);
         }
         #endregion
     }

@@ -24,31 +24,31 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public override List<Skill> ChooseMoves()
         {
-            int notice = this.m_Difficulty == AiType.HardThoughtful ? 100 : this.m_Difficulty == AiType.EasyThoughtful ? 33 : 66;
-            var seen = this.m_Opponent == null ? new List<Skill>() : this.m_Opponent.m_Chosen.FindAll(s => Utilities.GetRandomBool(notice));
+            int notice = m_Difficulty == AiType.HardThoughtful ? 100 : m_Difficulty == AiType.EasyThoughtful ? 33 : 66;
+            var seen = m_Opponent == null ? new List<Skill>() : m_Opponent.m_Chosen.FindAll(s => Utilities.GetRandomBool(notice));
 
-            this.m_MyHolders = new List<SkillHolder>();
-            foreach (var skill in this.Skills)
+            m_MyHolders = new List<SkillHolder>();
+            foreach (var skill in Skills)
             {
-                var holder = new SkillHolder(skill, skill.CalculateWeight(this.m_Weight));
-                holder.Linked = seen.FindAll(s => s.Move.Targets.Exists(skill.HasTarget)).Extract(s => new SkillHolder(s, s.CalculateWeight(this.m_Weight)));
+                var holder = new SkillHolder(skill, skill.CalculateWeight(m_Weight));
+                holder.Linked = seen.FindAll(s => s.Move.Targets.Exists(skill.HasTarget)).Extract(s => new SkillHolder(s, s.CalculateWeight(m_Weight)));
                 int sign = skill.Move.Category == Category.Defence ? 1 : -1;
                 holder.ChoiceWeight = holder.Weight + (sign * holder.Linked.Sum(l => l.Weight));
-                this.m_MyHolders.Add(holder);
+                m_MyHolders.Add(holder);
             }
 
-            var best = this.m_MyHolders.OrderByDescending(h => h.ChoiceWeight).ToList();
-            int stamina = this.Fighter.Stamina;
-            this.m_Chosen = new List<Skill>();
+            var best = m_MyHolders.OrderByDescending(h => h.ChoiceWeight).ToList();
+            int stamina = Fighter.Stamina;
+            m_Chosen = new List<Skill>();
             foreach (var holder in best)
             {
                 if (holder.ChoiceWeight > 0 && holder.Skill.Stamina <= stamina)
                 {
-                    this.m_Chosen.Add(holder.Skill);
+                    m_Chosen.Add(holder.Skill);
                     stamina -= holder.Skill.Stamina;
                 }
             }
-            return this.m_Chosen;
+            return m_Chosen;
         }
         #endregion
     }

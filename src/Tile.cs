@@ -27,34 +27,34 @@ namespace LanbeTia.Unity.Mmaf
         #region Properties
         public T Item { get; private set; }
 
-        public IGameData Data { get { return this.Item; } }
+        public IGameData Data { get { return Item; } }
 
-        public string Id { get { return this.Item.GetIdOrDefault(); } }
+        public string Id { get { return Item.GetIdOrDefault(); } }
 
         /// <summary>The tile's position, handed over with its data.</summary>
         public int Index { get; private set; }
 
-        public GameObject RootObject { get { return this.gameObject; } }
+        public GameObject RootObject { get { return gameObject; } }
 
-        public RectTransform Root { get { return this.m_Root; } }
+        public RectTransform Root { get { return m_Root; } }
         #endregion
 
         #region Methods/Unity
         protected override void Awaken()
         {
-            this.m_Root = this.transform.ToRect();
-            this.m_Transform = this.m_Root.FindRect("Button") ?? this.m_Root;
-            this.m_Button = this.m_Transform.GetComponent<RectButton>();
-            this.m_Animation = this.GetComponent<AnimationPlayer>();
-            this.m_Highlighted = this.m_Root.FindGameObject("Highlighted");
-            this.m_Selected = this.m_Root.FindGameObject("Selected");
-            this.m_Locked = this.m_Root.FindGameObject("Locked");
-            this.m_Fx = this.m_Root.FindGameObject("Fx");
+            m_Root = transform.ToRect();
+            m_Transform = m_Root.FindRect("Button") ?? m_Root;
+            m_Button = m_Transform.GetComponent<RectButton>();
+            m_Animation = GetComponent<AnimationPlayer>();
+            m_Highlighted = m_Root.FindGameObject("Highlighted");
+            m_Selected = m_Root.FindGameObject("Selected");
+            m_Locked = m_Root.FindGameObject("Locked");
+            m_Fx = m_Root.FindGameObject("Fx");
 
-            if (this.m_Button != null)
+            if (m_Button != null)
             {
-                this.m_Button.ForceAwake();
-                this.m_Button.OnTap.End.AddListener(this.OnBtnTile);
+                m_Button.ForceAwake();
+                m_Button.OnTap.End.AddListener(OnBtnTile);
             }
         }
         #endregion
@@ -62,85 +62,85 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods/Public
         public void Initialise(IGameData data, int index)
         {
-            this.gameObject.SetActive(true);
-            this.ForceAwake();
-            this.ToggleEmpty(false);
-            this.Item = data as T;
-            this.Index = index;
-            this.Refresh();
+            gameObject.SetActive(true);
+            ForceAwake();
+            ToggleEmpty(false);
+            Item = data as T;
+            Index = index;
+            Refresh();
         }
 
         public void Refresh()
         {
-            if (this.Item != null)
-                this.PopulateWith(this.Item);
+            if (Item != null)
+                PopulateWith(Item);
         }
 
         /// <summary>Puts the tile under the parent at the position, measured from its top left corner.</summary>
         public void SetParent(RectTransform parent, Rect position)
         {
-            this.ForceAwake();
-            this.m_Root.SetParent(parent, false);
-            this.m_Root.anchorMin = this.m_Root.anchorMax = this.m_Root.pivot = new Vector2(0f, 1f);
-            this.m_Root.anchoredPosition = position.position;
-            this.m_Root.sizeDelta = position.size;
-            this.gameObject.SetActive(true);
+            ForceAwake();
+            m_Root.SetParent(parent, false);
+            m_Root.anchorMin = m_Root.anchorMax = m_Root.pivot = new Vector2(0f, 1f);
+            m_Root.anchoredPosition = position.position;
+            m_Root.sizeDelta = position.size;
+            gameObject.SetActive(true);
         }
 
         public void SetSelectedHandler(Action<ITile> onSelected)
         {
-            this.m_OnSelected = onSelected;
+            m_OnSelected = onSelected;
         }
 
         public void ToggleInteractable(bool state)
         {
-            if (this.m_Button != null)
-                this.m_Button.ToggleInteractable(state);
+            if (m_Button != null)
+                m_Button.ToggleInteractable(state);
         }
 
         public void ToggleButton(bool state)
         {
-            if (this.m_Button != null)
-                this.m_Button.Toggle(state);
+            if (m_Button != null)
+                m_Button.Toggle(state);
         }
 
         public virtual void ToggleHighlighted(bool state)
         {
-            Toggle(this.m_Highlighted, state);
+            Toggle(m_Highlighted, state);
         }
 
         public virtual void ToggleSelected(bool state)
         {
-            Toggle(this.m_Selected, state);
+            Toggle(m_Selected, state);
         }
 
         public virtual void ToggleLocked(bool state)
         {
-            Toggle(this.m_Locked, state);
+            Toggle(m_Locked, state);
         }
 
         /// <summary>An empty tile drops its data and hides its content.</summary>
         public virtual void ToggleEmpty(bool state)
         {
-            this.ForceAwake();
+            ForceAwake();
             if (state)
             {
-                this.Item = null;
-                this.m_OnSelected = null;
+                Item = null;
+                m_OnSelected = null;
             }
-            if (this.m_Transform != this.m_Root)
-                this.m_Transform.gameObject.SetActive(!state);
+            if (m_Transform != m_Root)
+                m_Transform.gameObject.SetActive(!state);
         }
 
         public void ToggleFx(bool state)
         {
-            Toggle(this.m_Fx, state);
+            Toggle(m_Fx, state);
         }
 
         public virtual void Transition(TransitionType type, TransitionDirection direction, Action callback)
         {
-            if (this.m_Animation != null)
-                this.m_Animation.Play(type, direction, callback);
+            if (m_Animation != null)
+                m_Animation.Play(type, direction, callback);
             else
                 callback.AttemptInvoke();
         }
@@ -154,8 +154,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods/Callbacks
         public void OnBtnTile(Interaction eventData)
         {
-            if (this.m_OnSelected != null)
-                this.m_OnSelected(this);
+            if (m_OnSelected != null)
+                m_OnSelected(this);
         }
 
         private static void Toggle(GameObject state, bool active)

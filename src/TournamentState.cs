@@ -16,10 +16,10 @@ namespace LanbeTia.Unity.Mmaf
 
         public TournamentState(Tournament tournament, string joinId)
         {
-            this.UniqueId = tournament.Id;
-            this.JoinId = joinId;
-            this.Season = tournament.Season;
-            this.EndTime = tournament.EndTime;
+            UniqueId = tournament.Id;
+            JoinId = joinId;
+            Season = tournament.Season;
+            EndTime = tournament.EndTime;
         }
         #endregion
 
@@ -33,32 +33,32 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public bool HasExpired()
         {
-            return Game.Time > this.EndTime;
+            return Game.Time > EndTime;
         }
 
         /// <summary>Whether this entry is of a season before the tournament's current one.</summary>
         public bool IsOldSeason(Tournament tournament)
         {
-            return this.Season < tournament.Season;
+            return Season < tournament.Season;
         }
 
         public JsonObject Serialise()
         {
             return new Dictionary<string, JsonObject>
             {
-                { "id", this.UniqueId.ToJson() },
-                { "j", this.JoinId.ToJson() },
-                { "s", this.Season.ToJson() },
-                { "e", this.EndTime.ToJson() },
+                { "id", UniqueId.ToJson() },
+                { "j", JoinId.ToJson() },
+                { "s", Season.ToJson() },
+                { "e", EndTime.ToJson() },
             }.ToJson();
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.UniqueId = obj.String);
-            json.Try("j", obj => this.JoinId = obj.String);
-            json.Try("s", obj => this.Season = obj.Int);
-            json.Try("e", obj => this.EndTime = obj.ToDateTime());
+            json.Try("id", obj => UniqueId = obj.String);
+            json.Try("j", obj => JoinId = obj.String);
+            json.Try("s", obj => Season = obj.Int);
+            json.Try("e", obj => EndTime = obj.ToDateTime());
         }
         #endregion
     }

@@ -21,40 +21,40 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public bool IsValidDiscipline(Discipline discipline)
         {
-            return this.m_Disciplines.Contains(discipline);
+            return m_Disciplines.Contains(discipline);
         }
 
         /// <summary>Whether the current fighter holds fewer disciplines than it may.</summary>
         public bool CanUnlockNewDiscipline()
         {
-            return GameState.Fighter.Training.GetUnlockedDisciplines().Count < this.m_MaxDisciplines;
+            return GameState.Fighter.Training.GetUnlockedDisciplines().Count < m_MaxDisciplines;
         }
 
         public MinigameSession GetMinigame(string id)
         {
-            return this.m_Minigames.FindById(id);
+            return m_Minigames.FindById(id);
         }
 
         /// <summary>The discipline that the session trains, or None.</summary>
         public Discipline GetSessionDiscipline(string sessionId)
         {
             Discipline discipline;
-            return this.m_Sessions.TryGetValue(sessionId, out discipline) ? discipline : Discipline.None;
+            return m_Sessions.TryGetValue(sessionId, out discipline) ? discipline : Discipline.None;
         }
 
         /// <summary>The belt that a discipline's stars earn: White, then one belt a threshold reached.</summary>
         public DisciplineBelt GetBelt(int stars)
         {
-            return DisciplineBelt.White + this.m_BeltStars.Count(s => stars >= s);
+            return DisciplineBelt.White + m_BeltStars.Count(s => stars >= s);
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("disciplines", obj => this.m_Disciplines = obj.ToListEnum<Discipline>());
-            json.Try("max-disciplines", obj => this.m_MaxDisciplines = obj.Int);
-            json.Try("sessions", obj => this.m_Sessions = obj.Object.ToDictionary(p => p.Key, p => p.Value.ToEnum<Discipline>()));
-            json.Try("belts", obj => this.m_BeltStars = obj.Array.Select(s => s.Int).ToList());
-            json.Try("minigames", obj => this.m_Minigames = obj.ToList<MinigameSession>());
+            json.Try("disciplines", obj => m_Disciplines = obj.ToListEnum<Discipline>());
+            json.Try("max-disciplines", obj => m_MaxDisciplines = obj.Int);
+            json.Try("sessions", obj => m_Sessions = obj.Object.ToDictionary(p => p.Key, p => p.Value.ToEnum<Discipline>()));
+            json.Try("belts", obj => m_BeltStars = obj.Array.Select(s => s.Int).ToList());
+            json.Try("minigames", obj => m_Minigames = obj.ToList<MinigameSession>());
         }
         #endregion
     }

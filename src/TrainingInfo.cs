@@ -13,16 +13,16 @@ namespace LanbeTia.Unity.Mmaf
         public int Score { get; set; }
 
         /// <summary>Whether the session is a sparring fight rather than a minigame.</summary>
-        public bool IsSparring { get { return this.Session != null && !(this.Session is MinigameSession); } }
+        public bool IsSparring { get { return Session != null && !(Session is MinigameSession); } }
         #endregion
 
         #region Methods
         /// <summary>The stars of the attempt; reset clears the attempt for the next one.</summary>
         public int GetStarsAwarded(bool reset)
         {
-            int stars = this.Session == null ? 0 : this.Session.Objectives.Count(o => this.Score >= o.Value);
+            int stars = Session == null ? 0 : Session.Objectives.Count(o => Score >= o.Value);
             if (reset)
-                this.Score = 0;
+                Score = 0;
             return stars;
         }
         #endregion

@@ -13,14 +13,14 @@ namespace LanbeTia.Unity.Mmaf
 
         #region Properties
         public int Value { get; private set; }
-        public string Summary { get { return Singleton<Localiser>.Instance.Localise(this.m_Summary, this.Value); } }
+        public string Summary { get { return Singleton<Localiser>.Instance.Localise(m_Summary, Value); } }
         #endregion
 
         #region Methods
         public void Deserialise(JsonObject json)
         {
-            json.Try("summary", obj => this.m_Summary = obj.String);
-            json.Try("value", obj => this.Value = obj.Int);
+            json.Try("summary", obj => m_Summary = obj.String);
+            json.Try("value", obj => Value = obj.Int);
         }
         #endregion
     }

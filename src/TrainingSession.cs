@@ -19,12 +19,12 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public virtual void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("name", obj => this.m_Name = obj.String);
-            json.Try("discipline", obj => this.Discipline = new DisciplineInfo(obj.ToEnum<Discipline>()));
-            json.Try("cost", obj => this.Cost = new Cost(obj["type"].ToEnum<CurrencyType>(), obj["price"].Int));
-            json.Try("gatekeeper", obj => this.IsGatekeeper = obj.Boolean);
-            json.Try("objectives", obj => this.Objectives = obj.ToList<TrainingObjective>());
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("name", obj => m_Name = obj.String);
+            json.Try("discipline", obj => Discipline = new DisciplineInfo(obj.ToEnum<Discipline>()));
+            json.Try("cost", obj => Cost = new Cost(obj["type"].ToEnum<CurrencyType>(), obj["price"].Int));
+            json.Try("gatekeeper", obj => IsGatekeeper = obj.Boolean);
+            json.Try("objectives", obj => Objectives = obj.ToList<TrainingObjective>());
         }
         #endregion
     }

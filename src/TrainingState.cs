@@ -19,8 +19,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public TrainingState()
         {
-            this.m_Disciplines = new List<DisciplineState>();
-            this.m_Stars = new Dictionary<string, int>();
+            m_Disciplines = new List<DisciplineState>();
+            m_Stars = new Dictionary<string, int>();
         }
 
         /// <summary>The training of a fighter of the game, saved as this state saves.</summary>
@@ -28,7 +28,7 @@ namespace LanbeTia.Unity.Mmaf
         {
             if (info.Training != null)
             {
-                this.Deserialise(info.Training);
+                Deserialise(info.Training);
             }
         }
         #endregion
@@ -41,12 +41,12 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public List<Discipline> GetUnlockedDisciplines()
         {
-            return this.m_Disciplines.Extract(d => d.Discipline);
+            return m_Disciplines.Extract(d => d.Discipline);
         }
 
         public DisciplineState GetDisciplineState(Discipline discipline)
         {
-            return this.m_Disciplines.Find(d => d.Discipline == discipline);
+            return m_Disciplines.Find(d => d.Discipline == discipline);
         }
 
         /// <summary>
@@ -56,47 +56,47 @@ namespace LanbeTia.Unity.Mmaf
         public void SetStars(string sessionId, int stars)
         {
             int best;
-            this.m_Stars.TryGetValue(sessionId, out best);
+            m_Stars.TryGetValue(sessionId, out best);
             if (stars <= best)
             {
                 return;
             }
-            this.m_Stars[sessionId] = stars;
+            m_Stars[sessionId] = stars;
 
             var data = Data.Instance.Training;
             var discipline = data.GetSessionDiscipline(sessionId);
             if (discipline != Discipline.None)
             {
-                var state = this.TakeUp(discipline);
-                var belt = data.GetBelt(this.m_Stars.Where(s => data.GetSessionDiscipline(s.Key) == discipline).Sum(s => s.Value));
+                var state = TakeUp(discipline);
+                var belt = data.GetBelt(m_Stars.Where(s => data.GetSessionDiscipline(s.Key) == discipline).Sum(s => s.Value));
                 if (belt > state.Belt)
                 {
                     state.Belt = belt;
-                    this.BeltUnlocked(discipline, belt);
+                    BeltUnlocked(discipline, belt);
                 }
             }
-            this.Save();
+            Save();
         }
 
         /// <summary>Raises the discipline a belt, taking it up first when it is not trained yet.</summary>
         public void RankUp(Discipline discipline)
         {
-            var state = this.TakeUp(discipline);
+            var state = TakeUp(discipline);
             if (state.Belt < DisciplineBelt.Black)
             {
                 state.Belt++;
-                this.BeltUnlocked(discipline, state.Belt);
+                BeltUnlocked(discipline, state.Belt);
             }
-            this.Save();
+            Save();
         }
 
         private DisciplineState TakeUp(Discipline discipline)
         {
-            var state = this.GetDisciplineState(discipline);
+            var state = GetDisciplineState(discipline);
             if (state == null)
             {
-                state = new DisciplineState(discipline) { Order = this.m_Disciplines.Count };
-                this.m_Disciplines.Add(state);
+                state = new DisciplineState(discipline) { Order = m_Disciplines.Count };
+                m_Disciplines.Add(state);
             }
             return state;
         }
@@ -105,15 +105,15 @@ namespace LanbeTia.Unity.Mmaf
         {
             return new Dictionary<string, JsonObject>
             {
-                { "d", this.m_Disciplines.ToJson() },
-                { "s", this.m_Stars.ToDictionary(s => s.Key, s => s.Value.ToJson()).ToJson() },
+                { "d", m_Disciplines.ToJson() },
+                { "s", m_Stars.ToDictionary(s => s.Key, s => s.Value.ToJson()).ToJson() },
             }.ToJson();
         }
 
         public override void DeserialiseState(JsonObject json)
         {
-            json.Try("d", obj => this.m_Disciplines = obj.ToList<DisciplineState>());
-            json.Try("s", obj => this.m_Stars = obj.Object.ToDictionary(s => s.Key, s => s.Value.Int));
+            json.Try("d", obj => m_Disciplines = obj.ToList<DisciplineState>());
+            json.Try("s", obj => m_Stars = obj.Object.ToDictionary(s => s.Key, s => s.Value.Int));
         }
         #endregion
     }

@@ -17,11 +17,11 @@ namespace LanbeTia.Unity.Mmaf
         #region Constructors
         public TutorialData()
         {
-            this.Events = new List<Tutorial>();
-            this.SpecialEvents = new List<Tutorial>();
-            this.DialogResets = new List<int>();
-            this.Standalones = new Dictionary<TutorialArea, TutorialStandalone>();
-            this.Onboardings = Utilities.GetValues<TutorialArea>().ToDictionary(a => a, a => new List<Tutorial>());
+            Events = new List<Tutorial>();
+            SpecialEvents = new List<Tutorial>();
+            DialogResets = new List<int>();
+            Standalones = new Dictionary<TutorialArea, TutorialStandalone>();
+            Onboardings = Utilities.GetValues<TutorialArea>().ToDictionary(a => a, a => new List<Tutorial>());
         }
         #endregion
 
@@ -41,24 +41,24 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public Tutorial FindOnboarding(string id)
         {
-            return this.m_Onboardings.FindById(id);
+            return m_Onboardings.FindById(id);
         }
 
         /// <summary>The ids of the onboardings that lead to the area, by the area they are in.</summary>
         public Dictionary<TutorialArea, List<string>> FindOnboardingsToRemove(TutorialArea area)
         {
-            return this.m_Onboardings.Where(o => o.NextArea == area).GroupBy(o => o.Area)
+            return m_Onboardings.Where(o => o.NextArea == area).GroupBy(o => o.Area)
                 .ToDictionary(g => g.Key, g => g.Select(o => o.Id).ToList());
         }
 
         public void Deserialise(JsonObject json)
         {
-            json.Try("events", obj => this.Events = obj.ToList<Tutorial>());
-            json.Try("special", obj => this.SpecialEvents = obj.ToList<Tutorial>());
-            json.Try("resets", obj => this.DialogResets = obj.Array.Select(r => r.Int).ToList());
-            json.Try("standalones", obj => this.Standalones = obj.ToList<TutorialStandalone>().ToDictionary(s => s.Area));
-            json.Try("onboardings", obj => this.m_Onboardings = obj.ToList<Tutorial>());
-            this.m_Onboardings.ForEach(o => this.Onboardings[o.Area].Add(o));
+            json.Try("events", obj => Events = obj.ToList<Tutorial>());
+            json.Try("special", obj => SpecialEvents = obj.ToList<Tutorial>());
+            json.Try("resets", obj => DialogResets = obj.Array.Select(r => r.Int).ToList());
+            json.Try("standalones", obj => Standalones = obj.ToList<TutorialStandalone>().ToDictionary(s => s.Area));
+            json.Try("onboardings", obj => m_Onboardings = obj.ToList<Tutorial>());
+            m_Onboardings.ForEach(o => Onboardings[o.Area].Add(o));
         }
         #endregion
     }

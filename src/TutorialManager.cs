@@ -12,7 +12,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>Whether the game's user has finished the tutorial.</summary>
         public bool IsComplete()
         {
-            return this.IsComplete(GameState.User);
+            return IsComplete(GameState.User);
         }
 
         public bool IsComplete(UserProfile user)

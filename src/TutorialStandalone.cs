@@ -14,8 +14,8 @@ namespace LanbeTia.Unity.Mmaf
         #region Methods
         public void Deserialise(JsonObject json)
         {
-            json.Try("id", obj => this.m_Id = obj.String);
-            json.Try("area", obj => this.Area = obj.ToEnum<TutorialArea>());
+            json.Try("id", obj => m_Id = obj.String);
+            json.Try("area", obj => Area = obj.ToEnum<TutorialArea>());
         }
         #endregion
     }

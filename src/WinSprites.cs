@@ -16,7 +16,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>The win type's image, or null when there is none.</summary>
         public Sprite GetImage(WinType type)
         {
-            return (int)type < this.m_Images.Count ? this.m_Images[(int)type] : null;
+            return (int)type < m_Images.Count ? m_Images[(int)type] : null;
         }
     }
 }

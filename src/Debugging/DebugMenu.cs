@@ -10,7 +10,7 @@ namespace LanbeTia.Unity.Mmaf.Debugging
         #region Methods
         public void Hide()
         {
-            this.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
         #endregion
     }

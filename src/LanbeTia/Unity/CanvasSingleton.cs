@@ -24,14 +24,14 @@ namespace LanbeTia.Unity
         #region Methods
         protected override void OnCreated()
         {
-            Transform canvas = this.transform.Find("Canvas");
+            Transform canvas = transform.Find("Canvas");
             if (canvas == null)
             {
                 var go = new GameObject("Canvas");
                 canvas = go.AddComponent<RectTransform>();
-                canvas.SetParent(this.transform, false);
+                canvas.SetParent(transform, false);
             }
-            this.m_Transform = (RectTransform)canvas;
+            m_Transform = (RectTransform)canvas;
             Canvas component = canvas.GetComponent<Canvas>();
             if (component == null)
             {
@@ -44,7 +44,7 @@ namespace LanbeTia.Unity
                 MonoSingleton<CameraMan>.Instance.Initialise();
                 component.worldCamera = MonoSingleton<CameraMan>.Instance.HudCam;
             }
-            component.sortingOrder = this.Order;
+            component.sortingOrder = Order;
             if (canvas.GetComponent<CanvasScaler>() == null)
             {
                 canvas.gameObject.AddComponent<CanvasScaler>();

@@ -15,16 +15,16 @@ namespace LanbeTia.Unity
         #region Methods
         protected void Awake()
         {
-            this.ForceAwake();
+            ForceAwake();
         }
 
         /// <summary>Runs <see cref="Awaken"/> unless it has run.</summary>
         public void ForceAwake()
         {
-            if (!this.m_IsAwake)
+            if (!m_IsAwake)
             {
-                this.m_IsAwake = true;
-                this.Awaken();
+                m_IsAwake = true;
+                Awaken();
             }
         }
 

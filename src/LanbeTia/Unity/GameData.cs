@@ -21,24 +21,24 @@ namespace LanbeTia.Unity
 
         public GameData(string id, string name)
         {
-            this.m_Id = id;
-            this.m_Name = name;
+            m_Id = id;
+            m_Name = name;
         }
         #endregion
 
         #region Properties
-        public virtual string Id { get { return this.m_Id; } }
-        public virtual string Name { get { return this.m_Name; } }
+        public virtual string Id { get { return m_Id; } }
+        public virtual string Name { get { return m_Name; } }
 
         /// <summary>The name of the item's icon.</summary>
-        public virtual string SpriteId { get { return this.Id; } }
+        public virtual string SpriteId { get { return Id; } }
         #endregion
 
         #region Methods
         /// <summary>Loads the item's icon, "Icons/" + SpriteId + suffix, on the host; a <see cref="SpriteLoader"/>.</summary>
         public void LoadImage(MonoBehaviour host, Action<Sprite> callback, string suffix)
         {
-            string path = "Icons/" + this.SpriteId + (suffix ?? string.Empty);
+            string path = "Icons/" + SpriteId + (suffix ?? string.Empty);
             Assets.LoadAsset(host, "icons", path, callback);
         }
         #endregion

@@ -17,19 +17,19 @@ namespace LanbeTia.Unity
         #region Methods
         private void Awake()
         {
-            this.Refresh();
+            Refresh();
         }
 
         /// <summary>Takes in every child of the pool as available.</summary>
         public void Refresh()
         {
-            this.m_Available = new List<RectTransform>();
-            for (int i = 0; i < this.transform.childCount; i++)
+            m_Available = new List<RectTransform>();
+            for (int i = 0; i < transform.childCount; i++)
             {
-                var child = this.transform.GetChild(i) as RectTransform;
+                var child = transform.GetChild(i) as RectTransform;
                 if (child != null)
                 {
-                    this.m_Available.Add(child);
+                    m_Available.Add(child);
                 }
             }
         }
@@ -40,14 +40,14 @@ namespace LanbeTia.Unity
         /// </summary>
         public RectTransform GetNext(Type type)
         {
-            if (this.m_Available == null)
+            if (m_Available == null)
             {
-                this.Refresh();
+                Refresh();
             }
-            RectTransform next = this.m_Available.Find(item => item != null && item.GetComponent(type) != null);
+            RectTransform next = m_Available.Find(item => item != null && item.GetComponent(type) != null);
             if (next != null)
             {
-                this.m_Available.Remove(next);
+                m_Available.Remove(next);
                 foreach (var mono in next.GetComponents<ForceAwakeMono>())
                 {
                     mono.ForceAwake();
@@ -61,10 +61,10 @@ namespace LanbeTia.Unity
         {
             obj.SetActive(false);
             var rect = obj.transform as RectTransform;
-            rect.SetParent(this.transform, false);
-            if (!this.m_Available.Contains(rect))
+            rect.SetParent(transform, false);
+            if (!m_Available.Contains(rect))
             {
-                this.m_Available.Add(rect);
+                m_Available.Add(rect);
             }
         }
         #endregion

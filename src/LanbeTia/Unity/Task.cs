@@ -17,23 +17,23 @@ namespace LanbeTia.Unity
         #region Constructors
         public Task(int count, Action callback)
         {
-            this.m_Count = count;
-            this.m_Callback = callback;
+            m_Count = count;
+            m_Callback = callback;
         }
         #endregion
 
         #region Properties
-        public bool IsComplete { get { return this.m_Current >= this.m_Count; } }
+        public bool IsComplete { get { return m_Current >= m_Count; } }
         #endregion
 
         #region Methods
         /// <summary>Counts one step; the callback runs on the last.</summary>
         public void Increment()
         {
-            this.m_Current++;
-            if (this.m_Current == this.m_Count)
+            m_Current++;
+            if (m_Current == m_Count)
             {
-                this.m_Callback.AttemptInvoke();
+                m_Callback.AttemptInvoke();
             }
         }
         #endregion

@@ -47,24 +47,24 @@ namespace LanbeTia.Unity
         /// <summary>Stops the tween where it is, without calling back.</summary>
         public void Stop()
         {
-            this.m_Stopped = true;
+            m_Stopped = true;
             Destroy(this);
         }
 
         protected virtual void Update()
         {
-            if (this.m_Stopped)
+            if (m_Stopped)
             {
                 return;
             }
-            this.m_Elapsed += Time.deltaTime;
-            float progress = this.m_Duration <= 0 ? 1 : Mathf.Clamp01(this.m_Elapsed / this.m_Duration);
-            this.Step(Ease(this.m_Ease, progress));
+            m_Elapsed += Time.deltaTime;
+            float progress = m_Duration <= 0 ? 1 : Mathf.Clamp01(m_Elapsed / m_Duration);
+            Step(Ease(m_Ease, progress));
             if (progress >= 1)
             {
-                this.m_Stopped = true;
+                m_Stopped = true;
                 Destroy(this);
-                this.m_Callback.AttemptInvoke();
+                m_Callback.AttemptInvoke();
             }
         }
 
@@ -97,14 +97,14 @@ namespace LanbeTia.Unity
         #region Methods
         public void Initialise(float start, float end, Action<float> setter)
         {
-            this.m_Start = start;
-            this.m_End = end;
-            this.m_Setter = setter;
+            m_Start = start;
+            m_End = end;
+            m_Setter = setter;
         }
 
         protected override void Step(float t)
         {
-            this.m_Setter.AttemptInvoke(Mathf.LerpUnclamped(this.m_Start, this.m_End, t));
+            m_Setter.AttemptInvoke(Mathf.LerpUnclamped(m_Start, m_End, t));
         }
         #endregion
     }

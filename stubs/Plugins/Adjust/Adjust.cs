@@ -23,7 +23,7 @@ namespace com.adjust.sdk
     {
         public AdjustEvent(string eventToken)
         {
-            this.EventToken = eventToken;
+            EventToken = eventToken;
         }
 
         internal string EventToken { get; private set; }
@@ -32,8 +32,8 @@ namespace com.adjust.sdk
 
         public void setRevenue(double amount, string currency)
         {
-            this.Revenue = amount;
-            this.Currency = currency;
+            Revenue = amount;
+            Currency = currency;
         }
     }
 

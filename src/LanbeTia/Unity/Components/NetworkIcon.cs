@@ -18,27 +18,27 @@ namespace LanbeTia.Unity.Components
         /// <summary>Turns the indicator on or off.</summary>
         public void Toggle(bool state)
         {
-            this.m_On = state;
-            this.Refresh();
+            m_On = state;
+            Refresh();
         }
 
         /// <summary>Whether the indicator may show at all.</summary>
         public void ToggleAllowed(bool state)
         {
-            this.m_Allowed = state;
-            this.Refresh();
+            m_Allowed = state;
+            Refresh();
         }
 
         /// <summary>Whether this is the style in use (standard or combat).</summary>
         public void ToggleActivated(bool state)
         {
-            this.m_Activated = state;
-            this.Refresh();
+            m_Activated = state;
+            Refresh();
         }
 
         private void Refresh()
         {
-            this.gameObject.SetActive(this.m_On && this.m_Allowed && this.m_Activated);
+            gameObject.SetActive(m_On && m_Allowed && m_Activated);
         }
         #endregion
     }

@@ -17,7 +17,7 @@ namespace LanbeTia.Unity.Json
         public ComboData(string id, string name, bool selected)
             : base(id, name)
         {
-            this.m_Selected = selected;
+            m_Selected = selected;
         }
         #endregion
 
@@ -25,7 +25,7 @@ namespace LanbeTia.Unity.Json
         /// <summary>
         /// The entries under this one.
         /// </summary>
-        public List<ComboData> SubData { get { return this.m_SubData; } }
+        public List<ComboData> SubData { get { return m_SubData; } }
         #endregion
     }
 }

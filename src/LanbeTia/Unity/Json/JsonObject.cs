@@ -40,37 +40,37 @@ namespace LanbeTia.Unity.Json
         /// <summary>A null value.</summary>
         public JsonObject()
         {
-            this.Kind = JObjectKind.Null;
+            Kind = JObjectKind.Null;
         }
 
         public JsonObject(Dictionary<string, JsonObject> values)
         {
-            this.Kind = JObjectKind.Object;
-            this.m_Object = values ?? new Dictionary<string, JsonObject>();
+            Kind = JObjectKind.Object;
+            m_Object = values ?? new Dictionary<string, JsonObject>();
         }
 
         public JsonObject(List<JsonObject> values)
         {
-            this.Kind = JObjectKind.Array;
-            this.m_Array = values ?? new List<JsonObject>();
+            Kind = JObjectKind.Array;
+            m_Array = values ?? new List<JsonObject>();
         }
 
         public JsonObject(string value)
         {
-            this.Kind = value == null ? JObjectKind.Null : JObjectKind.String;
-            this.m_String = value;
+            Kind = value == null ? JObjectKind.Null : JObjectKind.String;
+            m_String = value;
         }
 
         public JsonObject(double value)
         {
-            this.Kind = JObjectKind.Number;
-            this.m_Number = value;
+            Kind = JObjectKind.Number;
+            m_Number = value;
         }
 
         public JsonObject(bool value)
         {
-            this.Kind = JObjectKind.Boolean;
-            this.m_Boolean = value;
+            Kind = JObjectKind.Boolean;
+            m_Boolean = value;
         }
         #endregion
 
@@ -78,18 +78,18 @@ namespace LanbeTia.Unity.Json
         public JObjectKind Kind { get; private set; }
 
         /// <summary>The members of an object; null for any other kind.</summary>
-        public Dictionary<string, JsonObject> Object { get { return this.m_Object; } }
+        public Dictionary<string, JsonObject> Object { get { return m_Object; } }
 
         /// <summary>The items of an array; null for any other kind.</summary>
-        public List<JsonObject> Array { get { return this.m_Array; } }
+        public List<JsonObject> Array { get { return m_Array; } }
 
         /// <summary>The number of members of an object or items of an array.</summary>
         public int Count
         {
             get
             {
-                if (this.m_Object != null) { return this.m_Object.Count; }
-                if (this.m_Array != null) { return this.m_Array.Count; }
+                if (m_Object != null) { return m_Object.Count; }
+                if (m_Array != null) { return m_Array.Count; }
                 return 0;
             }
         }
@@ -99,11 +99,11 @@ namespace LanbeTia.Unity.Json
         {
             get
             {
-                switch (this.Kind)
+                switch (Kind)
                 {
-                    case JObjectKind.String: return this.m_String;
+                    case JObjectKind.String: return m_String;
                     case JObjectKind.Null: return null;
-                    default: return this.ToString();
+                    default: return ToString();
                 }
             }
         }
@@ -112,32 +112,32 @@ namespace LanbeTia.Unity.Json
         {
             get
             {
-                switch (this.Kind)
+                switch (Kind)
                 {
-                    case JObjectKind.Number: return this.m_Number;
-                    case JObjectKind.Boolean: return this.m_Boolean ? 1 : 0;
+                    case JObjectKind.Number: return m_Number;
+                    case JObjectKind.Boolean: return m_Boolean ? 1 : 0;
                     case JObjectKind.String:
                         double value;
-                        return double.TryParse(this.m_String, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0;
+                        return double.TryParse(m_String, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : 0;
                     default: return 0;
                 }
             }
         }
 
-        public float Float { get { return (float)this.Double; } }
+        public float Float { get { return (float)Double; } }
 
-        public int Int { get { return (int)this.Double; } }
+        public int Int { get { return (int)Double; } }
 
         public long Long
         {
             get
             {
                 long value;
-                if (this.Kind == JObjectKind.String && long.TryParse(this.m_String, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
+                if (Kind == JObjectKind.String && long.TryParse(m_String, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
                 {
                     return value;
                 }
-                return (long)this.Double;
+                return (long)Double;
             }
         }
 
@@ -145,11 +145,11 @@ namespace LanbeTia.Unity.Json
         {
             get
             {
-                switch (this.Kind)
+                switch (Kind)
                 {
-                    case JObjectKind.Boolean: return this.m_Boolean;
-                    case JObjectKind.Number: return this.m_Number != 0;
-                    case JObjectKind.String: return string.Equals(this.m_String, "true", StringComparison.OrdinalIgnoreCase) || this.m_String == "1";
+                    case JObjectKind.Boolean: return m_Boolean;
+                    case JObjectKind.Number: return m_Number != 0;
+                    case JObjectKind.String: return string.Equals(m_String, "true", StringComparison.OrdinalIgnoreCase) || m_String == "1";
                     default: return false;
                 }
             }
@@ -161,9 +161,9 @@ namespace LanbeTia.Unity.Json
             get
             {
                 JsonObject value = null;
-                if (this.m_Object != null && key != null)
+                if (m_Object != null && key != null)
                 {
-                    this.m_Object.TryGetValue(key, out value);
+                    m_Object.TryGetValue(key, out value);
                 }
                 return value;
             }
@@ -174,9 +174,9 @@ namespace LanbeTia.Unity.Json
         {
             get
             {
-                if (this.m_Array != null) { return this.m_Array[index]; }
-                if (this.m_Object != null) { return this.m_Object.Values.ElementAt(index); }
-                throw new InvalidOperationException("A " + this.Kind + " value has no items.");
+                if (m_Array != null) { return m_Array[index]; }
+                if (m_Object != null) { return m_Object.Values.ElementAt(index); }
+                throw new InvalidOperationException("A " + Kind + " value has no items.");
             }
         }
         #endregion
@@ -184,7 +184,7 @@ namespace LanbeTia.Unity.Json
         #region Reading
         public bool Contains(string key)
         {
-            return this.m_Object != null && key != null && this.m_Object.ContainsKey(key);
+            return m_Object != null && key != null && m_Object.ContainsKey(key);
         }
 
         /// <summary>
@@ -210,8 +210,8 @@ namespace LanbeTia.Unity.Json
         public int ParseInt(int defaultValue = 0)
         {
             int value;
-            if (this.Kind == JObjectKind.Number) { return (int)this.m_Number; }
-            if (this.Kind == JObjectKind.String && int.TryParse(this.m_String, NumberStyles.Integer, CultureInfo.InvariantCulture, out value)) { return value; }
+            if (Kind == JObjectKind.Number) { return (int)m_Number; }
+            if (Kind == JObjectKind.String && int.TryParse(m_String, NumberStyles.Integer, CultureInfo.InvariantCulture, out value)) { return value; }
             return defaultValue;
         }
 
@@ -219,8 +219,8 @@ namespace LanbeTia.Unity.Json
         public float ParseFloat(float defaultValue = 0)
         {
             float value;
-            if (this.Kind == JObjectKind.Number) { return (float)this.m_Number; }
-            if (this.Kind == JObjectKind.String && float.TryParse(this.m_String, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) { return value; }
+            if (Kind == JObjectKind.Number) { return (float)m_Number; }
+            if (Kind == JObjectKind.String && float.TryParse(m_String, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) { return value; }
             return defaultValue;
         }
 
@@ -230,13 +230,13 @@ namespace LanbeTia.Unity.Json
         /// </summary>
         public DateTime ToDateTime()
         {
-            if (this.Kind == JObjectKind.Number)
+            if (Kind == JObjectKind.Number)
             {
-                return DateTimeOffset.FromUnixTimeMilliseconds((long)(this.m_Number * 1000)).UtcDateTime;
+                return DateTimeOffset.FromUnixTimeMilliseconds((long)(m_Number * 1000)).UtcDateTime;
             }
             DateTime value;
-            if (DateTime.TryParse(this.m_String, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out value)
-                || DateTime.TryParse(this.m_String, CultureInfo.CurrentCulture, DateTimeStyles.None, out value))
+            if (DateTime.TryParse(m_String, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out value)
+                || DateTime.TryParse(m_String, CultureInfo.CurrentCulture, DateTimeStyles.None, out value))
             {
                 return value;
             }
@@ -252,36 +252,36 @@ namespace LanbeTia.Unity.Json
 
         public List<T> ToList<T>() where T : IDeserialisable, new()
         {
-            return this.Items().Select(item => item.To<T>()).ToList();
+            return Items().Select(item => item.To<T>()).ToList();
         }
 
         public List<string> ToListString()
         {
-            return this.Items().Select(item => item.String).ToList();
+            return Items().Select(item => item.String).ToList();
         }
 
         public List<T> ToListEnum<T>() where T : struct
         {
-            return this.Items().Select(item => item.ToEnum<T>()).ToList();
+            return Items().Select(item => item.ToEnum<T>()).ToList();
         }
 
         /// <summary>Reads an enum value from its name or its number.</summary>
         public T ToEnum<T>() where T : struct
         {
-            if (this.Kind == JObjectKind.Number)
+            if (Kind == JObjectKind.Number)
             {
-                return (T)Enum.ToObject(typeof(T), (int)this.m_Number);
+                return (T)Enum.ToObject(typeof(T), (int)m_Number);
             }
-            return (T)Enum.Parse(typeof(T), this.m_String, true);
+            return (T)Enum.Parse(typeof(T), m_String, true);
         }
 
         /// <summary>Reads an object of enum names to integers.</summary>
         public Dictionary<T, int> ToEnumIntDict<T>() where T : struct
         {
             var dict = new Dictionary<T, int>();
-            if (this.m_Object != null)
+            if (m_Object != null)
             {
-                foreach (var pair in this.m_Object)
+                foreach (var pair in m_Object)
                 {
                     dict[(T)Enum.Parse(typeof(T), pair.Key, true)] = pair.Value.Int;
                 }
@@ -291,8 +291,8 @@ namespace LanbeTia.Unity.Json
 
         private IEnumerable<JsonObject> Items()
         {
-            if (this.m_Array != null) { return this.m_Array; }
-            if (this.m_Object != null) { return this.m_Object.Values; }
+            if (m_Array != null) { return m_Array; }
+            if (m_Object != null) { return m_Object.Values; }
             return Enumerable.Empty<JsonObject>();
         }
         #endregion
@@ -337,18 +337,18 @@ namespace LanbeTia.Unity.Json
         public override string ToString()
         {
             var builder = new StringBuilder();
-            this.Write(builder);
+            Write(builder);
             return builder.ToString();
         }
 
         private void Write(StringBuilder builder)
         {
-            switch (this.Kind)
+            switch (Kind)
             {
                 case JObjectKind.Object:
                     builder.Append('{');
                     bool first = true;
-                    foreach (var pair in this.m_Object)
+                    foreach (var pair in m_Object)
                     {
                         if (!first) { builder.Append(','); }
                         first = false;
@@ -359,21 +359,21 @@ namespace LanbeTia.Unity.Json
                     break;
                 case JObjectKind.Array:
                     builder.Append('[');
-                    for (int i = 0; i < this.m_Array.Count; i++)
+                    for (int i = 0; i < m_Array.Count; i++)
                     {
                         if (i > 0) { builder.Append(','); }
-                        (this.m_Array[i] ?? new JsonObject()).Write(builder);
+                        (m_Array[i] ?? new JsonObject()).Write(builder);
                     }
                     builder.Append(']');
                     break;
                 case JObjectKind.String:
-                    builder.Append(JsonSerializer.Serialize(this.m_String, TextOptions));
+                    builder.Append(JsonSerializer.Serialize(m_String, TextOptions));
                     break;
                 case JObjectKind.Number:
-                    builder.Append(this.m_Number.ToString("R", CultureInfo.InvariantCulture));
+                    builder.Append(m_Number.ToString("R", CultureInfo.InvariantCulture));
                     break;
                 case JObjectKind.Boolean:
-                    builder.Append(this.m_Boolean ? "true" : "false");
+                    builder.Append(m_Boolean ? "true" : "false");
                     break;
                 default:
                     builder.Append("null");

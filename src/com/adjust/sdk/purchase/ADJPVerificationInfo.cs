@@ -8,9 +8,9 @@ namespace com.adjust.sdk.purchase
     {
         public ADJPVerificationInfo(ADJPVerificationState state, int statusCode, string message)
         {
-            this.VerificationState = state;
-            this.StatusCode = statusCode;
-            this.Message = message;
+            VerificationState = state;
+            StatusCode = statusCode;
+            Message = message;
         }
 
         public ADJPVerificationState VerificationState { get; private set; }
