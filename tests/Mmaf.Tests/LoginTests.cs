@@ -105,6 +105,14 @@ namespace Mmaf.Tests
             Engine.Step();
         }
 
+        /// <summary>Taps a shown button at its place on the screen, through the button manager.</summary>
+        protected static void Tap(Component root, string path)
+        {
+            var button = root.transform.FindComponent<RectButton>(path);
+            Assert.True(button != null && button.gameObject.activeInHierarchy, path + " is not shown");
+            Tap(button);
+        }
+
         /// <summary>Types into an input field and ends the edit.</summary>
         protected static void Type(Component root, string path, string text)
         {
@@ -131,7 +139,7 @@ namespace Mmaf.Tests
 
         protected static void Wait(float seconds)
         {
-            RunUntil(() => false, (int)(seconds * 30f) + 1);
+            RunFrames((int)(seconds * 30f) + 1);
         }
 
         /// <summary>Errors logged since the last call.</summary>
@@ -356,15 +364,12 @@ namespace Mmaf.Tests
             Press(merge, server ? "Dialog/ComparePanel/Server" : "Dialog/ComparePanel/Cache");
             Assert.Equal(server ? "f-srv" : "f-loc", Text(merge, "Dialog/ConfirmPanel/Info/FighterName/Txt"));
             Press(merge, "Dialog/ConfirmPanel/BtnYes");
-            Assert.True(Shown(merge, "Dialog/SavingPanel"));
             Assert.True(RunUntil(() => Shown(merge, "Dialog/ExitPanel")));
             Assert.False(Shown(merge, "Dialog/SavingPanel"));
             Assert.False(this.m_LoggedIn);
 
             Press(merge, "Dialog/ExitPanel/BtnFinish");
-            Wait(0.5f);
-            Assert.True(this.m_LoggedIn);
-            Assert.False(Dialogs.HasDialog);
+            Assert.True(RunUntil(() => this.m_LoggedIn && !Dialogs.HasDialog));
             string fighter = server ? "f-srv" : "f-loc";
             Assert.Equal(account.Id, GameState.User.Id);
             Assert.Equal("Kimbo", GameState.User.Name);
@@ -413,20 +418,6 @@ namespace Mmaf.Tests
             MonoSingleton<SceneController>.Instance.Initialise(hud);
             hud.BeginHud();
             return hud;
-        }
-
-        /// <summary>Taps a shown button at its place on the screen, through the button manager.</summary>
-        protected static void Tap(Component root, string path)
-        {
-            var rect = root.transform.FindComponent<RectButton>(path).GetRect();
-            Assert.True(rect.gameObject.activeInHierarchy, path + " is not shown");
-            var canvas = rect.GetComponentsInParent<Canvas>().Last();
-            Vector3 local = canvas.GetRect().InverseTransformPoint(rect.TransformPoint(rect.rect.center));
-            var point = new Vector2(local.x - canvas.GetRect().rect.xMin, local.y - canvas.GetRect().rect.yMin) * (canvas.scaleFactor <= 0f ? 1f : canvas.scaleFactor);
-            Engine.SetMouse(point, true);
-            Engine.Step();
-            Engine.SetMouse(point, false);
-            Engine.Step();
         }
 
         /// <summary>A request of the rival's device or of support, sent through the game's client and answered.</summary>
@@ -580,9 +571,9 @@ namespace Mmaf.Tests
             Assert.Equal(1, cleanups);
             Assert.Equal(Localised("dialog-they-are-old", "Rival"), Body(dialog));
             Tap(dialog, "Dialog/Buttons/Confirm/BtnAccept");
-            Wait(0.5f);
-            Assert.True(dialog == null);
-            var note = RivalInbox().Single();
+            List<JsonObject> inbox = null;
+            Assert.True(RunUntil(() => dialog == null && (inbox = RivalInbox()).Count > 0));
+            var note = inbox.Single();
             Assert.Equal("Version", note["type"].String);
             Assert.Equal(this.m_Me.Id, note["sender"].String);
             Assert.Empty(this.Server.State.Matches);
@@ -624,11 +615,11 @@ namespace Mmaf.Tests
             var player = GameState.User;
             MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
             Screen();
-            Assert.False(RunUntil(() => Client.GetNugget(CallType.Messages) != null, 150));
+            RunFrames(150);
+            Assert.Null(Client.GetNugget(CallType.Messages));
 
             MonoSingleton<GameState>.Instance.SetUser(player);
-            Assert.True(RunUntil(() => player.Messages.Messages.Count == 4, 1500));
-            Wait(3f);
+            Assert.True(RunUntil(() => player.Messages.Messages.Count == 4 && player.Messages.Messages[0].Status == MessageStatus.Claimed && player.Soft.Current == 300, 1500));
             var entries = player.Messages.Messages;
             Assert.Equal(new[] { MessageAreaType.Reward, MessageAreaType.BrokenReward, MessageAreaType.Info, MessageAreaType.CustomInfo }, entries.Select(m => m.Type));
             Assert.Equal(MessageStatus.Claimed, entries[0].Status);

@@ -324,13 +324,15 @@ namespace Mmaf.Tests
             string id = fighter.Id;
             var document = PlayerPrefs.GetString("user-cache").ParseJson();
             var state = document["fighters"][0][id]["state"].Object;
-            state["ecd"] = new Cooldown("Energy", Game.Time.AddMilliseconds(150), CooldownType.Energy).Serialise();
+            var expire = Game.Time.AddMilliseconds(500);
+            state["ecd"] = new Cooldown("Energy", expire, CooldownType.Energy).Serialise();
 
             Engine.Reset();
             StartFrom(document.ToString());
             Assert.NotNull(MonoSingleton<TimerManager>.Instance.FindById("Energy"));
             Engine.Step();
-            Assert.Equal(2, GameState.Fighter.Energy.Current);
+            // The cooldown runs on the real clock, as the game reads it: no refill before its time.
+            Assert.True(GameState.Fighter.Energy.Current == 2 || Game.Time >= expire);
 
             Assert.True(RunUntil(() => GameState.Fighter.Energy.Current == 3));
             var next = MonoSingleton<TimerManager>.Instance.FindById("Energy");

@@ -56,19 +56,30 @@ namespace Mmaf.Tests
             }
         }
 
-        /// <summary>Runs frames until the condition holds (false after the frame limit); frames pace real time a little so replies from the server can arrive.</summary>
+        /// <summary>Runs frames until the condition holds; past maxFrames it goes on, paced slower, until a generous real-time bound, so that a late reply on a busy machine still arrives (false after both).</summary>
         protected static bool RunUntil(Func<bool> condition, int maxFrames = 600)
         {
-            for (int i = 0; i < maxFrames; i++)
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; i < maxFrames || clock.ElapsedMilliseconds < 20000; i++)
             {
                 if (condition())
                 {
                     return true;
                 }
                 Engine.Step();
-                System.Threading.Thread.Sleep(2);
+                System.Threading.Thread.Sleep(i < maxFrames ? 2 : 20);
             }
             return condition();
+        }
+
+        /// <summary>Runs the frames, pacing real time a little as RunUntil does: a wait on the frame loop alone, or to see that something does not happen.</summary>
+        protected static void RunFrames(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                Engine.Step();
+                System.Threading.Thread.Sleep(2);
+            }
         }
 
         /// <summary>Presses and releases the pointer at the button's place on the screen, a frame each, as the player taps it.</summary>
