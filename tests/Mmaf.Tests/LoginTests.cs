@@ -56,7 +56,7 @@ namespace Mmaf.Tests
         protected void SignInWithGoogle()
         {
             Press(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle");
-            Assert.True(Social.localUser.authenticated);
+            Assert.True(RunUntil(() => Social.localUser.authenticated));
         }
 
         /// <summary>A user document: one fighter (named, levelled, in a story chapter) and soft currency.</summary>
@@ -92,21 +92,8 @@ namespace Mmaf.Tests
             }
         }
 
-        /// <summary>Presses and releases a shown button, as a tap does.</summary>
-        protected static void Press(Component root, string path)
-        {
-            var button = root.transform.FindComponent<RectButton>(path);
-            Assert.True(button != null && button.gameObject.activeInHierarchy, path + " is not shown");
-            Engine.RunOnMainThread(() =>
-            {
-                button.OnPointerDown();
-                button.OnPointerUp(true);
-            });
-            Engine.Step();
-        }
-
         /// <summary>Taps a shown button at its place on the screen, through the button manager.</summary>
-        protected static void Tap(Component root, string path)
+        protected static void Press(Component root, string path)
         {
             var button = root.transform.FindComponent<RectButton>(path);
             Assert.True(button != null && button.gameObject.activeInHierarchy, path + " is not shown");
@@ -194,8 +181,8 @@ namespace Mmaf.Tests
             this.Open();
             Press(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle");
 
+            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Login/Content/TxtError")));
             Assert.False(Social.localUser.authenticated);
-            Assert.True(Shown(this.m_Dialog, "Dialog/Login/Content/TxtError"));
             Assert.Equal("Logging in failed. Please try again.", Text(this.m_Dialog, "Dialog/Login/Content/TxtError"));
             Assert.True(Enabled(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle"));
             this.AssertNoErrors();
@@ -218,7 +205,7 @@ namespace Mmaf.Tests
             var tiles = this.m_Dialog.transform.FindComponent<QuestionTilePanel>("Dialog/Question/Questions").Tiles;
             Assert.Equal(new[] { "lcd1", "lcd2", "lcd3", "lcd4", "lcd5", "lcd6" }, tiles.Select(t => t.Id));
             Assert.Equal("lcd1", question.ChosenQuestion);
-            Press(tiles[3], "Button");
+            PressByHandler(tiles[3], "Button");
             Assert.Equal("lcd4", question.ChosenQuestion);
             Assert.False(Enabled(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
             Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
@@ -248,7 +235,7 @@ namespace Mmaf.Tests
             Assert.Equal(taken.Id, this.m_Dialog.transform.FindComponent<UsernameStatePanel>("Dialog/Username").ConflictedUserId);
 
             // The account's own question is shown, and no other may be chosen.
-            Press(this.m_Dialog, "Dialog/Username/Found/Buttons/BtnConfirm");
+            PressByHandler(this.m_Dialog, "Dialog/Username/Found/Buttons/BtnConfirm");
             Assert.True(Shown(this.m_Dialog, "Dialog/Question"));
             var question = this.m_Dialog.transform.FindComponent<LoginQuestionPanel>("Dialog/Question");
             Assert.Equal("lcd3", question.ChosenQuestion);
@@ -256,6 +243,7 @@ namespace Mmaf.Tests
             Assert.All(tiles, t => Assert.False(t.transform.FindComponent<RectButton>("Button").Interactable));
 
             Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "red");
+            Wait(0.5f);
             Press(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue");
             Assert.True(RunUntil(() => Text(this.m_Dialog, "Dialog/Creating/Content/TxtError") == "wrong answer"));
             Wait(3.2f);
@@ -286,7 +274,7 @@ namespace Mmaf.Tests
             Assert.True(events.activeSelf);
             this.SignInWithGoogle();
 
-            Press(this.m_Dialog, "Dialog/BtnClose");
+            PressByHandler(this.m_Dialog, "Dialog/BtnClose");
             Wait(0.5f);
             Assert.True(closed);
             Assert.True(this.m_Dialog == null);
@@ -326,7 +314,7 @@ namespace Mmaf.Tests
             Assert.Equal("The answer needs at least one character.", Text(this.m_Dialog, "Dialog/Question/Content/TxtError"));
             Assert.False(Enabled(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
 
-            Press(this.m_Dialog, "Dialog/Question/Buttons/BtnBack");
+            PressByHandler(this.m_Dialog, "Dialog/Question/Buttons/BtnBack");
             Assert.True(Shown(this.m_Dialog, "Dialog/Username/Attempting"));
             Assert.False(Shown(this.m_Dialog, "Dialog/Question"));
             this.AssertNoErrors();
@@ -361,9 +349,9 @@ namespace Mmaf.Tests
             Assert.True(Shown(merge, "Dialog/ComparePanel"));
             Assert.False(Shown(merge, "Dialog/ConfirmPanel"));
 
-            Press(merge, server ? "Dialog/ComparePanel/Server" : "Dialog/ComparePanel/Cache");
+            PressByHandler(merge, server ? "Dialog/ComparePanel/Server" : "Dialog/ComparePanel/Cache");
             Assert.Equal(server ? "f-srv" : "f-loc", Text(merge, "Dialog/ConfirmPanel/Info/FighterName/Txt"));
-            Press(merge, "Dialog/ConfirmPanel/BtnYes");
+            PressByHandler(merge, "Dialog/ConfirmPanel/BtnYes");
             Assert.True(RunUntil(() => Shown(merge, "Dialog/ExitPanel")));
             Assert.False(Shown(merge, "Dialog/SavingPanel"));
             Assert.False(this.m_LoggedIn);
@@ -514,7 +502,7 @@ namespace Mmaf.Tests
             Screen();
             var dialog = Challenged();
             string session = Kimura.Instance.Challenge.SessionId;
-            Tap(dialog, "Dialog/Buttons/Confirm/BtnAccept");
+            Press(dialog, "Dialog/Buttons/Confirm/BtnAccept");
             Assert.True(RunUntil(() => Server.State.Matches[session].State == "Accepted", 1500));
             Assert.Equal(ChallengeState.Accept, RivalInbox().Single().To<ChallengeMessage>().MessageState);
 
@@ -539,18 +527,18 @@ namespace Mmaf.Tests
             Assert.True(RunUntil(() => cleanups > 0, 1500));
             Assert.Equal(Localised("dialog-server-challenge-rejected", "Rival"), Body(dialog));
             Assert.Null(Kimura.Instance.Challenge);
-            Tap(dialog, "Dialog/Buttons/BtnPrimary");
+            Press(dialog, "Dialog/Buttons/BtnPrimary");
             Wait(0.5f);
             Assert.True(dialog == null);
 
             dialog = Challenged();
             session = Kimura.Instance.Challenge.SessionId;
             Assert.Equal(Localised("dialog-server-challenge-decline-button"), Text(dialog, "Dialog/Buttons/Confirm/BtnReject/Txt"));
-            Tap(dialog, "Dialog/Buttons/Confirm/BtnReject");
+            Press(dialog, "Dialog/Buttons/Confirm/BtnReject");
             Assert.True(RunUntil(() => Kimura.Instance.Challenge == null, 1500));
             Assert.Equal("Rejected", Server.State.Matches[session].State);
             Assert.Equal(ChallengeState.Reject, RivalInbox().Single().To<ChallengeMessage>().MessageState);
-            Tap(dialog, "Dialog/Buttons/BtnPrimary");
+            Press(dialog, "Dialog/Buttons/BtnPrimary");
             Wait(0.5f);
             Assert.True(dialog == null);
             Assert.False(Dialogs.HasDialog);
@@ -570,7 +558,7 @@ namespace Mmaf.Tests
             Wait(0.5f);
             Assert.Equal(1, cleanups);
             Assert.Equal(Localised("dialog-they-are-old", "Rival"), Body(dialog));
-            Tap(dialog, "Dialog/Buttons/Confirm/BtnAccept");
+            Press(dialog, "Dialog/Buttons/Confirm/BtnAccept");
             List<JsonObject> inbox = null;
             Assert.True(RunUntil(() => dialog == null && (inbox = RivalInbox()).Count > 0));
             var note = inbox.Single();
@@ -588,7 +576,7 @@ namespace Mmaf.Tests
             dialog = (ChallengeDialog)Dialogs.ActiveDialog;
             Assert.Equal(Localised("dialog-i-am-old", "Rival"), Body(dialog));
             Assert.Equal(Localised("dialog-i-am-old-update-button"), Text(dialog, "Dialog/Buttons/Confirm/BtnAccept/Txt"));
-            Tap(dialog, "Dialog/Buttons/Confirm/BtnReject");
+            Press(dialog, "Dialog/Buttons/Confirm/BtnReject");
             Wait(0.5f);
             Assert.True(dialog == null);
             this.AssertNoErrors();

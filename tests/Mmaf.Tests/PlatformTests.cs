@@ -34,6 +34,7 @@ namespace Mmaf.Tests
             foreach (var sent in new[] { GameAnalytics.Sent, Adjust.Sent, AdjustPurchase.Sent, OneSignal.Sent, IronSource.Sent, EtceteraAndroid.Sent, GoogleIAB.Sent, HelpshiftSdk.Sent })
                 sent.Clear();
             EtceteraAndroid.Scheduled.Clear();
+            Prefs.AllowNotify = true;
             MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
         }
 

@@ -95,11 +95,10 @@ namespace Mmaf.Tests
             return root.transform.Find(path).gameObject.activeInHierarchy;
         }
 
-        /// <summary>Ends a tap on the button at the path, as the button does.</summary>
+        /// <summary>Taps the button at the path at its place on the screen, through the button manager.</summary>
         protected static void Press(Component root, string path)
         {
-            var button = root.transform.FindComponent<RectButton>(path);
-            button.OnTap.End.Invoke(new Interaction(button.transform.ToRect(), button));
+            Tap(root.transform.FindComponent<RectButton>(path));
         }
 
         /// <summary>Goes to the rankings screen and waits until its first panel is filled.</summary>
@@ -258,7 +257,7 @@ namespace Mmaf.Tests
 
             this.Open();
             this.WaitForLeagues();
-            Press(Panel<LeaguesPanel>(), "BtnFriends");
+            PressByHandler(Panel<LeaguesPanel>(), "BtnFriends");
             var tiles = this.WaitForBoard(2);
             Assert.Equal(new[] { "Bo", "Kim" }, tiles.Select(t => t.Item.Username));
             Assert.Equal(LeaderboardType.Friends, LeaderboardPanel.CurrentType);
@@ -326,16 +325,17 @@ namespace Mmaf.Tests
             this.OpenLeagueBoard(2);
             var board = Panel<LeaderboardPanel>();
 
-            Press(board, "BtnFriends");
+            PressByHandler(board, "BtnFriends");
             Assert.Equal("Kim", this.WaitForBoard(1).Single().Item.Username);
             Assert.Equal("Add friends from the league board to see them here.", Txt(board, "Board/TxtInfo"));
             Assert.Equal(LeaderboardType.Friends, board.Type);
 
-            Press(board, "BtnLeagues");
+            PressByHandler(board, "BtnLeagues");
             Assert.Equal(2, this.WaitForBoard(2).Count);
             Assert.Equal(string.Empty, Txt(board, "Board/TxtInfo"));
 
-            // The score title of the leagues board goes back to the leagues.
+            // The score title of the leagues board goes back to the leagues, once the board has scrolled to the player.
+            Engine.RunFrames(60);
             Press(board, "Board/ScoreTitle");
             Assert.True(RunUntil(() => Panel<LeaguesPanel>().gameObject.activeSelf && !board.gameObject.activeSelf));
         }
@@ -345,6 +345,8 @@ namespace Mmaf.Tests
     {
         private LeaderboardTile Tile(string name)
         {
+            // The board scrolls to the player's tile (up to 2 s), taking no taps until then.
+            Engine.RunFrames(60);
             return Panel<LeaderboardTilePanel>().Tiles.First(t => t.Item != null && t.Item.Username == name);
         }
 
@@ -517,7 +519,7 @@ namespace Mmaf.Tests
             var kim = this.User("Kim", "c");
             this.Score("c", kim.Id, "Kim", 250);
             this.OpenLeagueBoard(1);
-            Press(Panel<LeaderboardPanel>(), "BtnFight");
+            PressByHandler(Panel<LeaderboardPanel>(), "BtnFight");
 
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is LobbyVersusHud));
             Assert.Equal("c", LobbyVersusHud.Lobby);
@@ -539,12 +541,12 @@ namespace Mmaf.Tests
             // Without the energy a fight costs, the button is off and does nothing.
             var board = Panel<LeaderboardPanel>();
             Assert.False(board.transform.FindComponent<RectButton>("BtnFight").Interactable);
-            Press(board, "BtnFight");
+            PressByHandler(board, "BtnFight");
             Engine.RunFrames(10);
             Assert.Equal(ArenaType.None, Singleton<CombatInfo>.Instance.ArenaType);
 
             GameState.Fighter.Energy.Add(1);
-            Press(board, "BtnFight");
+            PressByHandler(board, "BtnFight");
             Assert.Equal(0, GameState.Fighter.Energy.Current);
             Assert.Equal(ArenaType.ImmafLarge, Singleton<CombatInfo>.Instance.ArenaType);
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is LobbyVersusHud));
@@ -571,8 +573,8 @@ namespace Mmaf.Tests
             Press(this.OpenTournament(), "Enter_Buttons/1");
             this.WaitForBoard(1);
             GameState.Fighter.Energy.Add(2);
-            Press(Panel<LeaderboardPanel>(), "BtnFight");
-            Press(Panel<LeaderboardPanel>(), "BtnFight");
+            PressByHandler(Panel<LeaderboardPanel>(), "BtnFight");
+            PressByHandler(Panel<LeaderboardPanel>(), "BtnFight");
             var combat = Singleton<CombatInfo>.Instance;
             combat.StartRankedGame();
             Assert.Equal(GameLocation.Tournament, combat.Match.Location);

@@ -42,15 +42,6 @@ namespace Mmaf.Tests
             Engine.Step();
         }
 
-        /// <summary>Taps the middle of the button as the player sees it on its overlay canvas.</summary>
-        protected static void TapOn(Component button)
-        {
-            var canvas = button.GetComponentsInParent<Canvas>().Last().GetRect();
-            var rect = button.transform.ToRect();
-            Vector3 point = canvas.InverseTransformPoint(rect.TransformPoint(rect.rect.center));
-            Tap(point.x - canvas.rect.xMin, point.y - canvas.rect.yMin);
-        }
-
         protected static void Wait(float seconds)
         {
             Engine.RunFrames((int)(seconds * 30f) + 1);
@@ -279,7 +270,7 @@ namespace Mmaf.Tests
                 string name = dialog.GetType().Name + " " + close;
                 Wait(0.5f);
                 Assert.True(Dialogs.ActiveDialog == dialog, name);
-                TapOn(dialog.transform.Find(close));
+                Tap(dialog.transform.Find(close));
                 Assert.True(RunUntil(() => dialog == null && !Dialogs.HasDialog, 200), name);
             }
             Assert.True(loaded);
@@ -294,12 +285,12 @@ namespace Mmaf.Tests
             var hud = OnScreen<ShopHud>();
             var dialog = Dialogs.DeckReward();
             var button = dialog.transform.Find("Buttons/BtnPrimary");
-            TapOn(button);
+            Tap(button);
             Wait(0.5f);
             Assert.Same(dialog, Dialogs.ActiveDialog);
             Assert.False(hud.GetComponent<Canvas>().enabled);
 
-            TapOn(button);
+            Tap(button);
             Assert.True(RunUntil(() => dialog == null, 200));
             Assert.True(hud.GetComponent<Canvas>().enabled);
             this.AssertNoErrors();
@@ -323,7 +314,7 @@ namespace Mmaf.Tests
 
                 Wait(1.5f);
                 Assert.Equal(2, skill.GetCurrentLevel());
-                TapOn(dialog.transform.Find("Buttons/BtnPrimary"));
+                Tap(dialog.transform.Find("Buttons/BtnPrimary"));
                 Assert.True(RunUntil(() => dialog == null, 200));
             }
             finally
@@ -360,7 +351,7 @@ namespace Mmaf.Tests
                     Assert.Equal(Localiser.Instance.Localise("training-fail-stars"), TextAt(dialog, "TxtTitle"));
                     Assert.True(Shown(dialog, "FxTxtDefeat"));
                 }
-                TapOn(dialog.transform.Find("Dialog/BtnPrimary"));
+                Tap(dialog.transform.Find("Dialog/BtnPrimary"));
                 Assert.True(RunUntil(() => dialog == null, 200));
             }
             // The failed attempt left the stars won before.
@@ -384,12 +375,12 @@ namespace Mmaf.Tests
             Assert.False(Shown(dialog, "Buttons/Single"));
             Assert.Equal(100, user.Soft.Current);
 
-            TapOn(dialog.transform.Find("Buttons/Double/BtnDouble"));
+            Tap(dialog.transform.Find("Buttons/Double/BtnDouble"));
             Assert.True(RunUntil(() => user.Soft.Current == 200));
             Wait(1.2f);
             Assert.Equal("200", TextAt(dialog, "Dialog/Content/TxtAmount"));
             Assert.False(Shown(dialog, "Buttons/Double"));
-            TapOn(dialog.transform.Find("Buttons/Single/BtnPrimary"));
+            Tap(dialog.transform.Find("Buttons/Single/BtnPrimary"));
             Assert.True(RunUntil(() => dialog == null, 200));
 
             // The doubled coins are kept after a restart.
@@ -404,7 +395,7 @@ namespace Mmaf.Tests
             dialog = Dialogs.Reward();
             dialog.Initialise(new Reward(RewardType.Soft, 100));
             Wait(0.5f);
-            TapOn(dialog.transform.Find("Buttons/Double/BtnPrimary"));
+            Tap(dialog.transform.Find("Buttons/Double/BtnPrimary"));
             Assert.True(RunUntil(() => dialog == null, 200));
             Assert.Equal(300, user.Soft.Current);
             this.AssertNoErrors();
