@@ -361,11 +361,16 @@ namespace Mmaf.Tests
             this.LogIn("Kim");
             Assert.True(Done((ok, fail) => Client.CheckNetwork(ok, fail)));
             int firstFail = 0;
-            HTTPResponse first = null;
-            Client.PollMessage(to.Id, r => first = r, () => firstFail++);
-            Assert.Empty(Inbox<ServerMessage>(to));
-            Assert.True(Until(() => firstFail == 1));
+            HTTPResponse first = null, second = null;
+            // The server cannot answer while its state is held, so the newer poll stops the older one in flight.
+            lock (this.Server.State.Sync)
+            {
+                Client.PollMessage(to.Id, r => first = r, () => firstFail++);
+                Client.PollMessage(to.Id, r => second = r, null);
+            }
+            Assert.True(Until(() => firstFail == 1 && second != null));
             Assert.Null(first);
+            Assert.Empty(Data(second).ToList<ServerMessage>());
 
             Game.PostMessage(to.Id, new ServerMessage(ServerMessageType.Message) { DefaultValue = "hi" });
             Assert.True(Until(() => Client.Nuggets.Count == 0));
