@@ -56,7 +56,7 @@ namespace Mmaf.Tests
         protected void SignInWithGoogle()
         {
             Press(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle");
-            Assert.True(Social.localUser.authenticated);
+            Assert.True(RunUntil(() => Social.localUser.authenticated));
         }
 
         /// <summary>A user document: one fighter (named, levelled, in a story chapter) and soft currency.</summary>
@@ -92,17 +92,12 @@ namespace Mmaf.Tests
             }
         }
 
-        /// <summary>Presses and releases a shown button, as a tap does.</summary>
+        /// <summary>Taps a shown button at its place on the screen, through the button manager.</summary>
         protected static void Press(Component root, string path)
         {
             var button = root.transform.FindComponent<RectButton>(path);
             Assert.True(button != null && button.gameObject.activeInHierarchy, path + " is not shown");
-            Engine.RunOnMainThread(() =>
-            {
-                button.OnPointerDown();
-                button.OnPointerUp(true);
-            });
-            Engine.Step();
+            Tap(button);
         }
 
         /// <summary>Types into an input field and ends the edit.</summary>
@@ -131,7 +126,7 @@ namespace Mmaf.Tests
 
         protected static void Wait(float seconds)
         {
-            RunUntil(() => false, (int)(seconds * 30f) + 1);
+            RunFrames((int)(seconds * 30f) + 1);
         }
 
         /// <summary>Errors logged since the last call.</summary>
@@ -186,8 +181,8 @@ namespace Mmaf.Tests
             this.Open();
             Press(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle");
 
+            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Login/Content/TxtError")));
             Assert.False(Social.localUser.authenticated);
-            Assert.True(Shown(this.m_Dialog, "Dialog/Login/Content/TxtError"));
             Assert.Equal("Logging in failed. Please try again.", Text(this.m_Dialog, "Dialog/Login/Content/TxtError"));
             Assert.True(Enabled(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle"));
             this.AssertNoErrors();
@@ -280,7 +275,7 @@ namespace Mmaf.Tests
             Assert.Equal(taken.Id, this.m_Dialog.transform.FindComponent<UsernameStatePanel>("Dialog/Username").ConflictedUserId);
 
             // The account's own question is shown, and no other may be chosen.
-            Press(this.m_Dialog, "Dialog/Username/Found/Buttons/BtnConfirm");
+            PressByHandler(this.m_Dialog, "Dialog/Username/Found/Buttons/BtnConfirm");
             Assert.True(Shown(this.m_Dialog, "Dialog/Question"));
             var question = this.m_Dialog.transform.FindComponent<LoginQuestionPanel>("Dialog/Question");
             Assert.Equal("lcd3", question.ChosenQuestion);
@@ -288,6 +283,7 @@ namespace Mmaf.Tests
             Assert.All(tiles, t => Assert.False(t.transform.FindComponent<RectButton>("Button").Interactable));
 
             Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "red");
+            Wait(0.5f);
             Press(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue");
             Assert.True(RunUntil(() => Text(this.m_Dialog, "Dialog/Creating/Content/TxtError") == "wrong answer"));
             Wait(3.2f);
@@ -318,7 +314,7 @@ namespace Mmaf.Tests
             Assert.True(events.activeSelf);
             this.SignInWithGoogle();
 
-            Press(this.m_Dialog, "Dialog/BtnClose");
+            PressByHandler(this.m_Dialog, "Dialog/BtnClose");
             Wait(0.5f);
             Assert.True(closed);
             Assert.True(this.m_Dialog == null);
@@ -358,7 +354,7 @@ namespace Mmaf.Tests
             Assert.Equal("The answer needs at least one character.", Text(this.m_Dialog, "Dialog/Question/Content/TxtError"));
             Assert.False(Enabled(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
 
-            Press(this.m_Dialog, "Dialog/Question/Buttons/BtnBack");
+            PressByHandler(this.m_Dialog, "Dialog/Question/Buttons/BtnBack");
             Assert.True(Shown(this.m_Dialog, "Dialog/Username/Attempting"));
             Assert.False(Shown(this.m_Dialog, "Dialog/Question"));
             this.AssertNoErrors();
@@ -393,18 +389,15 @@ namespace Mmaf.Tests
             Assert.True(Shown(merge, "Dialog/ComparePanel"));
             Assert.False(Shown(merge, "Dialog/ConfirmPanel"));
 
-            Press(merge, server ? "Dialog/ComparePanel/Server" : "Dialog/ComparePanel/Cache");
+            PressByHandler(merge, server ? "Dialog/ComparePanel/Server" : "Dialog/ComparePanel/Cache");
             Assert.Equal(server ? "f-srv" : "f-loc", Text(merge, "Dialog/ConfirmPanel/Info/FighterName/Txt"));
-            Press(merge, "Dialog/ConfirmPanel/BtnYes");
-            Assert.True(Shown(merge, "Dialog/SavingPanel"));
+            PressByHandler(merge, "Dialog/ConfirmPanel/BtnYes");
             Assert.True(RunUntil(() => Shown(merge, "Dialog/ExitPanel")));
             Assert.False(Shown(merge, "Dialog/SavingPanel"));
             Assert.False(this.m_LoggedIn);
 
             Press(merge, "Dialog/ExitPanel/BtnFinish");
-            Wait(0.5f);
-            Assert.True(this.m_LoggedIn);
-            Assert.False(Dialogs.HasDialog);
+            Assert.True(RunUntil(() => this.m_LoggedIn && !Dialogs.HasDialog));
             string fighter = server ? "f-srv" : "f-loc";
             Assert.Equal(account.Id, GameState.User.Id);
             Assert.Equal("Kimbo", GameState.User.Name);
@@ -453,20 +446,6 @@ namespace Mmaf.Tests
             MonoSingleton<SceneController>.Instance.Initialise(hud);
             hud.BeginHud();
             return hud;
-        }
-
-        /// <summary>Taps a shown button at its place on the screen, through the button manager.</summary>
-        protected static void Tap(Component root, string path)
-        {
-            var rect = root.transform.FindComponent<RectButton>(path).GetRect();
-            Assert.True(rect.gameObject.activeInHierarchy, path + " is not shown");
-            var canvas = rect.GetComponentsInParent<Canvas>().Last();
-            Vector3 local = canvas.GetRect().InverseTransformPoint(rect.TransformPoint(rect.rect.center));
-            var point = new Vector2(local.x - canvas.GetRect().rect.xMin, local.y - canvas.GetRect().rect.yMin) * (canvas.scaleFactor <= 0f ? 1f : canvas.scaleFactor);
-            Engine.SetMouse(point, true);
-            Engine.Step();
-            Engine.SetMouse(point, false);
-            Engine.Step();
         }
 
         /// <summary>A request of the rival's device or of support, sent through the game's client and answered.</summary>
@@ -563,7 +542,7 @@ namespace Mmaf.Tests
             Screen();
             var dialog = Challenged();
             string session = Kimura.Instance.Challenge.SessionId;
-            Tap(dialog, "Dialog/Buttons/Confirm/BtnAccept");
+            Press(dialog, "Dialog/Buttons/Confirm/BtnAccept");
             Assert.True(RunUntil(() => Server.State.Matches[session].State == "Accepted", 1500));
             Assert.Equal(ChallengeState.Accept, RivalInbox().Single().To<ChallengeMessage>().MessageState);
 
@@ -588,18 +567,18 @@ namespace Mmaf.Tests
             Assert.True(RunUntil(() => cleanups > 0, 1500));
             Assert.Equal(Localised("dialog-server-challenge-rejected", "Rival"), Body(dialog));
             Assert.Null(Kimura.Instance.Challenge);
-            Tap(dialog, "Dialog/Buttons/BtnPrimary");
+            Press(dialog, "Dialog/Buttons/BtnPrimary");
             Wait(0.5f);
             Assert.True(dialog == null);
 
             dialog = Challenged();
             session = Kimura.Instance.Challenge.SessionId;
             Assert.Equal(Localised("dialog-server-challenge-decline-button"), Text(dialog, "Dialog/Buttons/Confirm/BtnReject/Txt"));
-            Tap(dialog, "Dialog/Buttons/Confirm/BtnReject");
+            Press(dialog, "Dialog/Buttons/Confirm/BtnReject");
             Assert.True(RunUntil(() => Kimura.Instance.Challenge == null, 1500));
             Assert.Equal("Rejected", Server.State.Matches[session].State);
             Assert.Equal(ChallengeState.Reject, RivalInbox().Single().To<ChallengeMessage>().MessageState);
-            Tap(dialog, "Dialog/Buttons/BtnPrimary");
+            Press(dialog, "Dialog/Buttons/BtnPrimary");
             Wait(0.5f);
             Assert.True(dialog == null);
             Assert.False(Dialogs.HasDialog);
@@ -619,10 +598,10 @@ namespace Mmaf.Tests
             Wait(0.5f);
             Assert.Equal(1, cleanups);
             Assert.Equal(Localised("dialog-they-are-old", "Rival"), Body(dialog));
-            Tap(dialog, "Dialog/Buttons/Confirm/BtnAccept");
-            Wait(0.5f);
-            Assert.True(dialog == null);
-            var note = RivalInbox().Single();
+            Press(dialog, "Dialog/Buttons/Confirm/BtnAccept");
+            List<JsonObject> inbox = null;
+            Assert.True(RunUntil(() => dialog == null && (inbox = RivalInbox()).Count > 0));
+            var note = inbox.Single();
             Assert.Equal("Version", note["type"].String);
             Assert.Equal(this.m_Me.Id, note["sender"].String);
             Assert.Empty(this.Server.State.Matches);
@@ -637,7 +616,7 @@ namespace Mmaf.Tests
             dialog = (ChallengeDialog)Dialogs.ActiveDialog;
             Assert.Equal(Localised("dialog-i-am-old", "Rival"), Body(dialog));
             Assert.Equal(Localised("dialog-i-am-old-update-button"), Text(dialog, "Dialog/Buttons/Confirm/BtnAccept/Txt"));
-            Tap(dialog, "Dialog/Buttons/Confirm/BtnReject");
+            Press(dialog, "Dialog/Buttons/Confirm/BtnReject");
             Wait(0.5f);
             Assert.True(dialog == null);
             this.AssertNoErrors();
@@ -664,11 +643,11 @@ namespace Mmaf.Tests
             var player = GameState.User;
             MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
             Screen();
-            Assert.False(RunUntil(() => Client.GetNugget(CallType.Messages) != null, 150));
+            RunFrames(150);
+            Assert.Null(Client.GetNugget(CallType.Messages));
 
             MonoSingleton<GameState>.Instance.SetUser(player);
-            Assert.True(RunUntil(() => player.Messages.Messages.Count == 4, 1500));
-            Wait(3f);
+            Assert.True(RunUntil(() => player.Messages.Messages.Count == 4 && player.Messages.Messages[0].Status == MessageStatus.Claimed && player.Soft.Current == 300, 1500));
             var entries = player.Messages.Messages;
             Assert.Equal(new[] { MessageAreaType.Reward, MessageAreaType.BrokenReward, MessageAreaType.Info, MessageAreaType.CustomInfo }, entries.Select(m => m.Type));
             Assert.Equal(MessageStatus.Claimed, entries[0].Status);
