@@ -85,7 +85,7 @@ namespace Mmaf.Tests
 
             Wait(1.1f);
             Assert.Empty(On(AudioType.SFX));
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
@@ -286,7 +286,7 @@ namespace Mmaf.Tests
             MonoSingleton<SceneController>.Instance.Initialise();
             ToScreen<CombatHud>();
             Assert.Equal(new[] { "gymambience" }, On(AudioType.Ambiance));
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
@@ -337,7 +337,7 @@ namespace Mmaf.Tests
             Wait(4.1f);
             Assert.Equal(-80f, Mixer("Audio/Ambiance", "AmbianceSecondary"), 3);
             Assert.Contains("crowd_loop", On(AudioType.Ambiance));
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
     }
 

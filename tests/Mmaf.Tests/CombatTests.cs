@@ -20,23 +20,23 @@ namespace Mmaf.Tests
 
         public CombatTests()
         {
-            Application.logMessageReceived += this.OnLog;
+            Application.logMessageReceived += OnLog;
         }
 
         public override void Dispose()
         {
-            Application.logMessageReceived -= this.OnLog;
+            Application.logMessageReceived -= OnLog;
             Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", null);
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
             base.Dispose();
-            if (this.m_Folder != null)
-                Directory.Delete(this.m_Folder, true);
+            if (m_Folder != null)
+                Directory.Delete(m_Folder, true);
         }
 
         private void OnLog(string message, string stack, LogType type)
         {
             if (type == LogType.Log)
-                this.m_Logs.Add(message);
+                m_Logs.Add(message);
         }
 
         private static Skill GetSkill(string name)
@@ -55,7 +55,7 @@ namespace Mmaf.Tests
         {
             Object.Instantiate(Resources.Load<GameObject>("AITests"));
             Engine.Step();
-            this.m_Logs.Clear();
+            m_Logs.Clear();
 
             for (int press = 0; press < 3; press++)
             {
@@ -67,8 +67,8 @@ namespace Mmaf.Tests
             }
 
             // One line a press: the right side's chosen attacks run together, paid by its 6 stamina.
-            Assert.Equal(3, this.m_Logs.Count);
-            foreach (string line in this.m_Logs)
+            Assert.Equal(3, m_Logs.Count);
+            foreach (string line in m_Logs)
             {
                 var match = Hand(Category.Offence).Match(line);
                 Assert.True(match.Success, line);
@@ -81,21 +81,21 @@ namespace Mmaf.Tests
         {
             Object.Instantiate(Resources.Load<GameObject>("AITests"));
             Engine.Step();
-            this.m_Logs.Clear();
+            m_Logs.Clear();
 
             // "x10" runs ten hands of the attacking right side.
             Engine.ClickGui("x10");
             Engine.Step();
-            Assert.Equal(10, this.m_Logs.Count);
-            Assert.All(this.m_Logs, line => Assert.Matches(Hand(Category.Offence), line));
+            Assert.Equal(10, m_Logs.Count);
+            Assert.All(m_Logs, line => Assert.Matches(Hand(Category.Offence), line));
 
             // "Flip States" makes the right side defend: its next hand holds defences only.
             Engine.ClickGui("Flip States");
             Engine.Step();
-            this.m_Logs.Clear();
+            m_Logs.Clear();
             Engine.ClickGui("x1");
             Engine.Step();
-            Assert.Matches(Hand(Category.Defence), this.m_Logs.Single());
+            Assert.Matches(Hand(Category.Defence), m_Logs.Single());
         }
 
         /// <summary>Fitness and genes of each genome file of the batch folder, by number.</summary>
@@ -114,7 +114,7 @@ namespace Mmaf.Tests
             // The tools write under the data path (the editor's Assets folder) what the resources
             // read: here a copy of the shipped generation, so that the build's stays as shipped.
             string shipped = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", "Data", "AI", "Genetic");
-            string assets = Path.Combine(this.m_Folder = Path.Combine(Path.GetTempPath(), "mmaf-tests", Guid.NewGuid().ToString("N")), "Assets");
+            string assets = Path.Combine(m_Folder = Path.Combine(Path.GetTempPath(), "mmaf-tests", Guid.NewGuid().ToString("N")), "Assets");
             string folder = Path.Combine(assets, "Resources", "Data", "AI", "Genetic");
             Directory.CreateDirectory(folder);
             foreach (string file in Directory.GetFiles(shipped))

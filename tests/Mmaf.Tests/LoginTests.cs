@@ -22,7 +22,7 @@ namespace Mmaf.Tests
         protected LoginWorld()
         {
             Kimura.Allow = true;
-            _ = this.Server;
+            _ = Server;
             if (Data.Instance.Fighter == null)
             {
                 var steps = Data.Instance.Initialise(null);
@@ -47,15 +47,15 @@ namespace Mmaf.Tests
 
         protected LoginDialog Open()
         {
-            this.m_Dialog = Dialogs.Login(() => this.m_LoggedIn = true);
+            m_Dialog = Dialogs.Login(() => m_LoggedIn = true);
             Wait(0.5f);
-            return this.m_Dialog;
+            return m_Dialog;
         }
 
         /// <summary>Taps Google: the stand-in signs Kim in, and the panel logs in with the phone's device id.</summary>
         protected void SignInWithGoogle()
         {
-            Press(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle");
+            Press(m_Dialog, "Dialog/Login/Buttons/BtnGoogle");
             Assert.True(RunUntil(() => Social.localUser.authenticated));
         }
 
@@ -79,7 +79,7 @@ namespace Mmaf.Tests
         /// <summary>An account on the server; with socialId its Google password is that id as the game sends it.</summary>
         protected Account Account(string username, string fighter = null, string socialId = null, string question = "lcd3", string answer = "blue", int soft = 0)
         {
-            var s = this.Server.State;
+            var s = Server.State;
             lock (s.Sync)
             {
                 var a = new Account { Id = s.NewId(), Username = username, Email = username + "-device", Question = question, Answer = answer.HashToMD5(), Token = Guid.NewGuid().ToString("N") };
@@ -132,8 +132,8 @@ namespace Mmaf.Tests
         /// <summary>Errors logged since the last call.</summary>
         protected List<string> TakeErrors()
         {
-            var errors = this.m_Errors.ToList();
-            this.m_Errors.Clear();
+            var errors = m_Errors.ToList();
+            m_Errors.Clear();
             return errors;
         }
 
@@ -150,18 +150,18 @@ namespace Mmaf.Tests
         [Fact]
         public void GoogleSignInLogsInToTheAccountAndLoadsItsSave()
         {
-            var account = this.Account("Kimbo", "f-srv", socialId: "g-kim", soft: 70);
-            this.Open();
-            Assert.True(Shown(this.m_Dialog, "Dialog/Login"));
-            Assert.False(Shown(this.m_Dialog, "Dialog/Login/Content/TxtError"));
+            var account = Account("Kimbo", "f-srv", socialId: "g-kim", soft: 70);
+            Open();
+            Assert.True(Shown(m_Dialog, "Dialog/Login"));
+            Assert.False(Shown(m_Dialog, "Dialog/Login/Content/TxtError"));
 
-            this.SignInWithGoogle();
+            SignInWithGoogle();
             Assert.Equal("g-kim", Social.localUser.id);
-            Assert.True(Shown(this.m_Dialog, "Dialog/Creating"));
-            Assert.True(RunUntil(() => this.m_LoggedIn));
+            Assert.True(Shown(m_Dialog, "Dialog/Creating"));
+            Assert.True(RunUntil(() => m_LoggedIn));
             Wait(0.5f);
 
-            Assert.True(this.m_Dialog == null);
+            Assert.True(m_Dialog == null);
             Assert.Equal("Kim", Kimura.SocialId);
             Assert.Equal(account.Id, GameState.User.Id);
             Assert.Equal("Kimbo", GameState.User.Name);
@@ -171,193 +171,193 @@ namespace Mmaf.Tests
             Assert.Equal(AccountState.Active, GameState.User.Network.State);
             Assert.Equal(account.Token, GameState.User.Network.AccessToken);
             Assert.Contains(SystemInfo.deviceUniqueIdentifier, account.EmailAliases);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
         public void GoogleSignInWithoutATestIdentityShowsTheFailure()
         {
             Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", null);
-            this.Open();
-            Press(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle");
+            Open();
+            Press(m_Dialog, "Dialog/Login/Buttons/BtnGoogle");
 
-            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Login/Content/TxtError")));
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Login/Content/TxtError")));
             Assert.False(Social.localUser.authenticated);
-            Assert.Equal("Logging in failed. Please try again.", Text(this.m_Dialog, "Dialog/Login/Content/TxtError"));
-            Assert.True(Enabled(this.m_Dialog, "Dialog/Login/Buttons/BtnGoogle"));
-            this.AssertNoErrors();
+            Assert.Equal("Logging in failed. Please try again.", Text(m_Dialog, "Dialog/Login/Content/TxtError"));
+            Assert.True(Enabled(m_Dialog, "Dialog/Login/Buttons/BtnGoogle"));
+            AssertNoErrors();
         }
 
         [Fact]
         public void NewPlayerChoosesAFreeNameAndAQuestionAndTheAccountIsCreatedWithTheDeviceId()
         {
-            this.Open();
-            this.SignInWithGoogle();
-            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Username")));
+            Open();
+            SignInWithGoogle();
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Username")));
 
-            Type(this.m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie");
-            Assert.True(Enabled(this.m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue"));
-            Press(this.m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue");
-            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Question")));
+            Type(m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie");
+            Assert.True(Enabled(m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue"));
+            Press(m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue");
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Question")));
             Assert.Equal("username is free", Kimura.Message);
 
-            var question = this.m_Dialog.transform.FindComponent<LoginQuestionPanel>("Dialog/Question");
-            var tiles = this.m_Dialog.transform.FindComponent<QuestionTilePanel>("Dialog/Question/Questions").Tiles;
+            var question = m_Dialog.transform.FindComponent<LoginQuestionPanel>("Dialog/Question");
+            var tiles = m_Dialog.transform.FindComponent<QuestionTilePanel>("Dialog/Question/Questions").Tiles;
             Assert.Equal(new[] { "lcd1", "lcd2", "lcd3", "lcd4", "lcd5", "lcd6" }, tiles.Select(t => t.Id));
             Assert.Equal("lcd1", question.ChosenQuestion);
             Wait(0.5f);
             Tap(tiles[3].transform.FindComponent<RectButton>("Button"));
             Assert.Equal("lcd4", question.ChosenQuestion);
-            Assert.False(Enabled(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
-            Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
-            Assert.True(Enabled(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
+            Assert.False(Enabled(m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
+            Type(m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
+            Assert.True(Enabled(m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
 
-            Press(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue");
-            Assert.True(Shown(this.m_Dialog, "Dialog/Creating"));
-            Assert.True(RunUntil(() => this.m_LoggedIn));
-            var account = this.Server.State.FindByUsername("Newbie");
+            Press(m_Dialog, "Dialog/Question/Buttons/BtnContinue");
+            Assert.True(Shown(m_Dialog, "Dialog/Creating"));
+            Assert.True(RunUntil(() => m_LoggedIn));
+            var account = Server.State.FindByUsername("Newbie");
             Assert.Equal((SystemInfo.deviceUniqueIdentifier, "lcd4"), (account.Udid, account.Question));
             Assert.Equal(account.Id, GameState.User.Id);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
         public void AFailedCreationLetsThePlayerRetryAndGoBack()
         {
-            Action<string> tap = path => Tap(this.m_Dialog.transform.FindComponent<RectButton>("Dialog/" + path));
-            this.Open();
-            this.SignInWithGoogle();
-            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Username")));
-            Type(this.m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie");
+            Action<string> tap = path => Tap(m_Dialog.transform.FindComponent<RectButton>("Dialog/" + path));
+            Open();
+            SignInWithGoogle();
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Username")));
+            Type(m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie");
             tap("Username/Attempting/Buttons/BtnContinue");
-            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Question")));
-            var tiles = this.m_Dialog.transform.FindComponent<QuestionTilePanel>("Dialog/Question/Questions").Tiles;
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Question")));
+            var tiles = m_Dialog.transform.FindComponent<QuestionTilePanel>("Dialog/Question/Questions").Tiles;
 
             // Another player takes the name before the account is created: the server refuses it,
             // and the question comes back open, so Continue tries the creation again (not the merge).
-            this.Account("Newbie");
+            Account("Newbie");
             for (int i = 0; i < 2; i++)
             {
                 Wait(0.5f);
                 Assert.All(tiles, t => Assert.True(t.transform.FindComponent<RectButton>("Button").Interactable));
-                Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
+                Type(m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
                 tap("Question/Buttons/BtnContinue");
-                Assert.True(RunUntil(() => Text(this.m_Dialog, "Dialog/Creating/Content/TxtError") == "username taken"));
-                Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Question"), 120));
+                Assert.True(RunUntil(() => Text(m_Dialog, "Dialog/Creating/Content/TxtError") == "username taken"));
+                Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Question"), 120));
             }
 
             Wait(0.5f);
             tap("Question/Buttons/BtnBack");
-            Assert.True(Shown(this.m_Dialog, "Dialog/Username/Attempting"));
-            Type(this.m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie2");
+            Assert.True(Shown(m_Dialog, "Dialog/Username/Attempting"));
+            Type(m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie2");
             tap("Username/Attempting/Buttons/BtnContinue");
-            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Question")));
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Question")));
             Wait(0.5f);
-            Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
+            Type(m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
             tap("Question/Buttons/BtnContinue");
-            Assert.True(RunUntil(() => this.m_LoggedIn));
-            Assert.Equal(this.Server.State.FindByUsername("Newbie2").Id, GameState.User.Id);
-            this.AssertNoErrors();
+            Assert.True(RunUntil(() => m_LoggedIn));
+            Assert.Equal(Server.State.FindByUsername("Newbie2").Id, GameState.User.Id);
+            AssertNoErrors();
         }
 
         [Fact]
         public void TakenNameLeadsToTheMergeWhichTakesOnlyTheRightAnswer()
         {
-            var taken = this.Account("Taken", "f-srv");
-            this.Open();
-            this.SignInWithGoogle();
-            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Username")));
-            Type(this.m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "taken");
-            Press(this.m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue");
-            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Username/Found")));
-            Assert.False(Shown(this.m_Dialog, "Dialog/Username/Attempting"));
-            Assert.Equal("Welcome back, taken!", Text(this.m_Dialog, "Dialog/Username/Found/Content/TxtBody"));
-            Assert.Equal(taken.Id, this.m_Dialog.transform.FindComponent<UsernameStatePanel>("Dialog/Username").ConflictedUserId);
+            var taken = Account("Taken", "f-srv");
+            Open();
+            SignInWithGoogle();
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Username")));
+            Type(m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "taken");
+            Press(m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue");
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Username/Found")));
+            Assert.False(Shown(m_Dialog, "Dialog/Username/Attempting"));
+            Assert.Equal("Welcome back, taken!", Text(m_Dialog, "Dialog/Username/Found/Content/TxtBody"));
+            Assert.Equal(taken.Id, m_Dialog.transform.FindComponent<UsernameStatePanel>("Dialog/Username").ConflictedUserId);
 
             // The account's own question is shown, and no other may be chosen.
-            PressByHandler(this.m_Dialog, "Dialog/Username/Found/Buttons/BtnConfirm");
-            Assert.True(Shown(this.m_Dialog, "Dialog/Question"));
-            var question = this.m_Dialog.transform.FindComponent<LoginQuestionPanel>("Dialog/Question");
+            PressByHandler(m_Dialog, "Dialog/Username/Found/Buttons/BtnConfirm");
+            Assert.True(Shown(m_Dialog, "Dialog/Question"));
+            var question = m_Dialog.transform.FindComponent<LoginQuestionPanel>("Dialog/Question");
             Assert.Equal("lcd3", question.ChosenQuestion);
-            var tiles = this.m_Dialog.transform.FindComponent<QuestionTilePanel>("Dialog/Question/Questions").Tiles;
+            var tiles = m_Dialog.transform.FindComponent<QuestionTilePanel>("Dialog/Question/Questions").Tiles;
             Assert.All(tiles, t => Assert.False(t.transform.FindComponent<RectButton>("Button").Interactable));
 
-            Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "red");
+            Type(m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "red");
             Wait(0.5f);
-            Press(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue");
-            Assert.True(RunUntil(() => Text(this.m_Dialog, "Dialog/Creating/Content/TxtError") == "wrong answer"));
+            Press(m_Dialog, "Dialog/Question/Buttons/BtnContinue");
+            Assert.True(RunUntil(() => Text(m_Dialog, "Dialog/Creating/Content/TxtError") == "wrong answer"));
             Wait(3.2f);
-            Assert.True(Shown(this.m_Dialog, "Dialog/Question"));
+            Assert.True(Shown(m_Dialog, "Dialog/Question"));
             Assert.Equal("lcd3", question.ChosenQuestion);
             Assert.Equal(string.Empty, question.Answer);
             Assert.False(taken.Passwords.ContainsKey("google"));
 
-            Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "blue");
-            Press(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue");
+            Type(m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "blue");
+            Press(m_Dialog, "Dialog/Question/Buttons/BtnContinue");
             // Merged, the panel logs in with the device id, which the account then knows.
-            Assert.True(RunUntil(() => this.m_LoggedIn));
+            Assert.True(RunUntil(() => m_LoggedIn));
             Assert.Equal("g-kim".HashToMD5(), taken.Passwords["google"]);
             Assert.Contains(SystemInfo.deviceUniqueIdentifier, taken.EmailAliases);
             Assert.Equal(taken.Id, GameState.User.Id);
             Assert.Equal("f-srv", GameState.Fighter.Id);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
         public void ClosingTheDialogPlaysAsGuest()
         {
             GameState.User.Email = "old@example";
-            this.Open();
+            Open();
             bool closed = false;
-            this.m_Dialog.OnManualClose += () => closed = true;
+            m_Dialog.OnManualClose += () => closed = true;
             var events = MonoSingleton<Game>.Instance.transform.Find("EventSystem").gameObject;
             Assert.True(events.activeSelf);
-            this.SignInWithGoogle();
+            SignInWithGoogle();
 
-            PressByHandler(this.m_Dialog, "Dialog/BtnClose");
+            PressByHandler(m_Dialog, "Dialog/BtnClose");
             Wait(0.5f);
             Assert.True(closed);
-            Assert.True(this.m_Dialog == null);
+            Assert.True(m_Dialog == null);
             Assert.False(Dialogs.HasDialog);
             Assert.False(events.activeSelf);
             Assert.False(Social.localUser.authenticated);
             Assert.Equal(AccountState.Guest, GameState.User.Network.State);
             Assert.Equal("Guest", GameState.User.Name);
             Assert.Equal(string.Empty, GameState.User.Email);
-            Assert.False(this.m_LoggedIn);
-            this.AssertNoErrors();
+            Assert.False(m_LoggedIn);
+            AssertNoErrors();
         }
 
         [Fact]
         public void NameLengthAndSpacesAndAnEmptyAnswerAreRefused()
         {
-            this.Open();
-            this.SignInWithGoogle();
-            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Username")));
+            Open();
+            SignInWithGoogle();
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Username")));
             const string input = "Dialog/Username/Attempting/Content/BtnUsername/Input", error = "Dialog/Username/Attempting/Content/TxtError", next = "Dialog/Username/Attempting/Buttons/BtnContinue";
             foreach (var name in new[] { "ab", "abcdefghijklmnop", "a bc" })
             {
-                Type(this.m_Dialog, input, name);
-                Assert.True(Shown(this.m_Dialog, error));
-                Assert.Equal(name.Contains(" ") ? "A username cannot hold spaces." : "A username needs 3 to 15 characters.", Text(this.m_Dialog, error));
-                Assert.False(Enabled(this.m_Dialog, next));
+                Type(m_Dialog, input, name);
+                Assert.True(Shown(m_Dialog, error));
+                Assert.Equal(name.Contains(" ") ? "A username cannot hold spaces." : "A username needs 3 to 15 characters.", Text(m_Dialog, error));
+                Assert.False(Enabled(m_Dialog, next));
             }
-            Type(this.m_Dialog, input, " abc ");
-            Assert.False(Shown(this.m_Dialog, error));
-            Assert.True(Enabled(this.m_Dialog, next));
+            Type(m_Dialog, input, " abc ");
+            Assert.False(Shown(m_Dialog, error));
+            Assert.True(Enabled(m_Dialog, next));
 
-            Press(this.m_Dialog, next);
-            Assert.True(RunUntil(() => Shown(this.m_Dialog, "Dialog/Question")));
-            Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "x");
-            Assert.True(Enabled(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
-            Type(this.m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "");
-            Assert.Equal("The answer needs at least one character.", Text(this.m_Dialog, "Dialog/Question/Content/TxtError"));
-            Assert.False(Enabled(this.m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
+            Press(m_Dialog, next);
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Question")));
+            Type(m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "x");
+            Assert.True(Enabled(m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
+            Type(m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "");
+            Assert.Equal("The answer needs at least one character.", Text(m_Dialog, "Dialog/Question/Content/TxtError"));
+            Assert.False(Enabled(m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
 
-            PressByHandler(this.m_Dialog, "Dialog/Question/Buttons/BtnBack");
-            Assert.True(Shown(this.m_Dialog, "Dialog/Username/Attempting"));
-            Assert.False(Shown(this.m_Dialog, "Dialog/Question"));
-            this.AssertNoErrors();
+            PressByHandler(m_Dialog, "Dialog/Question/Buttons/BtnBack");
+            Assert.True(Shown(m_Dialog, "Dialog/Username/Attempting"));
+            Assert.False(Shown(m_Dialog, "Dialog/Question"));
+            AssertNoErrors();
         }
     }
 
@@ -369,10 +369,10 @@ namespace Mmaf.Tests
         [InlineData(false)]
         public void TheChosenSaveGoesOnAsTheAccount(bool server)
         {
-            var account = this.Account("Kimbo", "f-srv", socialId: "g-kim", soft: 70);
+            var account = Account("Kimbo", "f-srv", socialId: "g-kim", soft: 70);
             Local(Doc("u-local", "Kim", "f-loc", 2, 10, 5));
-            this.Open();
-            this.SignInWithGoogle();
+            Open();
+            SignInWithGoogle();
             Assert.True(RunUntil(() => Dialogs.ActiveDialog is AccountMergeDialog));
             Wait(0.5f);
             var merge = (AccountMergeDialog)Dialogs.ActiveDialog;
@@ -394,10 +394,10 @@ namespace Mmaf.Tests
             PressByHandler(merge, "Dialog/ConfirmPanel/BtnYes");
             Assert.True(RunUntil(() => Shown(merge, "Dialog/ExitPanel")));
             Assert.False(Shown(merge, "Dialog/SavingPanel"));
-            Assert.False(this.m_LoggedIn);
+            Assert.False(m_LoggedIn);
 
             Press(merge, "Dialog/ExitPanel/BtnFinish");
-            Assert.True(RunUntil(() => this.m_LoggedIn && !Dialogs.HasDialog));
+            Assert.True(RunUntil(() => m_LoggedIn && !Dialogs.HasDialog));
             string fighter = server ? "f-srv" : "f-loc";
             Assert.Equal(account.Id, GameState.User.Id);
             Assert.Equal("Kimbo", GameState.User.Name);
@@ -407,7 +407,7 @@ namespace Mmaf.Tests
             Assert.Equal(AccountState.Active, GameState.User.Network.State);
             Assert.Equal(fighter, account.ActiveFighterId);
             Assert.Contains(fighter, PlayerPrefs.GetString("user-cache"));
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
     }
 
@@ -420,10 +420,10 @@ namespace Mmaf.Tests
 
         protected LoginOnlineWorld()
         {
-            this.m_Me = this.Account("Kimbo", "f-me");
-            this.m_Rival = this.Account("Rival", "f-riv");
-            Local(Doc(this.m_Me.Id, "Kimbo", "f-me", 3)).Network.SetToken(this.m_Me.Token);
-            this.m_RivalUser = GameState.Load(Doc(this.m_Rival.Id, "Rival", "f-riv", 4).ParseJson());
+            m_Me = Account("Kimbo", "f-me");
+            m_Rival = Account("Rival", "f-riv");
+            Local(Doc(m_Me.Id, "Kimbo", "f-me", 3)).Network.SetToken(m_Me.Token);
+            m_RivalUser = GameState.Load(Doc(m_Rival.Id, "Rival", "f-riv", 4).ParseJson());
         }
 
         protected static Server Client { get { return CanvasSingleton<Server>.Instance; } }
@@ -459,7 +459,7 @@ namespace Mmaf.Tests
 
         protected ChallengeMessage FromRival(ChallengeState state, string sessionId = "")
         {
-            return new ChallengeMessage(this.m_Rival.Id, "Rival", "f-riv", "f-riv", state, this.m_Me.Id, "f-me", sessionId);
+            return new ChallengeMessage(m_Rival.Id, "Rival", "f-riv", "f-riv", state, m_Me.Id, "f-me", sessionId);
         }
     }
 
@@ -470,7 +470,7 @@ namespace Mmaf.Tests
         {
             var rival = new ChallengeableUser();
             JsonObject data = null;
-            Kimura.Instance.GetFriendInfo(this.m_Rival.Id, d => data = d, null, null);
+            Kimura.Instance.GetFriendInfo(m_Rival.Id, d => data = d, null, null);
             Assert.True(RunUntil(() => data != null));
             rival.Deserialise(data);
             return rival;
@@ -520,20 +520,20 @@ namespace Mmaf.Tests
             bool found = false;
             dialog.FoundMatch += () => found = true;
             string session = Kimura.Instance.Challenge.SessionId;
-            var match = this.Server.State.Matches[session];
+            var match = Server.State.Matches[session];
             Assert.Equal("Request", match.State);
 
-            Send(done => Client.PostChallengeAccept(session, this.FromRival(ChallengeState.Accept, session).Serialise(), this.m_RivalUser.ActiveFighter.MatchSerialise(), done, null));
+            Send(done => Client.PostChallengeAccept(session, FromRival(ChallengeState.Accept, session).Serialise(), m_RivalUser.ActiveFighter.MatchSerialise(), done, null));
             Assert.True(RunUntil(() => found, 1500));
 
             Assert.Equal("Joined", match.State);
-            Assert.True(match.Fighters.ContainsKey(this.m_Me.Id));
+            Assert.True(match.Fighters.ContainsKey(m_Me.Id));
             Assert.Equal("f-riv", CombatInfo.Instance.Opponent.Id);
             Assert.Equal("Rival", CombatInfo.Instance.Opponent.User.Name);
             Assert.Equal(MatchType.PvP, CombatInfo.Instance.Match.Type);
             Assert.Equal(GameLocation.Ranked, CombatInfo.Instance.Match.Location);
             Assert.Equal(session, Kimura.Instance.Challenge.SessionId);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -582,18 +582,18 @@ namespace Mmaf.Tests
             Wait(0.5f);
             Assert.True(dialog == null);
             Assert.False(Dialogs.HasDialog);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
         public void AVersionMismatchSendsTheOlderSideANoteThatTellsItToUpdate()
         {
-            lock (this.Server.State.Sync)
-                this.m_Rival.User["client"]["version"] = "0.9.0";
+            lock (Server.State.Sync)
+                m_Rival.User["client"]["version"] = "0.9.0";
             var dialog = Dialogs.ChallengeDialog();
             int cleanups = 0;
             dialog.Cleanup += () => cleanups++;
-            dialog.SetOpponent(this.Rival());
+            dialog.SetOpponent(Rival());
             dialog.SetState(ChallengeState.Requesting);
             Wait(0.5f);
             Assert.Equal(1, cleanups);
@@ -603,8 +603,8 @@ namespace Mmaf.Tests
             Assert.True(RunUntil(() => dialog == null && (inbox = RivalInbox()).Count > 0));
             var note = inbox.Single();
             Assert.Equal("Version", note["type"].String);
-            Assert.Equal(this.m_Me.Id, note["sender"].String);
-            Assert.Empty(this.Server.State.Matches);
+            Assert.Equal(m_Me.Id, note["sender"].String);
+            Assert.Empty(Server.State.Matches);
             Assert.Null(Kimura.Instance.Challenge);
 
             // The same note from a newer rival reaches the player: the dialog says to update.
@@ -619,7 +619,7 @@ namespace Mmaf.Tests
             Press(dialog, "Dialog/Buttons/Confirm/BtnReject");
             Wait(0.5f);
             Assert.True(dialog == null);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
     }
 
@@ -655,9 +655,9 @@ namespace Mmaf.Tests
             Assert.Equal(Singleton<Localiser>.Instance.Localise("message-info-long-update"), entries[2].LongSummary);
             Assert.Equal("L", entries[3].LongSummary);
             Assert.Equal(300, player.Soft.Current);
-            Assert.True(RunUntil(() => { lock (this.Server.State.Sync) return (int)this.m_Me.User["soft"]["c"] == 300; }));
+            Assert.True(RunUntil(() => { lock (Server.State.Sync) return (int)m_Me.User["soft"]["c"] == 300; }));
             Assert.Contains("\"s\":" + (int)MessageStatus.Claimed, PlayerPrefs.GetString("user-cache"));
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -738,8 +738,8 @@ namespace Mmaf.Tests
         public void PushOpenedFromOutsideTheGameRedirects()
         {
             string id = "login-" + Guid.NewGuid().ToString("N");
-            lock (this.Server.State.Sync)
-                this.Server.State.Campaigns[id] = new System.Text.Json.Nodes.JsonObject { ["campaign"] = id, ["redirect"] = "shop" };
+            lock (Server.State.Sync)
+                Server.State.Campaigns[id] = new System.Text.Json.Nodes.JsonObject { ["campaign"] = id, ["redirect"] = "shop" };
             PushHandler.Handle(new Dictionary<string, object> { { "redirect", "gym" }, { "campaign", id } }, false);
             Assert.True(PushHandler.Redirect);
             Assert.Equal("gym", PushHandler.RedirectLocation);
@@ -778,13 +778,13 @@ namespace Mmaf.Tests
             Wait(0.5f);
             Assert.True(plain == null);
             Assert.Same(dialog, Dialogs.ActiveDialog);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
         public void StoryFriendIsMadeFromAFighterWithItsMugshot()
         {
-            var fighter = this.m_RivalUser.ActiveFighter;
+            var fighter = m_RivalUser.ActiveFighter;
             var friend = new StoryFriendProfile();
             friend.MakeRandom(fighter);
             Assert.True(friend.IsValid());

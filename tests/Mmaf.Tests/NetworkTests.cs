@@ -29,7 +29,7 @@ namespace Mmaf.Tests
                 while (steps.MoveNext()) { }
             }
             MonoSingleton<GameState>.Instance.SetUser(Fresh());
-            Assert.NotNull(this.Server);
+            Assert.NotNull(Server);
             Assert.NotNull(Client);
             Engine.Step();
         }
@@ -60,7 +60,7 @@ namespace Mmaf.Tests
             if (document != null) fields["data"] = document.ToString();
             using (var http = new HttpClient())
             {
-                var answer = http.PostAsync(this.Server.BaseAddress + "/v3/account/create", new FormUrlEncodedContent(fields)).Result;
+                var answer = http.PostAsync(Server.BaseAddress + "/v3/account/create", new FormUrlEncodedContent(fields)).Result;
                 var data = answer.Content.ReadAsStringAsync().Result.ParseJson()["data"];
                 return new[] { data["id"].String, data["token"].String };
             }
@@ -69,7 +69,7 @@ namespace Mmaf.Tests
         /// <summary>A new user with one fighter, its account made on the stand-in, logged in as the game's user.</summary>
         protected UserProfile LogIn(string name)
         {
-            var account = this.NewAccount(name);
+            var account = NewAccount(name);
             var user = Fresh();
             user.Initialise(account[0], name);
             user.AddFighter(new FighterProfile());
@@ -126,14 +126,14 @@ namespace Mmaf.Tests
         protected void MapApi(int port)
         {
             Environment.SetEnvironmentVariable(HTTPRequest.HostMapVariable,
-                "api.fight-server.example=127.0.0.1:" + port + ",www.google.com=127.0.0.1:" + this.Server.Port);
+                "api.fight-server.example=127.0.0.1:" + port + ",www.google.com=127.0.0.1:" + Server.Port);
         }
 
         /// <summary>No error was logged (a callback that threw inside a frame is logged, not raised).</summary>
         public override void Dispose()
         {
             base.Dispose();
-            Assert.True(this.m_Errors.Count == 0, string.Join("\n", this.m_Errors));
+            Assert.True(m_Errors.Count == 0, string.Join("\n", m_Errors));
         }
 
         protected static bool IconShown { get { return Client.transform.Find("Standard").gameObject.activeSelf; } }
@@ -169,7 +169,7 @@ namespace Mmaf.Tests
         public void RequestWithoutConnectionWaitsForTheProbeAndFailsWithIt()
         {
             Environment.SetEnvironmentVariable(HTTPRequest.HostMapVariable,
-                "api.fight-server.example=127.0.0.1:" + this.Server.Port + ",www.google.com=127.0.0.1:" + ClosedPort());
+                "api.fight-server.example=127.0.0.1:" + Server.Port + ",www.google.com=127.0.0.1:" + ClosedPort());
             int got = 0;
             Assert.False(Done((ok, fail) => Game.GetDay((day, next) => { got++; ok(); }, fail)));
             Assert.Equal(0, got);
@@ -184,8 +184,8 @@ namespace Mmaf.Tests
         [Fact]
         public void A403StopsPlayShowsTheDialogAndRetriesUntilTheServerIsBack()
         {
-            this.LogIn("Kim");
-            this.Server.Maintenance = true;
+            LogIn("Kim");
+            Server.Maintenance = true;
             int fail = 0;
             Game.GetDay((d, n) => { }, () => fail++);
             Assert.True(Until(() => !Kimura.Allow));
@@ -207,7 +207,7 @@ namespace Mmaf.Tests
             Assert.True(Until(() => Client.Nuggets.Count == 0));
             Assert.False(Kimura.Allow);
 
-            this.Server.Maintenance = false;
+            Server.Maintenance = false;
             Engine.Step(30f);
             Assert.True(Until(() => Kimura.Allow));
             Assert.True(Done((ok, f) => Game.GetDay((d, n) => ok(), f)));
@@ -230,7 +230,7 @@ namespace Mmaf.Tests
         [Fact]
         public void CheckingANameGivesTheQuestionAndIdWhenTakenAndFailsWhenFree()
         {
-            var id = this.NewAccount("Kim")[0];
+            var id = NewAccount("Kim")[0];
             string question = null, owner = null;
             Assert.True(Done((ok, fail) => Game.CheckUsername("kim", (q, i) => { question = q; owner = i; ok(); }, fail, null)));
             Assert.Equal("q?", question);
@@ -248,7 +248,7 @@ namespace Mmaf.Tests
             saved.Soft.Add(75);
             As(saved);
             string fighterId = saved.ActiveFighter.Id;
-            var id = this.NewAccount("Kim", GameState.Document())[0];
+            var id = NewAccount("Kim", GameState.Document())[0];
             As(Fresh());
 
             UserProfile account = null;
@@ -264,7 +264,7 @@ namespace Mmaf.Tests
             Assert.Equal(AccountState.Active, GameState.User.Network.State);
             Assert.Equal(fighterId, GameState.Fighter.Id);
             Assert.Equal(75, GameState.User.Soft.Current);
-            Assert.Equal(((int)AccountState.Active).ToString(), this.Server.State.Accounts[id].User["network"]["s"].ToString());
+            Assert.Equal(((int)AccountState.Active).ToString(), Server.State.Accounts[id].User["network"]["s"].ToString());
         }
 
         [Fact]
@@ -297,21 +297,21 @@ namespace Mmaf.Tests
         [Fact]
         public void LoggingOutEndsTheSessionOnBothSides()
         {
-            this.NewAccount("Kim");
+            NewAccount("Kim");
             UserProfile user = null;
             Assert.True(Done((ok, fail) => Game.Login("Kim@mail.example", "pw", u => { user = u; ok(); }, fail, fail)));
             As(user);
-            Assert.True(this.Server.State.Accounts[user.Id].Online);
+            Assert.True(Server.State.Accounts[user.Id].Online);
             var answer = Call((ok, fail) => Client.Logout(user.Id, r => { user.Network.Logout(); ok(r); }, fail));
             Assert.Equal(200, answer.StatusCode);
-            Assert.False(this.Server.State.Accounts[user.Id].Online);
+            Assert.False(Server.State.Accounts[user.Id].Online);
             Assert.False(GameState.User.Network.LoggedIn);
         }
 
         [Fact]
         public void ALockingCallRefusesTheNextUntilItsAnswerWhileOthersGoAlongside()
         {
-            var id = this.NewAccount("Kim")[0];
+            var id = NewAccount("Kim")[0];
             Assert.True(Done((ok, fail) => Client.CheckNetwork(ok, fail)));
             bool loggedIn = false, refused = false, day = false;
             Game.Login("Kim@mail.example", "pw", u => loggedIn = true, null, null);
@@ -329,7 +329,7 @@ namespace Mmaf.Tests
         [Fact]
         public void TheSaveIsWrittenAndReadBackWholeOrFiltered()
         {
-            var user = this.LogIn("Kim");
+            var user = LogIn("Kim");
             user.Soft.Add(120);
             string fighterId = user.ActiveFighter.Id;
             bool saved = false;
@@ -357,13 +357,13 @@ namespace Mmaf.Tests
         [Fact]
         public void APostedMessageIsPolledOnceAndANewerPollStopsTheOlder()
         {
-            var to = this.LogIn("Bo");
-            this.LogIn("Kim");
+            var to = LogIn("Bo");
+            LogIn("Kim");
             Assert.True(Done((ok, fail) => Client.CheckNetwork(ok, fail)));
             int firstFail = 0;
             HTTPResponse first = null, second = null;
             // The server cannot answer while its state is held, so the newer poll stops the older one in flight.
-            lock (this.Server.State.Sync)
+            lock (Server.State.Sync)
             {
                 Client.PollMessage(to.Id, r => first = r, () => firstFail++);
                 Client.PollMessage(to.Id, r => second = r, null);
@@ -396,8 +396,8 @@ namespace Mmaf.Tests
         [Fact]
         public void AnAnswerToAClosedChallengeLetsItGoWhileOtherRefusalsFail()
         {
-            var bo = this.LogIn("Bo");
-            var kim = this.LogIn("Kim");
+            var bo = LogIn("Bo");
+            var kim = LogIn("Kim");
             Assert.True(Done((ok, fail) => Game.SendChallenge(Message(kim, ChallengeState.Request, Of(bo)), ok, fail)));
             string session = Game.Challenge.SessionId;
             // Joining before the other side accepted is a conflict: the challenge is let go.
@@ -416,7 +416,7 @@ namespace Mmaf.Tests
 
             // A refusal that is not about the match (a user not in it) fails and keeps the challenge.
             Game.HandleChallengeRequest(Message(kim, ChallengeState.Request, Of(bo), session));
-            var stranger = this.LogIn("Cy");
+            var stranger = LogIn("Cy");
             Assert.False(Done((ok, fail) => Game.CancelChallenge(Message(stranger, ChallengeState.Cancelled, Of(bo), session), ok, fail, () => closed++)));
             Assert.Equal(1, closed);
             Assert.NotNull(Game.Challenge);
@@ -428,11 +428,11 @@ namespace Mmaf.Tests
         [Fact]
         public void AnInviteIsAcceptedAnotherRejectedAndNamesAreSearched()
         {
-            var bo = this.LogIn("Bo");
-            var cy = this.LogIn("Cy");
-            var kim = this.LogIn("Kim");
+            var bo = LogIn("Bo");
+            var cy = LogIn("Cy");
+            var kim = LogIn("Kim");
             Assert.True(Done((ok, fail) => Game.SendFriendRequest(new FriendMessage(kim.Id, kim.Name, bo.Id, FriendRequestState.Request), ok, fail)));
-            Assert.Contains(bo.Id, this.Server.State.Accounts[kim.Id].Outgoing);
+            Assert.Contains(bo.Id, Server.State.Accounts[kim.Id].Outgoing);
 
             As(bo);
             var invite = Inbox<FriendMessage>(bo).Single();
@@ -440,7 +440,7 @@ namespace Mmaf.Tests
             Assert.Equal(FriendRequestState.Request, invite.MessageState);
             var accepted = Data(Call((ok, fail) => Client.PostFriendAccept(bo.Id, new FriendMessage(bo.Id, bo.Name, invite.UserId, FriendRequestState.Accept).Serialise(), ok, fail)));
             Assert.Equal(kim.Id, accepted["friends"][0].String);
-            Assert.Contains(bo.Id, this.Server.State.Accounts[kim.Id].Friends);
+            Assert.Contains(bo.Id, Server.State.Accounts[kim.Id].Friends);
             Assert.Equal(FriendRequestState.Accept, Inbox<FriendMessage>(kim).Single().MessageState);
 
             As(cy);
@@ -448,8 +448,8 @@ namespace Mmaf.Tests
             As(kim);
             var rejected = Data(Call((ok, fail) => Client.PostFriendReject(kim.Id, new FriendMessage(kim.Id, kim.Name, cy.Id, FriendRequestState.Reject).Serialise(), ok, fail)));
             Assert.Equal(0, rejected["incoming"].Count);
-            Assert.Empty(this.Server.State.Accounts[cy.Id].Outgoing);
-            Assert.Empty(this.Server.State.Accounts[cy.Id].Friends);
+            Assert.Empty(Server.State.Accounts[cy.Id].Outgoing);
+            Assert.Empty(Server.State.Accounts[cy.Id].Friends);
 
             var found = Data(Call((ok, fail) => Client.SearchUsers(kim.Id, "b", ok, fail)));
             Assert.Equal(new[] { "Bo" }, found.Array.Select(d => d["user"]["username"].String));
@@ -461,9 +461,9 @@ namespace Mmaf.Tests
         [Fact]
         public void ScoresArePostedAndTheLeagueBoardsReadIncludingFriendsAndLeagues()
         {
-            var bo = this.LogIn("Bo");
-            var cy = this.LogIn("Cy");
-            var kim = this.LogIn("Kim");
+            var bo = LogIn("Bo");
+            var cy = LogIn("Cy");
+            var kim = LogIn("Kim");
             kim.Leaderboard.Apply("{\"l\":\"c\"}".ParseJson().To<LeaderboardState>());
             kim.Friends.Add(FriendList.Friend, bo.Id);
             foreach (var (user, score) in new[] { (bo, 300), (cy, 200), (kim, 250) })
@@ -489,7 +489,7 @@ namespace Mmaf.Tests
         [Fact]
         public void TournamentsAreListedAndOnlyARunningOneIsJoined()
         {
-            var kim = this.LogIn("Kim");
+            var kim = LogIn("Kim");
             List<Tournament> list = null;
             Assert.True(Done((ok, fail) => Game.GetTournaments(t => { list = t; ok(); }, fail)));
             var running = list.Single(t => t.Status == TournamentStatus.Running);
@@ -512,8 +512,8 @@ namespace Mmaf.Tests
         [Fact]
         public void TwoJoinsOfALobbyArePairedForThePollAndPurgeLeavesIt()
         {
-            var bo = this.LogIn("Bo");
-            var kim = this.LogIn("Kim");
+            var bo = LogIn("Bo");
+            var kim = LogIn("Kim");
             var ticket = Data(Call((ok, fail) => Client.JoinLobby(kim.Id, kim.ActiveFighter.Id, "arena", ok, fail)));
             string id = ticket["lobbyId"].String, time = ticket["time"].Long.ToString();
             Assert.Equal(202, Call((ok, fail) => Client.PollLobby(id, time, ok, fail)).StatusCode);
@@ -535,8 +535,8 @@ namespace Mmaf.Tests
         [Fact]
         public void TheBestScoreOfEachPlayerMakesTheBoard()
         {
-            var bo = this.LogIn("Bo");
-            var kim = this.LogIn("Kim");
+            var bo = LogIn("Bo");
+            var kim = LogIn("Kim");
             foreach (var (user, score) in new[] { (kim, 50), (kim, 30), (bo, 70) })
             {
                 Assert.Equal(201, Call((ok, fail) => Client.PostMinigameScore(user.Id, 2, user.Name, score, ok, fail)).StatusCode);
@@ -555,8 +555,8 @@ namespace Mmaf.Tests
         [Fact]
         public void OneMatchRunsItsTurnProtocolToTheEnd()
         {
-            var bo = this.LogIn("Bo");
-            var kim = this.LogIn("Kim");
+            var bo = LogIn("Bo");
+            var kim = LogIn("Kim");
             Call((ok, fail) => Client.JoinLobby(kim.Id, kim.ActiveFighter.Id, "arena", ok, fail));
             string match = Data(Call((ok, fail) => Client.JoinLobby(bo.Id, bo.ActiveFighter.Id, "arena", ok, fail)))["matchId"].String;
             var who = Data(Call((ok, fail) => Client.PollAttackState(match, 0, 1, ok, fail)));
@@ -610,7 +610,7 @@ namespace Mmaf.Tests
             silent.Start();
             try
             {
-                this.MapApi(((IPEndPoint)silent.LocalEndpoint).Port);
+                MapApi(((IPEndPoint)silent.LocalEndpoint).Port);
                 int ok = 0, fail = 0;
                 var nugget = new TempNugget(CallType.None, r => ok++, () => fail++);
                 nugget.SetRequest(nugget.Get(Protocol.KimuraProtocol.Day, 0.3f));
@@ -632,7 +632,7 @@ namespace Mmaf.Tests
         [Fact]
         public void ARefusedLoginFailsWithTheServersTextAndReleasesTheLock()
         {
-            this.NewAccount("Kim");
+            NewAccount("Kim");
             int timeouts = 0;
             Assert.False(Done((ok, fail) => Game.Login("Kim@mail.example", "wrong", u => ok(), fail, () => timeouts++)));
             Assert.Equal(0, timeouts);
@@ -647,7 +647,7 @@ namespace Mmaf.Tests
         public void ARequestWithNoAnswerRunsItsFailOnceWithTheTimeoutText()
         {
             Assert.True(Done((ok, fail) => Client.CheckNetwork(ok, fail)));
-            this.MapApi(ClosedPort());
+            MapApi(ClosedPort());
             int fails = 0, got = 0;
             Game.GetDay((d, n) => got++, () => fails++);
             Assert.True(Until(() => fails > 0));

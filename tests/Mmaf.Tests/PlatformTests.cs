@@ -24,7 +24,7 @@ namespace Mmaf.Tests
 
         protected PlatformWorld()
         {
-            Application.logMessageReceived += this.OnLog;
+            Application.logMessageReceived += OnLog;
             Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", null);
             Environment.SetEnvironmentVariable("MMAF_AD_FILL", null);
             Environment.SetEnvironmentVariable(IronSource.RewardsSetting, null);
@@ -44,26 +44,26 @@ namespace Mmaf.Tests
             Environment.SetEnvironmentVariable("MMAF_AD_FILL", null);
             Environment.SetEnvironmentVariable(IronSource.RewardsSetting, null);
             if (GameState.User == null) MonoSingleton<GameState>.Instance.SetUser(new UserProfile());
-            Application.logMessageReceived -= this.OnLog;
+            Application.logMessageReceived -= OnLog;
             base.Dispose();
         }
 
         private void OnLog(string text, string stack, LogType type)
         {
-            this.m_Log.Add(text);
+            m_Log.Add(text);
         }
 
         /// <summary>An account on the game server, made the game's user.</summary>
         protected GameServer.Account Account(string name)
         {
-            var account = this.NewAccount(name);
+            var account = NewAccount(name);
             GameState.User.Initialise(account.Id, name);
             return account;
         }
 
         protected GameServer.Account NewAccount(string name)
         {
-            var state = this.Server.State;
+            var state = Server.State;
             lock (state.Sync)
             {
                 var account = new GameServer.Account { Id = state.NewId(), Username = name };
@@ -90,7 +90,7 @@ namespace Mmaf.Tests
         [Fact]
         public void InitialiseStartsTheServicesAndLinksTheOneSignalIdToTheAccount()
         {
-            var account = this.Account("Kim");
+            var account = Account("Kim");
 
             Device.Initialise();
 
@@ -111,10 +111,10 @@ namespace Mmaf.Tests
         public void OneSignalIdRefusedByTheServerIsNotKept()
         {
             GameState.User.Initialise("5f0000000000000000000bad", "Kim");
-            Assert.NotNull(this.Server);
+            Assert.NotNull(Server);
             Device.Initialise();
 
-            Assert.True(RunUntil(() => this.m_Log.Exists(l => l.StartsWith("Failed to send onesignal id"))));
+            Assert.True(RunUntil(() => m_Log.Exists(l => l.StartsWith("Failed to send onesignal id"))));
             Assert.Null(GameState.User.OneSignalId);
         }
     }
@@ -182,7 +182,7 @@ namespace Mmaf.Tests
         public void OfferWallPaysItsCreditsAsHardCurrency()
         {
             Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "DefaultOfferWall=25");
-            var reward = Assert.Single(this.Show());
+            var reward = Assert.Single(Show());
 
             Assert.Equal(RewardType.Hard, reward.Type);
             Assert.Equal(25, reward.GetInt());
@@ -195,7 +195,7 @@ namespace Mmaf.Tests
         {
             Environment.SetEnvironmentVariable("MMAF_AD_FILL", "0");
 
-            Assert.Null(Assert.Single(this.Show()));
+            Assert.Null(Assert.Single(Show()));
             Assert.Equal(new[] { "Design(offerwall:fail, 0)" }, GameAnalytics.Sent);
         }
     }
@@ -232,8 +232,8 @@ namespace Mmaf.Tests
         [Fact]
         public void LoginLinksTheAccountAndFriendsAreMatchedToGameUsers()
         {
-            var account = this.Account("Kim");
-            var ann = this.NewAccount("Ann");
+            var account = Account("Kim");
+            var ann = NewAccount("Ann");
             ann.Socials["facebook"] = "fb2".EncodeStringToBase64();
             Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", "fb1,Kim;fb2,Ann;fb3,Bob");
 
@@ -252,7 +252,7 @@ namespace Mmaf.Tests
         [Fact]
         public void LoginWithNoIdentityFailsAndFriendsComeBackEmpty()
         {
-            this.Account("Kim");
+            Account("Kim");
 
             Assert.Equal(FacebookLoginStatus.LoginFail, Login(out string id));
             Assert.Null(id);
@@ -264,7 +264,7 @@ namespace Mmaf.Tests
         public void LoginThatTheServerCannotLinkIsAMergeFailure()
         {
             GameState.User.Initialise("5f0000000000000000000bad", "Kim");
-            Assert.NotNull(this.Server);
+            Assert.NotNull(Server);
             Environment.SetEnvironmentVariable("MMAF_TEST_IDENTITY", "fb1,Kim");
 
             Assert.Equal(FacebookLoginStatus.MergeFail, Login(out string id));
@@ -432,14 +432,14 @@ namespace Mmaf.Tests
             var file = new byte[200000];
             new System.Random(7).NextBytes(file);
             File.WriteAllBytes(Path.Combine(served, Obb), file);
-            this.Server.State.ObbFolder = served;
+            Server.State.ObbFolder = served;
 
             Assert.True(Load());
 
             Assert.Equal(file, File.ReadAllBytes(Stored));
-            Assert.Equal(new[] { "Application Paused: True", "Application Paused: False" }, this.m_Log.Where(l => l.StartsWith("Application Paused")));
+            Assert.Equal(new[] { "Application Paused: True", "Application Paused: False" }, m_Log.Where(l => l.StartsWith("Application Paused")));
             Assert.Null(UnityEngine.Object.FindObjectOfType<LoadingHud>());
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -450,8 +450,8 @@ namespace Mmaf.Tests
 
             Assert.True(Load());
 
-            Assert.Contains(this.m_Log, l => l.StartsWith("Obb already available"));
-            Assert.DoesNotContain(this.m_Log, l => l.StartsWith("Application Paused"));
+            Assert.Contains(m_Log, l => l.StartsWith("Obb already available"));
+            Assert.DoesNotContain(m_Log, l => l.StartsWith("Application Paused"));
         }
 
         [Theory]
@@ -463,7 +463,7 @@ namespace Mmaf.Tests
             try
             {
                 // The server is down.
-                this.Server.Dispose();
+                Server.Dispose();
 
                 Assert.True(Load(key));
 

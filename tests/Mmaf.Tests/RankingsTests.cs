@@ -25,13 +25,13 @@ namespace Mmaf.Tests
         protected RankingsWorld()
         {
             Kimura.Allow = true;
-            Assert.NotNull(this.Server);
+            Assert.NotNull(Server);
             if (Data.Instance.Fighter == null)
             {
                 var steps = Data.Instance.Initialise(null);
                 while (steps.MoveNext()) { }
             }
-            this.m_Environment = new GameObject("Environment").AddComponent<EnvironmentController>();
+            m_Environment = new GameObject("Environment").AddComponent<EnvironmentController>();
             MonoSingleton<SceneController>.Instance.Initialise();
             // The connection is known by the time the screen opens, as after the boot.
             bool connected = false;
@@ -57,7 +57,7 @@ namespace Mmaf.Tests
             JsonObject data;
             using (var http = new HttpClient())
             {
-                data = http.PostAsync(this.Server.BaseAddress + "/v3/account/create", new FormUrlEncodedContent(fields)).Result
+                data = http.PostAsync(Server.BaseAddress + "/v3/account/create", new FormUrlEncodedContent(fields)).Result
                     .Content.ReadAsStringAsync().Result.ParseJson()["data"];
             }
             var user = new UserProfile();
@@ -75,14 +75,14 @@ namespace Mmaf.Tests
 
         protected void Score(string league, string id, string name, int points)
         {
-            this.Server.State.Board(league)[id] = new ScoreEntry { UserId = id, Username = name, Points = points, Time = DateTime.UtcNow };
+            Server.State.Board(league)[id] = new ScoreEntry { UserId = id, Username = name, Points = points, Time = DateTime.UtcNow };
         }
 
-        protected GameServer.Tournament Weekly { get { return this.Server.State.Tournaments[0]; } }
+        protected GameServer.Tournament Weekly { get { return Server.State.Tournaments[0]; } }
 
         protected T Panel<T>() where T : Component
         {
-            return this.m_Hud.GetComponentInChildren<T>(true);
+            return m_Hud.GetComponentInChildren<T>(true);
         }
 
         protected static string Txt(Component root, string path)
@@ -108,8 +108,8 @@ namespace Mmaf.Tests
             MonoSingleton<SceneController>.Instance.Initialise(from);
             from.ToRankings();
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is RankingsHud));
-            this.m_Hud = (RankingsHud)MonoSingleton<SceneController>.Instance.Hud;
-            Assert.True(RunUntil(() => !this.m_Environment.gameObject.activeSelf));
+            m_Hud = (RankingsHud)MonoSingleton<SceneController>.Instance.Hud;
+            Assert.True(RunUntil(() => !m_Environment.gameObject.activeSelf));
         }
 
         protected void WaitForLeagues()
@@ -127,18 +127,18 @@ namespace Mmaf.Tests
         /// <summary>Opens the leagues board from the user's league tile.</summary>
         protected List<LeaderboardTile> OpenLeagueBoard(int count)
         {
-            this.Open();
-            this.WaitForLeagues();
+            Open();
+            WaitForLeagues();
             var tile = Panel<LeagueTilePanel>().Tiles.First(t => t.Item.Id == GameState.User.Leaderboard.LeagueId);
             Press(tile, "Button");
-            return this.WaitForBoard(count);
+            return WaitForBoard(count);
         }
 
         /// <summary>Opens the first tournament's overview from its tile.</summary>
         protected TournamentOverviewPanel OpenTournament()
         {
-            this.Open();
-            this.WaitForLeagues();
+            Open();
+            WaitForLeagues();
             Press(Panel<TournamentTilePanel>().Tiles[0], "Button");
             var overview = Panel<TournamentOverviewPanel>();
             Assert.True(RunUntil(() => overview.gameObject.activeSelf && !Panel<LeaguesPanel>().gameObject.activeSelf));
@@ -151,7 +151,7 @@ namespace Mmaf.Tests
         {
             public void ToRankings()
             {
-                this.ToScreen(typeof(RankingsHud).Name);
+                ToScreen(typeof(RankingsHud).Name);
             }
         }
     }
@@ -161,9 +161,9 @@ namespace Mmaf.Tests
         [Fact]
         public void TheHudOpensOnTheLeaguesWithTheLeagueTilesAndTournaments()
         {
-            this.User("Kim", "c", ",\"p\":\"250\"");
-            this.Open();
-            this.WaitForLeagues();
+            User("Kim", "c", ",\"p\":\"250\"");
+            Open();
+            WaitForLeagues();
 
             Assert.True(Panel<LeaguesPanel>().gameObject.activeSelf);
             Assert.False(Panel<LeaderboardPanel>().gameObject.activeSelf || Panel<ProvingGroundsPanel>().gameObject.activeSelf || Panel<TournamentOverviewPanel>().gameObject.activeSelf);
@@ -178,21 +178,21 @@ namespace Mmaf.Tests
             Assert.Equal(new[] { "Weekly Open", "Champions Cup" }, Panel<TournamentTilePanel>().Tiles.Select(t => t.Item.Name));
             Engine.RunFrames(2);
             Assert.Equal("7 days", Txt(Panel<TournamentTilePanel>().Tiles[0], "Button/Timer/TxtTime"));
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
         public void AUserStillProvingOpensOnTheProvingGroundsWithItsStepsLit()
         {
-            this.User("Kim", "", ",\"pp\":3");
-            this.Open();
+            User("Kim", "", ",\"pp\":3");
+            Open();
 
             var proving = Panel<ProvingGroundsPanel>();
             Assert.True(proving.gameObject.activeSelf);
             Assert.False(Panel<LeaguesPanel>().gameObject.activeSelf);
             Assert.Equal(new[] { true, true, true, false, false }, Dividers(proving));
             Assert.Equal(0.6f, proving.transform.FindComponent<Image>("ProvingBar/Bar/ImgFill").fillAmount, 3);
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
 
         private static IEnumerable<bool> Dividers(Component panel)
@@ -203,8 +203,8 @@ namespace Mmaf.Tests
         [Fact]
         public void AnimatedProvingStepsLightOnlyOnceHalfwayIn()
         {
-            this.User("Kim", "", ",\"pp\":1");
-            this.Open();
+            User("Kim", "", ",\"pp\":1");
+            Open();
             var proving = Panel<ProvingGroundsPanel>();
             var bar = proving.GetComponentInChildren<ProvingGroundsBar>();
             bool done = false;
@@ -221,13 +221,13 @@ namespace Mmaf.Tests
         [Fact]
         public void TheLeagueBoardListsTheServersStandingsWithThePlayersTilePinned()
         {
-            var kim = this.User("Kim", "c");
-            this.Score("c", "5f0000000000000000000b01", "Bo", 300);
-            this.Score("c", "5f0000000000000000000b02", "Cy", 200);
-            this.Score("c", kim.Id, "Kim", 250);
-            this.Score("b", "5f0000000000000000000b03", "Di", 900);
+            var kim = User("Kim", "c");
+            Score("c", "5f0000000000000000000b01", "Bo", 300);
+            Score("c", "5f0000000000000000000b02", "Cy", 200);
+            Score("c", kim.Id, "Kim", 250);
+            Score("b", "5f0000000000000000000b03", "Di", 900);
 
-            var tiles = this.OpenLeagueBoard(3);
+            var tiles = OpenLeagueBoard(3);
             Assert.Equal(new[] { "Bo", "Kim", "Cy" }, tiles.Select(t => Txt(t, "Button/TxtUsername")));
             Assert.Equal(new[] { "300", "250", "200" }, tiles.Select(t => Txt(t, "Button/Points/Txt")));
             Assert.True(Shown(tiles[0], "Button/Rank/Top") && !Shown(tiles[0], "Button/Rank/Number"));
@@ -242,36 +242,36 @@ namespace Mmaf.Tests
             Assert.Equal("Silver League", Txt(board, "Board/ScoreTitle/TxtTitle"));
             Assert.False(Shown(board, "Board/BoardTitle/Timer") || Shown(board, "Cost/1") || Shown(board, "Reward"));
             Assert.Equal(string.Empty, Txt(board, "Board/TxtInfo"));
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
         public void TheFriendsBoardListsOnlyFriendsAndThePlayer()
         {
-            var bo = this.User("Bo");
-            var kim = this.User("Kim", "c");
+            var bo = User("Bo");
+            var kim = User("Kim", "c");
             kim.Friends.Add(FriendList.Friend, bo.Id);
-            this.Score("c", bo.Id, "Bo", 300);
-            this.Score("c", "5f0000000000000000000b02", "Cy", 200);
-            this.Score("c", kim.Id, "Kim", 250);
+            Score("c", bo.Id, "Bo", 300);
+            Score("c", "5f0000000000000000000b02", "Cy", 200);
+            Score("c", kim.Id, "Kim", 250);
 
-            this.Open();
-            this.WaitForLeagues();
+            Open();
+            WaitForLeagues();
             PressByHandler(Panel<LeaguesPanel>(), "BtnFriends");
-            var tiles = this.WaitForBoard(2);
+            var tiles = WaitForBoard(2);
             Assert.Equal(new[] { "Bo", "Kim" }, tiles.Select(t => t.Item.Username));
             Assert.Equal(LeaderboardType.Friends, LeaderboardPanel.CurrentType);
             Assert.Equal("Friends", Txt(Panel<LeaderboardPanel>(), "Board/ScoreTitle/TxtTitle"));
             Assert.Equal(kim.Id, Panel<LeaderboardPanel>().transform.FindComponent<LeaderboardTile>("Board/Player").Id);
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
         public void ALeagueChangeShowsItsDialogAndTheScreenTakesTapsOnceItIsClosed()
         {
-            var kim = this.User("Kim", "c", ",\"ld\":1,\"rd\":-1");
-            this.Score("c", kim.Id, "Kim", 250);
-            this.OpenLeagueBoard(1);
+            var kim = User("Kim", "c", ",\"ld\":1,\"rd\":-1");
+            Score("c", kim.Id, "Kim", 250);
+            OpenLeagueBoard(1);
             var dialogs = CanvasSingleton<Dialogger>.Instance;
             Assert.True(RunUntil(() => dialogs.ActiveDialog is RankingLeagueDialog));
             Assert.Equal("Promoted", Txt(dialogs.ActiveDialog, "Dialog/TxtTitle"));
@@ -295,10 +295,10 @@ namespace Mmaf.Tests
         [Fact]
         public void ARankChangePlaysOnThePlayersTiles()
         {
-            var kim = this.User("Kim", "c", ",\"rd\":-1");
-            this.Score("c", "5f0000000000000000000b01", "Bo", 300);
-            this.Score("c", kim.Id, "Kim", 250);
-            var tiles = this.OpenLeagueBoard(2);
+            var kim = User("Kim", "c", ",\"rd\":-1");
+            Score("c", "5f0000000000000000000b01", "Bo", 300);
+            Score("c", kim.Id, "Kim", 250);
+            var tiles = OpenLeagueBoard(2);
             var pinned = Panel<LeaderboardPanel>().transform.FindComponent<LeaderboardTile>("Board/Player");
             Assert.True(RunUntil(() => GameState.User.Leaderboard.RankDelta == 0));
             var played = new[] { pinned, tiles[1] }.Select(t => t.GetComponentInChildren<UiEffect>()).ToList();
@@ -319,19 +319,19 @@ namespace Mmaf.Tests
         [Fact]
         public void BoardsSwitchInPlaceAndAPlayerWithoutFriendsIsTold()
         {
-            var kim = this.User("Kim", "c");
-            this.Score("c", "5f0000000000000000000b01", "Bo", 300);
-            this.Score("c", kim.Id, "Kim", 250);
-            this.OpenLeagueBoard(2);
+            var kim = User("Kim", "c");
+            Score("c", "5f0000000000000000000b01", "Bo", 300);
+            Score("c", kim.Id, "Kim", 250);
+            OpenLeagueBoard(2);
             var board = Panel<LeaderboardPanel>();
 
             PressByHandler(board, "BtnFriends");
-            Assert.Equal("Kim", this.WaitForBoard(1).Single().Item.Username);
+            Assert.Equal("Kim", WaitForBoard(1).Single().Item.Username);
             Assert.Equal("Add friends from the league board to see them here.", Txt(board, "Board/TxtInfo"));
             Assert.Equal(LeaderboardType.Friends, board.Type);
 
             PressByHandler(board, "BtnLeagues");
-            Assert.Equal(2, this.WaitForBoard(2).Count);
+            Assert.Equal(2, WaitForBoard(2).Count);
             Assert.Equal(string.Empty, Txt(board, "Board/TxtInfo"));
 
             // The score title of the leagues board goes back to the leagues, once the board has scrolled to the player.
@@ -353,13 +353,13 @@ namespace Mmaf.Tests
         [Fact]
         public void AFriendRequestIsSentFromALeaderboardTile()
         {
-            var bo = this.User("Bo");
-            var kim = this.User("Kim", "c");
-            this.Score("c", bo.Id, "Bo", 300);
-            this.Score("c", kim.Id, "Kim", 250);
-            this.OpenLeagueBoard(2);
+            var bo = User("Bo");
+            var kim = User("Kim", "c");
+            Score("c", bo.Id, "Bo", 300);
+            Score("c", kim.Id, "Kim", 250);
+            OpenLeagueBoard(2);
 
-            Press(this.Tile("Bo"), "Button");
+            Press(Tile("Bo"), "Button");
             var dialogs = CanvasSingleton<Dialogger>.Instance;
             Assert.True(RunUntil(() => dialogs.ActiveDialog is DialogConfirm));
             var confirm = dialogs.ActiveDialog;
@@ -367,40 +367,40 @@ namespace Mmaf.Tests
             Press(confirm, "Dialog/BtnPrimary");
 
             Assert.True(kim.Friends.Contains(FriendList.Pending, bo.Id));
-            Assert.True(RunUntil(() => this.Server.State.Accounts[kim.Id].Outgoing.Contains(bo.Id)));
+            Assert.True(RunUntil(() => Server.State.Accounts[kim.Id].Outgoing.Contains(bo.Id)));
             Assert.True(RunUntil(() => dialogs.ActiveDialog != null && !(dialogs.ActiveDialog is DialogConfirm)));
             Assert.Equal("Your friend request was sent to Bo.", Txt(dialogs.ActiveDialog, "Dialog/Content/TxtBody"));
-            Assert.Contains(kim.Id, this.Server.State.Accounts[bo.Id].Incoming);
-            Assert.Empty(this.m_Errors);
+            Assert.Contains(kim.Id, Server.State.Accounts[bo.Id].Incoming);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
         public void TheOwnTileIsIgnoredAKnownUserIsToldAndARefusedRequestIsUndone()
         {
-            var bo = this.User("Bo");
-            var cy = this.User("Cy");
-            var kim = this.User("Kim", "c");
+            var bo = User("Bo");
+            var cy = User("Cy");
+            var kim = User("Kim", "c");
             kim.Friends.Add(FriendList.Friend, bo.Id);
             foreach (var u in new[] { bo, cy, kim })
             {
-                this.Score("c", u.Id, u.Name, 100);
+                Score("c", u.Id, u.Name, 100);
             }
-            this.OpenLeagueBoard(3);
+            OpenLeagueBoard(3);
             var dialogs = CanvasSingleton<Dialogger>.Instance;
 
-            Press(this.Tile("Kim"), "Button");
+            Press(Tile("Kim"), "Button");
             Engine.RunFrames(5);
             Assert.False(dialogs.HasDialog);
 
-            Press(this.Tile("Bo"), "Button");
+            Press(Tile("Bo"), "Button");
             Assert.True(RunUntil(() => dialogs.ActiveDialog != null));
             Assert.Equal("Bo is already your friend or has a request from you.", Txt(dialogs.ActiveDialog, "Dialog/Content/TxtBody"));
             Press(dialogs.ActiveDialog, "Dialog/BtnPrimary");
             Assert.True(RunUntil(() => !dialogs.HasDialog));
 
             // The server already holds them as friends: it refuses, and the pending mark goes again.
-            this.Server.State.Accounts[kim.Id].Friends.Add(cy.Id);
-            Press(this.Tile("Cy"), "Button");
+            Server.State.Accounts[kim.Id].Friends.Add(cy.Id);
+            Press(Tile("Cy"), "Button");
             Assert.True(RunUntil(() => dialogs.ActiveDialog is DialogConfirm));
             Press(dialogs.ActiveDialog, "Dialog/BtnPrimary");
             Assert.True(kim.Friends.Contains(FriendList.Pending, cy.Id));
@@ -413,13 +413,13 @@ namespace Mmaf.Tests
         [Fact]
         public void TheOverviewShowsTheCountdownRewardsCostAndWhatStopsTheUserEntering()
         {
-            this.Weekly.MinLevel = 10;
-            this.User("Kim", "c");
+            Weekly.MinLevel = 10;
+            User("Kim", "c");
             GameState.User.Soft.Add(500);
-            var overview = this.OpenTournament();
+            var overview = OpenTournament();
 
             Assert.Equal("Weekly Open", Txt(overview, "TxtTitle"));
-            Assert.Matches("^Ends in " + (this.Weekly.End - DateTime.UtcNow).Days + " days [0-9]+ hours [0-9]+ minutes", Txt(overview, "TxtSummary"));
+            Assert.Matches("^Ends in " + (Weekly.End - DateTime.UtcNow).Days + " days [0-9]+ hours [0-9]+ minutes", Txt(overview, "TxtSummary"));
             Assert.Equal(new[] { "50", "2000", "500" }, new[] { "1", "2", "3" }.Select(i => Txt(overview, "Rewards/" + i + "/Value/Txt")));
             Assert.Equal("1st prize", Txt(overview, "Rewards/1/TxtTitle"));
             Assert.Equal("100", Txt(overview, "Cost/1/Item/Txt"));
@@ -437,35 +437,35 @@ namespace Mmaf.Tests
             Engine.RunFrames(2);
             Assert.False(Shown(overview, "TxtWarning"));
             Assert.True(overview.transform.FindComponent<RectButton>("Enter_Buttons/1").Interactable);
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
         public void UnderADayTheTimerCountsDownInHoursMinutesAndSeconds()
         {
-            this.Weekly.Start = DateTime.UtcNow.AddMinutes(-10);
-            this.Weekly.DurationMinutes = 130;
-            this.User("Kim", "c");
-            this.Open();
-            this.WaitForLeagues();
+            Weekly.Start = DateTime.UtcNow.AddMinutes(-10);
+            Weekly.DurationMinutes = 130;
+            User("Kim", "c");
+            Open();
+            WaitForLeagues();
             Engine.RunFrames(2);
             Assert.Matches("^01:59:[0-9]{2}$", Txt(Panel<TournamentTilePanel>().Tiles[0], "Button/Timer/TxtTime"));
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
         public void EnteringPaysJoinsAndShowsTheTournamentsBoard()
         {
-            var kim = this.User("Kim", "c");
+            var kim = User("Kim", "c");
             kim.Soft.Add(150);
-            var overview = this.OpenTournament();
+            var overview = OpenTournament();
             Press(overview, "Enter_Buttons/1");
 
             Assert.Equal(50, kim.Soft.Current);
-            var tiles = this.WaitForBoard(1);
+            var tiles = WaitForBoard(1);
             Assert.Equal(kim.Id, tiles[0].Id);
-            Assert.True(this.Weekly.Entrants.ContainsKey(kim.Id));
-            Assert.True(kim.Tournaments.HasEntered(this.Weekly.Id));
+            Assert.True(Weekly.Entrants.ContainsKey(kim.Id));
+            Assert.True(kim.Tournaments.HasEntered(Weekly.Id));
             var board = Panel<LeaderboardPanel>();
             Assert.Equal(LeaderboardType.Tournament, board.Type);
             Assert.True(Shown(board, "Board/BoardTitle/Timer") && Shown(board, "Cost/1"));
@@ -473,41 +473,41 @@ namespace Mmaf.Tests
             // The player's percentile (100) earns the third prize.
             Assert.True(Shown(board, "Reward"));
             Assert.Equal("500", Txt(board, "Reward/Value/Txt"));
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
         public void ARefusedEntryStaysOnTheOverview()
         {
-            var kim = this.User("Kim", "c");
+            var kim = User("Kim", "c");
             kim.Soft.Add(150);
-            var overview = this.OpenTournament();
-            this.Weekly.Start = DateTime.UtcNow.AddDays(1);
+            var overview = OpenTournament();
+            Weekly.Start = DateTime.UtcNow.AddDays(1);
             Press(overview, "Enter_Buttons/1");
             Assert.True(RunUntil(() => CanvasSingleton<Server>.Instance.Nuggets.Count == 0));
             Engine.RunFrames(10);
             Assert.True(overview.gameObject.activeSelf);
             Assert.False(Panel<LeaderboardPanel>().gameObject.activeSelf);
-            Assert.False(kim.Tournaments.HasEntered(this.Weekly.Id));
-            Assert.Empty(this.Weekly.Entrants);
-            Assert.Empty(this.m_Errors);
+            Assert.False(kim.Tournaments.HasEntered(Weekly.Id));
+            Assert.Empty(Weekly.Entrants);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
         public void AnEnteredTournamentsTileOpensItsBoard()
         {
-            var kim = this.User("Kim", "c");
+            var kim = User("Kim", "c");
             List<LanbeTia.Unity.Mmaf.Tournament> list = null;
             MonoSingleton<Kimura>.Instance.GetTournaments(t => list = t, null);
             Assert.True(RunUntil(() => list != null));
             kim.Tournaments.AddTournament(list[0], "j");
-            this.Open();
-            this.WaitForLeagues();
+            Open();
+            WaitForLeagues();
             Press(Panel<TournamentTilePanel>().Tiles[0], "Button");
-            this.WaitForBoard(0);
+            WaitForBoard(0);
             Assert.Equal(LeaderboardType.Tournament, Panel<LeaderboardPanel>().Type);
             Assert.False(Panel<TournamentOverviewPanel>().gameObject.activeSelf);
-            Assert.Empty(this.m_Errors);
+            Assert.Empty(m_Errors);
         }
     }
 
@@ -516,26 +516,26 @@ namespace Mmaf.Tests
         [Fact]
         public void FightFromTheLeagueBoardGoesToTheLeaguesLobby()
         {
-            var kim = this.User("Kim", "c");
-            this.Score("c", kim.Id, "Kim", 250);
-            this.OpenLeagueBoard(1);
+            var kim = User("Kim", "c");
+            Score("c", kim.Id, "Kim", 250);
+            OpenLeagueBoard(1);
             PressByHandler(Panel<LeaderboardPanel>(), "BtnFight");
 
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is LobbyVersusHud));
             Assert.Equal("c", LobbyVersusHud.Lobby);
-            Assert.True(this.m_Environment.gameObject.activeSelf);
-            Assert.Empty(this.m_Errors);
+            Assert.True(m_Environment.gameObject.activeSelf);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
         public void ATournamentFightIsPaidForAndGoesToTheTournamentsLobby()
         {
-            var kim = this.User("Kim", "c");
+            var kim = User("Kim", "c");
             kim.Soft.Add(100);
             GameState.Fighter.Energy.Spend(GameState.Fighter.Energy.Current);
-            var overview = this.OpenTournament();
+            var overview = OpenTournament();
             Press(overview, "Enter_Buttons/1");
-            this.WaitForBoard(1);
+            WaitForBoard(1);
             Singleton<CombatInfo>.Instance.ArenaType = ArenaType.None;
 
             // Without the energy a fight costs, the button is off and does nothing.
@@ -550,16 +550,16 @@ namespace Mmaf.Tests
             Assert.Equal(0, GameState.Fighter.Energy.Current);
             Assert.Equal(ArenaType.ImmafLarge, Singleton<CombatInfo>.Instance.ArenaType);
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is LobbyVersusHud));
-            Assert.Equal(this.Weekly.Id, LobbyVersusHud.Lobby);
-            Assert.Empty(this.m_Errors);
+            Assert.Equal(Weekly.Id, LobbyVersusHud.Lobby);
+            Assert.Empty(m_Errors);
         }
 
         [Fact]
         public void AUserWhoseSessionTheServerDoesNotKnowIsLoggedOutAndSentToLogIn()
         {
-            var kim = this.User("Kim", "", ",\"pp\":2");
-            this.Server.State.Accounts.Remove(kim.Id);
-            this.Open();
+            var kim = User("Kim", "", ",\"pp\":2");
+            Server.State.Accounts.Remove(kim.Id);
+            Open();
             Press(Panel<ProvingGroundsPanel>(), "BtnFight");
             Assert.True(RunUntil(() => CanvasSingleton<Dialogger>.Instance.ActiveDialog is LoginDialog));
             Assert.False(kim.Network.LoggedIn);
@@ -569,9 +569,9 @@ namespace Mmaf.Tests
         [Fact]
         public void ATournamentFightRequestedTwiceMakesOnlyTheNextRankedGameATournamentOne()
         {
-            this.User("Kim", "c").Soft.Add(100);
-            Press(this.OpenTournament(), "Enter_Buttons/1");
-            this.WaitForBoard(1);
+            User("Kim", "c").Soft.Add(100);
+            Press(OpenTournament(), "Enter_Buttons/1");
+            WaitForBoard(1);
             GameState.Fighter.Energy.Add(2);
             PressByHandler(Panel<LeaderboardPanel>(), "BtnFight");
             PressByHandler(Panel<LeaderboardPanel>(), "BtnFight");

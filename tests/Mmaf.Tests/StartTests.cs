@@ -155,7 +155,7 @@ namespace Mmaf.Tests
             var hub = OpenHub();
 
             Assert.Equal("0", hub.transform.Find("TopBar/CurrencyBar/Button/Soft/Txt").GetComponent<Text>().text);
-            Assert.DoesNotContain(this.m_Errors, e => e.Contains("TopBar"));
+            Assert.DoesNotContain(m_Errors, e => e.Contains("TopBar"));
         }
 
         [Fact]
@@ -217,7 +217,7 @@ namespace Mmaf.Tests
             Tap(bar.transform.Find("EnergyBar/Button"));
             var dialog = Assert.IsType<CurrencyDialog>(dialogger.ActiveDialog);
             Assert.Equal("Energy", dialog.transform.FindComponent<Text>("Dialog/TxtTitle").text);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]

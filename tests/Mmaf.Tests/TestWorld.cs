@@ -30,7 +30,7 @@ namespace Mmaf.Tests
             string folder = Path.Combine(Path.GetTempPath(), "mmaf-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
             PlayerPrefs.DeleteAll();
-            Application.logMessageReceived += this.OnLog;
+            Application.logMessageReceived += OnLog;
             LoadTexts(LanguageType.English);
         }
 
@@ -107,20 +107,20 @@ namespace Mmaf.Tests
 
         protected void AssertNoErrors()
         {
-            Assert.True(this.m_Errors.Count == 0, string.Join("\n", this.m_Errors));
+            Assert.True(m_Errors.Count == 0, string.Join("\n", m_Errors));
         }
 
         private void OnLog(string text, string stack, LogType type)
         {
             if (type == LogType.Exception || type == LogType.Error)
             {
-                this.m_Errors.Add(text + " " + stack);
+                m_Errors.Add(text + " " + stack);
             }
         }
 
         public virtual void Dispose()
         {
-            Application.logMessageReceived -= this.OnLog;
+            Application.logMessageReceived -= OnLog;
             Engine.Reset();
             if (m_Server != null)
             {

@@ -137,7 +137,7 @@ namespace Mmaf.Tests
             Assert.Equal(0, screenTaps());
             Tap(640, 360);
             Assert.Equal(1, screenTaps());
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -178,7 +178,7 @@ namespace Mmaf.Tests
             Assert.False(hud.GetComponent<Canvas>().enabled);
             Tap(640, 360);
             Wait(1f);
-            this.AssertNoErrors();
+            AssertNoErrors();
             Assert.False(Dialogs.HasDialog);
             Assert.True(hud.GetComponent<Canvas>().enabled);
             Assert.Equal(70, GameState.User.Soft.Current);
@@ -198,7 +198,7 @@ namespace Mmaf.Tests
             Assert.False(loader.gameObject.activeSelf);
             Assert.True(model.GetComponent<RotateObject>().enabled && model.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"));
             Assert.Equal(Quaternion.Euler(0f, 180f, 0f), camera.localRotation);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -275,7 +275,7 @@ namespace Mmaf.Tests
             }
             Assert.True(loaded);
             Assert.Equal(5, GameState.User.Hard.Current);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -293,7 +293,7 @@ namespace Mmaf.Tests
             Tap(button);
             Assert.True(RunUntil(() => dialog == null, 200));
             Assert.True(hud.GetComponent<Canvas>().enabled);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -321,7 +321,7 @@ namespace Mmaf.Tests
             {
                 skill.SetLevel(1);
             }
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -356,7 +356,7 @@ namespace Mmaf.Tests
             }
             // The failed attempt left the stars won before.
             Assert.Contains("\"mg33\":2", GameState.Fighter.Training.Serialise().ToString());
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -398,7 +398,7 @@ namespace Mmaf.Tests
             Tap(dialog.transform.Find("Buttons/Double/BtnPrimary"));
             Assert.True(RunUntil(() => dialog == null, 200));
             Assert.Equal(300, user.Soft.Current);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
     }
 
@@ -454,7 +454,7 @@ namespace Mmaf.Tests
             Assert.True(toast != null);
             Wait(1.2f);
             Assert.True(toast == null);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -483,7 +483,7 @@ namespace Mmaf.Tests
             Engine.SetMouse(new Vector2(820, 360), false);
             Wait(0.6f);
             Assert.True(toast == null);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -559,7 +559,7 @@ namespace Mmaf.Tests
             Assert.Equal("q1", panel.SelectedId);
             Assert.Same(selected, panel.Find("q1"));
             Assert.Equal("q1", selected.Id);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
     }
 
@@ -599,7 +599,7 @@ namespace Mmaf.Tests
             Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
             Assert.Empty(bar.GetComponentsInChildren<SideMenuTile>());
             Assert.Equal(0, profile);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
     }
 
@@ -626,7 +626,7 @@ namespace Mmaf.Tests
             Assert.Equal("30 / 250", TextAt(bar, "Main/Exp/Txt"));
             Assert.Equal("+5 max stamina", TextAt(bar, "Main/Reward/Txt"));
             Assert.Equal(1, GameState.Fighter.State.Level);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
 
         [Fact]
@@ -645,7 +645,7 @@ namespace Mmaf.Tests
             Assert.Equal(3, GameState.Fighter.State.Level);
             Assert.False(bar.transform.Find("Main").gameObject.activeSelf);
             Assert.True(bar.transform.Find("MaxLevel").gameObject.activeSelf);
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
     }
 
@@ -689,7 +689,7 @@ namespace Mmaf.Tests
             Assert.Equal(new[] { "c", "a", "c", "b" }, selected);
             Assert.Equal("B", TextAt(filter, "TxtTitle"));
             Assert.Throws<ArgumentException>(() => filter.Initialise(new List<GameData>()));
-            this.AssertNoErrors();
+            AssertNoErrors();
         }
     }
 }
