@@ -275,7 +275,7 @@ namespace Mmaf.Tests
             Assert.Equal(taken.Id, m_Dialog.transform.FindComponent<UsernameStatePanel>("Dialog/Username").ConflictedUserId);
 
             // The account's own question is shown, and no other may be chosen.
-            PressByHandler(m_Dialog, "Dialog/Username/Found/Buttons/BtnConfirm");
+            Press(m_Dialog, "Dialog/Username/Found/Buttons/BtnConfirm");
             Assert.True(Shown(m_Dialog, "Dialog/Question"));
             var question = m_Dialog.transform.FindComponent<LoginQuestionPanel>("Dialog/Question");
             Assert.Equal("lcd3", question.ChosenQuestion);
@@ -314,7 +314,7 @@ namespace Mmaf.Tests
             Assert.True(events.activeSelf);
             SignInWithGoogle();
 
-            PressByHandler(m_Dialog, "Dialog/BtnClose");
+            Press(m_Dialog, "Dialog/BtnClose");
             Wait(0.5f);
             Assert.True(closed);
             Assert.True(m_Dialog == null);
@@ -354,7 +354,8 @@ namespace Mmaf.Tests
             Assert.Equal("The answer needs at least one character.", Text(m_Dialog, "Dialog/Question/Content/TxtError"));
             Assert.False(Enabled(m_Dialog, "Dialog/Question/Buttons/BtnContinue"));
 
-            PressByHandler(m_Dialog, "Dialog/Question/Buttons/BtnBack");
+            Wait(0.5f);
+            Press(m_Dialog, "Dialog/Question/Buttons/BtnBack");
             Assert.True(Shown(m_Dialog, "Dialog/Username/Attempting"));
             Assert.False(Shown(m_Dialog, "Dialog/Question"));
             AssertNoErrors();
@@ -389,9 +390,9 @@ namespace Mmaf.Tests
             Assert.True(Shown(merge, "Dialog/ComparePanel"));
             Assert.False(Shown(merge, "Dialog/ConfirmPanel"));
 
-            PressByHandler(merge, server ? "Dialog/ComparePanel/Server" : "Dialog/ComparePanel/Cache");
+            Press(merge, server ? "Dialog/ComparePanel/Server" : "Dialog/ComparePanel/Cache");
             Assert.Equal(server ? "f-srv" : "f-loc", Text(merge, "Dialog/ConfirmPanel/Info/FighterName/Txt"));
-            PressByHandler(merge, "Dialog/ConfirmPanel/BtnYes");
+            Press(merge, "Dialog/ConfirmPanel/BtnYes");
             Assert.True(RunUntil(() => Shown(merge, "Dialog/ExitPanel")));
             Assert.False(Shown(merge, "Dialog/SavingPanel"));
             Assert.False(m_LoggedIn);

@@ -257,7 +257,7 @@ namespace Mmaf.Tests
 
             Open();
             WaitForLeagues();
-            PressByHandler(Panel<LeaguesPanel>(), "BtnFriends");
+            Press(Panel<LeaguesPanel>(), "BtnFriends");
             var tiles = WaitForBoard(2);
             Assert.Equal(new[] { "Bo", "Kim" }, tiles.Select(t => t.Item.Username));
             Assert.Equal(LeaderboardType.Friends, LeaderboardPanel.CurrentType);
@@ -325,12 +325,14 @@ namespace Mmaf.Tests
             OpenLeagueBoard(2);
             var board = Panel<LeaderboardPanel>();
 
-            PressByHandler(board, "BtnFriends");
+            // The board scrolls to the player's tile with input off; the player taps once it stops.
+            Engine.RunFrames(60);
+            Press(board, "BtnFriends");
             Assert.Equal("Kim", WaitForBoard(1).Single().Item.Username);
             Assert.Equal("Add friends from the league board to see them here.", Txt(board, "Board/TxtInfo"));
             Assert.Equal(LeaderboardType.Friends, board.Type);
 
-            PressByHandler(board, "BtnLeagues");
+            Press(board, "BtnLeagues");
             Assert.Equal(2, WaitForBoard(2).Count);
             Assert.Equal(string.Empty, Txt(board, "Board/TxtInfo"));
 
@@ -519,7 +521,7 @@ namespace Mmaf.Tests
             var kim = User("Kim", "c");
             Score("c", kim.Id, "Kim", 250);
             OpenLeagueBoard(1);
-            PressByHandler(Panel<LeaderboardPanel>(), "BtnFight");
+            Press(Panel<LeaderboardPanel>(), "BtnFight");
 
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is LobbyVersusHud));
             Assert.Equal("c", LobbyVersusHud.Lobby);
@@ -541,12 +543,18 @@ namespace Mmaf.Tests
             // Without the energy a fight costs, the button is off and does nothing.
             var board = Panel<LeaderboardPanel>();
             Assert.False(board.transform.FindComponent<RectButton>("BtnFight").Interactable);
-            PressByHandler(board, "BtnFight");
+            Press(board, "BtnFight");
             Engine.RunFrames(10);
             Assert.Equal(ArenaType.None, Singleton<CombatInfo>.Instance.ArenaType);
 
+            // With the energy, the board shown again takes the fight.
             GameState.Fighter.Energy.Add(1);
-            PressByHandler(board, "BtnFight");
+            Open();
+            WaitForLeagues();
+            Press(Panel<TournamentTilePanel>().Tiles[0], "Button");
+            WaitForBoard(1);
+            board = Panel<LeaderboardPanel>();
+            Press(board, "BtnFight");
             Assert.Equal(0, GameState.Fighter.Energy.Current);
             Assert.Equal(ArenaType.ImmafLarge, Singleton<CombatInfo>.Instance.ArenaType);
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is LobbyVersusHud));
@@ -570,11 +578,11 @@ namespace Mmaf.Tests
         public void ATournamentFightRequestedTwiceMakesOnlyTheNextRankedGameATournamentOne()
         {
             User("Kim", "c").Soft.Add(100);
+            GameState.Fighter.Energy.Add(2);
             Press(OpenTournament(), "Enter_Buttons/1");
             WaitForBoard(1);
-            GameState.Fighter.Energy.Add(2);
-            PressByHandler(Panel<LeaderboardPanel>(), "BtnFight");
-            PressByHandler(Panel<LeaderboardPanel>(), "BtnFight");
+            Press(Panel<LeaderboardPanel>(), "BtnFight");
+            Press(Panel<LeaderboardPanel>(), "BtnFight");
             var combat = Singleton<CombatInfo>.Instance;
             combat.StartRankedGame();
             Assert.Equal(GameLocation.Tournament, combat.Match.Location);

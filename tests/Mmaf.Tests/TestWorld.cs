@@ -92,19 +92,6 @@ namespace Mmaf.Tests
             Engine.Step();
         }
 
-        /// <summary>Presses and releases the button by its handlers: only where the shipped prefab gives the button no place of its own (a tap there reaches another button).</summary>
-        protected static void PressByHandler(Component root, string path)
-        {
-            var button = root.transform.FindComponent<RectButton>(path);
-            Assert.True(button != null && button.gameObject.activeInHierarchy, path + " is not shown");
-            Engine.RunOnMainThread(() =>
-            {
-                button.OnPointerDown();
-                button.OnPointerUp(true);
-            });
-            Engine.Step();
-        }
-
         protected void AssertNoErrors()
         {
             Assert.True(m_Errors.Count == 0, string.Join("\n", m_Errors));
