@@ -123,7 +123,7 @@ namespace UnityEngine
             Input.s_MouseHeld = held;
         }
 
-        /// <summary>The screen point where the centre of the rectangle is drawn: through its root overlay canvas, which spans the screen, or else through the main camera.</summary>
+        /// <summary>The screen point where the centre of the rectangle is drawn: through its root overlay canvas, which spans the screen, or else through the camera that draws its canvas (the main camera when none is set), as ButtonManager and the raycaster see it.</summary>
         public static Vector2 ScreenPointOf(RectTransform rect)
         {
             Vector3 centre = rect.TransformPoint(rect.rect.center);
@@ -136,7 +136,7 @@ namespace UnityEngine
                 float scale = canvas.scaleFactor <= 0f ? 1f : canvas.scaleFactor;
                 return new Vector2((local.x - root.rect.xMin) * scale, (local.y - root.rect.yMin) * scale);
             }
-            Camera camera = Camera.main;
+            Camera camera = canvas != null && canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
             return camera == null ? Vector2.zero : (Vector2)camera.WorldToScreenPoint(centre);
         }
 
