@@ -59,15 +59,6 @@ namespace Mmaf.Tests
             return game;
         }
 
-        /// <summary>A player's tap at the screen point.</summary>
-        private static void TapAt(Vector2 point)
-        {
-            Engine.SetMouse(point, true);
-            Engine.Step();
-            Engine.SetMouse(point, false);
-            Engine.Step();
-        }
-
         private static bool Started(Minigame game, MinigameHud hud)
         {
             return RunUntil(() => game.Pressable && hud.GameTimer.IsEnabled, 90);

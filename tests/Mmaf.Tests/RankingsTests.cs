@@ -282,13 +282,13 @@ namespace Mmaf.Tests
             button.OnTap.End.AddListener(e => taps++);
             Engine.RunFrames(8);
 
-            Tap();
+            TapAt(new Vector2(640, 360));
             Assert.True(RunUntil(() => !dialogs.HasDialog));
             var fx = Panel<LeaderboardPanel>().transform.Find("FxLeagues").gameObject;
             Assert.True(fx.activeSelf);
             Assert.True(RunUntil(() => !fx.activeSelf));
             Assert.Equal((0, 0), (GameState.User.Leaderboard.LeagueDelta, GameState.User.Leaderboard.RankDelta));
-            Tap();
+            TapAt(new Vector2(640, 360));
             Assert.Equal(1, taps);
         }
 
@@ -305,15 +305,6 @@ namespace Mmaf.Tests
             Assert.All(played, fx => Assert.NotNull(fx));
             Assert.Null(tiles[0].GetComponentInChildren<UiEffect>());
             Assert.True(RunUntil(() => played.All(fx => fx == null)));
-        }
-
-        /// <summary>Presses and releases the pointer in the middle of the screen.</summary>
-        private static void Tap()
-        {
-            Engine.SetMouse(new Vector2(640, 360), true);
-            Engine.Step();
-            Engine.SetMouse(new Vector2(640, 360), false);
-            Engine.Step();
         }
 
         [Fact]

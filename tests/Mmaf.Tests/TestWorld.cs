@@ -85,7 +85,12 @@ namespace Mmaf.Tests
         /// <summary>Presses and releases the pointer at the button's place on the screen, a frame each, as the player taps it.</summary>
         protected static void Tap(Component button)
         {
-            Vector2 point = Engine.ScreenPointOf((RectTransform)button.transform);
+            TapAt(Engine.ScreenPointOf((RectTransform)button.transform));
+        }
+
+        /// <summary>Presses and releases the pointer at the screen point, a frame each.</summary>
+        protected static void TapAt(Vector2 point)
+        {
             Engine.SetMouse(point, true);
             Engine.Step();
             Engine.SetMouse(point, false);

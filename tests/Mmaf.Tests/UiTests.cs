@@ -32,16 +32,6 @@ namespace Mmaf.Tests
 
         protected static ButtonManager Buttons { get { return PrefabSingleton<ButtonManager>.Instance; } }
 
-        /// <summary>Presses and releases the pointer at the screen point, a frame each.</summary>
-        protected static void Tap(float x, float y)
-        {
-            var point = new Vector2(x, y);
-            Engine.SetMouse(point, true);
-            Engine.Step();
-            Engine.SetMouse(point, false);
-            Engine.Step();
-        }
-
         protected static void Wait(float seconds)
         {
             Engine.RunFrames((int)(seconds * 30f) + 1);
@@ -124,7 +114,7 @@ namespace Mmaf.Tests
             // The primary button with no handler closes the shown dialog; the last queued one shows next.
             for (int expected = 2; expected >= 0; expected--)
             {
-                Tap(640, 360);
+                TapAt(new Vector2(640, 360));
                 Wait(0.5f);
                 Assert.Equal(expected, closed[closed.Count - 1]);
                 Assert.True(dialogs[expected] == null);
@@ -135,7 +125,7 @@ namespace Mmaf.Tests
             Assert.Equal(ButtonManager.Untagged, Buttons.CurrentTag);
             // Only the shown dialog took the taps; the screen below takes the next one.
             Assert.Equal(0, screenTaps());
-            Tap(640, 360);
+            TapAt(new Vector2(640, 360));
             Assert.Equal(1, screenTaps());
             AssertNoErrors();
         }
@@ -149,10 +139,10 @@ namespace Mmaf.Tests
             dialog.BtnSecondary += () => chosen.Add("secondary");
             Wait(0.5f);
 
-            Tap(840, 360);
-            Tap(440, 360);
-            Tap(440, 360);
-            Tap(100, 100);
+            TapAt(new Vector2(840, 360));
+            TapAt(new Vector2(440, 360));
+            TapAt(new Vector2(440, 360));
+            TapAt(new Vector2(100, 100));
 
             // The primary button turns itself off once pressed; a handled button leaves the dialog up.
             Assert.Equal(new[] { "secondary", "primary" }, chosen);
@@ -176,7 +166,7 @@ namespace Mmaf.Tests
             Wait(0.5f);
             Assert.False(Dialogs.HasCloseableDialog());
             Assert.False(hud.GetComponent<Canvas>().enabled);
-            Tap(640, 360);
+            TapAt(new Vector2(640, 360));
             Wait(1f);
             AssertNoErrors();
             Assert.False(Dialogs.HasDialog);
@@ -411,7 +401,7 @@ namespace Mmaf.Tests
             Engine.Step();
 
             Buttons.ToggleInput(false);
-            Tap(640, 360);
+            TapAt(new Vector2(640, 360));
             Buttons.ToggleInput(true);
             Assert.Equal(0, taps());
 
@@ -423,7 +413,7 @@ namespace Mmaf.Tests
             Engine.Step();
             Assert.Equal(0, taps());
 
-            Tap(700, 400);
+            TapAt(new Vector2(700, 400));
             Assert.Equal(1, taps());
         }
     }
@@ -443,7 +433,7 @@ namespace Mmaf.Tests
             Assert.Equal("You have a new reward!", TextAt(toast, "Button/Body/Txt"));
 
             Wait(0.2f);
-            Tap(640, 360);
+            TapAt(new Vector2(640, 360));
             Wait(0.6f);
             Assert.True(toast == null);
 
@@ -538,7 +528,7 @@ namespace Mmaf.Tests
             Assert.Equal("Question 0", TextAt(panel.Tiles[0], "Button/Txt"));
             QuestionTile selected = null;
             panel.Selected += t => selected = t;
-            Tap(640, 360);
+            TapAt(new Vector2(640, 360));
             Assert.Equal("q1", selected.Id);
             panel.SetSelected(selected.Data);
 
@@ -659,7 +649,7 @@ namespace Mmaf.Tests
             var tabs = set.GetComponentsInChildren<ToggleButton>();
             foreach (int i in new[] { 1, 2, 0, 1 })
             {
-                Tap(440 + 200 * i, 360);
+                TapAt(new Vector2(440 + 200 * i, 360));
                 Assert.Same(tabs[i], set.ActiveToggle);
                 for (int j = 0; j < tabs.Length; j++)
                 {
@@ -670,7 +660,7 @@ namespace Mmaf.Tests
             }
 
             // Tapping the active toggle keeps it on.
-            Tap(640, 360);
+            TapAt(new Vector2(640, 360));
             Assert.Same(tabs[1], set.ActiveToggle);
             Assert.True(tabs[1].Active);
 
@@ -682,10 +672,10 @@ namespace Mmaf.Tests
             filter.Selected += d => selected.Add(d.Id);
             filter.Initialise(new List<GameData> { new GameData("a", "A"), new GameData("b", "B"), new GameData("c", "C") }, "b");
             Assert.Equal("B", TextAt(filter, "TxtTitle"));
-            Tap(840, 360);
-            Tap(840, 360);
-            Tap(440, 360);
-            Tap(440, 360);
+            TapAt(new Vector2(840, 360));
+            TapAt(new Vector2(840, 360));
+            TapAt(new Vector2(440, 360));
+            TapAt(new Vector2(440, 360));
             Assert.Equal(new[] { "c", "a", "c", "b" }, selected);
             Assert.Equal("B", TextAt(filter, "TxtTitle"));
             Assert.Throws<ArgumentException>(() => filter.Initialise(new List<GameData>()));
