@@ -27,7 +27,7 @@ namespace BestHTTP
     public class HTTPRequest
     {
         /// <summary>The environment variable that maps hosts to addresses on this machine.</summary>
-        public const string HostMapVariable = "MMAF_HOST_MAP";
+        public const string HostMapVariable = UnityEngine.Engine.HostMapVariable;
 
         private static readonly HttpRequestOptionsKey<TimeSpan> ConnectTimeoutKey = new HttpRequestOptionsKey<TimeSpan>("BestHTTP.ConnectTimeout");
         private static readonly HttpRequestOptionsKey<StrongBox<bool>> ConnectTimedOutKey = new HttpRequestOptionsKey<StrongBox<bool>>("BestHTTP.ConnectTimedOut");
@@ -156,7 +156,7 @@ namespace BestHTTP
         {
             if (State != HTTPRequestStates.Initial) throw new InvalidOperationException("This request was already sent.");
             State = HTTPRequestStates.Queued;
-            CurrentUri = MapUri(Uri);
+            CurrentUri = UnityEngine.Engine.MapHost(Uri);
             m_Abort = new CancellationTokenSource();
             HttpRequestMessage message;
             try
@@ -347,26 +347,6 @@ namespace BestHTTP
                 case HTTPMethods.Options: return "OPTIONS";
                 default: return method.ToString().ToUpperInvariant();
             }
-        }
-
-        /// <summary>Applies MMAF_HOST_MAP: a listed host goes over plain http to its address, same path and query.</summary>
-        public static Uri MapUri(Uri uri)
-        {
-            var map = Environment.GetEnvironmentVariable(HostMapVariable);
-            if (string.IsNullOrWhiteSpace(map)) return uri;
-            foreach (var entry in map.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                int eq = entry.IndexOf('=');
-                if (eq <= 0) continue;
-                string host = entry.Substring(0, eq).Trim();
-                string target = entry.Substring(eq + 1).Trim();
-                if (target.Length == 0 || !string.Equals(host, uri.Host, StringComparison.OrdinalIgnoreCase)) continue;
-                var builder = new UriBuilder("http://" + target);
-                builder.Path = uri.AbsolutePath;
-                builder.Query = uri.Query.StartsWith("?", StringComparison.Ordinal) ? uri.Query.Substring(1) : uri.Query;
-                return builder.Uri;
-            }
-            return uri;
         }
 
         private static HttpClient CreateClient()

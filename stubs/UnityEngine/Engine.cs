@@ -116,6 +116,29 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step(seconds);
         }
 
+        /// <summary>The setting that maps the game's fixed hosts to this machine: "host=address:port,...".</summary>
+        public const string HostMapVariable = "MMAF_HOST_MAP";
+
+        /// <summary>Applies MMAF_HOST_MAP for the network stand-ins (WWW, BestHTTP): a listed host goes over plain http to its address, same path and query.</summary>
+        public static Uri MapHost(Uri uri)
+        {
+            var map = Environment.GetEnvironmentVariable(HostMapVariable);
+            if (string.IsNullOrWhiteSpace(map)) return uri;
+            foreach (var entry in map.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = entry.IndexOf('=');
+                if (eq <= 0) continue;
+                string host = entry.Substring(0, eq).Trim();
+                string target = entry.Substring(eq + 1).Trim();
+                if (target.Length == 0 || !string.Equals(host, uri.Host, StringComparison.OrdinalIgnoreCase)) continue;
+                var builder = new UriBuilder("http://" + target);
+                builder.Path = uri.AbsolutePath;
+                builder.Query = uri.Query.StartsWith("?", StringComparison.Ordinal) ? uri.Query.Substring(1) : uri.Query;
+                return builder.Uri;
+            }
+            return uri;
+        }
+
         /// <summary>Moves the mouse to the screen point and holds or releases its button 0 (as the player would), for the next frames.</summary>
         public static void SetMouse(Vector2 position, bool held)
         {

@@ -442,7 +442,7 @@ namespace UnityEngine
                 }
                 else
                 {
-                    using (HttpResponseMessage response = await s_Client.GetAsync(MapHost(new Uri(url)), HttpCompletionOption.ResponseHeadersRead, m_Cancel.Token))
+                    using (HttpResponseMessage response = await s_Client.GetAsync(Engine.MapHost(new Uri(url)), HttpCompletionOption.ResponseHeadersRead, m_Cancel.Token))
                     {
                         if (response.IsSuccessStatusCode)
                             result = await Read(response);
@@ -481,18 +481,6 @@ namespace UnityEngine
                 }
             }
             return into.ToArray();
-        }
-
-        /// <summary>MMAF_HOST_MAP ("host=address:port,..."): a listed host is sent over plain http to its address.</summary>
-        private static Uri MapHost(Uri uri)
-        {
-            foreach (string entry in (Environment.GetEnvironmentVariable("MMAF_HOST_MAP") ?? string.Empty).Split(',', ';'))
-            {
-                string[] pair = entry.Split('=');
-                if (pair.Length == 2 && pair[1].Trim().Length > 0 && string.Equals(pair[0].Trim(), uri.Host, StringComparison.OrdinalIgnoreCase))
-                    return new Uri("http://" + pair[1].Trim() + uri.PathAndQuery);
-            }
-            return uri;
         }
 
         /// <summary>URL-encodes a string (spaces as '+').</summary>
