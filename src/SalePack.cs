@@ -10,6 +10,9 @@ namespace LanbeTia.Unity.Mmaf
         #region Properties
         public Reward Reward { get; private set; }
 
+        /// <summary>The store's product that sells the pack.</summary>
+        public CurrencyProduct Product { get; private set; }
+
         /// <summary>Whether the pack gives free currency instead of being bought.</summary>
         public bool IsIncentive { get; private set; }
         #endregion
@@ -26,6 +29,7 @@ namespace LanbeTia.Unity.Mmaf
             json.Try("id", obj => m_Id = obj.String);
             json.Try("name", obj => m_Name = obj.String);
             json.Try("reward", obj => Reward = Data.Instance.Rewards.GetReward(obj.String));
+            json.Try("product", obj => Product = obj.To<CurrencyProduct>());
             json.Try("incentive", obj => IsIncentive = obj.Boolean);
         }
         #endregion

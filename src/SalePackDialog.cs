@@ -1,7 +1,8 @@
 namespace LanbeTia.Unity.Mmaf
 {
     /// <summary>
-    /// 『Mmaf』 Dialog offering a sale pack, titled with its name.
+    /// 『Mmaf』 Dialog offering a sale pack, titled with its name: it shows what the pack gives and
+    /// its buy button buys it through billing.
     /// </summary>
     public class SalePackDialog : Dialog
     {
@@ -15,6 +16,19 @@ namespace LanbeTia.Unity.Mmaf
             Pack = pack;
             if (m_TxtTitle != null)
                 ForceTitle(pack.Name);
+            GetComponent<RewardPanel>().Initialise(pack.Reward, null);
+            Singleton<MMAFAnalytics>.Instance.OfferPack("open", pack.Product);
+        }
+
+        public void OnBtnBuy(Interaction eventData)
+        {
+            CurrencyDialog.Purchase(Pack.Product, purchase =>
+            {
+                GameState.User.FirstTime.BoughtSalePack(Pack.Id);
+                Singleton<MMAFAnalytics>.Instance.OfferPack("complete", Pack.Product);
+                CurrencyDialog.ShowPurchased(Pack.Reward);
+                Close();
+            });
         }
         #endregion
     }

@@ -4,7 +4,7 @@ using LanbeTia.Unity.Json;
 namespace LanbeTia.Unity.Mmaf
 {
     /// <summary>
-    /// The shop's table: the sale packs, how each piece of equipment is shown off, and the
+    /// The shop's table: the currency packs, the sale packs, how each piece of equipment is shown off, and the
     /// campaigns the server has sent (kept in the PlayerPrefs).
     /// </summary>
     public class StockData : IDeserialisable
@@ -16,6 +16,7 @@ namespace LanbeTia.Unity.Mmaf
 
         #region Fields
         private List<SalePack> m_SalePacks = new List<SalePack>();
+        private List<CurrencyProduct> m_Products = new List<CurrencyProduct>();
         private List<EquipmentAnimation> m_Animations = new List<EquipmentAnimation>();
         private List<StockCampaign> m_Campaigns = new List<StockCampaign>();
         #endregion
@@ -25,6 +26,12 @@ namespace LanbeTia.Unity.Mmaf
         public List<SalePack> GetSalePacks(bool available)
         {
             return available ? m_SalePacks.FindAll(p => !GameState.User.FirstTime.HasBoughtSalePack(p.Id)) : m_SalePacks.Clone();
+        }
+
+        /// <summary>The store's packs of that currency.</summary>
+        public List<CurrencyProduct> GetProducts(CurrencyType type)
+        {
+            return m_Products.FindAll(p => p.Reward.IsCurrency() && p.Reward.GetCurrencyType() == type);
         }
 
         /// <summary>Keeps the campaigns, each in place of an earlier one of the same type and target.</summary>
@@ -43,6 +50,7 @@ namespace LanbeTia.Unity.Mmaf
 
         public void Deserialise(JsonObject json)
         {
+            json.Try("products", obj => m_Products = obj.ToList<CurrencyProduct>());
             json.Try("salepacks", obj => m_SalePacks = obj.ToList<SalePack>());
             json.Try("animations", obj => m_Animations = obj.ToList<EquipmentAnimation>());
             m_Campaigns = Prefs.GetDiscounts().FindAll(c => c.IsActive);
