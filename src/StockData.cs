@@ -4,8 +4,8 @@ using LanbeTia.Unity.Json;
 namespace LanbeTia.Unity.Mmaf
 {
     /// <summary>
-    /// The shop's table: the currency packs, the sale packs, how each piece of equipment is shown off, and the
-    /// campaigns the server has sent (kept in the PlayerPrefs).
+    /// The shop's table: the currency packs, the sale packs, how each piece of equipment is shown
+    /// off, and the campaigns the server has sent (kept in the PlayerPrefs).
     /// </summary>
     public class StockData : IDeserialisable
     {
