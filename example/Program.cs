@@ -10,8 +10,8 @@ namespace Example
     /// plain prefab (LoadingHud, or the root named by the first argument, e.g. AITests), then runs the frame loop
     /// at 30 frames a second until the frame limit (second argument, 600 by default) or until the
     /// game quits. A third argument names a key the player presses once a second (e.g. Space, which
-    /// runs the AI bench); arguments tap:&lt;button&gt; and key:&lt;key&gt; are the player's taps and
-    /// keys, one after the other (see <see cref="Taps"/>). Each argument
+    /// runs the AI bench); arguments tap:&lt;button&gt;, key:&lt;key&gt; and type:&lt;text&gt; are the
+    /// player's taps, keys and typing, one after the other (see <see cref="Taps"/>). Each argument
     /// click:&lt;label&gt; clicks that immediate-GUI button once, one a second in order (e.g.
     /// "click:Flip States" on the AI bench). The game's log is printed as it comes.
     /// </summary>

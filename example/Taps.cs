@@ -13,8 +13,10 @@ namespace Example
     /// The player's steps, one after the other: "tap:&lt;button&gt;" waits until a button of that
     /// name (or in an object of that name, or showing that text) takes taps and has stood a second,
     /// then presses and releases the mouse at its place on the screen; "key:&lt;key&gt;" (e.g.
-    /// key:Escape, the phone's back key) presses a key a second after the step before. Each is
-    /// held one frame and printed with what is shown.
+    /// key:Escape, the phone's back key) presses a key a second after the step before;
+    /// "type:&lt;text&gt;" types the text into the input field that the last tap focused, as the
+    /// phone's keyboard does (change, then end of edit). Each is held one frame and printed with
+    /// what is shown.
     /// </summary>
     public sealed class Taps
     {
@@ -27,7 +29,7 @@ namespace Example
 
         public Taps(IEnumerable<string> args)
         {
-            m_Steps = new Queue<string>(args.Where(a => a.StartsWith("tap:") || a.StartsWith("key:")));
+            m_Steps = new Queue<string>(args.Where(a => a.StartsWith("tap:") || a.StartsWith("key:") || a.StartsWith("type:")));
             m_Any = m_Steps.Count > 0;
         }
 
@@ -56,9 +58,21 @@ namespace Example
             if (button != null)
             {
                 Vector2 point = Engine.ScreenPointOf((RectTransform)button.transform);
-                Console.WriteLine("Tap " + step.Substring(4) + " at " + point + " on " + Shown());
+                bool off = point.x < 0f || point.y < 0f || point.x > Screen.width || point.y > Screen.height;
+                Console.WriteLine("Tap " + step.Substring(4) + " at " + point + " on " + Shown() + (off ? ": off the screen, the tap reaches no button" : string.Empty));
                 Engine.SetMouse(point, true);
                 m_Release = () => Engine.SetMouse(point, false);
+            }
+            else if (step.StartsWith("type:"))
+            {
+                InputField field = Object.FindObjectsOfType<InputField>().LastOrDefault(f => f.isFocused && f.gameObject.activeInHierarchy);
+                Console.WriteLine("Type \"" + step.Substring(5) + "\"" + (field == null ? ": no input field was tapped" : " into " + field.transform.parent.name) + " on " + Shown());
+                if (field != null)
+                {
+                    field.text = step.Substring(5);
+                    field.DeactivateInputField();
+                }
+                m_Release = () => { };
             }
             else
             {

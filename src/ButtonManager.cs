@@ -110,9 +110,12 @@ namespace LanbeTia.Unity.Mmaf
             return hits.GetRange(0, count);
         }
 
-        /// <summary>Whether the screen point falls within the button's rectangle.</summary>
+        /// <summary>Whether the screen point falls on the screen and within the button's rectangle.</summary>
         private bool IsOver(RectButton button, Vector3 point)
         {
+            // A point off the screen is over no button.
+            if (point.x < 0f || point.y < 0f || point.x > Screen.width || point.y > Screen.height)
+                return false;
             RectTransform rect = button.GetRect();
             Canvas[] canvases = button.GetComponentsInParent<Canvas>();
             Vector3 world;

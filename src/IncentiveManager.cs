@@ -45,7 +45,14 @@ namespace LanbeTia.Unity.Mmaf
         private static void ShowVideo(CurrencyType type, VideoCallback callback)
         {
             var placement = type == CurrencyType.Energy ? VideoAds.Placement.CurrencyEnergy : VideoAds.Placement.CurrencySoft;
-            DependantSingleton<VideoAds>.Instance.Show(placement, reward =>
+            var ads = DependantSingleton<VideoAds>.Instance;
+            // With no video to show, the player is answered at once without a reward.
+            if (!ads.HasVideoAvailable())
+            {
+                callback(null);
+                return;
+            }
+            ads.Show(placement, reward =>
             {
                 if (reward != null)
                     GameState.User.IncreaseVideosWatched();

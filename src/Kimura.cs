@@ -127,7 +127,9 @@ namespace LanbeTia.Unity.Mmaf
             UserProfile local = GameState.User;
             bool load = AllowDeserialise;
             AllowDeserialise = false;
-            bool differ = local.Id != user.Id || local.Steps != user.Steps;
+            // A guest's save has no id yet: the account made from it holds its fighter.
+            bool same = local.Id == user.Id || (string.IsNullOrEmpty(local.Id) && local.ActiveFighter != null && user.Fighters.Exists((f) => f.Id == local.ActiveFighter.Id));
+            bool differ = !same || local.Steps != user.Steps;
             if (load && differ && local.FighterIdCount > 0 && user.FighterIdCount > 0)
             {
                 AccountMergeDialog dialog = CanvasSingleton<Dialogger>.Instance.AccountMerge();

@@ -86,7 +86,7 @@ namespace LanbeTia.Unity.Mmaf {
             var last = layout.Positions.Last();
             var resultLast = BuildButton(last, data.Last(), data.Count);
             // The final tile is anchored to the bottom edge, separate from the rest.
-            resultLast.GetRect().SetAnchor(y: 0);
+            resultLast.GetRect().AnchorTo(y: 0);
             m_Buttons.Add(resultLast);
         }
         #endregion

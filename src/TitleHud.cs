@@ -13,10 +13,13 @@ namespace LanbeTia.Unity.Mmaf
             BeginScreen();
         }
 
-        /// <summary>The player's tap on the title goes to the hub.</summary>
+        /// <summary>The player's tap on the title goes to the hub, or to fighter creation for a player with no fighter.</summary>
         public void OnBtnPlay(Interaction eventData)
         {
-            ToScreen<GymHud>();
+            if (GameState.Fighter == null)
+                ToScreen<FighterCreationHud>();
+            else
+                ToScreen<GymHud>();
         }
         #endregion
     }

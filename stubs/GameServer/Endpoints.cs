@@ -224,6 +224,8 @@ namespace GameServer
                     }
                     else
                     {
+                        // The game sends its device id as the e-mail; an unknown e-mail address is refused.
+                        if (email.Contains('@')) return Reply(401, "unknown e-mail");
                         // A merged account logs in from a new device: its password for the platform matches.
                         a = s.Accounts.Values.FirstOrDefault(x => x.Passwords.TryGetValue(platform, out var p) && p == password);
                         if (a == null) return NotFound("user not found");

@@ -28,10 +28,11 @@
 // GET  /main.<version>.<package>.obb  expansion file (obb.gamestudio.example) from the folder
 //                         given by --obb <folder>  -> 200 its bytes | 404 (JSON) when absent
 // GET  /v3/                            CheckServer                          -> 200 {name,time,maintenance}
-// POST /v3/login          email,password,platform: finds account by email (else by the platform's
-//                         password, adding the email: a merged account on a new device); marks
-//                         online, new token   -> 200 {id,username,token,question,user,fighters}
-//                         | 404 unknown account | 401 wrong password | 400 missing field
+// POST /v3/login          email,password,platform: finds account by email (else, for a device id,
+//                         which the game sends as its email, by the platform's password, adding
+//                         the id: a merged account on a new device); marks online, new token
+//                         -> 200 {id,username,token,question,user,fighters} | 404 unknown account
+//                         | 401 wrong password or unknown e-mail address (with '@') | 400 missing field
 // POST /v3/account/check  username           -> 200 {id,username,question} when TAKEN | 404 free
 // POST /v3/account/create data(DOC or bare user JSON),username,email,password,question,answer,
 //                         platform,udid[,isbot] -> 201 {id,username,token} | 409 username/email taken

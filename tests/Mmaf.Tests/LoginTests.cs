@@ -191,6 +191,8 @@ namespace Mmaf.Tests
         [Fact]
         public void NewPlayerChoosesAFreeNameAndAQuestionAndTheAccountIsCreatedWithTheDeviceId()
         {
+            // A guest with a fighter: the account made from this save logs in without the merge.
+            Local(Doc("", "Guest", "f-loc"));
             Open();
             SignInWithGoogle();
             Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Username")));
@@ -217,7 +219,7 @@ namespace Mmaf.Tests
             Assert.True(RunUntil(() => m_LoggedIn));
             var account = Server.State.FindByUsername("Newbie");
             Assert.Equal((SystemInfo.deviceUniqueIdentifier, "lcd4"), (account.Udid, account.Question));
-            Assert.Equal(account.Id, GameState.User.Id);
+            Assert.Equal((account.Id, "f-loc"), (GameState.User.Id, GameState.Fighter.Id));
             AssertNoErrors();
         }
 

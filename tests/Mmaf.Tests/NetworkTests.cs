@@ -268,6 +268,15 @@ namespace Mmaf.Tests
         }
 
         [Fact]
+        public void AnUnknownEmailIsRefusedEvenWithAnAccountsPassword()
+        {
+            var id = NewAccount("Kim")[0];
+            Assert.False(Done((ok, fail) => Game.Login("zz@mail.example", "pw", u => ok(), fail, fail)));
+            Assert.Equal("unknown e-mail", Kimura.Message);
+            Assert.Empty(Server.State.Accounts[id].EmailAliases);
+        }
+
+        [Fact]
         public void LoggingInWithTheLocalSaveSendsThePushIdAndMakesTheFightersTheAccounts()
         {
             var refused = new List<string>();

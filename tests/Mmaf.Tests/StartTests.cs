@@ -112,6 +112,18 @@ namespace Mmaf.Tests
 
     public class StartHubTests : StartWorld
     {
+        [Fact]
+        public void ANewPlayersTapOnTheTitleGoesToFighterCreation()
+        {
+            Boot();
+            Engine.RunFrames(30);
+            Tap(MonoSingleton<SceneController>.Instance.Hud.transform.Find("BtnPlay"));
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is FighterCreationHud));
+            Engine.RunFrames(30);
+            Assert.NotNull(MonoSingleton<SceneController>.Instance.Hud.GetComponentInChildren<CreationTopBar>());
+            AssertNoErrors();
+        }
+
         /// <summary>Boots to the title with a player who has a fighter and has finished the tutorial, and taps the title.</summary>
         private GymHud OpenHub()
         {
@@ -221,11 +233,26 @@ namespace Mmaf.Tests
         }
 
         [Fact]
+        public void WithNoVideoTheEnergyPopoutAnswersAtOnceWithoutAReward()
+        {
+            var bar = OpenFreeHub().GetComponentInChildren<StandardTopBar>();
+            System.Environment.SetEnvironmentVariable("MMAF_AD_FILL", "0");
+            IronSource.Sent.Clear();
+            Tap(bar.transform.Find("EnergyBar/Button/BtnPopout"));
+            Engine.RunFrames(30);
+            System.Environment.SetEnvironmentVariable("MMAF_AD_FILL", null);
+            Assert.DoesNotContain(IronSource.Sent, s => s.StartsWith("showRewardedVideo"));
+            Assert.False(CanvasSingleton<Dialogger>.Instance.HasDialog);
+            AssertNoErrors();
+        }
+
+        [Fact]
         public void TheSideMenuOpensFromTheHubsTopBarAndItsEntryOpensItsDialog()
         {
             var hub = OpenFreeHub();
             Tap(hub.transform.Find("TopBar/Bar/Left/BtnOptions"));
             Engine.RunFrames(30);
+            Assert.All(hub.GetComponentsInChildren<SideMenuTile>(), t => Assert.True(new Rect(0, 0, Screen.width, Screen.height).Contains(Engine.ScreenPointOf(t.GetRect())), t.Item.Btn + " is off the screen"));
             var login = hub.GetComponentsInChildren<SideMenuTile>().Single(t => t.Item.Btn == SideMenuBtn.Login);
             Tap(login.transform.Find("Button"));
             Assert.True(RunUntil(() => CanvasSingleton<Dialogger>.Instance.ActiveDialog is LoginDialog));
