@@ -280,34 +280,20 @@ namespace Mmaf.Tests
         }
 
         [Fact]
-        public void LocalNotificationIsScheduledStoredAndCancelled()
+        public void ScheduleKeepsOnePerTypeStoredAndCancelReschedulesTheRest()
         {
+            Notifications.ScheduleLocal(NotificationType.Energy, 60);
+            Notifications.ScheduleLocal(NotificationType.Sponsor, 7200);
             Notifications.ScheduleLocal(NotificationType.Energy, 3600);
-
-            var scheduled = Assert.Single(EtceteraAndroid.Scheduled);
-            Assert.Equal("local-energy", scheduled.extraData);
-            Assert.Equal("Energy full", scheduled.title);
-            Assert.Equal(3600, scheduled.secondsFromNow);
-            var stored = Assert.Single(GameState.User.Notifications.GetNotifications());
-            Assert.Equal(scheduled.requestCode, stored.AndroidId);
+            Assert.Equal(new[] { "local-sponsor", "local-energy" }, EtceteraAndroid.Scheduled.Select(n => n.extraData));
+            var energy = EtceteraAndroid.Scheduled.Last();
+            Assert.Equal(("Energy full", 3600L), (energy.title, energy.secondsFromNow));
+            var stored = GameState.User.Notifications.GetNotifications().Single(n => n.Type == NotificationType.Energy);
+            Assert.Equal(energy.requestCode, stored.AndroidId);
             Assert.InRange((stored.ExpireTime - Game.Time).TotalSeconds, 3590, 3600);
             Assert.True(PlayerPrefs.HasKey("user-cache"));
 
             Notifications.CancelLocalNotification(NotificationType.Energy, true);
-
-            Assert.Empty(EtceteraAndroid.Scheduled);
-            Assert.Empty(GameState.User.Notifications.GetNotifications());
-        }
-
-        [Fact]
-        public void ScheduleKeepsOnePerTypeAndCancelReschedulesTheRest()
-        {
-            Notifications.ScheduleLocal(NotificationType.Energy, 60);
-            Notifications.ScheduleLocal(NotificationType.Sponsor, 7200);
-            Notifications.ScheduleLocal(NotificationType.Energy, 120);
-            Assert.Equal(new[] { "local-sponsor", "local-energy" }, EtceteraAndroid.Scheduled.Select(n => n.extraData));
-
-            Notifications.CancelLocalNotification(NotificationType.Energy, false);
 
             var rest = Assert.Single(EtceteraAndroid.Scheduled);
             Assert.Equal("local-sponsor", rest.extraData);

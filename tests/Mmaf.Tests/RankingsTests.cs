@@ -357,6 +357,7 @@ namespace Mmaf.Tests
             Assert.True(RunUntil(() => dialogs.ActiveDialog is DialogConfirm));
             var confirm = dialogs.ActiveDialog;
             Assert.Equal("Send Bo a friend request?", Txt(confirm, "Dialog/Content/TxtBody"));
+            Assert.Equal(("OK", "Cancel"), (Txt(confirm, "Dialog/BtnPrimary/Txt"), Txt(confirm, "Dialog/BtnSecondary/Txt")));
             Press(confirm, "Dialog/BtnPrimary");
 
             Assert.True(kim.Friends.Contains(FriendList.Pending, bo.Id));

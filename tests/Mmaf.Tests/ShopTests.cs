@@ -50,7 +50,8 @@ namespace Mmaf.Tests
         {
             Tap(button);
             var note = Shown<Dialog>();
-            Assert.Equal(("Purchase failed", "The purchase did not go through. Nothing was bought."), (TextAt(note, "Dialog/TxtTitle"), TextAt(note, "Dialog/Content/TxtBody")));
+            Assert.Equal(("Purchase failed", "The purchase did not go through. Nothing was bought.", "OK"),
+                (TextAt(note, "Dialog/TxtTitle"), TextAt(note, "Dialog/Content/TxtBody"), TextAt(note, "Dialog/BtnPrimary/Txt")));
             Tap(note.transform.Find("Dialog/BtnPrimary"));
             Assert.True(RunUntil(() => note == null));
         }

@@ -89,6 +89,7 @@ namespace Mmaf.Tests
             Engine.RunFrames(10);
             var options = new[] { "BtnMusic", "BtnSfx", "BtnNotify" }.Select(o => dialog.transform.Find("Dialog/Content/" + o)).ToList();
             Assert.All(options, o => Assert.True(o.Find("On").gameObject.activeSelf));
+            Assert.Equal(new[] { "Music", "Sound effects", "Notifications" }, options.Select(o => o.GetComponentInChildren<Text>().text));
             // The toggles stand in a row above the middle: music, sound effects, notifications.
             foreach (int x in new[] { 440, 640, 840, 640 })
             {

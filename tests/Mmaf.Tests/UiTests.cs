@@ -104,12 +104,12 @@ namespace Mmaf.Tests
                 dialogs[i].Closed += () => closed.Add(index);
                 dialogs[i].Opened += () => opened++;
             }
-            dialogs[2].SetText("body");
+            dialogs[2].SetText("purchase-failed");
             Wait(0.5f);
             Assert.Equal(3, opened);
             Assert.Same(dialogs[2], Dialogs.ActiveDialog);
             Assert.Equal(new[] { "Untagged", "Untagged", Dialog.Tag }, dialogs.Select(d => d.tag));
-            Assert.Equal(Localiser.Instance.Localise("dialog-body"), TextAt(dialogs[2], "Dialog/Content/TxtBody"));
+            Assert.Equal("The purchase did not go through. Nothing was bought.", TextAt(dialogs[2], "Dialog/Content/TxtBody"));
 
             // The primary button with no handler closes the shown dialog; the last queued one shows next.
             for (int expected = 2; expected >= 0; expected--)
