@@ -27,6 +27,22 @@ namespace LanbeTia.Unity.Mmaf
             }, fail), Lost(fail));
         }
 
+        /// <summary>Accepts or refuses a friend request (the message's FriendId sent it): the request goes, and an accepted sender joins the friends, also on the server.</summary>
+        public void AnswerFriendRequest(FriendMessage message, Action callback, Action fail)
+        {
+            bool accept = message.MessageState == FriendRequestState.Accept;
+            Action<string, JsonObject, Action<HTTPResponse>, Action> post = accept ? Server.PostFriendAccept : Server.PostFriendReject;
+            post(GameState.User.Id, message.Serialise(), On((data) =>
+            {
+                GameState.User.Friends.Remove(FriendList.Requests, message.FriendId);
+                if (accept)
+                {
+                    GameState.User.Friends.Add(FriendList.Friend, message.FriendId, true);
+                }
+                callback.AttemptInvoke();
+            }, fail), Lost(fail));
+        }
+
         /// <summary>The callback gets the user document of a user.</summary>
         public void GetFriendInfo(string userId, Action<JsonObject> callback, Action fail, Action timeout)
         {

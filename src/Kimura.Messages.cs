@@ -74,6 +74,7 @@ namespace LanbeTia.Unity.Mmaf
                     break;
                 case ServerMessageType.Reward:
                     HandleRewardServerMessage(json);
+                    CanvasSingleton<Toaster>.Instance.AddSlice(ToastFactory.Reward(), true);
                     break;
                 case ServerMessageType.Info:
                     GameState.User.Messages.AddMessage(MessageFactory.Info(json.To<InfoServerMessage>().Message), true);
@@ -127,9 +128,11 @@ namespace LanbeTia.Unity.Mmaf
             {
                 case FriendRequestState.Request:
                     friends.Add(FriendList.Requests, message.UserId);
+                    CanvasSingleton<Toaster>.Instance.AddSlice(ToastFactory.FriendReceived(message.Username), true);
                     break;
                 case FriendRequestState.Accept:
                     friends.Add(FriendList.Friend, message.UserId);
+                    CanvasSingleton<Toaster>.Instance.AddSlice(ToastFactory.FriendAccepted(message.Username), true);
                     break;
                 case FriendRequestState.Remove:
                     friends.Remove(FriendList.Friend, message.UserId);

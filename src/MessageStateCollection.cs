@@ -35,10 +35,16 @@ namespace LanbeTia.Unity.Mmaf
 
         public void ClaimMessage(string id)
         {
+            SetStatus(id, MessageStatus.Claimed);
+        }
+
+        /// <summary>Sets a message's status (read, claimed) and saves it.</summary>
+        public void SetStatus(string id, MessageStatus status)
+        {
             var message = m_Messages.FindById(id);
             if (message != null)
             {
-                message.SetStatus(MessageStatus.Claimed);
+                message.SetStatus(status);
                 Save();
                 MessagesUpdated();
             }

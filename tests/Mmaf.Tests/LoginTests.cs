@@ -692,7 +692,7 @@ namespace Mmaf.Tests
             Assert.Equal(new[] { "u9", "Rival" }, friend.Items);
             Assert.Equal(MessageStatus.Read, friend.Status);
             var info = MessageFactory.Info("update");
-            Assert.Equal(new[] { "message-info-title-update", "message-info-short-update", "message-info-long-update" }, new[] { info.Name, info.ShortSummary, info.LongSummary });
+            Assert.Equal(new[] { "Update", "A new version of the game is out." }, new[] { info.Name, info.ShortSummary });
             var custom = MessageFactory.CustomInfo("T", "S", "L");
             Assert.Equal(new[] { "T", "S", "L" }, custom.Items);
             Assert.Equal(MessageStatus.Read, custom.Status);

@@ -245,7 +245,7 @@ namespace Mmaf.Tests
                 (Dialogs.Info, "Dialog/BtnPrimary"), (Dialogs.InfoSpinner, "Dialog/BtnClose"), (Dialogs.Locked, "Dialog/BtnPrimary"),
                 (() => { Dialogs.TrainingLoading(() => loaded = true); return Dialogs.ActiveDialog; }, "Dialog/BtnClose"),
                 (Dialogs.RateApp, "Dialog/BtnSecondary"), (Dialogs.SalePackDialog, "Dialog/BtnClose"), (Dialogs.Currency, "Dialog/BtnClose"),
-                (Dialogs.Message, "Dialog/BtnClose"), (Dialogs.Quest, "Dialog/BtnClose"), (Dialogs.Sponsors, "Dialog/BtnClose"),
+                (Dialogs.Quest, "Dialog/BtnClose"), (Dialogs.Sponsors, "Dialog/BtnClose"),
                 (Dialogs.MatchHistory, "Dialog/BtnClose"), (() => Dialogs.Tutorial(false), "Dialog/BtnClose"), (Dialogs.TutorialCard, "Dialog/BtnClose"),
                 (Dialogs.TutorialCollide, "Dialog/BtnClose"), (Dialogs.TutorialSettings, "Dialog/BtnClose"), (Dialogs.Narrative, "Dialog/BtnClose"),
                 (Dialogs.Magazine, "Dialog/BtnClose"), (Dialogs.PlayerExp, "Dialog/BtnPrimary"),

@@ -1,0 +1,6 @@
+namespace LanbeTia.Unity.Mmaf
+{
+	public class MessageTilePanel : TilePanel<MessageTile>
+	{
+	}
+}

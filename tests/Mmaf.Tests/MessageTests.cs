@@ -1,0 +1,90 @@
+using System.Linq;
+using LanbeTia.Unity;
+using LanbeTia.Unity.Json;
+using LanbeTia.Unity.Mmaf;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Mmaf.Tests
+{
+    /// <summary>The hub's messages dialog, reached by taps, with what the rival's device and support send.</summary>
+    public class MessageDialogTests : LoginOnlineWorld
+    {
+        private static Dialogger Dialogger { get { return CanvasSingleton<Dialogger>.Instance; } }
+
+        private static void Back()
+        {
+            Engine.SetKey(KeyCode.Escape, true);
+            Engine.Step();
+            Engine.SetKey(KeyCode.Escape, false);
+            Wait(1f);
+        }
+
+        private static MessageTile TileOf(MessageDialog dialog, MessageAreaType type)
+        {
+            return dialog.GetComponentsInChildren<MessageTile>().Single(t => t.Item != null && t.Item.Type == type);
+        }
+
+        [Fact]
+        public void TheHubsMessagesShowTheInboxAClaimPaysOnceAndAnAcceptedRequestMakesAFriend()
+        {
+            GameState.User.Tutorial.SetPersistence(GameState.User, TutorialStage.Complete);
+            GameState.User.FirstTime.Finish(FirstTime.MemphisShown);
+            Wait(0.5f);
+            Tap(Screen().transform.Find("BtnPlay"));
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is GymHud));
+            Wait(1f);
+            while (Dialogger.HasDialog)
+                Back();
+            var hub = MonoSingleton<SceneController>.Instance.Hud.transform;
+
+            // An empty inbox says so.
+            Tap(hub.Find("BtnMessages"));
+            var dialog = Assert.IsType<MessageDialog>(Dialogger.ActiveDialog);
+            Assert.Equal("You have no messages.", Text(dialog, "Dialog/Content/TxtEmpty"));
+            Press(dialog, "Dialog/BtnClose");
+            Assert.True(RunUntil(() => !Dialogger.HasDialog));
+
+            // The rival's device asks for friendship; support sends a reward to claim.
+            Send(done => Client.PostFriendRequest(m_Rival.Id, new FriendMessage(m_Rival.Id, "Rival", m_Me.Id, FriendRequestState.Request).Serialise(), done, null));
+            string receipt = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"a\":\"" + Application.version + "\",\"v\":0}"));
+            Send(done => Client.PostMessage(m_Me.Id, ("{\"type\":\"Reward\",\"list\":[{\"type\":\"Soft\",\"amount\":250}],\"receipt\":\"" + receipt + "\"}").ParseJson(), done, null));
+            var toaster = CanvasSingleton<Toaster>.Instance.transform;
+            Assert.True(RunUntil(() => toaster.GetComponentsInChildren<Text>().Any(t => t.text == "Rival sent you a friend request."), 1500));
+            Assert.True(RunUntil(() => GameState.User.Messages.Messages.Count == 2, 1500));
+            Assert.Equal("2", Text(hub, "BtnMessages/Badge/Txt"));
+
+            Tap(hub.Find("BtnMessages"));
+            dialog = Assert.IsType<MessageDialog>(Dialogger.ActiveDialog);
+            Wait(0.5f);
+            Assert.False(Shown(dialog, "Dialog/Content/TxtEmpty"));
+            Assert.Equal(new[] { MessageAreaType.Reward, MessageAreaType.Friend }, dialog.GetComponentsInChildren<MessageTile>().Select(t => t.Item.Type));
+            Assert.Equal("Rival wants to be your friend.", Text(TileOf(dialog, MessageAreaType.Friend), "Button/TxtShort"));
+
+            Tap(TileOf(dialog, MessageAreaType.Reward).transform.Find("Button"));
+            Assert.Equal("You receive: 250 coins", Text(dialog, "Dialog/Content/Detail/TxtLong").Split('\n').Last());
+            Press(dialog, "Dialog/Content/Detail/BtnClaim");
+            Assert.Equal(250, GameState.User.Soft.Current);
+            Assert.False(Shown(dialog, "Dialog/Content/Detail/BtnClaim"));
+
+            Tap(TileOf(dialog, MessageAreaType.Friend).transform.Find("Button"));
+            Assert.False(Shown(dialog, "Dialog/Content/Detail/BtnClaim"));
+            Press(dialog, "Dialog/Content/Detail/BtnAccept");
+            Assert.True(RunUntil(() => GameState.User.Friends.Contains(FriendList.Friend, m_Rival.Id)));
+            Assert.False(Shown(dialog, "Dialog/Content/Detail/BtnAccept"));
+            var answer = RivalInbox().Single().To<FriendMessage>();
+            Assert.Equal((m_Me.Id, FriendRequestState.Accept), (answer.UserId, answer.MessageState));
+
+            // Read and claimed: the badge falls once the dialog closes, and all of it is there after a restart.
+            Back();
+            Assert.False(Shown(hub, "BtnMessages/Badge"));
+            var saved = GameState.Load(PlayerPrefs.GetString("user-cache").ParseJson());
+            Assert.Equal(new[] { MessageStatus.Read, MessageStatus.Claimed }, saved.Messages.Messages.Select(m => m.Status).OrderBy(s => s));
+            Assert.Equal(250, saved.Soft.Current);
+            Assert.True(saved.Friends.Contains(FriendList.Friend, m_Rival.Id));
+            Assert.True(RunUntil(() => { lock (Server.State.Sync) return (int)m_Me.User["soft"]["c"] == 250; }));
+            AssertNoErrors();
+        }
+    }
+}
