@@ -63,7 +63,7 @@ namespace Mmaf.Tests
             Assert.Equal("Rival wants to be your friend.", Text(TileOf(dialog, MessageAreaType.Friend), "Button/TxtShort"));
 
             Tap(TileOf(dialog, MessageAreaType.Reward).transform.Find("Button"));
-            Assert.Equal("You receive: 250 coins", Text(dialog, "Dialog/Content/Detail/TxtLong").Split('\n').Last());
+            Assert.Equal("A gift from the team.\n\nYou receive: 250 coins", Text(dialog, "Dialog/Content/Detail/TxtLong"));
             Press(dialog, "Dialog/Content/Detail/BtnClaim");
             Assert.Equal(250, GameState.User.Soft.Current);
             Assert.False(Shown(dialog, "Dialog/Content/Detail/BtnClaim"));
