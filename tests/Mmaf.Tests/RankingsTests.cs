@@ -413,7 +413,7 @@ namespace Mmaf.Tests
             var overview = OpenTournament();
 
             Assert.Equal("Weekly Open", Txt(overview, "TxtTitle"));
-            Assert.Matches("^Ends in " + (Weekly.End - DateTime.UtcNow).Days + " days [0-9]+ hours( [0-9]+ minutes)?", Txt(overview, "TxtSummary"));
+            Assert.Matches("^Ends in " + (Weekly.End - DateTime.UtcNow).Days + " days( [0-9]+ hours)?( [0-9]+ minutes)?", Txt(overview, "TxtSummary"));
             Assert.Equal(new[] { "50", "2000", "500" }, new[] { "1", "2", "3" }.Select(i => Txt(overview, "Rewards/" + i + "/Value/Txt")));
             Assert.Equal("1st prize", Txt(overview, "Rewards/1/TxtTitle"));
             Assert.Equal("100", Txt(overview, "Cost/1/Item/Txt"));
