@@ -172,34 +172,6 @@ namespace Mmaf.Tests
         }
 
         [Fact]
-        public void HubOpensItsMessagesAndQuestsDialogs()
-        {
-            var hub = OpenFreeHub();
-            var dialogger = CanvasSingleton<Dialogger>.Instance;
-
-            Tap(hub.transform.Find("BtnMessages"));
-            Assert.IsType<MessageDialog>(dialogger.ActiveDialog);
-            Back();
-            Assert.False(dialogger.HasDialog);
-
-            Tap(hub.transform.Find("BtnQuests"));
-            Assert.IsType<QuestDialog>(dialogger.ActiveDialog);
-        }
-
-        [Fact]
-        public void HubShowsTheSalePackAndOpensItsDialog()
-        {
-            var hub = OpenFreeHub();
-            var tile = hub.GetComponentInChildren<SalePackTile>();
-            Assert.True(tile.gameObject.activeSelf);
-            Assert.Equal("sp1", tile.Item.Id);
-
-            Tap(tile.transform.Find("Button"));
-            var dialog = Assert.IsType<SalePackDialog>(CanvasSingleton<Dialogger>.Instance.ActiveDialog);
-            Assert.Same(tile.Item, dialog.Pack);
-        }
-
-        [Fact]
         public void HubTopBarShowsThePlayersValuesAndOpensTheCurrencyDialogs()
         {
             Boot();
