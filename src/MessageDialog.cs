@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,16 +14,6 @@ namespace LanbeTia.Unity.Mmaf
     /// </summary>
     public class MessageDialog : Dialog
     {
-        #region Constants
-        /// <summary>The screens, in the gym, that messages of these kinds send the player to.</summary>
-        private static readonly Dictionary<MessageAreaType, string> Screens = new Dictionary<MessageAreaType, string>
-        {
-            { MessageAreaType.League, typeof(RankingsHud).Name },
-            { MessageAreaType.Tournament, typeof(RankingsHud).Name },
-            { MessageAreaType.TournamentOver, typeof(RankingsHud).Name },
-        };
-        #endregion
-
         #region Fields
         private MessageTilePanel m_Panel;
         private GameObject m_TxtEmpty;
@@ -93,7 +82,7 @@ namespace LanbeTia.Unity.Mmaf
             bool request = message.Type == MessageAreaType.Friend && GameState.User.Friends.Contains(FriendList.Requests, message.Items[0]);
             m_BtnAccept.SetActive(request);
             m_BtnDecline.SetActive(request);
-            m_BtnGo.SetActive(Screens.ContainsKey(message.Type));
+            m_BtnGo.SetActive(message.Type == MessageAreaType.Discipline);
             m_Panel.SetSelected(message.Id);
             m_Panel.RefreshDisplayedTiles();
         }
@@ -130,7 +119,7 @@ namespace LanbeTia.Unity.Mmaf
 
         public void OnBtnGo(Interaction eventData)
         {
-            ToScreen(typeof(GymController).Name, Screens[m_Message.Type]);
+            ToScreen(typeof(GymController).Name, typeof(DisciplineSelectHud).Name);
         }
 
         private void AnswerFriend(FriendRequestState state)

@@ -26,18 +26,33 @@ namespace Mmaf.Tests
             return dialog.GetComponentsInChildren<MessageTile>().Single(t => t.Item != null && t.Item.Type == type);
         }
 
-        [Fact]
-        public void TheHubsMessagesShowTheInboxAClaimPaysOnceAndAnAcceptedRequestMakesAFriend()
+        /// <summary>The returning player taps Play on the title, in the environment the boot loads, and is on the hub with no dialog up.</summary>
+        private static Transform Hub()
         {
             GameState.User.Tutorial.SetPersistence(GameState.User, TutorialStage.Complete);
             GameState.User.FirstTime.Finish(FirstTime.MemphisShown);
+            Object.Instantiate(Resources.Load<GameObject>("BreakoutEnvironment"));
+            MonoSingleton<SceneController>.Instance.Initialise();
             Wait(0.5f);
             Tap(Screen().transform.Find("BtnPlay"));
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is GymHud));
             Wait(1f);
             while (Dialogger.HasDialog)
                 Back();
-            var hub = MonoSingleton<SceneController>.Instance.Hud.transform;
+            return MonoSingleton<SceneController>.Instance.Hud.transform;
+        }
+
+        /// <summary>Support sends the player a reward of the prizes, to claim.</summary>
+        private void SupportSends(string prizes)
+        {
+            string receipt = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"a\":\"" + Application.version + "\",\"v\":0}"));
+            Send(done => Client.PostMessage(m_Me.Id, ("{\"type\":\"Reward\",\"list\":[" + prizes + "],\"receipt\":\"" + receipt + "\"}").ParseJson(), done, null));
+        }
+
+        [Fact]
+        public void TheHubsMessagesShowTheInboxAClaimPaysOnceAndAnAcceptedRequestMakesAFriend()
+        {
+            var hub = Hub();
 
             // An empty inbox says so.
             Tap(hub.Find("BtnMessages"));
@@ -48,8 +63,7 @@ namespace Mmaf.Tests
 
             // The rival's device asks for friendship; support sends a reward to claim.
             Send(done => Client.PostFriendRequest(m_Rival.Id, new FriendMessage(m_Rival.Id, "Rival", m_Me.Id, FriendRequestState.Request).Serialise(), done, null));
-            string receipt = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("{\"a\":\"" + Application.version + "\",\"v\":0}"));
-            Send(done => Client.PostMessage(m_Me.Id, ("{\"type\":\"Reward\",\"list\":[{\"type\":\"Soft\",\"amount\":250}],\"receipt\":\"" + receipt + "\"}").ParseJson(), done, null));
+            SupportSends("{\"type\":\"Soft\",\"amount\":250}");
             var toaster = CanvasSingleton<Toaster>.Instance.transform;
             Assert.True(RunUntil(() => toaster.GetComponentsInChildren<Text>().Any(t => t.text == "Rival sent you a friend request."), 1500));
             Assert.True(RunUntil(() => GameState.User.Messages.Messages.Count == 2, 1500));
@@ -84,6 +98,37 @@ namespace Mmaf.Tests
             Assert.Equal(250, saved.Soft.Current);
             Assert.True(saved.Friends.Contains(FriendList.Friend, m_Rival.Id));
             Assert.True(RunUntil(() => { lock (Server.State.Sync) return (int)m_Me.User["soft"]["c"] == 250; }));
+            AssertNoErrors();
+        }
+
+        [Fact]
+        public void AClaimedDisciplineRankSendsThePlayerToChooseADisciplineInTheGym()
+        {
+            var hub = Hub();
+            SupportSends("{\"type\":\"DisciplineRank\",\"value\":\"Boxing\"}");
+            Assert.True(RunUntil(() => GameState.User.Messages.Messages.Count == 1, 1500));
+            Tap(hub.Find("BtnMessages"));
+            var dialog = Assert.IsType<MessageDialog>(Dialogger.ActiveDialog);
+            Wait(0.5f);
+            Tap(TileOf(dialog, MessageAreaType.Reward).transform.Find("Button"));
+            Press(dialog, "Dialog/Content/Detail/BtnClaim");
+            Assert.Equal(new[] { Discipline.Boxing }, GameState.Fighter.Training.GetUnlockedDisciplines());
+
+            // The fighter's inbox now tells of a discipline to choose; its Go button leads to the gym's choice, and back.
+            Back();
+            Assert.Equal("1", Text(hub, "BtnMessages/Badge/Txt"));
+            Tap(hub.Find("BtnMessages"));
+            dialog = Assert.IsType<MessageDialog>(Dialogger.ActiveDialog);
+            Wait(0.5f);
+            Tap(TileOf(dialog, MessageAreaType.Discipline).transform.Find("Button"));
+            Assert.Equal("Your fighter can now train a new discipline.", Text(dialog, "Dialog/Content/Detail/TxtLong"));
+            Press(dialog, "Dialog/Content/Detail/BtnGo");
+            var scenes = MonoSingleton<SceneController>.Instance;
+            Assert.True(RunUntil(() => scenes.Hud is DisciplineSelectHud && !Dialogger.HasDialog));
+            Assert.IsType<GymController>(scenes.Environment);
+            Wait(1f);
+            Tap(scenes.Hud.transform.Find("TopBar/Bar/Left/BtnBack"));
+            Assert.True(RunUntil(() => scenes.Hud is GymHud));
             AssertNoErrors();
         }
     }
