@@ -5,5 +5,12 @@ namespace LanbeTia.Unity.Mmaf
     /// </summary>
     public class FighterCreationHud : HudController
     {
+        #region Methods
+        public override void BeginHud()
+        {
+            base.BeginHud();
+            BeginScreen();
+        }
+        #endregion
     }
 }

@@ -114,14 +114,16 @@ namespace Mmaf.Tests
     public class StartHubTests : StartWorld
     {
         [Fact]
-        public void ANewPlayersTapOnTheTitleGoesToFighterCreation()
+        public void ANewPlayersTapOnTheTitleGoesToFighterCreationWhoseBackButtonReturns()
         {
             Boot();
             Engine.RunFrames(30);
             Tap(MonoSingleton<SceneController>.Instance.Hud.transform.Find("BtnPlay"));
             Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is FighterCreationHud));
             Engine.RunFrames(30);
-            Assert.NotNull(MonoSingleton<SceneController>.Instance.Hud.GetComponentInChildren<CreationTopBar>());
+            // The screen takes taps: its top bar's back button returns to the title.
+            Tap(MonoSingleton<SceneController>.Instance.Hud.GetComponentInChildren<CreationTopBar>().transform.Find("Bar/Left/BtnBack"));
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is TitleHud));
             AssertNoErrors();
         }
 
