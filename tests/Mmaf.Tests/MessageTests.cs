@@ -13,14 +13,6 @@ namespace Mmaf.Tests
     {
         private static Dialogger Dialogger { get { return CanvasSingleton<Dialogger>.Instance; } }
 
-        private static void Back()
-        {
-            Engine.SetKey(KeyCode.Escape, true);
-            Engine.Step();
-            Engine.SetKey(KeyCode.Escape, false);
-            Wait(1f);
-        }
-
         private static MessageTile TileOf(MessageDialog dialog, MessageAreaType type)
         {
             return dialog.GetComponentsInChildren<MessageTile>().Single(t => t.Item != null && t.Item.Type == type);

@@ -155,15 +155,6 @@ namespace Mmaf.Tests
             return hub;
         }
 
-        /// <summary>The device's back key, once.</summary>
-        private static void Back()
-        {
-            Engine.SetKey(KeyCode.Escape, true);
-            Engine.Step();
-            Engine.SetKey(KeyCode.Escape, false);
-            Engine.RunFrames(30);
-        }
-
         [Fact]
         public void HubTopBarStartsThroughAndFillsItsFields()
         {

@@ -97,6 +97,15 @@ namespace Mmaf.Tests
             Engine.Step();
         }
 
+        /// <summary>The device's back key, once, then a second of frames.</summary>
+        protected static void Back()
+        {
+            Engine.SetKey(KeyCode.Escape, true);
+            Engine.Step();
+            Engine.SetKey(KeyCode.Escape, false);
+            RunFrames(30);
+        }
+
         protected void AssertNoErrors()
         {
             Assert.True(m_Errors.Count == 0, string.Join("\n", m_Errors));
