@@ -5,5 +5,12 @@ namespace LanbeTia.Unity.Mmaf
     /// </summary>
     public class FighterManagementHud : HudController
     {
+        #region Methods
+        public override void BeginHud()
+        {
+            base.BeginHud();
+            BeginScreen();
+        }
+        #endregion
     }
 }

@@ -223,6 +223,15 @@ namespace Mmaf.Tests
             Tap(login.transform.Find("Button"));
             Assert.True(RunUntil(() => CanvasSingleton<Dialogger>.Instance.ActiveDialog is LoginDialog));
             Assert.Empty(hub.GetComponentsInChildren<SideMenuTile>());
+            // Switch fighter leads to its screen, and the back key back to the hub.
+            Back();
+            Tap(hub.transform.Find("TopBar/Bar/Left/BtnOptions"));
+            Engine.RunFrames(30);
+            Tap(hub.GetComponentsInChildren<SideMenuTile>().Single(t => t.Item.Btn == SideMenuBtn.Switch).transform.Find("Button"));
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is FighterManagementHud));
+            Engine.RunFrames(30);
+            Back();
+            Assert.True(RunUntil(() => MonoSingleton<SceneController>.Instance.Hud is GymHud));
         }
 
         [Fact]
