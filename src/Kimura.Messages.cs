@@ -57,6 +57,7 @@ namespace LanbeTia.Unity.Mmaf
                 if (data != null)
                 {
                     data.Array.ForEach((message) => HandleServerMessage(message, opened));
+                    MonoSingleton<SceneController>.Instance.Hud.PopupToast();
                 }
                 done.AttemptInvoke();
             }, done);
@@ -74,7 +75,7 @@ namespace LanbeTia.Unity.Mmaf
                     break;
                 case ServerMessageType.Reward:
                     HandleRewardServerMessage(json);
-                    CanvasSingleton<Toaster>.Instance.AddSlice(ToastFactory.Reward(), true);
+                    CanvasSingleton<Toaster>.Instance.AddSlice(ToastFactory.Reward());
                     break;
                 case ServerMessageType.Info:
                     GameState.User.Messages.AddMessage(MessageFactory.Info(json.To<InfoServerMessage>().Message), true);
@@ -118,7 +119,7 @@ namespace LanbeTia.Unity.Mmaf
             }, null, null);
         }
 
-        /// <summary>A request or an accept is kept in the friend lists and in the player's messages; a refusal or a removal drops the other side.</summary>
+        /// <summary>A request is kept in the friend lists and in the player's messages, an accept in the friend list; a refusal or a removal drops the other side.</summary>
         private void HandleFriendMessage(FriendMessage message)
         {
             FriendState friends = GameState.User.Friends;
@@ -128,19 +129,17 @@ namespace LanbeTia.Unity.Mmaf
             {
                 case FriendRequestState.Request:
                     friends.Add(FriendList.Requests, message.UserId);
-                    CanvasSingleton<Toaster>.Instance.AddSlice(ToastFactory.FriendReceived(message.Username), true);
+                    CanvasSingleton<Toaster>.Instance.AddSlice(ToastFactory.FriendReceived(message.Username));
+                    GameState.User.Messages.AddMessage(MessageFactory.Friend(message.UserId, message.Username, MessageStatus.Unread), true);
                     break;
                 case FriendRequestState.Accept:
                     friends.Add(FriendList.Friend, message.UserId);
-                    CanvasSingleton<Toaster>.Instance.AddSlice(ToastFactory.FriendAccepted(message.Username), true);
+                    CanvasSingleton<Toaster>.Instance.AddSlice(ToastFactory.FriendAccepted(message.Username));
                     break;
                 case FriendRequestState.Remove:
                     friends.Remove(FriendList.Friend, message.UserId);
-                    return;
-                default:
-                    return;
+                    break;
             }
-            GameState.User.Messages.AddMessage(MessageFactory.Friend(message.UserId, message.Username, MessageStatus.Unread), true);
         }
         #endregion
     }

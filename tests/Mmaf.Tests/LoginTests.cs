@@ -683,7 +683,8 @@ namespace Mmaf.Tests
             Send(done => Client.PostFriendAccept(m_Rival.Id, new FriendMessage(m_Rival.Id, "Rival", m_Me.Id, FriendRequestState.Accept).Serialise(), done, null));
             Assert.True(RunUntil(() => friends.Contains(FriendList.Friend, m_Rival.Id), 1500));
             Assert.False(friends.Contains(FriendList.Pending, m_Rival.Id) || friends.Contains(FriendList.Requests, m_Rival.Id));
-            Assert.Equal(2, GameState.User.Messages.Messages.Count(m => m.Type == MessageAreaType.Friend));
+            // The accept has its toast; the messages hold the request alone.
+            Assert.Equal(entry, GameState.User.Messages.Messages.Single());
             AssertNoErrors();
         }
 

@@ -58,6 +58,7 @@ namespace Mmaf.Tests
             SupportSends("{\"type\":\"Soft\",\"amount\":250}");
             var toaster = CanvasSingleton<Toaster>.Instance.transform;
             Assert.True(RunUntil(() => toaster.GetComponentsInChildren<Text>().Any(t => t.text == "Rival sent you a friend request."), 1500));
+            Assert.True(RunUntil(() => toaster.GetComponentsInChildren<Text>().Any(t => t.text == "You have a new reward!"), 1500));
             Assert.True(RunUntil(() => GameState.User.Messages.Messages.Count == 2, 1500));
             Assert.Equal("2", Text(hub, "BtnMessages/Badge/Txt"));
 
@@ -97,8 +98,10 @@ namespace Mmaf.Tests
         public void AClaimedDisciplineRankSendsThePlayerToChooseADisciplineInTheGym()
         {
             var hub = Hub();
+            for (int i = 0; i < 5; i++)
+                Send(done => Client.PostMessage(m_Me.Id, "{\"type\":\"Info\",\"msg\":\"update\"}".ParseJson(), done, null));
             SupportSends("{\"type\":\"DisciplineRank\",\"value\":\"Boxing\"}");
-            Assert.True(RunUntil(() => GameState.User.Messages.Messages.Count == 1, 1500));
+            Assert.True(RunUntil(() => GameState.User.Messages.Messages.Count == 6, 1500));
             Tap(hub.Find("BtnMessages"));
             var dialog = Assert.IsType<MessageDialog>(Dialogger.ActiveDialog);
             Wait(0.5f);
@@ -106,9 +109,22 @@ namespace Mmaf.Tests
             Press(dialog, "Dialog/Content/Detail/BtnClaim");
             Assert.Equal(new[] { Discipline.Boxing }, GameState.Fighter.Training.GetUnlockedDisciplines());
 
+            // Six messages overflow the list: a drag up brings the oldest into reach.
+            Vector2 list = Engine.ScreenPointOf((RectTransform)dialog.transform.Find("Dialog/Content/Messages/Scroll"));
+            for (int step = 0; step <= 20; step++)
+            {
+                Engine.SetMouse(list + new Vector2(0, step * 15 - 150), true);
+                Engine.Step();
+            }
+            Engine.SetMouse(list + new Vector2(0, 150), false);
+            Wait(1f);
+            string oldest = GameState.User.Messages.Messages[0].Id;
+            Tap(dialog.GetComponentsInChildren<MessageTile>().Single(t => t.Item != null && t.Item.Id == oldest).transform.Find("Button"));
+            Assert.Equal(MessageStatus.Read, GameState.User.Messages.Messages[0].Status);
+
             // The fighter's inbox now tells of a discipline to choose; its Go button leads to the gym's choice, and back.
             Back();
-            Assert.Equal("1", Text(hub, "BtnMessages/Badge/Txt"));
+            Assert.Equal("5", Text(hub, "BtnMessages/Badge/Txt"));
             Tap(hub.Find("BtnMessages"));
             dialog = Assert.IsType<MessageDialog>(Dialogger.ActiveDialog);
             Wait(0.5f);
