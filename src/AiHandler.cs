@@ -63,12 +63,12 @@ public class AiHandler {
         Debug.Log("Breeding");
         // Get Children
         var children = new List<GeneticAiInfo>();
-        // Pairs are neighbours (0 with 1, 1 with 2 ... 4 with 5), so 5 pairs give 10 children;
-        // parents 6 to 9 are never bred.
-        for (int i = 0; i < 5; i++) {
+        // Pairs are neighbours (0 with 1, 1 with 2 ... 9 with 0, then round again), two children
+        // a pair, until parents and children fill the batch.
+        for (int i = 0; ParentCount + children.Count < BatchSize; i++) {
 
             // Breed like monogamous rabbits
-            var siblings = Breed(parents[i], parents[i + 1]);
+            var siblings = Breed(parents[i % ParentCount], parents[(i + 1) % ParentCount]);
 
                 children.Add(siblings.A);
                 children.Add(siblings.B);

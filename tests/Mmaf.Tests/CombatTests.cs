@@ -131,17 +131,18 @@ namespace Mmaf.Tests
             Assert.True(handler.StartBreeding());
             var bred = ReadBatch(folder);
 
-            // The ten fittest lead, best first; then two children of each neighbouring pair of the
-            // first six, each gene its parent's or the other's, moved by at most half a point.
+            // The ten fittest lead, best first; then, filling the batch, two children of each
+            // neighbouring pair of them (the tenth with the first, and round again), each gene its
+            // parent's or the other's, moved by at most half a point.
             for (int i = 0; i < 10; i++)
             {
                 Assert.Equal(99 - i, bred[i].fitness);
                 Assert.Equal(batch[99 - i].genes, bred[i].genes);
             }
-            for (int pair = 0; pair < 5; pair++)
+            for (int pair = 0; pair < 45; pair++)
             {
-                var first = batch[99 - pair].genes;
-                var second = batch[98 - pair].genes;
+                var first = batch[99 - pair % 10].genes;
+                var second = batch[99 - (pair + 1) % 10].genes;
                 foreach (var child in new[] { bred[10 + 2 * pair], bred[11 + 2 * pair] })
                 {
                     Assert.Equal(AiWeight.GeneCount, child.genes.Length);
@@ -149,9 +150,6 @@ namespace Mmaf.Tests
                         Math.Abs(child.genes[j] - first[j]) <= 0.5d || Math.Abs(child.genes[j] - second[j]) <= 0.5d));
                 }
             }
-            // The rest of the batch stays as it was.
-            Assert.Equal(batch.Skip(20).Select(g => g.genes), bred.Skip(20).Select(g => g.genes));
-
             // Read afresh once the engine drops its loaded assets (as the editor reimports them), the
             // bred generation is the one loaded: ranked the other way round, its first ten lead.
             Engine.Reset();
