@@ -302,16 +302,16 @@ namespace LanbeTia.Unity.Mmaf
 			Arena(delegate 
 			{
 				// Reduction of 6 or more gets a large cheer, 1 to 5 a medium one, and 0 or
-				// negative nothing.
+				// negative nothing. The cheer stops all tweens, so the crowd's fade starts after it.
 				if(reduction >= 6)
 				{
-					SetChannelVolume(0, 0, 0.25f);
 					LargeCheer(0, true);
+					SetChannelVolume(0, 0, 0.25f);
 				}
 				else if(reduction > 0 && reduction < 6)
 				{
-					SetChannelVolume(0, 0, 0.25f);
 					MediumCheer(0, true);
+					SetChannelVolume(0, 0, 0.25f);
 				}
 			});
 		}
