@@ -159,13 +159,14 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>
         /// Loads the player first, then every MinigameObject whose name matches a child of the
         /// scene root. The callback is passed to each partner load, so it runs once per matching
-        /// child, not once overall.
+        /// child, not once overall; with no matching child it runs once the player is loaded.
         /// </summary>
         public void LoadMinigame(MonoBehaviour host, System.Action callback)
         {
             LoadPlayer(() =>
             {
                 var root = GetRootForSession();
+                bool partner = false;
 
                 var types = Utilities.GetValues<MinigameObject>();
                 for (int i = 0; i < types.Count; ++i)
@@ -173,8 +174,14 @@ namespace LanbeTia.Unity.Mmaf
                     var partnerRoot = root.Find(types[i].ToString());
                     if (partnerRoot != null)
                     {
+                        partner = true;
                         LoadPartner(host, partnerRoot, types[i], callback);
                     }
+                }
+
+                if (!partner)
+                {
+                    callback.AttemptInvoke();
                 }
             });
         }
@@ -197,10 +204,6 @@ namespace LanbeTia.Unity.Mmaf
 
         void LoadPartner(MonoBehaviour host, Transform root, MinigameObject type, System.Action callback)
         {
-            // Each partner load starts a new list, so with several matching children only the last
-            // load's objects stay tracked for ClearObjects.
-            m_SpawnedObjects = new List<GameObject>();
-
             switch (type)
             {
                 case MinigameObject.Punchbag:

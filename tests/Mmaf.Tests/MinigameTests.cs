@@ -271,5 +271,35 @@ namespace Mmaf.Tests
                 Tap(game, zone);
             Assert.Equal((30, 2), (game.Score, game.Multiplier));
         }
+
+        [Fact]
+        public void LoadingASetWithoutPartnersFinishesAndClearingDestroysTheModelsOfEveryLoad()
+        {
+            // The swing bar's set without its punchbag: loading still finishes.
+            var env = Object.Instantiate(Resources.Load<GameObject>("BreakoutEnvironment"));
+            Object.Destroy(env.transform.Find("Minigames/Boxing/SwingBar/Punchbag").gameObject);
+            MonoSingleton<SceneController>.Instance.Initialise();
+            Engine.Step();
+            var manager = CanvasSingleton<MinigameManager>.Instance;
+            manager.Initialise(Session("mg33"));
+            bool loaded = false;
+            manager.LoadMinigame(manager, () => loaded = true);
+            Assert.True(RunUntil(() => loaded, 10));
+
+            // Tap-to-fill's set loaded twice (its bag model kept for the second), then cleared: the bag goes.
+            manager.Initialise(Session("mg44"));
+            for (int i = 0; i < 2; i++)
+            {
+                loaded = false;
+                manager.LoadMinigame(manager, () => loaded = true);
+                Assert.True(RunUntil(() => loaded, 10));
+            }
+            Transform bag = env.transform.Find("Minigames/Boxing/TapToFill/BAS");
+            Assert.Equal(1, bag.childCount);
+            manager.ClearObjects();
+            Engine.Step();
+            Assert.Equal(0, bag.childCount);
+        }
+
     }
 }
