@@ -204,9 +204,9 @@ namespace LanbeTia.Unity.Mmaf
             m_BarTimeElapsed += (Time.deltaTime * m_BarSpeed);
 
             float scale = Mathf.Sin(m_BarTimeElapsed);
-            // The range is shrunk by the slider height so it stays inside the bar; with m_BarSize
-            // 200 and slider height 40 the slider moves between -160 and 160.
-            scale *= m_BarSize - m_Slider.sizeDelta.y;
+            // The range is shrunk by the slider's scaled height so it stays inside the bar; with
+            // m_BarSize 200 and slider height 40 the slider moves between -160 and 160.
+            scale *= m_BarSize - m_Slider.sizeDelta.y * m_SliderScale;
 
             var pos = m_Slider.anchoredPosition;
             pos.y = scale;
@@ -275,17 +275,16 @@ namespace LanbeTia.Unity.Mmaf
                 float targetMax = m_Target.anchoredPosition.y + targetHalf;
                 float targetMin = m_Target.anchoredPosition.y - targetHalf;
 
-                float sliderHalf = m_Slider.sizeDelta.y * 0.5f;
+                float sliderHalf = m_Slider.sizeDelta.y * m_SliderScale * 0.5f;
                 float sliderMax = m_Slider.anchoredPosition.y + sliderHalf;
                 float sliderMin = m_Slider.anchoredPosition.y - sliderHalf;
 
                 m_PingPong = false;
                 Pressable = false;
 
-                // Counts as a hit when either slider edge lies inside the target; a slider taller
-                // than the target that covers it entirely with both edges outside counts as a
-                // miss.
-                if ((sliderMin <= targetMax && sliderMin > targetMin) || (sliderMax <= targetMax && sliderMax > targetMin))
+                // Counts as a hit when the slider overlaps the target: either slider edge lies
+                // inside it, or a slider taller than the target covers it entirely.
+                if (sliderMin <= targetMax && sliderMax > targetMin)
                 {
                     Success();
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using LanbeTia.Unity;
+using LanbeTia.Unity.Json;
 using LanbeTia.Unity.Mmaf;
 using UnityEngine;
 using Xunit;
@@ -301,5 +302,42 @@ namespace Mmaf.Tests
             Assert.Equal(0, bag.childCount);
         }
 
+        [Fact]
+        public void SwingBarHitsWhereTheScaledSliderMeetsTheTarget()
+        {
+            // The slider drawn thrice its height (120) over a target of at most 60, swung slowly.
+            var session = new MinigameSession();
+            session.Deserialise(@"{ ""type"": ""SwingBar"", ""discipline"": ""Boxing"", ""delay"": 1, ""time"": 60, ""score"": 10, ""multiplier"": 1, ""max-multiplier"": 4,
+                ""params"": { ""1"": 2, ""2"": 60, ""3"": 1, ""4"": 2, ""5"": -60, ""6"": 60, ""7"": 60, ""8"": 60, ""10"": 1, ""11"": 0, ""12"": 1, ""13"": 3 } }".ParseJson());
+            var bar = Spawn<SwingBar>(session, out MinigameHud hud);
+            Assert.True(Started(bar, hud));
+
+            // A whole swing keeps the drawn slider inside the bar (200 either side of its middle).
+            var slider = (RectTransform)bar.transform.Find("Bar/Slider");
+            float reach = 0f;
+            for (int i = 0; i < 200; i++, Engine.Step())
+                reach = Math.Max(reach, Math.Abs(slider.anchoredPosition.y) + slider.sizeDelta.y * slider.localScale.y / 2f);
+            Assert.InRange(reach, 100f, 200f);
+
+            // Centred on the target the slider covers it: a hit.
+            Assert.True(RunUntil(() =>
+            {
+                var b = Bar(bar);
+                return Math.Abs((b.min + b.max - b.targetMin - b.targetMax) / 2f) < 6f;
+            }, 300));
+            TapAt(new Vector2(Screen.width / 2f, Screen.height / 2f));
+            Assert.Equal((10, "txt_great"), (bar.Score, Feedback(bar)));
+            Assert.True(RunUntil(() => bar.Pressable, 60));
+
+            // Only the drawn slider's edge in the target (its middle 40 past the target's edge): a hit too.
+            Assert.True(RunUntil(() =>
+            {
+                var b = Bar(bar);
+                float centre = (b.min + b.max) / 2f;
+                return Math.Abs(centre - b.targetMax - 40f) < 4f || Math.Abs(b.targetMin - centre - 40f) < 4f;
+            }, 300));
+            TapAt(new Vector2(Screen.width / 2f, Screen.height / 2f));
+            Assert.Equal((20, "txt_great"), (bar.Score, Feedback(bar)));
+        }
     }
 }
