@@ -54,10 +54,9 @@ namespace LanbeTia.Unity.Mmaf
 		public void SetToggle(bool state, bool fireEvent = true)
 		{
 			if (m_Set != null) {
-				// When the button is in a set, the requested state is replaced by what the set
-				// decides, and that decision is based on the current interaction rather than the
-				// state argument.
-				state = m_Set.NotifyToggleState(this, EventData);
+				// When the button is in a set, the set decides from the requested state: it keeps
+				// its active toggle on unless switching off is allowed.
+				state = m_Set.NotifyToggleState(this, state, EventData);
 			}
 
 			if (m_OnOffToggle != null) {

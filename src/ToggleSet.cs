@@ -67,10 +67,8 @@ namespace LanbeTia.Unity.Mmaf
 			}
 		}
 
-		public bool NotifyToggleState(ToggleButton btn, Interaction eventData)
+		public bool NotifyToggleState(ToggleButton btn, bool state, Interaction eventData)
 		{
-			var state = eventData.WasOnButton;
-
 			// Don't allow toggles to be flipped off, unless specified
 			if (ActiveToggle == btn && !state && !m_AllowSwitchOff) {
 				return true;

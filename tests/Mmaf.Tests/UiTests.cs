@@ -647,6 +647,9 @@ namespace Mmaf.Tests
             var set = Spawn<ToggleSet>("Panels/ToggleSet");
             Engine.Step();
             var tabs = set.GetComponentsInChildren<ToggleButton>();
+            // The set starts on its default, the first tab.
+            Assert.Same(tabs[0], set.ActiveToggle);
+            Assert.True(tabs[0].Active);
             foreach (int i in new[] { 1, 2, 0, 1 })
             {
                 TapAt(new Vector2(440 + 200 * i, 360));
@@ -665,6 +668,15 @@ namespace Mmaf.Tests
             Assert.True(tabs[1].Active);
 
             set.DeactivateAllToggles();
+            Assert.All(tabs, t => Assert.False(t.Active));
+            // Turning all off also turns off a tab that a finger is still pressing.
+            TapAt(new Vector2(840, 360));
+            Engine.SetMouse(new Vector2(840, 360), true);
+            Engine.Step();
+            set.DeactivateAllToggles();
+            Assert.All(tabs, t => Assert.False(t.Active));
+            Engine.SetMouse(new Vector2(840, 700), false);
+            Engine.Step();
             Assert.All(tabs, t => Assert.False(t.Active));
 
             var filter = Spawn<FilterPanel>("Panels/FilterPanel");
