@@ -55,8 +55,8 @@ namespace LanbeTia.Unity.Mmaf
 
 			DeltaScroll = newProjPos - oldProjPos;
 			// Dividing by max gives 0 at the start and 1 at the end. Overflow can push this
-			// slightly outside that range, and max is 0 when the content fits.
-			NormalisedScroll = (newProjPos / max);
+			// slightly outside that range. Content that fits (max 0) stays at the start, 0.
+			NormalisedScroll = max > 0 ? (newProjPos / max) : 0;
 			AbsoluteScroll = newProjPos;
 			DeltaPos = newPos - oldPos;
 			AbsolutePos = newPos;

@@ -404,13 +404,14 @@ namespace LanbeTia.Unity.Mmaf {
         private void ShowPopulatedTiles(TransitionDirection direction, Action callback) {
             if(m_AutoScroll) {
                 // Auto scroll starts at the last item, then after the enter transition and a half
-                // second pause scrolls back to the first.
-                SnapTo(m_Data.Last().Id);
+                // second pause scrolls back to the first. A padded list ends with empty slots,
+                // whose null id lands on the first of them, in the last item's line.
+                SnapTo(m_Data.Last().GetIdOrDefault());
             }
 
             TransitionInternal(TransitionType.Enter, direction, () => {
                 if(m_AutoScroll) {
-                    this.WaitFor(.5f, () => ScrollTo(m_Data[0].Id, callback));
+                    this.WaitFor(.5f, () => ScrollTo(m_Data[0].GetIdOrDefault(), callback));
                 }
                 else {
                     callback.AttemptInvoke();

@@ -551,6 +551,19 @@ namespace Mmaf.Tests
             Assert.Equal("q1", selected.Id);
             AssertNoErrors();
         }
+
+        [Fact]
+        public void AnAutoScrollingPanelWithFewerItemsThanSlotsShowsThemAtTheStart()
+        {
+            var panel = Spawn<QuestionTilePanel>("Panels/QuestionTilePanel");
+            panel.ToggleAutoScrolling(true);
+            bool shown = false;
+            panel.Populate(new List<GameData>(), TransitionDirection.Forward, () => shown = true);
+            Assert.True(RunUntil(() => shown, 100));
+            Assert.Equal(new string[] { null }, panel.Tiles.Select(t => t.Id));
+            Assert.Equal(0f, panel.GetComponentInChildren<ScrollArea>().ScrollData.NormalisedScroll);
+            AssertNoErrors();
+        }
     }
 
     public class UiSideMenuTests : UiWorld
