@@ -33,9 +33,8 @@ namespace LanbeTia.Unity.Mmaf
             // The counter is static and shared by all instances, so every call moves all lists on
             // to the next entry for that currency.
             m_Indices[type]++;
-            // There is no wrap, so once a currency has been asked for more times than there are
-            // entries, the index is out of range.
-            return m_Sprites[i].GetImage(type);
+            // Past the last entry the cycle starts again from the first.
+            return m_Sprites[i % m_Sprites.Count].GetImage(type);
         }
 
         /// <summary>

@@ -66,8 +66,8 @@ namespace LanbeTia.Unity.Mmaf
         /// <param name="level">A level, 0 is the first one.</param>
         public Sprite GetImage(Discipline discipline, int level)
         {
-            // The level wraps around the list, so with 3 sprites level 4 gives index 1; an empty
-            // list gives null.
+            // A level past the list gives its last sprite, so with 3 sprites level 4 gives index
+            // 2; an empty list gives null.
             return GetImages(discipline).WrapIndex(level, null);
         }
 

@@ -205,9 +205,9 @@ namespace LanbeTia.Unity.Mmaf
 		public static T WrapIndex<T>(this List<T> list, int index, [System.Runtime.InteropServices.Optional]T defaultValue)
 		{
 			// A null or empty list returns defaultValue. The Optional attribute lets callers omit
-			// it and get default(T).
+			// it and get default(T). An index past either end gives the first or last item.
 			if (list != null && list.Count > 0)
-				return list[index.Clamp(0, list.Count)];
+				return list[index.Clamp(0, list.Count - 1)];
 			else
 				return defaultValue;
 		}

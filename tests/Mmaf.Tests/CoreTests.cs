@@ -284,6 +284,13 @@ namespace Mmaf.Tests
             Assert.False(counts.ContainsKey("never"));
             Assert.InRange(counts["heavy"] / (double)counts["light"], 2.6, 3.4);
         }
+
+        [Fact]
+        public void AnIndexPastTheEndOfAListGivesItsLastItem()
+        {
+            var ranks = new List<string> { "gold", "silver", "bronze" };
+            Assert.Equal("bronze", ranks.WrapIndex(3));
+        }
     }
 
     public class CoreMotionTests : TestWorld

@@ -114,6 +114,9 @@ namespace Mmaf.Tests
             var tiles = dialog.GetComponentsInChildren<CurrencyTile>();
             Assert.Equal(new[] { "cur1", "cur2" }, tiles.Select(t => t.Id));
             Assert.Equal(550.ToString("N0") + " " + 4.99.ToString("0.00") + " USD", TextAt(tiles[1], "Button/TxtAmount") + " " + TextAt(tiles[1], "Button/TxtPrice"));
+            // A third product of the list takes the first of the tile's two icons again.
+            tiles[0].Initialise(tiles[1].Data, 2);
+            Assert.Equal(TextAt(tiles[1], "Button/TxtAmount"), TextAt(tiles[0], "Button/TxtAmount"));
 
             BuyRefused(tiles[1].transform.Find("Button"));
             Assert.Same(dialog, Dialogs.ActiveDialog);
