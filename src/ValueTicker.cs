@@ -29,6 +29,8 @@ namespace LanbeTia.Unity.Mmaf
             m_Text = GetComponent<Text>();
             // The label must already hold an integer, or int.Parse throws.
             m_Current = int.Parse(m_Text.text);
+            // The label's value is also the goal, so the first count starts from it.
+            m_Goal = m_Current;
         }
 
         public void ChangeValue(int goal, bool instant = false)
@@ -40,6 +42,7 @@ namespace LanbeTia.Unity.Mmaf
                 if (m_Current != m_Goal)
                 {
                     m_Current = m_Goal;
+                    m_Text.text = m_Current.ToString();
                 }
 
                 StopAllCoroutines();
@@ -62,7 +65,9 @@ namespace LanbeTia.Unity.Mmaf
             }
             else
             {
-                // m_Current is left as is here; the next animated call snaps it to m_Goal first.
+                // Any count in progress stops. m_Current is left as is here; the next animated
+                // call snaps it to m_Goal first.
+                StopAllCoroutines();
                 m_Goal = goal;
                 m_Text.text = goal.ToString();
             }

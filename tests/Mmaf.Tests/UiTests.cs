@@ -650,6 +650,24 @@ namespace Mmaf.Tests
             Assert.True(bar.transform.Find("MaxLevel").gameObject.activeSelf);
             AssertNoErrors();
         }
+
+        [Fact]
+        public void ATickerCountsFromItsLabelAndEndsOnTheLastValueAskedFor()
+        {
+            var label = new GameObject("Coins", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
+            label.text = "500";
+            var ticker = label.gameObject.AddComponent<ValueTicker>();
+            typeof(ValueTicker).GetField("m_Speed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ticker, 10);
+            typeof(ValueTicker).GetField("m_TickSpeed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ticker, 0.1f);
+
+            ticker.ChangeValue(550);
+            Assert.Equal("510", ticker.Text);
+            Wait(0.2f);
+            // Asked again for the same value, the count ends on it at once.
+            ticker.ChangeValue(550);
+            Wait(1f);
+            Assert.Equal("550", ticker.Text);
+        }
     }
 
     public class UiToggleTests : UiWorld
