@@ -89,7 +89,8 @@ namespace LanbeTia.Unity.Mmaf
 		}
 
 		// TimeSpan type
-		public static string ToString(this TimeSpan ts, string format)
+		// (not named ToString: a call on a time span would reach TimeSpan's own ToString(string))
+		public static string ToTimeString(this TimeSpan ts, string format)
 		{
 			switch (format)
 			{

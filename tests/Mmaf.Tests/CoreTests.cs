@@ -262,8 +262,8 @@ namespace Mmaf.Tests
             Assert.Equal("1.2", "1.2.3".GetVersionCodeValue());
             Assert.Equal(Game.Version, "7".GetVersionCodeValue());
             Assert.Equal("{\"v\":0}", "{\"v\":0}".EncodeStringToBase64().DecodeStringFromBase64());
-            Assert.Equal("02:00:00", StringExtensions.ToString(new TimeSpan(1, 2, 0, 0), "hh:mm:ss"));
-            Assert.Equal("1d 2h 0m", StringExtensions.ToString(new TimeSpan(1, 2, 0, 0), "remaining"));
+            Assert.Equal("02:00:00", new TimeSpan(1, 2, 0, 0).ToTimeString("hh:mm:ss"));
+            Assert.Equal("1d 2h 0m", new TimeSpan(1, 2, 0, 0).ToTimeString("remaining"));
         }
     }
 
