@@ -28,9 +28,10 @@ namespace LanbeTia.Unity.Mmaf
          }
          else if ( m_FxActive != null )
          {
-            // m_FxActive is not reset here; once Unity destroys the object, the null check above
-            // allows a new clone.
+            // Destroy only takes effect at the end of the frame, so the reference is dropped
+            // here and a Toggle on in the same frame spawns a new clone.
             Object.Destroy( m_FxActive );
+            m_FxActive = null;
          }
       }
    }

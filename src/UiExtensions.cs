@@ -186,9 +186,9 @@ namespace LanbeTia.Unity.Mmaf
             // still runs in that case.
             if (image.sprite == null || image.sprite.name != name)
             {
-                // Cancels any earlier load for this image so a slower, older result cannot
-                // overwrite the newer one.
-                Assets.StopLoadingByHost(image);
+                // Cancels any earlier load for this image (on the host that owns it, below) so a
+                // slower, older result cannot overwrite the newer one.
+                Assets.StopLoadingByHost(host ?? image);
                 // The image is hidden and cleared until the new sprite arrives, so the old icon
                 // never shows in the meantime.
                 image.SetAlpha(0);

@@ -80,9 +80,8 @@ namespace LanbeTia.Unity.Mmaf
 				Die();
 			}
 
-			// Time.deltaTime is used here, not the deltaTime parameter, so a manual Live call
-			// counts down by the frame time.
-			m_Life -= Time.deltaTime;
+			// Life counts down by the same step the particle moved by.
+			m_Life -= deltaTime;
 		}
 
 		/// <summary>
