@@ -262,8 +262,8 @@ namespace Mmaf.Tests
             Assert.Equal("1.2", "1.2.3".GetVersionCodeValue());
             Assert.Equal(Game.Version, "7".GetVersionCodeValue());
             Assert.Equal("{\"v\":0}", "{\"v\":0}".EncodeStringToBase64().DecodeStringFromBase64());
-            Assert.Equal("02:00:00", StringExtensions.ToString(new TimeSpan(1, 2, 0, 0), "hh:mm:ss"));
-            Assert.Equal("1d 2h 0m", StringExtensions.ToString(new TimeSpan(1, 2, 0, 0), "remaining"));
+            Assert.Equal("02:00:00", new TimeSpan(1, 2, 0, 0).ToTimeString("hh:mm:ss"));
+            Assert.Equal("1d 2h 0m", new TimeSpan(1, 2, 0, 0).ToTimeString("remaining"));
         }
     }
 
@@ -283,6 +283,13 @@ namespace Mmaf.Tests
             var counts = Enumerable.Range(0, 4000).Select(i => draw.GetNext()).GroupBy(s => s).ToDictionary(g => g.Key, g => g.Count());
             Assert.False(counts.ContainsKey("never"));
             Assert.InRange(counts["heavy"] / (double)counts["light"], 2.6, 3.4);
+        }
+
+        [Fact]
+        public void AnIndexPastTheEndOfAListGivesItsLastItem()
+        {
+            var ranks = new List<string> { "gold", "silver", "bronze" };
+            Assert.Equal("bronze", ranks.WrapIndex(3));
         }
     }
 

@@ -551,6 +551,19 @@ namespace Mmaf.Tests
             Assert.Equal("q1", selected.Id);
             AssertNoErrors();
         }
+
+        [Fact]
+        public void AnAutoScrollingPanelWithFewerItemsThanSlotsShowsThemAtTheStart()
+        {
+            var panel = Spawn<QuestionTilePanel>("Panels/QuestionTilePanel");
+            panel.ToggleAutoScrolling(true);
+            bool shown = false;
+            panel.Populate(new List<GameData>(), TransitionDirection.Forward, () => shown = true);
+            Assert.True(RunUntil(() => shown, 100));
+            Assert.Equal(new string[] { null }, panel.Tiles.Select(t => t.Id));
+            Assert.Equal(0f, panel.GetComponentInChildren<ScrollArea>().ScrollData.NormalisedScroll);
+            AssertNoErrors();
+        }
     }
 
     public class UiSideMenuTests : UiWorld
@@ -637,6 +650,24 @@ namespace Mmaf.Tests
             Assert.True(bar.transform.Find("MaxLevel").gameObject.activeSelf);
             AssertNoErrors();
         }
+
+        [Fact]
+        public void ATickerCountsFromItsLabelAndEndsOnTheLastValueAskedFor()
+        {
+            var label = new GameObject("Coins", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
+            label.text = "500";
+            var ticker = label.gameObject.AddComponent<ValueTicker>();
+            typeof(ValueTicker).GetField("m_Speed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ticker, 10);
+            typeof(ValueTicker).GetField("m_TickSpeed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ticker, 0.1f);
+
+            ticker.ChangeValue(550);
+            Assert.Equal("510", ticker.Text);
+            Wait(0.2f);
+            // Asked again for the same value, the count ends on it at once.
+            ticker.ChangeValue(550);
+            Wait(1f);
+            Assert.Equal("550", ticker.Text);
+        }
     }
 
     public class UiToggleTests : UiWorld
@@ -647,6 +678,9 @@ namespace Mmaf.Tests
             var set = Spawn<ToggleSet>("Panels/ToggleSet");
             Engine.Step();
             var tabs = set.GetComponentsInChildren<ToggleButton>();
+            // The set starts on its default, the first tab.
+            Assert.Same(tabs[0], set.ActiveToggle);
+            Assert.True(tabs[0].Active);
             foreach (int i in new[] { 1, 2, 0, 1 })
             {
                 TapAt(new Vector2(440 + 200 * i, 360));
@@ -665,6 +699,15 @@ namespace Mmaf.Tests
             Assert.True(tabs[1].Active);
 
             set.DeactivateAllToggles();
+            Assert.All(tabs, t => Assert.False(t.Active));
+            // Turning all off also turns off a tab that a finger is still pressing.
+            TapAt(new Vector2(840, 360));
+            Engine.SetMouse(new Vector2(840, 360), true);
+            Engine.Step();
+            set.DeactivateAllToggles();
+            Assert.All(tabs, t => Assert.False(t.Active));
+            Engine.SetMouse(new Vector2(840, 700), false);
+            Engine.Step();
             Assert.All(tabs, t => Assert.False(t.Active));
 
             var filter = Spawn<FilterPanel>("Panels/FilterPanel");
