@@ -243,10 +243,11 @@ namespace LanbeTia.Unity.Mmaf
 				if (Type == LeaderboardType.Tournament)
 				{
 					var tournament = m_Tournaments[0];
-					// No reward is shown when the player's percentile earns no prize.
+					// No reward is shown when the player's percentile earns no prize, or no currency
+					// prize.
 					var rewardPrize = tournament.GetReward(player.PercentRank);
 
-					if (rewardPrize != null)
+					if (rewardPrize != null && rewardPrize.Prizes.Exists(p => p.Reward.IsCurrency()))
 					{
 						CurrencyListSprites.ClearIndices();
 						m_Reward.SetActive(true);

@@ -70,8 +70,9 @@ namespace LanbeTia.Unity.Mmaf
 			// Tiles are repopulated, so a leftover rank effect is removed first.
 			CleanupFx();
 
-			// Ranks 1 to 3 show a sprite instead of a number. Rank 1 uses image index 0.
-			var bTop = data.Rank <= 3;
+			// Ranks 1 to 3 show a sprite instead of a number. Rank 1 uses image index 0; a missing
+			// rank (0) shows its number.
+			var bTop = data.Rank >= 1 && data.Rank <= 3;
 			m_RankNumber.SetActive(!bTop);
 			m_RankTop.SetActive(bTop);
 

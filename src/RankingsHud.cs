@@ -99,9 +99,9 @@ namespace LanbeTia.Unity.Mmaf
         {
             base.Update();
 
-            if (Input.GetKeyDown(KeyCode.Space))
+            // Only once tournaments have been fetched.
+            if (Input.GetKeyDown(KeyCode.Space) && m_Tournaments.Count > 0)
             {
-                // Throws if no tournaments have been fetched yet.
                 m_Tournaments[0].Test();
             }
         }

@@ -74,6 +74,7 @@ namespace LanbeTia.Unity.Mmaf
 									}
 								});
 							}
+							else return;
 
 							// An empty list after refreshing means nothing is left to show, so the
 							// panel asks to be left rather than indexing an empty list.
@@ -119,10 +120,10 @@ namespace LanbeTia.Unity.Mmaf
 			for (int i = m_Rewards.Count-1; i >= 0; --i) {
 				int index = m_Rewards.Count-i;
 				var rewards = tournament.GetReward(index);
-				// Only the currency prize is shown; if a rank has none, Find returns null and
-				// prize.Reward throws.
+				// Only the currency prize is shown; a rank without one shows no reward item.
 				Prize prize = rewards.Prizes.Find (p => p.Reward.IsCurrency ());
-				m_Rewards[i].Initialise(prize.Reward, index);
+				m_Rewards[i].SetActive(prize != null);
+				if (prize != null) m_Rewards[i].Initialise(prize.Reward, index);
 			}
 			
 			// Cost

@@ -503,6 +503,23 @@ namespace Mmaf.Tests
             Assert.False(Panel<TournamentOverviewPanel>().gameObject.activeSelf);
             Assert.Empty(m_Errors);
         }
+
+        [Fact]
+        public void APlaceWhosePrizeHoldsNoCurrencyShowsNoRewardOnTheOverviewOrTheBoard()
+        {
+            Weekly.Rewards["3"]["list"] = new System.Text.Json.Nodes.JsonArray(ServerState.Prize("MaxHealth", 5));
+            var kim = User("Kim", "c");
+            kim.Soft.Add(150);
+            var overview = OpenTournament();
+            Assert.True(Shown(overview, "Rewards/2") && !Shown(overview, "Rewards/3"));
+            Assert.Equal("Weekly Open", Txt(overview, "TxtTitle"));
+
+            Press(overview, "Enter_Buttons/1");
+            Assert.Equal(kim.Id, WaitForBoard(1)[0].Id);
+            Engine.RunFrames(5);
+            Assert.False(Shown(Panel<LeaderboardPanel>(), "Reward"));
+            Assert.Empty(m_Errors);
+        }
     }
 
     public class RankingsFightTests : RankingsWorld
