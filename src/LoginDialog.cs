@@ -130,8 +130,11 @@ namespace LanbeTia.Unity.Mmaf
           },
           () =>
           {
-		    		SetState(m_PreviousState);
-            fail.AttemptInvoke();
+            if(this != null)
+            {
+              SetState(m_PreviousState);
+              fail.AttemptInvoke();
+            }
           });
         }
 
@@ -192,7 +195,7 @@ namespace LanbeTia.Unity.Mmaf
             m_UsernamePanel.SetActive(false);
             m_QuestionPanel.SetActive(false);
             m_CreatePanel.SetActive(true);
-            OnCreate();
+            if (m_PreviousState != State.AttemptLogin) OnCreate();
           }
           break;
         case State.Merge:
@@ -201,7 +204,7 @@ namespace LanbeTia.Unity.Mmaf
             m_UsernamePanel.SetActive(false);
             m_QuestionPanel.SetActive(false);
             m_CreatePanel.SetActive(true);
-            OnMerge();
+            if (m_PreviousState != State.AttemptLogin) OnMerge();
           }
           break;
         case State.AttemptLogin:

@@ -21,7 +21,7 @@ namespace LanbeTia.Unity.Mmaf
 
     public string Username
     {
-      get { return m_InputUsername.text; }
+      get { return m_InputUsername.text.Trim(); }
     }
 
     public string ConflictedUserId { get; private set; }

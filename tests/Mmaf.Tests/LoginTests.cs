@@ -197,7 +197,7 @@ namespace Mmaf.Tests
             SignInWithGoogle();
             Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Username")));
 
-            Type(m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie");
+            Type(m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", " Newbie ");
             Assert.True(Enabled(m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue"));
             Press(m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue");
             Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Question")));
@@ -217,8 +217,9 @@ namespace Mmaf.Tests
             Press(m_Dialog, "Dialog/Question/Buttons/BtnContinue");
             Assert.True(Shown(m_Dialog, "Dialog/Creating"));
             Assert.True(RunUntil(() => m_LoggedIn));
+            // The name goes to the server as it was checked, without the spaces around it.
             var account = Server.State.FindByUsername("Newbie");
-            Assert.Equal((SystemInfo.deviceUniqueIdentifier, "lcd4"), (account.Udid, account.Question));
+            Assert.Equal((SystemInfo.deviceUniqueIdentifier, "lcd4", "Newbie"), (account.Udid, account.Question, account.Username));
             Assert.Equal((account.Id, "f-loc"), (GameState.User.Id, GameState.Fighter.Id));
             AssertNoErrors();
         }
@@ -360,6 +361,49 @@ namespace Mmaf.Tests
             Press(m_Dialog, "Dialog/Question/Buttons/BtnBack");
             Assert.True(Shown(m_Dialog, "Dialog/Username/Attempting"));
             Assert.False(Shown(m_Dialog, "Dialog/Question"));
+            AssertNoErrors();
+        }
+
+        [Fact]
+        public void ALoginThatGetsNoAnswerAfterTheCreationShowsTheFailureAndSendsNoSecondCreation()
+        {
+            Open();
+            SignInWithGoogle();
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Username")));
+            Type(m_Dialog, "Dialog/Username/Attempting/Content/BtnUsername/Input", "Newbie");
+            Press(m_Dialog, "Dialog/Username/Attempting/Buttons/BtnContinue");
+            Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Question")));
+            Wait(0.5f);
+            Type(m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
+
+            // Once the account is made the server is gone, so the login after it gets no answer.
+            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silent.Start();
+            int closed = ((System.Net.IPEndPoint)silent.LocalEndpoint).Port;
+            silent.Stop();
+            int creates = 0;
+            Application.LogCallback onLog = (text, stack, type) =>
+            {
+                if (text.StartsWith("SENDING REQUEST") && text.Contains("/account/create")) creates++;
+                if (text.StartsWith("RECIEVED RESPONSE") && text.Contains("/account/create"))
+                    Environment.SetEnvironmentVariable("MMAF_HOST_MAP", "api.fight-server.example=127.0.0.1:" + closed + ",www.google.com=127.0.0.1:" + Server.Port);
+            };
+            Application.logMessageReceived += onLog;
+            Kimura.AllowLogs = true;
+            try
+            {
+                Press(m_Dialog, "Dialog/Question/Buttons/BtnContinue");
+                Assert.True(RunUntil(() => Text(m_Dialog, "Dialog/Creating/Content/TxtError") == "The server did not answer. Check your connection and try again."));
+                Assert.True(RunUntil(() => Shown(m_Dialog, "Dialog/Question"), 120));
+            }
+            finally
+            {
+                Kimura.AllowLogs = false;
+                Application.logMessageReceived -= onLog;
+            }
+            Assert.Equal(1, creates);
+            Assert.NotNull(Server.State.FindByUsername("Newbie"));
+            Assert.False(m_LoggedIn);
             AssertNoErrors();
         }
     }
