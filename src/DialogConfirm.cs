@@ -40,8 +40,10 @@ namespace LanbeTia.Unity.Mmaf
 
         public virtual void OnBtnSecondary(Interaction eventData)
         {
-            // Without a handler the secondary button acts as close; unlike the primary it does not
-            // disable itself first, though OnBtnClose does.
+            // Disabled before dispatch, as the primary is, so a second tap cannot trigger the
+            // handler twice. Without a handler the secondary button acts as close.
+            eventData.Button.ToggleInteractable(false);
+
             if (BtnSecondary == null)
             {
                 OnBtnClose(eventData);

@@ -109,11 +109,13 @@ namespace LanbeTia.Unity.Mmaf
 
                 IncentiveManager.OnDoubleCurrency(type, success =>
                 {
+                    if (!success) return;
                     BtnPrimary -= Singleton<InterstitialAdManager>.Instance.ShowInterstitial;
 
                     // Awarding the same reward a second time is what doubles it; the new Reward
                     // exists only for display, e.g. 50 granted twice is shown as 100.
                     m_CurrentReward.Award();
+                    GameState.SaveToServer(null);
                     int amount = m_CurrentReward.GetInt() * 2;
                     var newReward = new Reward(m_CurrentReward.Type, amount);
                     m_RewardPanel.Initialise(newReward, null);

@@ -65,7 +65,7 @@ namespace LanbeTia.Unity.Mmaf
             }
 
             // Ensure higher skill tiles are in front on animating stack.
-            for (int i = m_SkillTiles.Count - 1; i >= 0; i--)
+            for (int i = 0; i < m_SkillTiles.Count; i++)
             {
                 m_SkillTiles[i].Root.SetAsLastSibling();
             }

@@ -300,7 +300,7 @@ namespace Mmaf.Tests
                 Assert.Equal(1, skill.GetCurrentLevel());
                 var cards = dialog.transform.Find("Reward").GetComponentsInChildren<SkillTile>();
                 // Higher cards lie in front, so last on the stack.
-                Assert.Equal(new[] { "3", "2", "1" }, cards.Select(c => TextAt(c, "Txt")));
+                Assert.Equal(new[] { "1", "2", "3" }, cards.Select(c => TextAt(c, "Txt")));
 
                 Wait(1.5f);
                 Assert.Equal(2, skill.GetCurrentLevel());
@@ -352,12 +352,20 @@ namespace Mmaf.Tests
         [Fact]
         public void DoubleableRewardIsDoubledByItsButtonAndKeptOrDeclined()
         {
+            // A logged-in player: the server holds the account.
+            var account = new GameServer.Account { Id = Server.State.NewId(), Username = "Kim", Token = "t1" };
+            lock (Server.State.Sync) Server.State.Accounts[account.Id] = account;
+            bool connected = false;
+            CanvasSingleton<Server>.Instance.CheckNetwork(() => connected = true, null);
+            Assert.True(RunUntil(() => connected));
             AddFighter();
             OnScreen<ShopHud>();
             Environment.SetEnvironmentVariable(IronSource.RewardsSetting, "currency_soft=1");
             VideoAdManager.CreateInstance();
             DependantSingleton<VideoAds>.Instance.Initialise(null);
             var user = GameState.User;
+            user.Initialise(account.Id, "Kim");
+            user.Network.SetToken("t1");
             user.Tutorial.SetPersistence(user, TutorialStage.Complete);
             var dialog = Dialogs.Reward();
             dialog.Initialise(new Reward(RewardType.Soft, 100));
@@ -367,6 +375,8 @@ namespace Mmaf.Tests
 
             Tap(dialog.transform.Find("Buttons/Double/BtnDouble"));
             Assert.True(RunUntil(() => user.Soft.Current == 200));
+            // The doubled coins are stored on the server too.
+            Assert.True(RunUntil(() => { lock (Server.State.Sync) return account.User["soft"]?["c"]?.GetValue<int>() == 200; }));
             Wait(1.2f);
             Assert.Equal("200", TextAt(dialog, "Dialog/Content/TxtAmount"));
             Assert.False(Shown(dialog, "Buttons/Double"));
