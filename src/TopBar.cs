@@ -78,7 +78,7 @@ namespace LanbeTia.Unity.Mmaf {
 
         public virtual void EnableTutorialMode() {
             // Both back buttons are turned off during the tutorial.
-            m_BtnBackAlt.Toggle(false);
+            if (m_BtnBackAlt != null) m_BtnBackAlt.Toggle(false);
             m_BtnBack.Toggle(false);
         }
 
@@ -87,7 +87,7 @@ namespace LanbeTia.Unity.Mmaf {
         public virtual void ToggleEnergyPopout(bool state) { }
 
         public virtual void ToggleButtons(bool state) {
-            m_BtnBackAlt.ToggleInteractable(state);
+            if (m_BtnBackAlt != null) m_BtnBackAlt.ToggleInteractable(state);
         }
 
         public virtual void DisableSideMenu() { }
@@ -100,7 +100,7 @@ namespace LanbeTia.Unity.Mmaf {
 
         public void ToggleBtnBack(bool state) {
             // The two back buttons are kept mutually exclusive.
-            m_BtnBackAlt.SetActive(!state);
+            if (m_BtnBackAlt != null) m_BtnBackAlt.SetActive(!state);
             m_BtnBack.SetActive(state);
         }
 
