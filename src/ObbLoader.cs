@@ -32,6 +32,7 @@ namespace LanbeTia.Unity.Mmaf
             // launched activity.
             if (paused == false && m_WaitingForResume)
             {
+                m_WaitingForResume = false;
                 OnComplete();
             }
         }
@@ -103,10 +104,13 @@ namespace LanbeTia.Unity.Mmaf
                 }
                 else //if we completed the download with no errors
                 {
-                    // The whole file is held in memory before being written to disk.
+                    // The whole file is held in memory before being written to disk; the expansion
+                    // folder may not exist yet on a first install.
+                    Directory.CreateDirectory(m_ObbRootPath);
                     File.WriteAllBytes(m_ObbFilePath, www.bytes);
                     LoadObbFromStorage();
                 }
+                www.Dispose();
             }
         }
 

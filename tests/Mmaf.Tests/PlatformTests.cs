@@ -461,5 +461,29 @@ namespace Mmaf.Tests
                 Environment.SetEnvironmentVariable("MMAF_ANDROID_STORAGE_STATE", null);
             }
         }
+
+        [Fact]
+        public void OnAFirstInstallTheFileIsStoredWithoutItsFolderAndAPauseAfterwardsDoesNotCompleteAgain()
+        {
+            var served = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "served")).FullName;
+            File.WriteAllBytes(Path.Combine(served, Obb), new byte[] { 1, 2, 3 });
+            Server.State.ObbFolder = served;
+            SceneManager.LoadScene("LoadingHud");
+            int completes = 0;
+            UnityEngine.Object.FindObjectOfType<ObbLoader>().ProgressHandler += (status, progress, www) => completes += status == ObbStatus.Complete ? 1 : 0;
+            // The phone stand-in makes the expansion folder when its path is read: a first install has none.
+            var folder = Path.GetDirectoryName(Stored);
+            Assert.True(RunUntil(() => Directory.Exists(folder)));
+            Directory.Delete(folder);
+
+            Assert.True(RunUntil(() => completes > 0, 900));
+            Engine.Pause(true);
+            Engine.Pause(false);
+            Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "StartHud"));
+
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Stored));
+            Assert.Equal(1, completes);
+            AssertNoErrors();
+        }
     }
 }
