@@ -420,8 +420,8 @@ namespace LanbeTia.Unity.Mmaf
 
 		void OnSpentCurrency(CurrencyType type, int value)
 		{
-			// Record transaction.
-			Transactions.Add(type, value, m_ActiveFighter.State.Index, m_CurrentDay);
+			// Record transaction; with no active fighter the index is -1.
+			Transactions.Add(type, value, m_ActiveFighter != null ? m_ActiveFighter.State.Index : -1, m_CurrentDay);
 		}
 
 		public void SetDailyMinigameDay(int value)
@@ -472,6 +472,7 @@ namespace LanbeTia.Unity.Mmaf
 			Messages.OnDeserialised(this, null);
 			Achievements.OnDeserialised(this);
 			Quests.OnDeserialised(this);
+			Hard.OnDeserialised(this, null);
 			Soft.OnDeserialised(this, null);
 			Inventory.OnDeserialised(this);
 			Tournaments.OnDeserialised(this);

@@ -194,6 +194,11 @@ namespace Mmaf.Tests
             Assert.Equal("0:Soft:6:7", log[0].String);
             Assert.Equal("0:Soft:55:7", log[49].String);
             Assert.Equal(2000 - (55 * 56 / 2), user.Soft.Current);
+
+            // With no active fighter the spend is logged under index -1.
+            user.RemoveFighter(GameState.Fighter.Id);
+            Assert.True(user.Soft.Spend(1));
+            Assert.Equal("-1:Soft:1:7", PlayerPrefs.GetString("user-cache").ParseJson()["user"]["money"][49].String);
         }
 
         [Fact]
