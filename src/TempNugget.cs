@@ -66,7 +66,7 @@ namespace LanbeTia.Unity.Mmaf
             request.SetFields(form);
             
             if (GameState.User != null && GameState.User.Network.LoggedIn) {
-                request.AddHeader("User-Agent", GameState.User.Name);
+                request.SetHeader("User-Agent", GameState.User.Name);
             }
 
             return request;
@@ -311,9 +311,9 @@ namespace LanbeTia.Unity.Mmaf
                     }
                 }
 
-                if (response == null)
+                if (response == null && request.Exception == null)
                 {
-                    ///No response, so call the Fail if Fail on Exception is true
+                    ///No response and no exception (aborted), so call the Fail if Fail on Exception is true
                     if (FailOnException)
                     {
                         Fail.AttemptInvoke();
@@ -411,7 +411,7 @@ namespace LanbeTia.Unity.Mmaf
 
                         Kimura.Instance.Log(1, "server-output-exception", true, true, true);
 
-                        if (FailOnException)
+                        if (FailOnException && exception is SocketException)
                         {
                             Fail.AttemptInvoke();
                         }

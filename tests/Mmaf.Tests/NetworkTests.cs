@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using BestHTTP;
+using GameAnalyticsSDK;
 using LanbeTia.Unity;
 using LanbeTia.Unity.Json;
 using LanbeTia.Unity.Mmaf;
@@ -620,6 +621,7 @@ namespace Mmaf.Tests
             try
             {
                 MapApi(((IPEndPoint)silent.LocalEndpoint).Port);
+                Assert.True(Done((ok, fail) => Client.CheckNetwork(ok, fail)));
                 int ok = 0, fail = 0;
                 var nugget = new TempNugget(CallType.None, r => ok++, () => fail++);
                 nugget.SetRequest(nugget.Get(Protocol.KimuraProtocol.Day, 0.3f));
@@ -631,6 +633,8 @@ namespace Mmaf.Tests
                 Assert.Equal(1, fail);
                 Assert.Equal(0, ok);
                 Assert.Equal(HTTPRequestStates.TimedOut, nugget.RequestToSend.State);
+                Assert.False(Client.HasConnection);
+                Assert.Contains(GameAnalytics.Sent, e => e.Contains("URL : " + nugget.RequestToSend.Uri));
             }
             finally
             {
@@ -666,6 +670,38 @@ namespace Mmaf.Tests
             Assert.Equal("The server did not answer. Check your connection and try again.", Kimura.Message);
             Assert.Empty(Client.Nuggets);
             Assert.False(IconShown);
+        }
+
+        [Fact]
+        public void AnAnswerThatIsNotHttpRunsTheFailOnce()
+        {
+            var closing = new TcpListener(IPAddress.Loopback, 0);
+            closing.Start();
+            try
+            {
+                MapApi(((IPEndPoint)closing.LocalEndpoint).Port);
+                int fail = 0;
+                var nugget = new TempNugget(CallType.None, r => { }, () => fail++);
+                nugget.SetRequest(nugget.Get(Protocol.KimuraProtocol.Day));
+                nugget.Send();
+                using (var client = closing.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    stream.Read(new byte[4096], 0, 4096);
+                    stream.Write(System.Text.Encoding.ASCII.GetBytes("hello\r\n\r\n"));
+                }
+                Assert.True(Until(() => fail > 0));
+                Engine.RunFrames(5);
+                Assert.Equal(1, fail);
+                Assert.Equal(HTTPRequestStates.Error, nugget.RequestToSend.State);
+                // The game logs the exception it could not read as an error.
+                Assert.StartsWith("Exception : ", Assert.Single(m_Errors));
+                m_Errors.Clear();
+            }
+            finally
+            {
+                closing.Stop();
+            }
         }
     }
 }
