@@ -67,6 +67,7 @@ namespace LanbeTia.Unity.Mmaf
             Customisation = new CustomiseState(preset);
             Nickname = new NicknameState(preset);
             Team = new TeamState(preset);
+            BuildSaveStateList();
         }
 
         /// <summary>
@@ -81,6 +82,7 @@ namespace LanbeTia.Unity.Mmaf
             Nickname = new NicknameState(info);
             State = new FighterState(info);
             Team = new TeamState(info);
+            BuildSaveStateList();
         }
 
         public FighterProfile()

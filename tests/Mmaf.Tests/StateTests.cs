@@ -219,6 +219,21 @@ namespace Mmaf.Tests
             Assert.True(loaded.FirstTime.HasBoughtSalePack("sp1"));
             Assert.Equal("rw-pack", loaded.Inventory.GetRewards().Single().Id);
         }
+
+        [Fact]
+        public void AFighterMadeFromTheGamesDataSavesItsOwnParts()
+        {
+            var user = NewUser();
+            user.UnlockSlot();
+            var fighter = new FighterProfile(Singleton<Data>.Instance.Fighter.GetInfo("fig933"));
+            user.AddFighter(fighter);
+            Assert.Same(fighter, GameState.Fighter);
+
+            new Reward(RewardType.Nickname, "nn-iron").Award();
+
+            var saved = PlayerPrefs.GetString("user-cache").ParseJson()["fighters"][1][fighter.Id]["nickname"];
+            Assert.Equal(new[] { "nn-iron" }, saved["o"].ToListString());
+        }
     }
 
     public class StateProgressTests : StateWorld
