@@ -24,13 +24,12 @@ namespace LanbeTia.Unity.Mmaf
 			m_ScreensSeen = new List<string>();
 			PlaySessions = 0;
 			// Starts far below any session count, so before a review is asked SessionsSinceReview
-			// is huge, for example 5 - int.MinValue. That subtraction overflows in unchecked
-			// arithmetic and comes out negative.
+			// is huge: 5 - int.MinValue is worked out in long and capped at int.MaxValue.
 			m_SessionOfReview = int.MinValue;
 		}
 		
 		protected override int CurrentVersion { get { return 3; } }
-		public int SessionsSinceReview { get { return PlaySessions - m_SessionOfReview; } }
+		public int SessionsSinceReview { get { return (int)Math.Min(int.MaxValue, (long)PlaySessions - m_SessionOfReview); } }
 		public int PlaySessions { get; set; }
 		
 		/// <summary>

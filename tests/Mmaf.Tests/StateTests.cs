@@ -205,6 +205,8 @@ namespace Mmaf.Tests
         public void FirstTimeFlagsAreSetOnceAndKept()
         {
             var user = NewUser();
+            // No review was asked: sessions since it count as very many.
+            Assert.InRange(user.FirstTime.SessionsSinceReview, 1000, int.MaxValue);
             Assert.False(user.FirstTime.GetScreenState("ShopHud"));
             Assert.True(user.FirstTime.GetScreenState("ShopHud"));
             Assert.True(user.FirstTime.WarnAboutUnequipping(EquipmentLayer.Hat));
