@@ -1220,7 +1220,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <param name="state"></param>
         public static void OSRated(bool state)
         {
-            if (AllowOneSignal) SendOneSignal("movesCollected", state.ToString());
+            if (AllowOneSignal) SendOneSignal("hasRated", state.ToString());
         }
 
         /// <summary>

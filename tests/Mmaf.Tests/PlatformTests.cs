@@ -390,6 +390,16 @@ namespace Mmaf.Tests
                 "Error(Critical, login timed out\n)"
             }, GameAnalytics.Sent);
         }
+
+        [Fact]
+        public void BootTagsTheReviewStateUnderItsOwnKey()
+        {
+            MMAFAnalytics.OsBoot(GameState.User);
+
+            Assert.Contains("SendTag(hasRated, False)", OneSignal.Sent);
+            // The moves collected are tagged only once the deck part of the tutorial is done.
+            Assert.DoesNotContain(OneSignal.Sent, s => s.StartsWith("SendTag(movesCollected"));
+        }
     }
 
     /// <summary>The first scene on the phone: the expansion file is made present before the start scene.</summary>
