@@ -710,7 +710,7 @@ namespace LanbeTia.Unity.Mmaf
                 {
                     "user.username",
                     "user.active",
-                    "userId.id"
+                    "user.id"
                 },
                 search, Protocol.KimuraProtocol.Timeout, true));
             this.SendMessage(nugget, fail, true);

@@ -289,9 +289,6 @@ namespace GameServer
                     if (parts[0] == "fighters" && view["fighters"] == null) view["fighters"] = new JsonObject();
                     CopyPath(full, view, parts);
                 }
-                // The user's id always comes along with any user key, so several answers can be told
-                // apart (the game's search asks "userId.id").
-                if (view["user"] is JsonObject u && !u.ContainsKey("id")) u["id"] = a.Id;
             }
             if (view["fighters"] is JsonObject fobj)
             {

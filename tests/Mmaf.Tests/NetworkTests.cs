@@ -463,6 +463,7 @@ namespace Mmaf.Tests
 
             var found = Data(Call((ok, fail) => Client.SearchUsers(kim.Id, "b", ok, fail)));
             Assert.Equal(new[] { "Bo" }, found.Array.Select(d => d["user"]["username"].String));
+            Assert.Equal(new[] { bo.Id }, found.Array.Select(d => d["user"]["id"].String));
         }
     }
 
