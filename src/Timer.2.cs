@@ -137,7 +137,10 @@ namespace LanbeTia.Unity.Mmaf
                 var cd = m_Active[index];
                 if (m_Active[index].CheckComplete())
                 {
-                    m_Complete.Add(m_Active[index].Cooldown);
+                    if (!m_Complete.Contains(m_Active[index].Cooldown))
+                    {
+                        m_Complete.Add(m_Active[index].Cooldown);
+                    }
                     cd.InvokeAction();
                     HudEvent(cd.Cooldown);
                 }

@@ -385,8 +385,7 @@ namespace LanbeTia.Unity.Mmaf
             // Once the tutorial is complete the stage is frozen; later calls only save.
             if (!IsComplete)
             {
-                // The debugger is given the stage from before the change, not the new one.
-                Debugger.SetTutorial(Persistence);
+                Debugger.SetTutorial(stage);
                 Persistence = stage;
                 
                 UpdateEventIndex();
