@@ -390,6 +390,16 @@ namespace Mmaf.Tests
                 "Error(Critical, login timed out\n)"
             }, GameAnalytics.Sent);
         }
+
+        [Fact]
+        public void BootTagsTheReviewStateUnderItsOwnKey()
+        {
+            MMAFAnalytics.OsBoot(GameState.User);
+
+            Assert.Contains("SendTag(hasRated, False)", OneSignal.Sent);
+            // The moves collected are tagged only once the deck part of the tutorial is done.
+            Assert.DoesNotContain(OneSignal.Sent, s => s.StartsWith("SendTag(movesCollected"));
+        }
     }
 
     /// <summary>The first scene on the phone: the expansion file is made present before the start scene.</summary>
@@ -460,6 +470,30 @@ namespace Mmaf.Tests
             {
                 Environment.SetEnvironmentVariable("MMAF_ANDROID_STORAGE_STATE", null);
             }
+        }
+
+        [Fact]
+        public void OnAFirstInstallTheFileIsStoredWithoutItsFolderAndAPauseAfterwardsDoesNotCompleteAgain()
+        {
+            var served = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "served")).FullName;
+            File.WriteAllBytes(Path.Combine(served, Obb), new byte[] { 1, 2, 3 });
+            Server.State.ObbFolder = served;
+            SceneManager.LoadScene("LoadingHud");
+            int completes = 0;
+            UnityEngine.Object.FindObjectOfType<ObbLoader>().ProgressHandler += (status, progress, www) => completes += status == ObbStatus.Complete ? 1 : 0;
+            // The phone stand-in makes the expansion folder when its path is read: a first install has none.
+            var folder = Path.GetDirectoryName(Stored);
+            Assert.True(RunUntil(() => Directory.Exists(folder)));
+            Directory.Delete(folder);
+
+            Assert.True(RunUntil(() => completes > 0, 900));
+            Engine.Pause(true);
+            Engine.Pause(false);
+            Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "StartHud"));
+
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Stored));
+            Assert.Equal(1, completes);
+            AssertNoErrors();
         }
     }
 }

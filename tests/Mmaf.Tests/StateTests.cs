@@ -194,12 +194,19 @@ namespace Mmaf.Tests
             Assert.Equal("0:Soft:6:7", log[0].String);
             Assert.Equal("0:Soft:55:7", log[49].String);
             Assert.Equal(2000 - (55 * 56 / 2), user.Soft.Current);
+
+            // With no active fighter the spend is logged under index -1.
+            user.RemoveFighter(GameState.Fighter.Id);
+            Assert.True(user.Soft.Spend(1));
+            Assert.Equal("-1:Soft:1:7", PlayerPrefs.GetString("user-cache").ParseJson()["user"]["money"][49].String);
         }
 
         [Fact]
         public void FirstTimeFlagsAreSetOnceAndKept()
         {
             var user = NewUser();
+            // No review was asked: sessions since it count as very many.
+            Assert.InRange(user.FirstTime.SessionsSinceReview, 1000, int.MaxValue);
             Assert.False(user.FirstTime.GetScreenState("ShopHud"));
             Assert.True(user.FirstTime.GetScreenState("ShopHud"));
             Assert.True(user.FirstTime.WarnAboutUnequipping(EquipmentLayer.Hat));
@@ -213,6 +220,21 @@ namespace Mmaf.Tests
             Assert.True(loaded.FirstTime.GetScreenState("ShopHud"));
             Assert.True(loaded.FirstTime.HasBoughtSalePack("sp1"));
             Assert.Equal("rw-pack", loaded.Inventory.GetRewards().Single().Id);
+        }
+
+        [Fact]
+        public void AFighterMadeFromTheGamesDataSavesItsOwnParts()
+        {
+            var user = NewUser();
+            user.UnlockSlot();
+            var fighter = new FighterProfile(Singleton<Data>.Instance.Fighter.GetInfo("fig933"));
+            user.AddFighter(fighter);
+            Assert.Same(fighter, GameState.Fighter);
+
+            new Reward(RewardType.Nickname, "nn-iron").Award();
+
+            var saved = PlayerPrefs.GetString("user-cache").ParseJson()["fighters"][1][fighter.Id]["nickname"];
+            Assert.Equal(new[] { "nn-iron" }, saved["o"].ToListString());
         }
     }
 
