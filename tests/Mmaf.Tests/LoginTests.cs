@@ -377,16 +377,13 @@ namespace Mmaf.Tests
             Type(m_Dialog, "Dialog/Question/Content/BtnAnswer/Input", "Rex");
 
             // Once the account is made the server is gone, so the login after it gets no answer.
-            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            silent.Start();
-            int closed = ((System.Net.IPEndPoint)silent.LocalEndpoint).Port;
-            silent.Stop();
+            int closed = ClosedPort();
             int creates = 0;
             Application.LogCallback onLog = (text, stack, type) =>
             {
                 if (text.StartsWith("SENDING REQUEST") && text.Contains("/account/create")) creates++;
                 if (text.StartsWith("RECIEVED RESPONSE") && text.Contains("/account/create"))
-                    Environment.SetEnvironmentVariable("MMAF_HOST_MAP", "api.fight-server.example=127.0.0.1:" + closed + ",www.google.com=127.0.0.1:" + Server.Port);
+                    MapApi(closed);
             };
             Application.logMessageReceived += onLog;
             Kimura.AllowLogs = true;

@@ -114,22 +114,6 @@ namespace Mmaf.Tests
             return Data(Call((ok, fail) => Client.PollMessage(user.Id, ok, fail))).ToList<T>();
         }
 
-        /// <summary>A loopback port with nothing listening on it.</summary>
-        protected static int ClosedPort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        protected void MapApi(int port)
-        {
-            Environment.SetEnvironmentVariable(HTTPRequest.HostMapVariable,
-                "api.fight-server.example=127.0.0.1:" + port + ",www.google.com=127.0.0.1:" + Server.Port);
-        }
-
         /// <summary>No error was logged (a callback that threw inside a frame is logged, not raised).</summary>
         public override void Dispose()
         {

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using BestHTTP;
 using GameServer;
 using LanbeTia.Unity;
 using LanbeTia.Unity.Mmaf;
@@ -54,6 +57,23 @@ namespace Mmaf.Tests
                 }
                 return m_Server;
             }
+        }
+
+        /// <summary>A loopback port with nothing listening on it.</summary>
+        protected static int ClosedPort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>Sends the game's server host to a port of this machine (the reachability probe stays on the stand-in).</summary>
+        protected void MapApi(int port)
+        {
+            Environment.SetEnvironmentVariable(HTTPRequest.HostMapVariable,
+                "api.fight-server.example=127.0.0.1:" + port + ",www.google.com=127.0.0.1:" + Server.Port);
         }
 
         /// <summary>Runs frames until the condition holds; past maxFrames it goes on, paced slower, until a generous real-time bound, so that a late reply on a busy machine still arrives (false after both).</summary>
