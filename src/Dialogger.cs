@@ -354,27 +354,27 @@ namespace LanbeTia.Unity.Mmaf
       public void NotEnoughFunds(EquippableVariant variant, TopBar topBar)
       {
          var product = variant.Product.Name;
-         var variation = variant.Variation.Cost.Type;
+         var currency = variant.Variation.Cost.Type;
 
          // All NotEnoughFunds overloads funnel down to the handler overload, which only opens the
          // currency purchase flow for the given currency.
-         NotEnoughFunds(product, variation, topBar);
+         NotEnoughFunds(product, currency, topBar);
       }
 
       public void NotEnoughFunds(NicknameProduct nickname, TopBar topBar)
       {
          var product = nickname.Name;
-         var variation = nickname.Cost.Type;
+         var currency = nickname.Cost.Type;
 
-         NotEnoughFunds(product, variation, topBar);
+         NotEnoughFunds(product, currency, topBar);
       }
 
       public void NotEnoughFunds(TrainingSession session, TopBar topBar)
       {
          var product = session.Name;
-         var variation = session.Cost.Type;
+         var currency = session.Cost.Type;
 
-         NotEnoughFunds(product, variation, topBar);
+         NotEnoughFunds(product, currency, topBar);
       }
 
       public void NotEnoughFunds(string name, CurrencyType type, TopBar topBar)

@@ -126,12 +126,12 @@ namespace LanbeTia.Unity.Mmaf {
 
         private bool ShouldShowEnergyPopout(int energy) {
             var user = GameState.User;
-            var flagLowEnergy = energy <= LowEnergy;
+            var isLowEnergy = energy <= LowEnergy;
             var allowed = user.CanWatchVideoAds();
             var tutorialEnded = PrefabSingleton<TutorialManager>.Instance.IsComplete();
             // All four conditions are required: permission from TogglePopout, a finished tutorial,
             // video ads being available, and low energy.
-            return m_AllowEnergyPopout && tutorialEnded && allowed && flagLowEnergy;
+            return m_AllowEnergyPopout && tutorialEnded && allowed && isLowEnergy;
         }
 
         private void OnEnergyUpdated(Cooldown cd) {

@@ -45,19 +45,19 @@ namespace LanbeTia.Unity.Mmaf
 			// A tile below the current league reads as complete. The current tile is interactable
 			// and highlighted, and tiles above it are locked.
 			var idCurrent = GameState.User.Leaderboard.LeagueId;
-			var idIndex = LeaderboardLeague.GetLeagueIndex(idCurrent);
-			var isCurrent = idIndex == data.Index;
+			var currentIndex = LeaderboardLeague.GetLeagueIndex(idCurrent);
+			var isCurrent = currentIndex == data.Index;
 
 			ToggleFx(isCurrent);
 			m_Button.ToggleInteractable(isCurrent);
-			ToggleLocked(data.Index > idIndex);
+			ToggleLocked(data.Index > currentIndex);
 
 			//disabled/unlocked
-			if (data.Index < idIndex)
+			if (data.Index < currentIndex)
 			{
 				m_TxtSummary.LocaliseText("rankings-leaguetile-complete");
 			}
-			else if (data.Index == idIndex)
+			else if (data.Index == currentIndex)
 			{
 				var points = GameState.User.Leaderboard.Points.ToString("N0");
 				// Leagues at index 0 to 2 show progress against MaxPoints, and index 0 uses the

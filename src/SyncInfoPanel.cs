@@ -28,10 +28,10 @@ namespace LanbeTia.Unity.Mmaf
 
 		public void Initialise(UserProfile me, UserProfile other)
 		{
-			string earlyDay = me.LastPlayed.ToShortTimeString().Recolour(GetColour(me.LastPlayed.TimeOfDay, other.LastPlayed.TimeOfDay));
-			string lateDay = me.LastPlayed.ToShortDateString().Recolour(GetColour(me.LastPlayed.Date, other.LastPlayed.Date));
+			string lastPlayedTime = me.LastPlayed.ToShortTimeString().Recolour(GetColour(me.LastPlayed.TimeOfDay, other.LastPlayed.TimeOfDay));
+			string lastPlayedDate = me.LastPlayed.ToShortDateString().Recolour(GetColour(me.LastPlayed.Date, other.LastPlayed.Date));
 
-			m_TxtLastPlayed.LocaliseText("dialog-account-sync-last-played", lateDay, earlyDay);
+			m_TxtLastPlayed.LocaliseText("dialog-account-sync-last-played", lastPlayedDate, lastPlayedTime);
 
 			bool otherHasFighter = other.ActiveFighter != null;
 			bool meHasFighter = me.ActiveFighter != null;

@@ -54,11 +54,11 @@ namespace LanbeTia.Unity.Mmaf
 					button.Toggle(status == TournamentStatus.Running && currentTournament.CanJoin());
 				}
 
-				string variable = string.Empty;
+				string countdown = string.Empty;
 				DateTime? active = currentTournament.GetActiveTime();
 				if (active != null) {
 
-					variable = SetCountdownValue(active);
+					countdown = GetCountdownValue(active);
 
 					// Need to refresh potentially closed tournaments (ex: latent finishers)
 					if (active.Value < Game.Time && !m_IsCheckingMatch) {
@@ -91,7 +91,7 @@ namespace LanbeTia.Unity.Mmaf
 				// The key suffix is the lower-cased status name, so each TournamentStatus value
 				// needs a matching localisation entry.
 				string key = "rankings-tournament-timer-summary-" + status.ToString().ToLower();
-				m_TxtSummary.LocaliseText(key, variable);
+				m_TxtSummary.LocaliseText(key, countdown);
 				SetImpedimentWarningText();
 
 				m_TxtWarning.transform.SetActive( !currentTournament.CanJoin() && status == TournamentStatus.Running);
@@ -156,7 +156,7 @@ namespace LanbeTia.Unity.Mmaf
 		/// Builds e.g. "2 days 3 hours 5 seconds"; zero parts are skipped, and with no time left
 		/// the result is empty.
 		/// </summary>
-		string SetCountdownValue ( DateTime? countdown)
+		string GetCountdownValue ( DateTime? countdown)
 		{
 			string result = String.Empty;
 
@@ -182,23 +182,23 @@ namespace LanbeTia.Unity.Mmaf
 		void SetImpedimentWarningText()
 		{
 			string key = string.Empty;
-			int var;
+			int level;
 
 			if (GameState.Fighter.TournamentImpediment == TournamentRequirement.MinLevel) {
 
-				var = currentTournament.minLevelRequired;
+				level = currentTournament.minLevelRequired;
 
 				key = "rankings-tournament-level-min";
 
-				m_TxtWarning.LocaliseText (key, var);
+				m_TxtWarning.LocaliseText (key, level);
 			
 			} else if (GameState.Fighter.TournamentImpediment == TournamentRequirement.MaxLevel) {
 
-				var = currentTournament.maxLevelPermited;
+				level = currentTournament.maxLevelPermited;
 
 				key = "rankings-tournament-level-max";
 
-				m_TxtWarning.LocaliseText (key, var);
+				m_TxtWarning.LocaliseText (key, level);
 			
 			} else if (GameState.Fighter.TournamentImpediment == TournamentRequirement.Vip) {
 
