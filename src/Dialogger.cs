@@ -220,8 +220,7 @@ namespace LanbeTia.Unity.Mmaf
       {
          // Combat and non-combat tutorials share the same speech prefab; isCombat does not change
          // the result.
-         var prefab = m_NormalSpeechDialog;
-         return SpawnDialog<TutorialDialog>(prefab);
+         return SpawnDialog<TutorialDialog>(m_NormalSpeechDialog);
       }
 
       public TutorialCardDialog TutorialCard()

@@ -91,7 +91,7 @@ namespace LanbeTia.Unity.Mmaf
         var localUser = Social.localUser;
         Debug.Log("User OnCreate = " + localUser);
 
-        if ((localUser) != null)
+        if (localUser != null)
         {
           m_CreatePanel.Create(name, question, answer, localUser.id, localUser.id);
 	      }
@@ -107,7 +107,7 @@ namespace LanbeTia.Unity.Mmaf
         var localUser = Social.localUser;
         Debug.Log("User OnMerge = " + localUser);
 
-        if ((localUser) != null)
+        if (localUser != null)
         {
           m_CreatePanel.Merge(m_UsernamePanel.ConflictedUserId, localUser.id, answer);
 	      }
@@ -232,7 +232,7 @@ namespace LanbeTia.Unity.Mmaf
         var localUser = Social.localUser;
         Debug.Log("User Close = " + localUser);
 
-        if ((localUser) != null)
+        if (localUser != null)
         {
           PlayGamesPlatform.Instance.SignOut();
           Finish();

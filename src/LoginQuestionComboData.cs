@@ -22,12 +22,10 @@ namespace LanbeTia.Unity.Mmaf
 
 		public ComboData GetData(string id)
 		{
-			ComboData returnable = SubData.Find(delegate(ComboData d)
+			return SubData.Find(delegate(ComboData d)
 			{
 				return d.Id == id;
 			});
-
-			return returnable;
 		}
 	}
 }
