@@ -214,7 +214,7 @@ namespace LanbeTia.Unity.Mmaf
 						callback.AttemptInvoke();
 					});
 
-					tween.Initialise(initial, (float)pos, UpdatePosition);
+					tween.Initialise(initial, pos, UpdatePosition);
 				}
 				else {
 					UpdatePosition(pos);

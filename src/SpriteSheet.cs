@@ -53,8 +53,8 @@ namespace LanbeTia.Unity.Mmaf
 			this.m_Material = base.GetComponent<Renderer>().material;
 			// Fraction of the texture taken by one frame. A 128 px frame in a 512 px sheet gives
 			// 0.25.
-			this.m_ColumnIncrement = (Single)this.m_FrameWidth / (Single)this.m_TotalWidth;
-			this.m_RowIncrement = (Single)this.m_FrameHeight / (Single)this.m_TotalHeight;
+			this.m_ColumnIncrement = (Single)this.m_FrameWidth / this.m_TotalWidth;
+			this.m_RowIncrement = (Single)this.m_FrameHeight / this.m_TotalHeight;
 			this.m_Material.mainTextureScale = new Vector2(this.m_ColumnIncrement, this.m_RowIncrement);
 			this.m_Index = this.m_Start;
 			this.ComputeOffsets();
