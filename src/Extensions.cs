@@ -194,12 +194,10 @@ namespace LanbeTia.Unity.Mmaf
 
 		public static int GetNextIndex(this System.Collections.IList list, int current, int indexDelta)
 		{
-			int currentIndex = current;
-			int nextIndex = currentIndex + indexDelta;
+			int nextIndex = current + indexDelta;
 			// Adding Count keeps a negative sum in range: Count 5, current 0, delta -1 gives
 			// (−1+5)%5 = 4. Delta must not be below -Count, and an empty list divides by zero.
-			int nextIndexWrapped = ((nextIndex + list.Count) % list.Count);
-			return nextIndexWrapped;
+			return ((nextIndex + list.Count) % list.Count);
 		}
 
 		public static T WrapIndex<T>(this List<T> list, int index, [System.Runtime.InteropServices.Optional]T defaultValue)

@@ -92,9 +92,7 @@ namespace LanbeTia.Unity.Mmaf
 			var newPos = m_Velocity*Time.deltaTime;
 			// The result is clamped within the overflow band, so it can pass the true limits but
 			// never by more than the overflow.
-			var clampedPos = Clamp(position + newPos, true);
-
-			return clampedPos;
+			return Clamp(position + newPos, true);
 		}
 
 		private Vector2 UpdateVelocity(Vector2 pos, bool released)

@@ -135,7 +135,7 @@ namespace LanbeTia.Unity.Mmaf
 
 			// Remove Sig Figs
 			else if (len > places)
-				return intString = intString.Remove(places, (len - places));
+				return intString.Remove(places, (len - places));
 
 			// Return without changing.
 			else
@@ -214,9 +214,8 @@ namespace LanbeTia.Unity.Mmaf
 			// a minor of 65536 or more runs into the next major.
 			int major = System.Int32.Parse(versions[0]) * 65536;
 			int minor = System.Int32.Parse(versions[1]);
-			int value = major + minor;
 
-			return value;
+			return major + minor;
 		}
 
 		public static string GetVersionCodeValue(this string version)

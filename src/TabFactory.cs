@@ -12,8 +12,7 @@ namespace LanbeTia.Unity.Mmaf
 
         public static GameData Prenamed(string id, string name)
         {
-            GameData info = new GameData(id, name);
-            return info;
+            return new GameData(id, name);
         }
     }
 }

@@ -369,8 +369,7 @@ namespace LanbeTia.Unity.Mmaf {
                     tileType = obj.Data.GetType();
                 }
 
-                GameObject tileObj = obj.gameObject;
-                m_TilePool.Return(tileObj, tileType);
+                m_TilePool.Return(obj.gameObject, tileType);
             });
 
             m_Data = new List<IGameData>();

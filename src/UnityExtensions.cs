@@ -452,8 +452,7 @@ namespace LanbeTia.Unity.Mmaf
         {
             Vector3 dir = point - pivot; // get point direction relative to pivot
             dir = Quaternion.Euler(angles) * dir; // rotate it
-            point = dir + pivot; // calculate rotated point
-            return point; // return it
+            return dir + pivot; // calculate rotated point
         }
 
         /// <summary>
