@@ -131,11 +131,11 @@ namespace LanbeTia.Unity.Mmaf
 
 		public static List<TOutput> To<TOutput>(this System.Collections.IList list) where TOutput : class
 		{
-			List<TOutput> defContribList = new List<TOutput>();
+			List<TOutput> converted = new List<TOutput>();
 			for (int i = 0; i < list.Count; i++)
-				defContribList.Add(list[i] as TOutput);
+				converted.Add(list[i] as TOutput);
 
-			return defContribList;
+			return converted;
 		}
 
 		/// <summary>

@@ -42,14 +42,14 @@ namespace LanbeTia.Unity.Mmaf
         {
             // The material is loaded from Resources on every call.
             Material mat = Resources.Load<Material>("blob-shadow");
-            Projector project = UnityFactory.ProjectorPerspective(mat, 0.1f, 50.0f, 1.0f, 30.0f, "BlobShadow");
-            project.transform.parent = parent;
+            Projector projector = UnityFactory.ProjectorPerspective(mat, 0.1f, 50.0f, 1.0f, 30.0f, "BlobShadow");
+            projector.transform.parent = parent;
             // Forward is set in world space, after parenting, so the parent's rotation does not
             // change the projection direction.
-            project.transform.forward = direction;
-            project.transform.localPosition = offset;
+            projector.transform.forward = direction;
+            projector.transform.localPosition = offset;
 
-            return project.gameObject;
+            return projector.gameObject;
         }
     }
 }

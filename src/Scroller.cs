@@ -89,10 +89,10 @@ namespace LanbeTia.Unity.Mmaf
 		public Vector2 UpdatePosition(Vector2 position, bool released)
 		{
 			m_Velocity = UpdateVelocity(position, released);
-			var newPos = m_Velocity*Time.deltaTime;
+			var delta = m_Velocity*Time.deltaTime;
 			// The result is clamped within the overflow band, so it can pass the true limits but
 			// never by more than the overflow.
-			return Clamp(position + newPos, true);
+			return Clamp(position + delta, true);
 		}
 
 		private Vector2 UpdateVelocity(Vector2 pos, bool released)

@@ -47,11 +47,11 @@ namespace LanbeTia.Unity.Mmaf
 
 		public static int CountOccurences(this string str, string occurence)
 		{
-			int len1 = str.Length;
-			int len2 = str.Replace(occurence, string.Empty).Length;
+			int length = str.Length;
+			int remainingLength = str.Replace(occurence, string.Empty).Length;
 			// Counts non-overlapping matches: "aaa" with "aa" gives (3−1)/2 = 1. An empty
 			// occurrence throws in Replace.
-			return (len1 - len2) / occurence.Length;
+			return (length - remainingLength) / occurence.Length;
 		}
 
 		public static List<string> AddPrefix(this List<string> list, string prefix)
