@@ -47,11 +47,11 @@ namespace LanbeTia.Unity.Mmaf
 
 		public static int CountOccurences(this string str, string occurence)
 		{
-			int len1 = str.Length;
-			int len2 = str.Replace(occurence, string.Empty).Length;
+			int length = str.Length;
+			int remainingLength = str.Replace(occurence, string.Empty).Length;
 			// Counts non-overlapping matches: "aaa" with "aa" gives (3−1)/2 = 1. An empty
 			// occurrence throws in Replace.
-			return (len1 - len2) / occurence.Length;
+			return (length - remainingLength) / occurence.Length;
 		}
 
 		public static List<string> AddPrefix(this List<string> list, string prefix)
@@ -135,7 +135,7 @@ namespace LanbeTia.Unity.Mmaf
 
 			// Remove Sig Figs
 			else if (len > places)
-				return intString = intString.Remove(places, (len - places));
+				return intString.Remove(places, (len - places));
 
 			// Return without changing.
 			else
@@ -214,9 +214,8 @@ namespace LanbeTia.Unity.Mmaf
 			// a minor of 65536 or more runs into the next major.
 			int major = System.Int32.Parse(versions[0]) * 65536;
 			int minor = System.Int32.Parse(versions[1]);
-			int value = major + minor;
 
-			return value;
+			return major + minor;
 		}
 
 		public static string GetVersionCodeValue(this string version)
