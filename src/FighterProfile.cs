@@ -116,7 +116,7 @@ namespace LanbeTia.Unity.Mmaf
         public bool IsGameState()
         {
             // Checks reference equality, so an equal copy of the game's fighter does not count.
-            return (GameState.User != null && GameState.Fighter != null && (object)GameState.Fighter == this);
+            return (GameState.User != null && GameState.Fighter != null && GameState.Fighter == this);
         }
 
         public void AddCooldownsToManager()

@@ -150,7 +150,7 @@ namespace LanbeTia.Unity.Mmaf
         {
             // Converts pixels into 720-high reference units. Scale must already be set by
             // ComputeDeviceScale.
-            return (Vector3) Input.mousePosition/(float) Scale;
+            return Input.mousePosition/(float) Scale;
         }
 
         public static void Quit()

@@ -64,7 +64,7 @@ namespace LanbeTia.Unity.Mmaf
             {
                 throw new InvalidOperationException(Type + " is not a currency.");
             }
-            return (CurrencyType)(int)Type;
+            return (CurrencyType)Type;
         }
 
         /// <summary>Gives the reward to the current user and fighter.</summary>
