@@ -131,8 +131,7 @@ namespace LanbeTia.Unity.Mmaf
             {
                 // The remaining time is taken once, so the timer does not follow later changes to
                 // the tournament times.
-                var timer = new Timer((float)activeTime.Value.TimeRemaining().TotalSeconds, onComplete);
-                return timer;
+                return new Timer((float)activeTime.Value.TimeRemaining().TotalSeconds, onComplete);
             }
             return null;
         }

@@ -106,11 +106,10 @@ namespace LanbeTia.Unity.Mmaf
         {
             bool hasEntered = HasEntered(tournament.Id);
             bool canView    = tournament.CanView();
-            bool expected   = true;
 
             // Both checks must pass: the user must hold a local state and the tournament itself
             // must report that it can be viewed.
-            return hasEntered && canView == expected;
+            return hasEntered && canView;
         }
 
         /// <summary>
