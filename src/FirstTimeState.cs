@@ -38,12 +38,12 @@ namespace LanbeTia.Unity.Mmaf
 		/// </summary>
 		public bool WarnAboutUnequipping (EquipmentLayer layer)
 		{
-			bool needed = m_UnequipWarnings.Contains( layer );
-			if ( !needed )
+			bool warned = m_UnequipWarnings.Contains( layer );
+			if ( !warned )
 			{
 				m_UnequipWarnings.Add( layer );
 			}
-			return !needed;
+			return !warned;
 		}
 		
 		/// <summary>
