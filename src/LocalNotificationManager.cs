@@ -131,8 +131,7 @@ namespace LanbeTia.Unity.Mmaf
             // For a type named Daily the key is "local-daily", with texts under
             // "local-daily-title", "-subtitle" and "-ticker".
             string name = type.ToString().ToLower();
-            string key = "local-" + name;
-            return key;
+            return "local-" + name;
         }
     }
 }

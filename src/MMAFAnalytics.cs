@@ -1158,7 +1158,7 @@ namespace LanbeTia.Unity.Mmaf
                 {
                     // For example, 3 wins and 1 loss give 3 / 4 * 100 = 75. The value is formatted
                     // with the current culture.
-                    double percent = ((double)wins / (double)fights) * 100;
+                    double percent = ((double)wins / fights) * 100;
                     SendOneSignal("winPercent", percent.ToString());
                 }
             }

@@ -85,8 +85,7 @@ namespace LanbeTia.Unity.Mmaf
             // done during a cancel then drops them.
             if (Prefs.AllowNotify)
             {
-                DateTime Time = Game.Time;
-                DateTime expire = Time.AddSeconds(duration);
+                DateTime expire = Game.Time.AddSeconds(duration);
 
                 int androidId = m_Local.ScheduleNotification(type, duration);
                 Debug.Log("ID : " + androidId + " expire : " + expire + " Type : " + type.ToString());

@@ -92,9 +92,8 @@ namespace LanbeTia.Unity.Mmaf
         /// </summary>
         public static void GetCampaigns(Action callback, Action hardFail)
         {
-            for (var campaign = 0; campaign < m_CampaignIds.Count; campaign++)
+            for (var i = 0; i < m_CampaignIds.Count; i++)
             {
-                var i = campaign;
                 var id = m_CampaignIds[i];
                 Kimura.Instance.GetServerCampaign(id, data =>
                 {
