@@ -95,10 +95,10 @@ namespace LanbeTia.Unity.Mmaf
         {
             if (m_WebPagePaused)
             {
-                Action hitFunc = m_WebPageShown;
+                Action callback = m_WebPageShown;
                 // The slot is cleared before invoking so the callback can open another page.
                 m_WebPageShown = null;
-                hitFunc.AttemptInvoke();
+                callback.AttemptInvoke();
             }
         }
 

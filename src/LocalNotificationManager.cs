@@ -18,9 +18,9 @@ namespace LanbeTia.Unity.Mmaf
         public override int ScheduleNotification(NotificationType type, long duration)
         {
             string baseKey = GetKey(type);
-            string messageKey = LocaliseText(baseKey, "subtitle");
+            string subtitle = LocaliseText(baseKey, "subtitle");
 
-            return ScheduleNotification(baseKey, messageKey, duration);
+            return ScheduleNotification(baseKey, subtitle, duration);
         }
 
         protected abstract int ScheduleNotification(string baseKey, string subtitle, long duration);

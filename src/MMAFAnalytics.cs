@@ -962,7 +962,7 @@ namespace LanbeTia.Unity.Mmaf
 
             // The status int is cast straight to GAProgressionStatus. Callers must pass a value
             // that enum defines.
-            var game = (GAProgressionStatus)status;
+            var progressionStatus = (GAProgressionStatus)status;
             // GameAnalytics accepts one to three progression parts. With zero parts or more than
             // three, an error is logged and no event is sent.
             switch (progress.Length)
@@ -975,31 +975,31 @@ namespace LanbeTia.Unity.Mmaf
                     // therefore never be reported.
                     if (score == -1)
                     {
-                        GameAnalytics.NewProgressionEvent(game, progress[0]);
+                        GameAnalytics.NewProgressionEvent(progressionStatus, progress[0]);
                     }
                     else
                     {
-                        GameAnalytics.NewProgressionEvent(game, progress[0], score);
+                        GameAnalytics.NewProgressionEvent(progressionStatus, progress[0], score);
                     }
                     break;
                 case 2:
                     if (score == -1)
                     {
-                        GameAnalytics.NewProgressionEvent(game, progress[0], progress[1]);
+                        GameAnalytics.NewProgressionEvent(progressionStatus, progress[0], progress[1]);
                     }
                     else
                     {
-                        GameAnalytics.NewProgressionEvent(game, progress[0], progress[1], score);
+                        GameAnalytics.NewProgressionEvent(progressionStatus, progress[0], progress[1], score);
                     }
                     break;
                 case 3:
                     if (score == -1)
                     {
-                        GameAnalytics.NewProgressionEvent(game, progress[0], progress[1], progress[2]);
+                        GameAnalytics.NewProgressionEvent(progressionStatus, progress[0], progress[1], progress[2]);
                     }
                     else
                     {
-                        GameAnalytics.NewProgressionEvent(game, progress[0], progress[1], progress[2], score);
+                        GameAnalytics.NewProgressionEvent(progressionStatus, progress[0], progress[1], progress[2], score);
                     }
                     break;
             }

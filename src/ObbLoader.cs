@@ -13,7 +13,7 @@ namespace LanbeTia.Unity.Mmaf
         /// <summary>
         /// Starts with an empty handler so that calls never meet a null event.
         /// </summary>
-        public event ObbProgressHandler ProgressHandler = (arg0, arg1, arg2) => { };
+        public event ObbProgressHandler ProgressHandler = (status, progress, www) => { };
 
         const string MountedMediaState = "mounted";
 
