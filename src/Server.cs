@@ -138,7 +138,7 @@ namespace LanbeTia.Unity.Mmaf
                 );
                 // The probe is a HEAD request with a 15 second timeout, so it measures
                 // reachability without downloading a body.
-                nugget.SetRequest(nugget.Head("https://www.google.com/", 15f));
+                nugget.SetRequest(nugget.Head(Protocol.KimuraProtocol.Connection, 15f));
                 this.SpawnNugget(nugget);
             }
             else if (this.HasConnection == false)
@@ -300,7 +300,7 @@ namespace LanbeTia.Unity.Mmaf
         public void CheckServer(Action<HTTPResponse> callback, Action fail)
         {
             TempNugget nugget = new TempNugget(CallType.Login, callback, fail, true);
-            nugget.SetRequest(nugget.Get("https://api.fight-server.example/v3/", Protocol.KimuraProtocol.Timeout, true));
+            nugget.SetRequest(nugget.Get(Protocol.KimuraProtocol.Path, Protocol.KimuraProtocol.Timeout, true));
             // This check ignores the lock and shows no icon, so it can run while another call
             // holds the lock and stays silent during maintenance retries.
             this.SendMessage(nugget, fail, true, false);
@@ -322,7 +322,7 @@ namespace LanbeTia.Unity.Mmaf
             data.AddField("password", password);
             data.AddField("platform", Server.Platform);
             TempNugget nugget = new TempNugget(CallType.Login, callback, fail, true);
-            nugget.SetRequest(nugget.Post("https://api.fight-server.example/v3/login", data, Protocol.KimuraProtocol.Timeout, true));
+            nugget.SetRequest(nugget.Post(Protocol.KimuraProtocol.Login, data, Protocol.KimuraProtocol.Timeout, true));
             this.SendMessage(nugget, fail);
         }
 
@@ -331,7 +331,7 @@ namespace LanbeTia.Unity.Mmaf
             WWWForm data = new WWWForm();
             data.AddField("username", username);
             TempNugget nugget = new TempNugget(CallType.Login, callback, fail, true);
-            nugget.SetRequest(nugget.Post("https://api.fight-server.example/v3/account/check", data, Protocol.KimuraProtocol.Timeout, true));
+            nugget.SetRequest(nugget.Post(Protocol.KimuraProtocol.CheckUsername, data, Protocol.KimuraProtocol.Timeout, true));
             this.SendMessage(nugget, fail);
         }
 
@@ -351,7 +351,7 @@ namespace LanbeTia.Unity.Mmaf
                 post.AddField("isbot", "true");
             }
             TempNugget nugget = new TempNugget(CallType.Login, callback, fail, true);
-            nugget.SetRequest(nugget.Post("https://api.fight-server.example/v3/account/create", post,
+            nugget.SetRequest(nugget.Post(Protocol.KimuraProtocol.CreateAccount, post,
                 Protocol.KimuraProtocol.Timeout, true));
             this.SendMessage(nugget, fail);
         }
@@ -434,7 +434,7 @@ namespace LanbeTia.Unity.Mmaf
         public void GetReplays(Action<HTTPResponse> callback, Action fail)
         {
             TempNugget nugget = new TempNugget(CallType.Login, callback, fail, true);
-            nugget.SetRequest(nugget.Get("https://api.fight-server.example/v3/replay", Protocol.KimuraProtocol.Timeout, true));
+            nugget.SetRequest(nugget.Get(Protocol.KimuraProtocol.GetReplays, Protocol.KimuraProtocol.Timeout, true));
             this.SendMessage(nugget, fail);
         }
 
@@ -583,7 +583,7 @@ namespace LanbeTia.Unity.Mmaf
             WWWForm data = new WWWForm();
             data.AddField("data", message.ToString());
             TempNugget nugget = new TempNugget(CallType.None, callback, fail, true);
-            nugget.SetRequest(nugget.Post("https://api.fight-server.example/v3/challenge/create", data, Protocol.KimuraProtocol.LongTimeout, true));
+            nugget.SetRequest(nugget.Post(Protocol.KimuraProtocol.PostChallenge, data, Protocol.KimuraProtocol.LongTimeout, true));
             this.SendMessage(nugget, fail, true);
         }
 
@@ -827,14 +827,14 @@ namespace LanbeTia.Unity.Mmaf
         public void GetLeaderboardLeagues(Action<HTTPResponse> callback, Action fail)
         {
             TempNugget nugget = new TempNugget(CallType.None, callback, fail, true);
-            nugget.SetRequest(nugget.Get("https://api.fight-server.example/v3/leaderboard/info", Protocol.KimuraProtocol.Timeout, true));
+            nugget.SetRequest(nugget.Get(Protocol.KimuraProtocol.GetLeaderboardLeagues, Protocol.KimuraProtocol.Timeout, true));
             this.SendMessage(nugget, fail, true);
         }
 
         public void GetTournaments(Action<HTTPResponse> callback, Action fail)
         {
             TempNugget nugget = new TempNugget(CallType.None, callback, fail, true);
-            nugget.SetRequest(nugget.Get("https://api.fight-server.example/v3/tournament", Protocol.KimuraProtocol.Timeout, true));
+            nugget.SetRequest(nugget.Get(Protocol.KimuraProtocol.GetTournaments, Protocol.KimuraProtocol.Timeout, true));
             this.SendMessage(nugget, fail, true);
         }
 
@@ -878,7 +878,7 @@ namespace LanbeTia.Unity.Mmaf
         public void GetMinigamePrizes(Action<HTTPResponse> callback, Action fail)
         {
             TempNugget nugget = new TempNugget(CallType.None, callback, fail, true);
-            nugget.SetRequest(nugget.Get("https://api.fight-server.example/v3/dmg/prize", Protocol.KimuraProtocol.Timeout,
+            nugget.SetRequest(nugget.Get(Protocol.KimuraProtocol.GetMinigamePrizes, Protocol.KimuraProtocol.Timeout,
                 true));
             this.SendMessage(nugget, fail, true);
         }
@@ -913,7 +913,7 @@ namespace LanbeTia.Unity.Mmaf
         public void GetDay(Action<HTTPResponse> callback, Action fail)
         {
             TempNugget nugget = new TempNugget(CallType.Date, callback, fail, true);
-            nugget.SetRequest(nugget.Get("https://api.fight-server.example/v3/day", Protocol.KimuraProtocol.Timeout, true));
+            nugget.SetRequest(nugget.Get(Protocol.KimuraProtocol.Day, Protocol.KimuraProtocol.Timeout, true));
             this.SendMessage(nugget, fail, true);
         }
 
