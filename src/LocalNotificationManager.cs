@@ -18,9 +18,9 @@ namespace LanbeTia.Unity.Mmaf
         public override int ScheduleNotification(NotificationType type, long duration)
         {
             string baseKey = GetKey(type);
-            string messageKey = LocaliseText(baseKey, "subtitle");
+            string subtitle = LocaliseText(baseKey, "subtitle");
 
-            return ScheduleNotification(baseKey, messageKey, duration);
+            return ScheduleNotification(baseKey, subtitle, duration);
         }
 
         protected abstract int ScheduleNotification(string baseKey, string subtitle, long duration);
@@ -131,8 +131,7 @@ namespace LanbeTia.Unity.Mmaf
             // For a type named Daily the key is "local-daily", with texts under
             // "local-daily-title", "-subtitle" and "-ticker".
             string name = type.ToString().ToLower();
-            string key = "local-" + name;
-            return key;
+            return "local-" + name;
         }
     }
 }
