@@ -21,7 +21,7 @@ namespace Example
         {
             string root = args.Length > 0 ? args[0] : "LoadingHud";
             int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
-            KeyCode? key = args.Length > 2 && !args[2].Contains(':') ? Enum.Parse<KeyCode>(args[2]) : (KeyCode?)null;
+            KeyCode? key = args.Length > 2 && !args[2].Contains(':') ? Enum.Parse<KeyCode>(args[2]) : null;
             var taps = new Taps(args);
             var clicks = new System.Collections.Generic.Queue<string>(Array.FindAll(args, a => a.StartsWith("click:")));
 
@@ -43,7 +43,7 @@ namespace Example
                 {
                     Engine.ClickGui(clicks.Dequeue().Substring("click:".Length));
                 }
-                Engine.Step(1f / 30f);
+                Engine.Step(Engine.DefaultFrameSeconds);
                 Thread.Sleep(5);
             }
             taps.Finish();
