@@ -121,14 +121,6 @@ namespace UnityEngine.EventSystems
         public bool IsDestroyed() => m_Destroyed;
     }
 
-    /// <summary>Input button of a pointer.</summary>
-    public enum PointerInputButton
-    {
-        Left = 0,
-        Right = 1,
-        Middle = 2,
-    }
-
     /// <summary>Data of an event-system event.</summary>
     public class BaseEventData
     {
