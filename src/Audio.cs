@@ -357,22 +357,20 @@ namespace LanbeTia.Unity.Mmaf
 
 		public Sound GetAudioSound(Type type, string name)
 		{
-			Transform temp = GetAudioParent(type);
-			Sound sound = temp.FindComponent<Sound>(name);
-			return sound;
+			Transform parent = GetAudioParent(type);
+			return parent.FindComponent<Sound>(name);
 		}
 
 		public List<Sound> GetAudioSounds(Type type, string name)
 		{
-			Transform temp = GetAudioParent(type);
-			List<Sound> sound = temp.FindComponents<Sound>(name);
-			return sound;
+			Transform parent = GetAudioParent(type);
+			return parent.FindComponents<Sound>(name);
 		}
 
 		public List<Sound> GetAllSounds(Type type)
 		{
-			Transform temp = GetAudioParent(type);
-			return temp.FindComponents<Sound>();
+			Transform parent = GetAudioParent(type);
+			return parent.FindComponents<Sound>();
 		}
 
 		#endregion
