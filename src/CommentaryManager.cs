@@ -88,16 +88,16 @@ namespace LanbeTia.Unity.Mmaf
 		{
 			if(combat)
 			{
-				List<Commentator> temp = Utilities.GetValues<Commentator>();
-				temp.Remove(Commentator.None);
-				Commentator temp2 = temp.GetRandom();
+				List<Commentator> commentators = Utilities.GetValues<Commentator>();
+				commentators.Remove(Commentator.None);
+				Commentator commentator = commentators.GetRandom();
 				// Rerolls until a different commentator is drawn; with only one non-None value
 				// this never ends.
-				while(temp2 == m_CurrentCommentator)
+				while(commentator == m_CurrentCommentator)
 				{
-					temp2 = temp.GetRandom();
+					commentator = commentators.GetRandom();
 				}
-				m_CurrentCommentator = temp2;
+				m_CurrentCommentator = commentator;
 			}
 			else
 			{
@@ -114,12 +114,12 @@ namespace LanbeTia.Unity.Mmaf
 				ChooseCommentator(combat);
 
 				// clone the list and remove all numbers that dont already have the commentator
-				List<CommentaryInfo> temp = choice.Clone();
-				for(int i = 0; i < temp.Count; i++)
+				List<CommentaryInfo> options = choice.Clone();
+				for(int i = 0; i < options.Count; i++)
 				{
-					if(!temp[i].Commentator.Contains(m_CurrentCommentator))
+					if(!options[i].Commentator.Contains(m_CurrentCommentator))
 					{
-						temp.RemoveAt(i);
+						options.RemoveAt(i);
 						i--;
 					}
 				}
@@ -127,17 +127,17 @@ namespace LanbeTia.Unity.Mmaf
 				// if this is a screen 
 				// and there is nothing in the array of commentators for everyone
 				// then reset this commentator
-				if(temp.Count == 0)
+				if(options.Count == 0)
 				{
 					// Second try with a new commentator; in combat it differs from the first, so
 					// lines for another voice can be found.
 					ChooseCommentator(combat);
-					temp = choice.Clone();
-					for(int i = 0; i < temp.Count; i++)
+					options = choice.Clone();
+					for(int i = 0; i < options.Count; i++)
 					{
-						if(!temp[i].Commentator.Contains(m_CurrentCommentator))
+						if(!options[i].Commentator.Contains(m_CurrentCommentator))
 						{
-							temp.RemoveAt(i);
+							options.RemoveAt(i);
 							i--;
 						}
 					}
@@ -147,37 +147,37 @@ namespace LanbeTia.Unity.Mmaf
 				int usedInfoCount = m_Used.Count;
 				for(int i = 0; i < usedInfoCount; i++)
 				{
-					string inf = m_Used[i];
-					CommentaryInfo use = temp.FindById(inf);
-					if(use != null)
+					string usedId = m_Used[i];
+					CommentaryInfo used = options.FindById(usedId);
+					if(used != null)
 					{
-						temp.Remove(use);
+						options.Remove(used);
 					}
 				}
 
 				// if we have info options
 				// get random 
-				if(temp.Count > 0)
+				if(options.Count > 0)
 				{
-					var m_Info = temp.GetRandom();
-					if(!m_Used.Contains(m_Info.Id))
-						m_Used.Add(m_Info.Id);
+					var info = options.GetRandom();
+					if(!m_Used.Contains(info.Id))
+						m_Used.Add(info.Id);
 
-					temp.Remove(m_Info);
+					options.Remove(info);
 
 					// Match-end and minigame-start lines cut off whatever commentary is currently
 					// playing.
-					if(m_Info.Type == CommType.MatchEnd || m_Info.Type == CommType.MinigameStart)
+					if(info.Type == CommType.MatchEnd || info.Type == CommType.MinigameStart)
 						Audio.Instance.DeleteAllSounds(Audio.Type.Commentary);
 
-					GetClip(m_Info.FileName.ToLower());
+					GetClip(info.FileName.ToLower());
 				}
 				else if(combat)
 				{
-					// Only reached when temp is empty, so this inner branch never recurses.
-					if(temp.Count > 0)
+					// Only reached when options is empty, so this inner branch never recurses.
+					if(options.Count > 0)
 					{
-						CheckInfo(temp, combat);
+						CheckInfo(options, combat);
 					}
 				}
 
@@ -201,16 +201,16 @@ namespace LanbeTia.Unity.Mmaf
 
 		private List<CommentaryInfo> GetCommentaryInfo(CommType type, object obj, bool combat)
 		{
-			List<CommentaryInfo> temp = Data.Instance.Audio.GetCommentaryByType(type, combat);
+			List<CommentaryInfo> lines = Data.Instance.Audio.GetCommentaryByType(type, combat);
 			List<CommentaryInfo> ready = new List<CommentaryInfo>();
-			int tempCount = temp.Count;
+			int count = lines.Count;
 
-			for(int i = 0; i < tempCount; i++)
+			for(int i = 0; i < count; i++)
 			{
 				// Keeps only lines whose conditions fit the given match state object.
-				if(temp[i].CheckConditions(obj))
+				if(lines[i].CheckConditions(obj))
 				{
-					ready.Add(temp[i]);
+					ready.Add(lines[i]);
 				}
 			}
 
