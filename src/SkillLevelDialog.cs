@@ -59,7 +59,7 @@ namespace LanbeTia.Unity.Mmaf
                 tile.UseIndexAsName = true;
                 tile.SetLoadingCompleteHandler(task.Increment);
                 tile.Initialise(skill, i + 1);
-                tile.Root.AnchorTo((float?)0.5f, 0f);
+                tile.Root.AnchorTo(0.5f, 0f);
                 tile.Root.SetAnchorPos(0f, null);
                 m_SkillTiles.Add(tile);
             }

@@ -174,7 +174,7 @@ namespace LanbeTia.Unity.Mmaf
 
             IncreaseScore();
             CompletePattern();
-            m_PlayerController.PlaySuccess(new Action(PatternReset));
+            m_PlayerController.PlaySuccess(PatternReset);
         }
 
         void Fail()
@@ -187,7 +187,7 @@ namespace LanbeTia.Unity.Mmaf
             m_CurrentPattern = 0;
 
             m_BarSpeed = m_InitialBarSpeed;
-            m_PlayerController.PlayFail(new Action(PatternReset));
+            m_PlayerController.PlayFail(PatternReset);
         }
 
         void SetTargetPosition(float yPos)

@@ -172,7 +172,7 @@ namespace LanbeTia.Unity.Mmaf
             m_CurrentTaps++;
 
             // The amount to increase the image fill by
-            float value = 1f / (float)m_GoalTaps;
+            float value = 1f / m_GoalTaps;
             m_CurrentTarget.IncreaseFill(value);
 
             if (!IsDaily)
