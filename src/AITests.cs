@@ -175,9 +175,9 @@ public class AITests : MonoBehaviour {
         GUILayout.Box("Weighted");
         GUILayout.BeginHorizontal(GUILayout.Width(m_RightAI.m_Hands.Count * SkillWidth));
 
-        // Types below 8 show the weighted hands; the rest are drawn as ThoughtfulAi holders, so
-        // this depends on the enum's order.
-        if ((int)m_Type < 8) {
+        // Types before Thoughtful show the weighted hands; the rest are drawn as ThoughtfulAi
+        // holders, so this depends on the enum's order.
+        if (m_Type < AiType.Thoughtful) {
             for (int i = 0; i < m_RightAI.m_Hands.Count; i++) {
 
                 GUILayout.BeginVertical(GUILayout.Width(SkillWidth));
