@@ -24,8 +24,7 @@ namespace LanbeTia.Unity.Mmaf
 			else if (posString.Contains("Bottom"))
 				posString = posString.Replace("Bottom", "Top");
 
-			var newPos = posString.ParseEnum<CagePosition>();
-			return newPos;
+			return posString.ParseEnum<CagePosition>();
 		}
 
 		public static bool IsTop(this CagePosition pos)
