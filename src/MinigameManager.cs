@@ -86,9 +86,9 @@ namespace LanbeTia.Unity.Mmaf
 
             // Looks up the prefab by the session's type; a type without an entry in m_Prefabs
             // throws KeyNotFoundException. Initialise must run first or m_Session is null here.
-            var m = m_Prefabs[m_Session.Type].Clone();
+            var clone = m_Prefabs[m_Session.Type].Clone();
 
-            m_Minigame = m.GetComponentInChildren<Minigame>();
+            m_Minigame = clone.GetComponentInChildren<Minigame>();
             // worldPositionStays is false so the minigame keeps its prefab layout under this
             // canvas instead of being offset to keep its world position.
             m_Minigame.transform.SetParent(m_Transform, false);
@@ -283,15 +283,15 @@ namespace LanbeTia.Unity.Mmaf
 
                     Assets.LoadAsset<GameObject>(host, bundleName, assetName, (model) =>
                     {
-                        var m = model.Clone();
-                        m.transform.SetParent(root);
-                        m.transform.localPosition = Vector3.zero;
-                        m.transform.localRotation = Quaternion.identity;
+                        var clone = model.Clone();
+                        clone.transform.SetParent(root);
+                        clone.transform.localPosition = Vector3.zero;
+                        clone.transform.localRotation = Quaternion.identity;
                         // The clone takes the root's layer so it renders with the same cameras as
                         // the rest of the minigame scene.
-                        m.SetLayerRecursively(root.gameObject.layer);
+                        clone.SetLayerRecursively(root.gameObject.layer);
 
-                        var animator = m.GetComponent<Animator>();
+                        var animator = clone.GetComponent<Animator>();
                         if (animator != null)
                         {
                             animator.runtimeAnimatorController = controller;
@@ -301,10 +301,10 @@ namespace LanbeTia.Unity.Mmaf
                         // to Initialise.
                         PlayerController.Initialise(animator, true);
 
-                        var renderers = m.GetComponentsInChildren<Renderer>().ToList();
+                        var renderers = clone.GetComponentsInChildren<Renderer>().ToList();
                         renderers.ForEach(r => r.material.RefreshShader());
 
-                        m_SpawnedObjects.Add(m.gameObject);
+                        m_SpawnedObjects.Add(clone.gameObject);
 
                         callback.AttemptInvoke();
                     }, true);
