@@ -40,8 +40,8 @@ namespace LanbeTia.Unity.Mmaf
          // Copies the parent canvas layer and sort order onto a forced child canvas so the effect
          // draws in the same place as the UI it sits in.
          gameObject.layer = parent.gameObject.layer;
-         var c = gameObject.ForceComponent<Canvas>();
-         c.sortingOrder = parent.sortingOrder;
+         var canvas = gameObject.ForceComponent<Canvas>();
+         canvas.sortingOrder = parent.sortingOrder;
       }
 
       protected override void AutoPlay()
