@@ -75,11 +75,11 @@ namespace LanbeTia.Unity.Mmaf
 			// callback so fades and cleanup keep their order.
 			if(Audio.Instance.GetVolume(Audio.Type.Ambiance) != Min)
 			{
-				Assets.LoadAsset<AudioClip>(this, "audio/ambiance", "audio/ambiance/" + musicName + ".wav", delegate (AudioClip arg)
+				Assets.LoadAsset<AudioClip>(this, "audio/ambiance", "audio/ambiance/" + musicName + ".wav", delegate (AudioClip clip)
 				{
-					if(arg != null)
+					if(clip != null)
 					{
-						Audio.Instance.Ambiance(arg, loop, group, fadeDuration);
+						Audio.Instance.Ambiance(clip, loop, group, fadeDuration);
 						// The callback runs only after the clip has started, so old ambience is
 						// destroyed after the new loop is already audible, avoiding a silent gap.
 						callback.AttemptInvoke();

@@ -60,11 +60,11 @@ namespace LanbeTia.Unity.Mmaf
 			{
 				string commentator = m_CurrentCommentator.ToString().ToLower();
 				string bundle = "audio/commentary/" + commentator + "/" + path;
-				Assets.LoadAsset<AudioClip>(this, bundle, bundle + ".wav", delegate(AudioClip arg)
+				Assets.LoadAsset<AudioClip>(this, bundle, bundle + ".wav", delegate(AudioClip clip)
 				{
-					if(arg != null)
+					if(clip != null)
 					{
-						Play(arg);
+						Play(clip);
 					}
 					else
 					{
