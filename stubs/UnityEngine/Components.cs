@@ -671,8 +671,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Input: no key is pressed and no touch arrives; the mouse (button 0 and its position) is
-    /// what the caller last gave Engine.SetMouse, a press or release showing for one frame.
+    /// Input: no touch arrives; the keys held and the mouse (button 0 and its position) are what
+    /// the caller last gave Engine.SetKey and Engine.SetMouse, a press or release showing for one frame.
     /// </summary>
     public static class Input
     {
